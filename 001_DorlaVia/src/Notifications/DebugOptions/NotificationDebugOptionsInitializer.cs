@@ -1,0 +1,9 @@
+using UnityEngine;
+using UTNotifications;
+
+namespace DorlaVia.Notifications.DebugOptions
+{
+	public class NotificationDebugOptionsInitializer : MonoBehaviour
+	{
+	}
+}

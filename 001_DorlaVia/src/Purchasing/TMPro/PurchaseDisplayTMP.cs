@@ -1,0 +1,27 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace DorlaVia.Purchasing.TMPro
+{
+	public class PurchaseDisplayTMP : APurchaseDisplay
+	{
+		[Tooltip("[Optional] Displays the localized title from the app store")]
+		public TextMeshProUGUI TitleText;
+
+		[Tooltip("[Optional] Displays the localized description from the app store")]
+		public TextMeshProUGUI DescriptionText;
+
+		[Tooltip("[Optional] Displays the localized price from the app store")]
+		public TextMeshProUGUI PriceText;
+
+		public override bool TitleEnabled { get { return TitleText != null; } }
+		public override bool DescriptionEnabled { get { return DescriptionText != null; } }
+		public override bool PriceEnabled { get { return PriceText != null; } }
+
+		public override string Title { get { return TitleText.text; } set { TitleText.text = value; } }
+		public override string Description { get { return DescriptionText.text; } set { DescriptionText.text = value; } }
+		public override string Price { get { return PriceText.text; } set { PriceText.text = value; } }
+	}
+}

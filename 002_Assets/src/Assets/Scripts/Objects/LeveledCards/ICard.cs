@@ -1,0 +1,50 @@
+using Assets.Scripts.Manager;
+using Assets.Scripts.Objects.LeveledCards.Presets;
+using Assets.Scripts.Screens.LobbyScreen;
+
+namespace Assets.Scripts.Objects.LeveledCards
+{
+    /// <summary>
+    /// Runtime card that joins its definition with the player's saved data for it.
+    /// </summary>
+    public interface ICard
+    {
+        string StringID { get; }
+        ICardDef IDefinition { get; }
+        ICardData IData { get; }
+
+        /// <summary>
+        /// Only a getter here, so implementers decide how unlocking is worked out.
+        /// </summary>
+        bool Unlocked { get; }
+
+        void SelectForMatch();
+        int GetBaseLevel();
+
+        /// <summary>
+        /// Lets the UI compare this card against whichever card is currently picked for a match.
+        /// </summary>
+        bool IsBetterThanCurrentlySelectedCard();
+    }
+
+    /// <summary>
+    /// Per-player progress for one card; the counts and the new flag can be set, the rest is
+    /// read-only.
+    /// </summary>
+    public interface ICardData
+    {
+        int NumOfCardsOwned { get; set; }
+        int Level { get; set; }
+        /// <summary>
+        /// Read-only, so implementers derive it rather than callers setting it.
+        /// </summary>
+        bool Complete { get; }
+        bool Owned { get; }
+        bool NewCard { get; set; }
+    }
+
+    public interface ICard<TID> : ICard
+    {
+        TID ID { get; }
+    }
+}

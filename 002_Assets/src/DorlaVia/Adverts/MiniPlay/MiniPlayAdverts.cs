@@ -1,0 +1,11 @@
+/*
+ * An AAdverts subclass that adds no members of its own.
+ */
+using UnityEngine;
+
+namespace DorlaVia.Adverts.MiniPlay
+{
+	public class MiniPlayAdverts : AAdverts
+	{
+	}
+}
