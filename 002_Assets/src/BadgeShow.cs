@@ -21,7 +21,7 @@ using PlayFab.Json;
 using UnityEngine;
 using UnityEngine.UI;
 using DorlaVia.Localization;
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Core.View.Screen;
 using Assets.Scripts.Objects.LoginTutorial;
 using Newtonsoft.Json;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Assets.Scripts.Core;
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using Assets.Scripts.Data.Waves;
 using Assets.Scripts.Gameplay_Specific.Input.PureLogic;
 using Assets.Scripts.Gameplay_Specific.Model.Spider;

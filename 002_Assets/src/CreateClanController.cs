@@ -11,7 +11,7 @@ using UnityEngine.UI;
 using I2.Loc;
 using TMPro;
 using UnityEngine.Scripting;
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using DorlaVia.Server.Playfab;
 using DorlaVia.Utils;
 
@@ -82,7 +82,7 @@ public class CreateClanController : WindowControllerExtended
 
 	private ClanData clan;
 
-	public override void PrepareToOpenWindow(object context)
+	protected internal override void PrepareToOpenWindow(object context)
 	{
 		// Index 1 means public and 0 means private, so a new clan starts public; LoadClanData
 		// overrides this when editing.

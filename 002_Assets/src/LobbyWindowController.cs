@@ -19,7 +19,7 @@ public class LobbyWindowController : WindowControllerExtended
 
     public float minTimeWait = 2f;
 
-    public override void PrepareToOpenWindow(object context)
+    protected internal override void PrepareToOpenWindow(object context)
     {
         waitForNewOpponent = false;
         // A true context ignores any cached opponent and waits for a newly loaded one.
@@ -46,7 +46,7 @@ public class LobbyWindowController : WindowControllerExtended
         }
     }
 
-    public override void OnWindowReady()
+    protected internal override void OnWindowReady()
     {
         base.OnWindowReady();
         // The timer restarts here so the minimum wait counts from when the window is shown.
@@ -54,7 +54,7 @@ public class LobbyWindowController : WindowControllerExtended
         StartCoroutine(FillProgressBar());
     }
 
-    public override void OnWindowClosed(bool onPreload)
+    protected internal override void OnWindowClosed(bool onPreload)
     {
         PlayfabManager.Instance.OnLevelLoaded.RemoveListener(OnMatchStarting);
         Assets.Scripts.Playfab.MultiplayerData.OnOpponentTeamLoadedSignal.RemoveListener(OpponentLoaded);

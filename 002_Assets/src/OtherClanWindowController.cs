@@ -56,7 +56,7 @@ public class OtherClanWindowController : Assets.Scripts.Windows.Extensions.Windo
 	private bool IsMember;
 
 	#region Prepare to open window 
-	public override void PrepareToOpenWindow(object context)
+	protected internal override void PrepareToOpenWindow(object context)
 	{
 		// Only a string clan ID starts a load; any other context leaves the window unchanged.
 		if( context is string )

@@ -9,7 +9,7 @@ using System;
 using System.Collections.Generic;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem;
 using Assets.Scripts.Core;
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Core.View.Screen;
 using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Screens.LevelScreen;

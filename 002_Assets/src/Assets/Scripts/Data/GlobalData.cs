@@ -10,7 +10,7 @@ using System;
 using System.Reflection;
 using Assets.Scripts.Core;
 using Assets.Scripts.Core.Dough;
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Core.View.Screen;
 using Assets.Scripts.Data.AppData;
 using Assets.Scripts.Data.Cards;

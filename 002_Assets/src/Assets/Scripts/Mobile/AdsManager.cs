@@ -4,7 +4,7 @@
  * so. AfterLevelVideoReward is the after-match video button. Its reward pays out the shown
  * currency again, doubles the shown amount, grants skip-ad credit and logs the watch.
  */
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using DorlaVia.Adverts;
 using UnityEngine;
 

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using UnityEngine;
 
 namespace Assets.Scripts.Mobile

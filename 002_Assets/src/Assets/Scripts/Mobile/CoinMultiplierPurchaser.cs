@@ -1,5 +1,5 @@
-using Assets.Scripts.Core.Game;
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Core.Game;
+using static Assets.Scripts.Data.GlobalData;
 using Assets.Scripts.Utils;
 using System.Collections;
 using UnityEngine;

@@ -2,8 +2,8 @@
  * Binds the notification toggle to the daily-reward notification flag in application data: the
  * toggle reads the flag and writes it back on change.
  */
-using Assets.Scripts.Core.Game;
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Core.Game;
+using static Assets.Scripts.Data.GlobalData;
 
 namespace Assets.Scripts.Mobile
 {

@@ -1,5 +1,5 @@
 using Assets.Scripts.Core;
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Mobile.Adverts;
 using Assets.Scripts.Mobile.Adverts.AdMob;
 using Assets.Scripts.Playfab;

@@ -1,6 +1,6 @@
 using System;
 using Assets.Scripts.Data;
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using Assets.Scripts.Utils.Analytics;
 using Boomlagoon.JSON;
 using I2.Loc;

@@ -1,4 +1,4 @@
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using Assets.Scripts.Objects.LeveledCards.Equipment;
 using Assets.Scripts.Objects.LeveledCards.Guns;
 using Assets.Scripts.Objects.LeveledCards.Passives;

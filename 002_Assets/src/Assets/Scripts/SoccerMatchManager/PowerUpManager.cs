@@ -22,13 +22,13 @@ using System.Collections.Generic;
 using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards.Presets;
 using Assets.Scripts.Objects.LeveledCards.Characters;
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem;
 using Assets.Scripts.Utils;
 using Assets.Scripts.Data;
 using Assets.Scripts.Data.Cards;
 using Assets.Scripts.Core.Dough;
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Localization;
 using Assets.Scripts.Windows;
 

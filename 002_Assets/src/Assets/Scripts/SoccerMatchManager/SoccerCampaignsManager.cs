@@ -15,7 +15,7 @@ using Assets.ExternalAssets.DorlaVia.CampaignSystem.Season;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.SoccerSystem;
 using Assets.Scripts.Data.Campaign;
 using Assets.Scripts.Data.Character;
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using Assets.Scripts.Data.ConditionalReward;
 using Assets.Scripts.Data.Playfab;
 using Assets.Scripts.Objects.LeveledCards.Presets;

@@ -1,7 +1,7 @@
 /*
  * Shows the game's version string in the Text component on the same object.
  */
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using UnityEngine;
 using UnityEngine.UI;
 

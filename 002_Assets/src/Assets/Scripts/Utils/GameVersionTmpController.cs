@@ -1,7 +1,7 @@
 /*
  * Shows the game's version string in the TextMeshPro UI label on the same object.
  */
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using TMPro;
 using UnityEngine;
 

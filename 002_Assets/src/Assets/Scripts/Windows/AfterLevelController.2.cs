@@ -5,7 +5,7 @@ using Assets.ExternalAssets.DorlaVia.EditorUtils.EditorAtributes;
 using Assets.ExternalAssets.DorlaVia.View.Window;
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.Dough.Rewarding;
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Core.Graphic.Animation;
 using Assets.Scripts.Core.View.Screen;
 using Assets.Scripts.Core.View.Window;

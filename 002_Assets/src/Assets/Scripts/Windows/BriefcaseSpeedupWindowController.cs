@@ -12,7 +12,7 @@ namespace Assets.Scripts.Windows
 	using System;
 	using Core.Dough;
 	using Core.Dough.View;
-	using Core.Game;
+	using static Core.Game;
 	using Data;
 	using Extensions;
 	using Objects.Chests;

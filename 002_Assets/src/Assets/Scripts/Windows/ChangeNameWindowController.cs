@@ -6,7 +6,7 @@
  * counter is still zero. The _bWaiting flag ties submit to the two callbacks, so only one request
  * and one set of signal listeners is active at a time.
  */
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using Assets.Scripts.Utils.Firebase;
 using Assets.Scripts.Windows.Extensions;
 using DorlaVia.Server.Playfab;

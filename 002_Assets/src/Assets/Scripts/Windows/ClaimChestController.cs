@@ -11,7 +11,7 @@ using System;
 using System.Collections.Generic;
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Data;
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using Assets.Scripts.Graphic;
 using Assets.Scripts.Mobile;
 using Assets.Scripts.Objects.Chests;

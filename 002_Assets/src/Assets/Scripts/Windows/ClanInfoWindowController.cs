@@ -70,7 +70,7 @@ namespace Assets.Scripts.Windows
         /// OnlyShow flag hides every action button; any other context leaves the previous clan
         /// shown.
         /// </summary>
-        public override void PrepareToOpenWindow(object context)
+        protected internal override void PrepareToOpenWindow(object context)
         {
             MembersDisplayController.HideDisplays();
 
@@ -153,7 +153,7 @@ namespace Assets.Scripts.Windows
             }
         }
 
-        protected override void ShowWindow()
+        protected internal override void ShowWindow()
         {
             base.ShowWindow();
 
@@ -175,7 +175,7 @@ namespace Assets.Scripts.Windows
             ClanPlayFab.Instance.OnMemberAddToClan.AddListener(AddPlayerToClanResponse);
         }
 
-        protected override void HideWindow()
+        protected internal override void HideWindow()
         {
             base.HideWindow();
 

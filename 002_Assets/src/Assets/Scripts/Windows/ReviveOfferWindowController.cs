@@ -8,7 +8,7 @@
  */
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.Dough.View;
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Data;
 using Assets.Scripts.Data.SO;
 using DorlaVia.Adverts;

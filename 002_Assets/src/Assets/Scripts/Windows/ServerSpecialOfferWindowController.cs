@@ -8,7 +8,7 @@
  * in PrepareToOpenWindow and removed in OnDisable.
  */
 using Assets.Scripts.Core.Dough;
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Data;
 using Assets.Scripts.Graphic.LeveledCards;
 using Assets.Scripts.Graphic.Offers;

@@ -3,7 +3,7 @@
  * context, Start requests the resync, and the sync-done signal closes the window while it is
  * enabled.
  */
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Windows.Extensions;
 using DorlaVia;
 using DorlaVia.Server.Playfab;

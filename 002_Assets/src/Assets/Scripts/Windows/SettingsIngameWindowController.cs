@@ -5,7 +5,7 @@
  * skip-tutorial label and the skip-tutorial confirmation setup is used. A confirmed result closes
  * this window with "surrender" as its result.
  */
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Data;
 using Assets.Scripts.Utils.Firebase;
 using Assets.Scripts.Utils.I2Utils;

@@ -7,7 +7,7 @@ using Assets.Scripts.Core.Timer;
 using Assets.Scripts.Playfab;
 using Assets.Scripts.Core.View.Screen;
 using Assets.Scripts.Core.Helpers;
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using Assets.Scripts.Data.Offers;
 using Assets.Scripts.Graphic.Offers;
 using Assets.Scripts.Utils.Analytics;

@@ -1,5 +1,5 @@
 using Assets.Scripts.Core.Dough;
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Data;
 using Assets.Scripts.Graphic.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards;
@@ -47,7 +47,7 @@ namespace Assets.Scripts.Windows
 		private bool _freeRevive = true;
 		private bool _reviveBought = false;
 
-		public override void PrepareToOpenWindow(object context)
+		protected internal override void PrepareToOpenWindow(object context)
 		{
 			// Without a context nothing is set up, and the price and counts from the previous
 			// opening stay in place.
@@ -94,7 +94,7 @@ namespace Assets.Scripts.Windows
 			}
 		}
 
-		public override void OnWindowOpened()
+		protected internal override void OnWindowOpened()
 		{
 			base.OnWindowOpened();
 			FirebaseManager.LogNewScreen(DorlaVia.View.Window.WindowID.ReviveOffer.ToString(), FirebaseManager.PuppetScreenClass.Gameplay);

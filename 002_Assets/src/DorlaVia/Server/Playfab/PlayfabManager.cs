@@ -10,7 +10,7 @@ using Assets.ExternalAssets.DorlaVia.CampaignSystem.Season;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.SoccerSystem;
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.Dough.Rewarding;
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Data;
 using Assets.Scripts.Data.Character;
 using Assets.Scripts.Data.Multiplayer;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Assets.Scripts.Playfab;
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 
 namespace Assets.Scripts.Graphic.Buttons
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Assets.Scripts.Core.Singletons;
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Windows;
 using Assets.Scripts.Core.Timer;
 using Assets.Scripts.Timers;

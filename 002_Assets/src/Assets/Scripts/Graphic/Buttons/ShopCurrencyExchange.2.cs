@@ -1,7 +1,7 @@
 using Assets.ExternalAssets.DorlaVia.View.Window;
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.Dough.View;
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Core.Singletons;
 using Assets.Scripts.Data;
 using Assets.Scripts.Playfab;

@@ -12,7 +12,7 @@ using DorlaVia.Saving;
 using DorlaVia.Server.Playfab;
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using DorlaVia.View.Window;
 using UnityEngine;
 using UnityEngine.UI;

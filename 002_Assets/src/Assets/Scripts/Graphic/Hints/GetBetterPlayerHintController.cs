@@ -2,7 +2,7 @@
  * A MonoBehaviour with an empty constructor and empty Start and Update, so attaching it changes
  * nothing at runtime.
  */
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using DorlaVia.Utils;
 using strange.extensions.signal.impl;
 using UnityEngine;

@@ -5,7 +5,7 @@
  * only appears during the first NumOfAppStartsActive app opens.
  */
 using Assets.Scripts.Core.Dough;
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using Assets.Scripts.Systems.League;
 using DorlaVia.Utils;
 using UnityEngine;

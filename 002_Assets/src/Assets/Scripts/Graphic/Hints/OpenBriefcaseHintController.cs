@@ -5,7 +5,7 @@
  * allowed window the object switches itself off.
  */
 using Assets.Scripts.Core.Dough;
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using UnityEngine;
 
 namespace Assets.Scripts.Graphic.Hints {

@@ -5,7 +5,7 @@
  */
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Currency.Data;
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using Assets.Scripts.Graphic.Player;
 using UnityEngine;
 using UnityEngine.Events;

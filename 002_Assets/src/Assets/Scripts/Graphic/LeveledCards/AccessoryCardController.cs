@@ -4,7 +4,7 @@
  * selected when it is the selected campaign character's accessory.
  */
 using Assets.Scripts.Data.Character;
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards.Equipment;
 using DorlaVia.Utils;

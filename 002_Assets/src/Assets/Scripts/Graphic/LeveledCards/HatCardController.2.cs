@@ -3,7 +3,7 @@ using Assets.Scripts.Data;
 using Assets.Scripts.Data.Campaign;
 using Assets.Scripts.Data.Cards;
 using Assets.Scripts.Data.Character;
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using Strategy;
 using strange.extensions.signal.impl;
 using Assets.Scripts.Objects.Data;

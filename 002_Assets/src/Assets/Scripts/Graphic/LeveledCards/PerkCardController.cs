@@ -1,9 +1,9 @@
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.Season;
 using Assets.Scripts.Core.Dough;
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Data;
 using Assets.Scripts.Data.Cards;
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using Assets.Scripts.Data.Offers;
 using Assets.Scripts.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem;
 using Assets.Scripts.Graphic.Buttons;
@@ -66,7 +66,7 @@ namespace Assets.Scripts.Graphic.LeveledCards {
         /// Listeners are added on every show and removed in OnHideView, so show and hide must stay
         /// paired or a click fires its handler more than once.
         /// </summary>
-        public override void OnShowView(BaseParentViewBehaviour parentView) {
+        protected internal override void OnShowView(BaseParentViewBehaviour parentView) {
             base.OnShowView(parentView);
             if (this.PerkView != null) {
                 if (this.PerkView.SwapButton) {
@@ -81,7 +81,7 @@ namespace Assets.Scripts.Graphic.LeveledCards {
             }
         }
 
-        public override void OnHideView(BaseParentViewBehaviour parentView) {
+        protected internal override void OnHideView(BaseParentViewBehaviour parentView) {
             base.OnHideView(parentView);
             if (this.PerkView != null) {
                 if (this.PerkView.SwapButton) {

@@ -7,7 +7,7 @@
  * owned cards, so it must run first. HideDetails and DisableAnimator strip the card down to its
  * artwork, name and rarity.
  */
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Data.Cards;
 using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards.Characters;

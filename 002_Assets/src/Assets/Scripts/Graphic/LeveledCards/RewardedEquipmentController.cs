@@ -7,7 +7,7 @@
  * SetProgressBar, which reads the cached ICard.
  */
 using System;
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Data.Cards;
 using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards.Equipment;

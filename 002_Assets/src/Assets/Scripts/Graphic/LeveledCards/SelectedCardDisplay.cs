@@ -9,7 +9,7 @@ using Assets.Scripts.Objects.LeveledCards.Characters;
 using Assets.Scripts.Objects.LeveledCards.Equipment;
 using Assets.Scripts.Screens.AlbumScreen;
 using Assets.Scripts.Data.Character;
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,5 @@
 using Assets.ExternalAssets.DorlaVia.View.Window;
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Core.View.Screen;
 using Assets.Scripts.Data;
 using Assets.Scripts.Graphic.Offers;

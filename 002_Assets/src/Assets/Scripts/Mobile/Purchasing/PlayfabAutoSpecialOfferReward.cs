@@ -6,7 +6,7 @@ using DorlaVia.View.Window;
 using UnityEngine.Purchasing;
 using UnityEngine;
 using Assets.Scripts.Data.Offers;
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using DorlaVia.Saving;
 
 namespace Assets.Scripts.Mobile.Purchasing

@@ -5,7 +5,7 @@
 using System.Collections.Generic;
 using Assets.Scripts.Data.Cards;
 using Assets.Scripts.Data.Character;
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using Assets.Scripts.Graphic.LeveledCards;
 using Assets.Scripts.Objects;
 using Assets.Scripts.Objects.LeveledCards;

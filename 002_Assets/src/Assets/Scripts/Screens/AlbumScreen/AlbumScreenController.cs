@@ -7,12 +7,12 @@
  * by finding player card controllers by ID. ChangeTab shows only the matching stack and dispatches
  * OnActiveTabChanged.
  */
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Core.View.Screen;
 using Assets.Scripts.Data.Campaign;
 using Assets.Scripts.Data.Cards;
 using Assets.Scripts.Data.Character;
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using Assets.Scripts.Data.Mission;
 using Assets.Scripts.Graphic.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards.Presets;

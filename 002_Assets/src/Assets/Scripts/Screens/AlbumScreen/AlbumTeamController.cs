@@ -8,7 +8,7 @@
  */
 using System;
 using Assets.Scripts.Data;
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using Assets.Scripts.Graphic.LeveledCards;
 using Assets.Scripts.Graphic.Team;
 using Assets.Scripts.Objects.LeveledCards.Presets;

@@ -38,7 +38,7 @@ namespace Assets.Scripts.Screens.AlbumScreen
 
         }
 
-        public override void OnShowView(DorlaVia.View.Behaviour.BaseParentViewBehaviour parentView)
+        protected internal override void OnShowView(DorlaVia.View.Behaviour.BaseParentViewBehaviour parentView)
         {
             base.OnShowView(parentView);
 

@@ -1,6 +1,6 @@
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.SoccerSystem;
 using Assets.Scripts.Core.Dough;
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Data;
 using Assets.Scripts.Grahic.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards.Presets;

@@ -8,8 +8,8 @@
  */
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.SoccerSystem;
 using Assets.Scripts.Core.Dough;
-using Assets.Scripts.Core.Game;
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Core.Game;
+using static Assets.Scripts.Data.GlobalData;
 using Assets.Scripts.Grahic.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards.Presets;

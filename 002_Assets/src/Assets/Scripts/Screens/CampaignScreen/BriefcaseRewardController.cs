@@ -2,7 +2,7 @@ using Assets.ExternalAssets.DorlaVia.CampaignSystem;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.Reward;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.Season;
 using Assets.Scripts.Core.Dough;
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using Assets.Scripts.Graphic.Rewards;
 using System.Collections.Generic;
 using UnityEngine;

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Assets.ExternalAssets.DorlaVia.View.Window;
 using Assets.Scripts.Core;
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using Assets.Scripts.Localization;
 using I2.Loc;
 using UnityEngine;

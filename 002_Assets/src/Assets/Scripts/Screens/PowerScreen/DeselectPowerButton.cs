@@ -22,7 +22,7 @@ namespace Assets.Scripts.Screens.PowerScreen
 		/// The listener is added on show and removed on hide, so showing the view again never
 		/// stacks handlers.
 		/// </summary>
-		public override void OnShowView(BaseParentViewBehaviour parentView)
+		protected internal override void OnShowView(BaseParentViewBehaviour parentView)
 		{
 			base.OnShowView(parentView);
 			if (DeselectButton != null)
@@ -31,7 +31,7 @@ namespace Assets.Scripts.Screens.PowerScreen
 			}
 		}
 
-		public override void OnHideView(BaseParentViewBehaviour parentView)
+		protected internal override void OnHideView(BaseParentViewBehaviour parentView)
 		{
 			base.OnHideView(parentView);
 			if (DeselectButton != null)

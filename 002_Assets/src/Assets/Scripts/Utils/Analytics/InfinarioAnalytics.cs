@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Assets.Scripts.Core;
 using Assets.Scripts.Core.AssetManagment;
 using Assets.Scripts.Core.Dough;
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using Assets.Scripts.Modes.Events;
 using Assets.Scripts.Playfab;
 

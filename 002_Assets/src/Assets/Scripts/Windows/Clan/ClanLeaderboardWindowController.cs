@@ -44,7 +44,7 @@ namespace Assets.Scripts.Windows.Clan
         /// The context "join" lists joinable clans; any other context shows the crown leaderboard.
         /// Cached data is used when valid, otherwise it is fetched from the server.
         /// </summary>
-        public override void PrepareToOpenWindow(object context)
+        protected internal override void PrepareToOpenWindow(object context)
         {
             ClansDisplayController.HideEntries();
 
@@ -92,7 +92,7 @@ namespace Assets.Scripts.Windows.Clan
             OnSreachTextChange(string.Empty);
         }
 
-        protected override void ShowWindow()
+        protected internal override void ShowWindow()
         {
             base.ShowWindow();
             if (ButtonClose)
@@ -103,7 +103,7 @@ namespace Assets.Scripts.Windows.Clan
                 ClanSearchText.onValueChanged.AddListener(OnSreachTextChange);
         }
 
-        protected override void HideWindow()
+        protected internal override void HideWindow()
         {
             base.HideWindow();
             if (ButtonClose)

@@ -31,7 +31,7 @@ namespace Assets.Scripts.Windows.Clan
 			}
 		}
 
-		public override void PrepareToOpenWindow(object context)
+		protected internal override void PrepareToOpenWindow(object context)
 		{
 			// Any other context, or an unassigned Display, leaves the list unchanged.
 			if (context is ClanData && (bool)Display)

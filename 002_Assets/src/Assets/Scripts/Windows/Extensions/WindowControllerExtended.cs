@@ -1,5 +1,5 @@
 using Assets.Scripts.Core.Dough;
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using DorlaVia.View.Window;
 using UnityEngine;
 
@@ -13,7 +13,7 @@ namespace Assets.Scripts.Windows.Extensions
 		public CurrencyID[] OverlayCurrencies;
 		public bool ShowPiggy;
 
-		public override void OnWindowStateChange()
+		protected internal override void OnWindowStateChange()
 		{
 			base.OnWindowStateChange();
 

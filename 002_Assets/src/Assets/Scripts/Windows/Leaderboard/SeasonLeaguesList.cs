@@ -13,7 +13,7 @@ namespace Assets.Scripts.Windows.Leaderboard
 		private bool		_initialized;
 		private int			_currentLeagueIndex;
 
-		public override void OnShowView(BaseParentViewBehaviour parentView)
+		protected internal override void OnShowView(BaseParentViewBehaviour parentView)
 		{
 			base.OnShowView(parentView);
 

@@ -10,7 +10,7 @@ using Assets.Scripts.Utils;
 namespace Assets.Scripts.Windows.Leagues {
 
     using ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem;
-    using Core.Game;
+    using static Core.Game;
     using Data.ConditionalReward;
     using ExternalAssets.DorlaVia.CampaignSystem.Season;
     using DorlaVia.View.Window;

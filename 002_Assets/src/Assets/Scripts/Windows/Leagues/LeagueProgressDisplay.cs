@@ -10,7 +10,7 @@
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.ChangeType;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.Season;
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using Assets.Scripts.UI;
 using Assets.Scripts.Utils.I2Utils;
 using DorlaVia.Server.Playfab;

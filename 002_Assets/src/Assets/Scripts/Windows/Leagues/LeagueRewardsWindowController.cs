@@ -3,7 +3,7 @@
  * and maximum period coins, plus card ranges for four chests set in the inspector. Everything is
  * written once in PrepareToOpenWindow, and the close button listener follows the enabled state.
  */
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Objects.Chests;
 using Assets.Scripts.Utils;
 using Assets.Scripts.Windows.Extensions;

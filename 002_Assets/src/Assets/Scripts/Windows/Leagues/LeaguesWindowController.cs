@@ -7,7 +7,7 @@
  */
 using System.Collections.Generic;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.Season;
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Data;
 using Assets.Scripts.Objects.LeveledCards.Characters;
 using Assets.Scripts.Utils.Firebase;

@@ -7,7 +7,7 @@
  * itself.
  */
 using System;
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Data;
 using Assets.Scripts.Graphic.Buttons;
 using Assets.Scripts.Objects.LeveledCards.Presets;

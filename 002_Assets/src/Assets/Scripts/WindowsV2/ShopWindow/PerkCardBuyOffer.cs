@@ -7,7 +7,7 @@ using Assets.Scripts.Objects.LeveledCards.Presets;
 using Assets.Scripts.Utils.Firebase;
 using DorlaVia.Utils;
 using Assets.Scripts.Core.Dough;
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Windows;
 using DorlaVia.View.Behaviour;
 using UnityEngine;
@@ -38,7 +38,7 @@ namespace Assets.Scripts.WindowsV2.ShopWindow
 		/// Listeners added here are removed in OnHideView, so each show/hide pair leaves no
 		/// duplicate handlers behind.
 		/// </summary>
-		public override void OnShowView(DorlaVia.View.Behaviour.BaseParentViewBehaviour parentView)
+		protected internal override void OnShowView(DorlaVia.View.Behaviour.BaseParentViewBehaviour parentView)
 		{
 			base.OnShowView(parentView);
 			if (BuyButton)
@@ -54,7 +54,7 @@ namespace Assets.Scripts.WindowsV2.ShopWindow
 			UpdateDisplay();
 		}
 
-		public override void OnHideView(DorlaVia.View.Behaviour.BaseParentViewBehaviour parentView)
+		protected internal override void OnHideView(DorlaVia.View.Behaviour.BaseParentViewBehaviour parentView)
 		{
 			base.OnHideView(parentView);
 			if (BuyButton)

@@ -11,7 +11,7 @@ using Assets.ExternalAssets.DorlaVia.CampaignSystem.Season;
 using Assets.Scripts.AI;
 using Assets.Scripts.AI.Soccer;
 using Assets.Scripts.Cards;
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Core.Tracking;
 using Assets.Scripts.Core.View.Screen;
 using Assets.Scripts.Data;

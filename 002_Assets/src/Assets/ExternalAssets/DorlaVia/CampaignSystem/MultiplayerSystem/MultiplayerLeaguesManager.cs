@@ -10,7 +10,7 @@
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.Match;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.Season;
 using Assets.Scripts.AI;
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Core.Tracking;
 using Assets.Scripts.Data;
 using Assets.Scripts.Objects.Chests;

@@ -3,7 +3,7 @@
  * IAlertHint so that a group can combine it. When the promo window closes with a bool result, the
  * badge is hidden for true and shown for false.
  */
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using DorlaVia.View.Window;
 using strange.extensions.signal.impl;
 using UnityEngine;

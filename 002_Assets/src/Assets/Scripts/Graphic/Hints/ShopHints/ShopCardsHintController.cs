@@ -2,7 +2,7 @@
  * Shows the shop cards badge until the free card has been taken, rechecking whenever offers update
  * while enabled.
  */
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using Assets.Scripts.Data.Offers;
 using UnityEngine;
 

@@ -3,7 +3,7 @@
  * again whenever FreeChestTimer announces a chest change.
  */
 using Assets.Scripts.Core.Dough;
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using Assets.Scripts.Gifting.Data;
 using Assets.Scripts.Timers;
 using DorlaVia.Timer;

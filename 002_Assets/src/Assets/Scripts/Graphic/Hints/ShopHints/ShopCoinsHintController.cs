@@ -3,7 +3,7 @@
  * the offer timer expires and when the offer is taken.
  */
 using Assets.Scripts.Core.Dough;
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using Assets.Scripts.Data.Offers;
 using Assets.Scripts.Timers;
 using DorlaVia.Timer;
