@@ -41,7 +41,7 @@ namespace Assets.Scripts.Data
             DailyTournamentMatchesPlayed = 0;
         }
 
-        protected internal override void OnInitialized()
+        public override void OnInitialized()
         {
             base.OnInitialized();
         }

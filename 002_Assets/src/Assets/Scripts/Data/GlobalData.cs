@@ -21,7 +21,6 @@ using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Screens.DailyRewardsScreen;
 using DorlaVia.Server.Playfab;
 using DorlaVia.Utils;
-using BraroLinUtils.Server.ClanSevenDream;
 using UnityEngine;
 
 namespace Assets.Scripts.Data

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Assets.Scripts.Core.Saving;
+using DorlaVia.Saving;
 using Assets.Scripts.Mobile.PlayfabUtils;
 using strange.extensions.signal.impl;
 using UnityEngine;
