@@ -59,6 +59,9 @@ namespace Stubs.PlayFab
         public uint PublisherDataVersion;
 
         public Dictionary<string, PlayerStatisticRecord> Statistics = new Dictionary<string, PlayerStatisticRecord>();
+
+        /// <summary>Values only the server's functions see (the title's internal data), by key.</summary>
+        public Dictionary<string, string> InternalData = new Dictionary<string, string>();
     }
 
     public class PlayerStatisticRecord
