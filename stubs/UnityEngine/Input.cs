@@ -1,0 +1,344 @@
+// Stand-in for UnityEngine.Input, KeyCode, Touch and TouchPhase: the input state is set from outside
+// through Stubs.Engine.InputState (axes, buttons, keys, mouse, touches); "down" and "up" are the
+// changes since the previous frame, as in the engine.
+using Stubs.Engine;
+
+namespace UnityEngine
+{
+    public static class Input
+    {
+        public static float GetAxis(string axisName)
+        {
+            return InputState.GetAxis(axisName);
+        }
+
+        public static float GetAxisRaw(string axisName)
+        {
+            float v = InputState.GetAxis(axisName);
+            return v > 0f ? 1f : v < 0f ? -1f : 0f;
+        }
+
+        public static bool GetButton(string buttonName)
+        {
+            return InputState.IsHeld("button:" + buttonName);
+        }
+
+        public static bool GetButtonDown(string buttonName)
+        {
+            return InputState.IsDown("button:" + buttonName);
+        }
+
+        public static bool GetButtonUp(string buttonName)
+        {
+            return InputState.IsUp("button:" + buttonName);
+        }
+
+        public static bool GetKey(KeyCode key)
+        {
+            return InputState.IsHeld(InputState.KeyId(key));
+        }
+
+        public static bool GetKey(string name)
+        {
+            return InputState.IsHeld(InputState.KeyId(name));
+        }
+
+        public static bool GetKeyDown(KeyCode key)
+        {
+            return InputState.IsDown(InputState.KeyId(key));
+        }
+
+        public static bool GetKeyDown(string name)
+        {
+            return InputState.IsDown(InputState.KeyId(name));
+        }
+
+        public static bool GetKeyUp(KeyCode key)
+        {
+            return InputState.IsUp(InputState.KeyId(key));
+        }
+
+        public static bool GetKeyUp(string name)
+        {
+            return InputState.IsUp(InputState.KeyId(name));
+        }
+
+        public static bool GetMouseButton(int button)
+        {
+            return InputState.IsHeld(InputState.KeyId(KeyCode.Mouse0 + button));
+        }
+
+        public static bool GetMouseButtonDown(int button)
+        {
+            return InputState.IsDown(InputState.KeyId(KeyCode.Mouse0 + button));
+        }
+
+        public static bool GetMouseButtonUp(int button)
+        {
+            return InputState.IsUp(InputState.KeyId(KeyCode.Mouse0 + button));
+        }
+
+        public static Vector3 mousePosition
+        {
+            get { return InputState.MousePosition; }
+        }
+
+        public static Vector2 mouseScrollDelta
+        {
+            get { return InputState.MouseScrollDelta; }
+        }
+
+        public static bool mousePresent
+        {
+            get { return false; }
+        }
+
+        public static bool anyKey
+        {
+            get { return InputState.AnyHeld; }
+        }
+
+        public static bool anyKeyDown
+        {
+            get { return InputState.AnyDown; }
+        }
+
+        public static string inputString
+        {
+            get { return InputState.InputString; }
+        }
+
+        public static int touchCount
+        {
+            get { return InputState.Touches.Length; }
+        }
+
+        public static Touch[] touches
+        {
+            get { return (Touch[])InputState.Touches.Clone(); }
+        }
+
+        public static Touch GetTouch(int index)
+        {
+            return InputState.Touches[index];
+        }
+
+        public static bool touchSupported
+        {
+            get { return true; }
+        }
+
+        public static bool multiTouchEnabled { get; set; } = true;
+
+        public static bool simulateMouseWithTouches { get; set; } = true;
+
+        public static bool backButtonLeavesApp { get; set; }
+
+        public static Vector3 acceleration
+        {
+            get { return InputState.Acceleration; }
+        }
+
+        public static DeviceOrientation deviceOrientation
+        {
+            get { return DeviceOrientation.Portrait; }
+        }
+
+        public static void ResetInputAxes()
+        {
+            InputState.Clear();
+        }
+    }
+
+    public enum TouchPhase
+    {
+        Began = 0,
+        Moved = 1,
+        Stationary = 2,
+        Ended = 3,
+        Canceled = 4
+    }
+
+    public enum TouchType
+    {
+        Direct = 0,
+        Indirect = 1,
+        Stylus = 2
+    }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+
+        public Vector2 position { get; set; }
+
+        public Vector2 rawPosition { get; set; }
+
+        public Vector2 deltaPosition { get; set; }
+
+        public float deltaTime { get; set; }
+
+        public int tapCount { get; set; }
+
+        public TouchPhase phase { get; set; }
+
+        public float pressure { get; set; }
+
+        public float maximumPossiblePressure { get; set; }
+
+        public TouchType type { get; set; }
+
+        public float radius { get; set; }
+    }
+
+    public enum DeviceOrientation
+    {
+        Unknown = 0,
+        Portrait = 1,
+        PortraitUpsideDown = 2,
+        LandscapeLeft = 3,
+        LandscapeRight = 4,
+        FaceUp = 5,
+        FaceDown = 6
+    }
+
+    public enum KeyCode
+    {
+        None = 0,
+        Backspace = 8,
+        Tab = 9,
+        Clear = 12,
+        Return = 13,
+        Pause = 19,
+        Escape = 27,
+        Space = 32,
+        Exclaim = 33,
+        DoubleQuote = 34,
+        Hash = 35,
+        Dollar = 36,
+        Ampersand = 38,
+        Quote = 39,
+        LeftParen = 40,
+        RightParen = 41,
+        Asterisk = 42,
+        Plus = 43,
+        Comma = 44,
+        Minus = 45,
+        Period = 46,
+        Slash = 47,
+        Alpha0 = 48,
+        Alpha1 = 49,
+        Alpha2 = 50,
+        Alpha3 = 51,
+        Alpha4 = 52,
+        Alpha5 = 53,
+        Alpha6 = 54,
+        Alpha7 = 55,
+        Alpha8 = 56,
+        Alpha9 = 57,
+        Colon = 58,
+        Semicolon = 59,
+        Less = 60,
+        Equals = 61,
+        Greater = 62,
+        Question = 63,
+        At = 64,
+        LeftBracket = 91,
+        Backslash = 92,
+        RightBracket = 93,
+        Caret = 94,
+        Underscore = 95,
+        BackQuote = 96,
+        A = 97,
+        B = 98,
+        C = 99,
+        D = 100,
+        E = 101,
+        F = 102,
+        G = 103,
+        H = 104,
+        I = 105,
+        J = 106,
+        K = 107,
+        L = 108,
+        M = 109,
+        N = 110,
+        O = 111,
+        P = 112,
+        Q = 113,
+        R = 114,
+        S = 115,
+        T = 116,
+        U = 117,
+        V = 118,
+        W = 119,
+        X = 120,
+        Y = 121,
+        Z = 122,
+        Delete = 127,
+        Keypad0 = 256,
+        Keypad1 = 257,
+        Keypad2 = 258,
+        Keypad3 = 259,
+        Keypad4 = 260,
+        Keypad5 = 261,
+        Keypad6 = 262,
+        Keypad7 = 263,
+        Keypad8 = 264,
+        Keypad9 = 265,
+        KeypadPeriod = 266,
+        KeypadDivide = 267,
+        KeypadMultiply = 268,
+        KeypadMinus = 269,
+        KeypadPlus = 270,
+        KeypadEnter = 271,
+        KeypadEquals = 272,
+        UpArrow = 273,
+        DownArrow = 274,
+        RightArrow = 275,
+        LeftArrow = 276,
+        Insert = 277,
+        Home = 278,
+        End = 279,
+        PageUp = 280,
+        PageDown = 281,
+        F1 = 282,
+        F2 = 283,
+        F3 = 284,
+        F4 = 285,
+        F5 = 286,
+        F6 = 287,
+        F7 = 288,
+        F8 = 289,
+        F9 = 290,
+        F10 = 291,
+        F11 = 292,
+        F12 = 293,
+        Numlock = 300,
+        CapsLock = 301,
+        ScrollLock = 302,
+        RightShift = 303,
+        LeftShift = 304,
+        RightControl = 305,
+        LeftControl = 306,
+        RightAlt = 307,
+        LeftAlt = 308,
+        LeftCommand = 310,
+        LeftApple = 310,
+        LeftWindows = 311,
+        RightCommand = 309,
+        RightApple = 309,
+        RightWindows = 312,
+        Mouse0 = 323,
+        Mouse1 = 324,
+        Mouse2 = 325,
+        Mouse3 = 326,
+        Mouse4 = 327,
+        Mouse5 = 328,
+        Mouse6 = 329,
+        JoystickButton0 = 330,
+        JoystickButton1 = 331,
+        JoystickButton2 = 332,
+        JoystickButton3 = 333
+    }
+}
