@@ -1914,7 +1914,7 @@ namespace DorlaVia.Server.Playfab
         internal void OnApiError(PlayFabError error)
         {
             Debug.LogError("API call error: " + error.Error + System.Environment.NewLine + error.GenerateErrorReport());
-            var topWindow = Singleton<WindowManager>.Instance.GetTopWindow();
+            var topWindow = Singleton<WindowManager>.Instance.GetTopWindow(null);
             switch (error.Error)
             {
                 case PlayFabErrorCode.ServiceUnavailable:

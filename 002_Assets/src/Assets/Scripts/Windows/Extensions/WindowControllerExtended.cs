@@ -19,7 +19,7 @@ namespace Assets.Scripts.Windows.Extensions
 
 			// Currencies and piggy state are applied only once the window is open and focused, so
 			// a window still transitioning or sitting behind another does not change the overlay.
-			if( HasFocus && State == WindowDetail.WindowState.Open )
+			if( HasFocus && State == WindowDetail.WindowState.Opened )
 			{
 				WindowExt.SetWindowCurrencies( OverlayCurrencies );
 				WindowExt.SetPiggyShowState( ShowPiggy );

@@ -43,7 +43,7 @@ namespace Assets.Scripts.Windows.Leaderboard
 			LeaderboardWindowController window = GetComponentInParent<LeaderboardWindowController>();
 			if( window != null )
 			{
-				while( window.State == WindowDetail.WindowState.Transitioning )
+				while( window.State == WindowDetail.WindowState.Opening )
 				{
 					yield return null;
 				}
