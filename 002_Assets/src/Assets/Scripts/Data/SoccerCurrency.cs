@@ -9,9 +9,6 @@ using System;
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Objects.Chests;
 using Assets.Scripts.Playfab.Data;
-using Assets.Scripts.UI.Achievements;
-using DorlaVia.Server.Cloud;
-using DorlaVia.Server.Cloud.Data;
 using DorlaVia.Timer;
 using UnityEngine;
 

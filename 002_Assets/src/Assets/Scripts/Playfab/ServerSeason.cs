@@ -528,10 +528,10 @@ public static class SeasonSerializationExtensions
 			s.CompletionSeasonRequirement.StarsToUnlock = data.cStarReq;
 		}
 
-		s.Opponent1 = (CardID)Enum.Parse(typeof(CardID), data.op1);
-		s.Opponent2 = (CardID)Enum.Parse(typeof(CardID), data.op2);
-		s.Opponent3 = (CardID)Enum.Parse(typeof(CardID), data.op3);
-		s.Opponent4 = (CardID)Enum.Parse(typeof(CardID), data.op4);
+		s.Opponent1 = (CharacterCardID)Enum.Parse(typeof(CharacterCardID), data.op1);
+		s.Opponent2 = (CharacterCardID)Enum.Parse(typeof(CharacterCardID), data.op2);
+		s.Opponent3 = (CharacterCardID)Enum.Parse(typeof(CharacterCardID), data.op3);
+		s.Opponent4 = (CharacterCardID)Enum.Parse(typeof(CharacterCardID), data.op4);
 
 		// Use reflection to access the private 'Matches' field
 		System.Reflection.FieldInfo sMtcsFi = s.GetType().GetField("Matches",

@@ -18,9 +18,9 @@ namespace Assets.Scripts.SoccerMatchManager
 
         // Player 1 -  Opponent 1
         public int                  Level;
-        public CardID               Opponent2;
-        public CardID               Opponent3;
-        public CardID               Opponent4;
+        public CharacterCardID      Opponent2;
+        public CharacterCardID      Opponent3;
+        public CharacterCardID      Opponent4;
         public int                  Level2;
         public int                  Level3;
         public int                  Level4;

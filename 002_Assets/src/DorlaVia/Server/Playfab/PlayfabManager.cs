@@ -12,6 +12,7 @@ using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.Dough.Rewarding;
 using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Data;
+using ConditionalReward = Assets.Scripts.Data.ConditionalReward;
 using Assets.Scripts.Data.Character;
 using Assets.Scripts.Data.Multiplayer;
 using Assets.Scripts.Data.Offers;

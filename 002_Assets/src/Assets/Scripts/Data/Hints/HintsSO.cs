@@ -10,7 +10,6 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using Assets.Scripts.Core.Cloud;
-using Assets.Scripts.Core.Dough.Purchase;
 using Assets.Scripts.Core.View.View.Shop;
 using DorlaVia.Server.Playfab;
 using DorlaVia.Utils;

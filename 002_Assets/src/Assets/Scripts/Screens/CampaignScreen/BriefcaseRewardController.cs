@@ -70,7 +70,7 @@ namespace Assets.Scripts.Screens.CampaignScreen
       if (_currentReward.IsRequirementCompleted && !_currentReward.IsClaimed())
       {
         List<CurrencyAmount> currenciesToAdd = new List<CurrencyAmount>();
-        List<Objects.LeveledCards.CardAmount> cardsToAdd = new List<Objects.LeveledCards.CardAmount>();
+        List<Objects.LeveledCards.CharacterCardAmount> cardsToAdd = new List<Objects.LeveledCards.CharacterCardAmount>();
 
         // Only currencies are granted here; any cards the reward produces are dropped.
         _currentReward.Reward.ConditionalReward.GenerateRewards(ref currenciesToAdd, ref cardsToAdd, true);

@@ -6,7 +6,6 @@
  * Start and unsubscribes in OnDestroy. The button listener follows OnEnable and OnDisable.
  */
 using Assets.Scripts.Core.Dough;
-using Assets.Scripts.Core.Dough.View.Prefab;
 using Assets.Scripts.Data;
 using Assets.Scripts.Objects.Chests;
 using Assets.Scripts.Utils.Firebase;
