@@ -11,9 +11,9 @@ namespace DorlaVia.View.Behaviour
         /// <summary>
         /// The parent that shows and hides this view; null until the parent is first shown.
         /// </summary>
-        public BaseParentViewBehaviour ParentView { get; internal set; }
+        internal BaseParentViewBehaviour ParentView { get; set; }
 
-        public bool IsViewShown { get; private set; }
+        private bool _viewShown;
 
         /// <summary>
         /// Set by RemoveFromParent, so the view is not collected by its parent again.
@@ -43,19 +43,19 @@ namespace DorlaVia.View.Behaviour
 
         internal void ShowView(BaseParentViewBehaviour parentView)
         {
-            if (IsViewShown)
+            if (_viewShown)
                 return;
-            IsViewShown = true;
+            _viewShown = true;
             OnShowView(parentView);
             ShowChildViews();
         }
 
         internal void HideView(BaseParentViewBehaviour parentView)
         {
-            if (!IsViewShown)
+            if (!_viewShown)
                 return;
             HideChildViews();
-            IsViewShown = false;
+            _viewShown = false;
             OnHideView(parentView);
         }
     }

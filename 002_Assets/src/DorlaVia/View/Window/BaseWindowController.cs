@@ -18,7 +18,6 @@ namespace DorlaVia.View.Window
         private WindowDetail _windowDetail;
         private bool _initialized;
         private bool _windowShown;
-        private bool _isOccluded;
         private Action _closingCompleted;
 
         /// <summary>
@@ -47,11 +46,7 @@ namespace DorlaVia.View.Window
         /// <summary>
         /// True while an occluding window lies above this one; set by the window manager.
         /// </summary>
-        public bool IsOccluded
-        {
-            get { return _isOccluded; }
-            set { _isOccluded = value; }
-        }
+        public bool IsOccluded { get; set; }
 
         internal void LinkWindowDetail(WindowDetail windowDetail)
         {

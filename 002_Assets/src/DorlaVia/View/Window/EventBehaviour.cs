@@ -22,11 +22,6 @@ namespace DorlaVia.View.Window
             get { return _childEventBehaviours; }
         }
 
-        public EventBehaviour ParentEventBehaviour
-        {
-            get { return _parentEventBehaviour; }
-        }
-
         /// <summary>
         /// Moves the child under this node, taking it from its previous parent first.
         /// </summary>
