@@ -236,6 +236,28 @@ namespace UnityEngine
         public Vector4 border => Vector4.zero;
         public Bounds bounds => new Bounds(Vector3.zero, new Vector3(m_Rect.width / m_PixelsPerUnit, m_Rect.height / m_PixelsPerUnit, 0f));
         public bool packed => false;
+        public Vector2[] vertices { get; private set; } = new Vector2[0];
+        public ushort[] triangles { get; private set; } = new ushort[0];
+
+        public void OverrideGeometry(Vector2[] vertices, ushort[] triangles)
+        {
+            this.vertices = (Vector2[])(vertices ?? new Vector2[0]).Clone();
+            this.triangles = (ushort[])(triangles ?? new ushort[0]).Clone();
+        }
+    }
+
+    public enum SpriteAlignment
+    {
+        Center = 0,
+        TopLeft = 1,
+        TopCenter = 2,
+        TopRight = 3,
+        LeftCenter = 4,
+        RightCenter = 5,
+        BottomLeft = 6,
+        BottomCenter = 7,
+        BottomRight = 8,
+        Custom = 9
     }
 
     public enum AudioDataLoadState
