@@ -200,6 +200,14 @@ namespace DorlaVia.View.Window
         }
 
         /// <summary>
+        /// Closes the window without a result; usable as a click or signal listener.
+        /// </summary>
+        public void CloseWindow()
+        {
+            CloseWindow(null, (Action<WindowReturnData>)null);
+        }
+
+        /// <summary>
         /// Asks the window manager to close this window with the given result; the completion runs
         /// with the return data after the opener's callback.
         /// </summary>

@@ -32,7 +32,7 @@ namespace Assets.Scripts.Utils.I2Utils
         /// <summary>
         /// Does nothing for a missing label. The outline colour applies to TextMeshPro labels only.
         /// </summary>
-        public void UpdateColor(Graphic label)
+        public void UpdateColor(UnityEngine.UI.Graphic label)
         {
             if (label == null)
                 return;
