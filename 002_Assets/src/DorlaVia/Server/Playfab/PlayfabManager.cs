@@ -12,6 +12,7 @@ using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.Dough.Rewarding;
 using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Data;
+using ConditionalReward = Assets.Scripts.Data.ConditionalReward;
 using Assets.Scripts.Data.Character;
 using Assets.Scripts.Data.Multiplayer;
 using Assets.Scripts.Data.Offers;
@@ -1914,7 +1915,7 @@ namespace DorlaVia.Server.Playfab
         internal void OnApiError(PlayFabError error)
         {
             Debug.LogError("API call error: " + error.Error + System.Environment.NewLine + error.GenerateErrorReport());
-            var topWindow = Singleton<WindowManager>.Instance.GetTopWindow();
+            var topWindow = Singleton<WindowManager>.Instance.GetTopWindow(null);
             switch (error.Error)
             {
                 case PlayFabErrorCode.ServiceUnavailable:
