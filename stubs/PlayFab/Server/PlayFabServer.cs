@@ -46,11 +46,18 @@ namespace Stubs.PlayFab
             get { return Path.Combine(UnityEngine.Application.persistentDataPath, DataFileName); }
         }
 
-        /// <summary>Everything the server keeps, loaded from the state file on first use.</summary>
+        /// <summary>
+        /// Everything the server keeps, loaded from the state file on first use. When the data
+        /// folder changes (another install), the session ends and that folder's state is read.
+        /// </summary>
         public static ServerState State
         {
             get
             {
+                if (_state != null && _statePath != DataFilePath)
+                {
+                    EndSession();
+                }
                 if (_state == null)
                 {
                     _statePath = DataFilePath;
