@@ -11,8 +11,10 @@ namespace Stubs.PlayFab
 {
     public static class ClientService
     {
-        /// <summary>Player events written by the client, oldest first (also written to the server log).</summary>
+        /// <summary>The last player events written by the client (at most MaxEvents), oldest first; each is also written to the server log.</summary>
         public static readonly List<WriteClientPlayerEventRequest> Events = new List<WriteClientPlayerEventRequest>();
+
+        public const int MaxEvents = 1000;
 
         #region Login and combined info
 
@@ -439,6 +441,10 @@ namespace Stubs.PlayFab
         {
             PlayerRecord player = Accounts.Current();
             Events.Add(request);
+            if (Events.Count > MaxEvents)
+            {
+                Events.RemoveAt(0);
+            }
             PlayFabServer.WriteLog("event " + request.EventName + " from " + player.PlayFabId + ": " + PlainJson.Serialize(request.Body));
             return new WriteEventResponse { EventId = Accounts.NewId() };
         }

@@ -83,7 +83,7 @@ namespace Stubs.PlayFab
             }
             catch (Exception e)
             {
-                UnityEngine.Debug.LogError(e.ToString());
+                UnityEngine.Debug.LogException(e);
             }
         }
 
@@ -98,7 +98,7 @@ namespace Stubs.PlayFab
                 }
                 catch (Exception e)
                 {
-                    UnityEngine.Debug.LogError(e.ToString());
+                    UnityEngine.Debug.LogException(e);
                 }
             });
         }
