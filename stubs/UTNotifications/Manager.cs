@@ -1,0 +1,121 @@
+// Stand-in for UTNotifications (UTNotifications.Manager, ReceivedNotification): a list of scheduled
+// local notifications (schedule, cancel, cancel all), kept in memory; no push provider, so no
+// registration id is ever sent. Stubs.UTNotifications.NotificationSchedule lists them and can deliver
+// one as if the player had tapped it.
+using System;
+using System.Collections.Generic;
+using Stubs.UTNotifications;
+
+namespace UTNotifications
+{
+    public class ReceivedNotification
+    {
+        public ReceivedNotification(string title, string text, int id, IDictionary<string, string> userData, string notificationProfile, int badgeNumber)
+        {
+            this.title = title;
+            this.text = text;
+            this.id = id;
+            this.userData = userData;
+            this.notificationProfile = notificationProfile;
+            this.badgeNumber = badgeNumber;
+        }
+
+        public readonly string title;
+        public readonly string text;
+        public readonly int id;
+        public readonly IDictionary<string, string> userData;
+        public readonly string notificationProfile;
+        public readonly int badgeNumber;
+    }
+
+    public class Manager
+    {
+        private static Manager _instance;
+
+        protected Manager()
+        {
+        }
+
+        public static Manager Instance
+        {
+            get
+            {
+                if (_instance == null)
+                {
+                    _instance = new Manager();
+                }
+                return _instance;
+            }
+        }
+
+        public bool Initialized { get; private set; }
+
+        public event Action OnInitialized;
+
+        public event Action<ReceivedNotification> OnNotificationClicked;
+
+        public event Action<IList<ReceivedNotification>> OnNotificationsReceived;
+
+        /// <summary>(provider name, registration id): never raised, as no push provider exists here.</summary>
+        public event Action<string, string> OnSendRegistrationId;
+
+        public bool Initialize(bool willHandleReceivedNotifications, int startId = 0, bool incrementalId = false)
+        {
+            Initialized = true;
+            UnityEngine.Debug.Log("[UTNotifications] initialized");
+            if (OnInitialized != null)
+            {
+                OnInitialized();
+            }
+            return true;
+        }
+
+        public void ScheduleNotification(int triggerInSeconds, string title, string text, int id, IDictionary<string, string> userData = null, string notificationProfile = null, int badgeNumber = -1)
+        {
+            ScheduleNotification(DateTime.Now.AddSeconds(triggerInSeconds), title, text, id, userData, notificationProfile, badgeNumber);
+        }
+
+        public void ScheduleNotification(DateTime triggerDateTime, string title, string text, int id, IDictionary<string, string> userData = null, string notificationProfile = null, int badgeNumber = -1)
+        {
+            NotificationSchedule.Add(new ScheduledNotification(triggerDateTime, 0, title, text, id, userData, notificationProfile, badgeNumber));
+        }
+
+        public void ScheduleNotificationRepeating(int firstTriggerInSeconds, int intervalSeconds, string title, string text, int id, IDictionary<string, string> userData = null, string notificationProfile = null, int badgeNumber = -1)
+        {
+            ScheduleNotificationRepeating(DateTime.Now.AddSeconds(firstTriggerInSeconds), intervalSeconds, title, text, id, userData, notificationProfile, badgeNumber);
+        }
+
+        public void ScheduleNotificationRepeating(DateTime firstTriggerDateTime, int intervalSeconds, string title, string text, int id, IDictionary<string, string> userData = null, string notificationProfile = null, int badgeNumber = -1)
+        {
+            NotificationSchedule.Add(new ScheduledNotification(firstTriggerDateTime, intervalSeconds, title, text, id, userData, notificationProfile, badgeNumber));
+        }
+
+        public void CancelNotification(int id)
+        {
+            NotificationSchedule.Remove(id);
+        }
+
+        public void CancelAllNotifications()
+        {
+            NotificationSchedule.Clear();
+        }
+
+        /// <summary>Raises OnNotificationClicked (the player tapped the notification).</summary>
+        internal void RaiseClicked(ReceivedNotification notification)
+        {
+            if (OnNotificationClicked != null)
+            {
+                OnNotificationClicked(notification);
+            }
+        }
+
+        /// <summary>Raises OnNotificationsReceived (notifications that arrived while the app ran).</summary>
+        internal void RaiseReceived(IList<ReceivedNotification> notifications)
+        {
+            if (OnNotificationsReceived != null)
+            {
+                OnNotificationsReceived(notifications);
+            }
+        }
+    }
+}
