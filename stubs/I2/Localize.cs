@@ -1,6 +1,6 @@
 // Stand-in for I2 Localization's Localize component (I2.Loc): holds a term and writes its translation,
 // with the parameters of any LocalizationParamsManager on the same object, into the object's text
-// component (Text or TextMeshProUGUI). It localizes when enabled, when its term is set while active,
+// component (Text, or TextMeshPro / TextMeshProUGUI). It localizes when enabled, when its term is set while active,
 // and when the language changes.
 using TMPro;
 using UnityEngine;
@@ -38,7 +38,7 @@ namespace I2.Loc
                 text = parameters.Apply(text);
             }
 
-            TextMeshProUGUI tmp = GetComponent<TextMeshProUGUI>();
+            TMP_Text tmp = GetComponent<TMP_Text>();
             if (tmp != null)
             {
                 tmp.text = text;
