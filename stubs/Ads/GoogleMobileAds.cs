@@ -64,6 +64,12 @@ namespace GoogleMobileAds.Api
             }
         }
 
+        /// <summary>Drops the shared object, its ad and its handlers (a fresh start).</summary>
+        internal static void ResetInstance()
+        {
+            _instance = null;
+        }
+
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<EventArgs> OnAdOpening;

@@ -146,6 +146,12 @@ namespace Facebook.Unity
             }
         }
 
+        /// <summary>Back to before FB.Init (a fresh start).</summary>
+        internal static void Reset()
+        {
+            IsInitialized = false;
+        }
+
         private static string Describe(Dictionary<string, object> parameters)
         {
             if (parameters == null || parameters.Count == 0)

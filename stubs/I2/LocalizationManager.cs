@@ -66,6 +66,14 @@ namespace I2.Loc
             LocalizeAll();
         }
 
+        /// <summary>Forgets the term file, the language and the active components (a fresh start).</summary>
+        internal static void Reset()
+        {
+            _languages = null;
+            _currentLanguage = null;
+            _active.Clear();
+        }
+
         internal static void Register(Localize localize)
         {
             if (!_active.Contains(localize))

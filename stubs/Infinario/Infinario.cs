@@ -23,6 +23,12 @@ namespace Infinario
             return _instance;
         }
 
+        /// <summary>Drops the shared instance (a fresh start).</summary>
+        internal static void ResetInstance()
+        {
+            _instance = null;
+        }
+
         public void Initialize(string projectToken, string appVersion = null)
         {
             _projectToken = projectToken;

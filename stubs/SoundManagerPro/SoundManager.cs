@@ -93,6 +93,18 @@ public static class SoundManager
         return _volumeSFX;
     }
 
+    /// <summary>Nothing playing, nothing muted, full volume (a fresh start).</summary>
+    internal static void Reset()
+    {
+        _mutedMusic = false;
+        _mutedSFX = false;
+        _volumeSFX = 1f;
+        _crossDuration = 2f;
+        SoundState.MusicMuted = false;
+        SoundState.SFXMuted = false;
+        SoundState.Clear();
+    }
+
     /// <summary>Seconds over which a music change cross-fades.</summary>
     public static void SetCrossDuration(float duration)
     {

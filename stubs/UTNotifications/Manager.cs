@@ -1,7 +1,8 @@
 // Stand-in for UTNotifications (UTNotifications.Manager, ReceivedNotification): a list of scheduled
 // local notifications (schedule, cancel, cancel all), kept in memory; no push provider, so no
-// registration id is ever sent. Stubs.UTNotifications.NotificationSchedule lists them and can deliver
-// one as if the player had tapped it.
+// registration id is ever sent. While the app runs (not paused), notifications that fall due are
+// delivered at the end of the frame through OnNotificationsReceived. Stubs.UTNotifications.NotificationSchedule
+// lists them and can deliver one as if the player had tapped it.
 using System;
 using System.Collections.Generic;
 using Stubs.UTNotifications;
@@ -31,6 +32,7 @@ namespace UTNotifications
     public class Manager
     {
         private static Manager _instance;
+        private static bool _deliveringDue;
 
         protected Manager()
         {
@@ -62,6 +64,17 @@ namespace UTNotifications
         public bool Initialize(bool willHandleReceivedNotifications, int startId = 0, bool incrementalId = false)
         {
             Initialized = true;
+            if (!_deliveringDue)
+            {
+                _deliveringDue = true;
+                Stubs.Engine.Engine.FrameEnded += () =>
+                {
+                    if (_instance != null && _instance.Initialized)
+                    {
+                        NotificationSchedule.DeliverDue(DateTime.Now);
+                    }
+                };
+            }
             UnityEngine.Debug.Log("[UTNotifications] initialized");
             if (OnInitialized != null)
             {
@@ -98,6 +111,12 @@ namespace UTNotifications
         public void CancelAllNotifications()
         {
             NotificationSchedule.Clear();
+        }
+
+        /// <summary>Drops the manager and its event handlers (a fresh start).</summary>
+        internal static void ResetInstance()
+        {
+            _instance = null;
         }
 
         /// <summary>Raises OnNotificationClicked (the player tapped the notification).</summary>

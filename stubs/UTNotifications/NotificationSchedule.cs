@@ -83,6 +83,13 @@ namespace Stubs.UTNotifications
             UnityEngine.Debug.Log("[UTNotifications] cancelled all");
         }
 
+        /// <summary>Drops the list and the manager (a fresh start).</summary>
+        internal static void Reset()
+        {
+            _scheduled.Clear();
+            Manager.ResetInstance();
+        }
+
         /// <summary>
         /// Delivers a scheduled notification as if the player tapped it: a one-off one leaves the list
         /// and the manager raises OnNotificationClicked. Returns false when no notification has this id.
