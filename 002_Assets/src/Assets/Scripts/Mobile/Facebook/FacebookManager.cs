@@ -218,7 +218,7 @@ namespace Assets.Scripts.Mobile.Facebook
         }
         void OnFacebookLoggedIn(ILoginResult result)
         {
-            if (result == null || string.IsNullOrEmpty(result.Error))
+            if (result == null || (string.IsNullOrEmpty(result.Error) && !result.Cancelled))
             {
                 // Listeners run before State becomes LoggedIn, so they still read LoggingIn. A
                 // null result counts as success.
