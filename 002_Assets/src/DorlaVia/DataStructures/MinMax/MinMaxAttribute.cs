@@ -4,7 +4,7 @@
  */
 using System;
 
-namespace DorlaVia.EditorUtils.EditorAtributes
+namespace DorlaVia.DataStructures.MinMax
 {
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = false)]
     public class MinMaxAttribute : Attribute
