@@ -86,7 +86,7 @@ namespace DorlaVia.Saving
                         // Plaintext is never longer than its ciphertext, so this buffer is large
                         // enough. Only the first decryptedByteCount bytes are used.
                         decryptedBytes = new byte[encryptedBytes.Length];
-                        decryptedByteCount = cs.Read(decryptedBytes, 0, decryptedBytes.Length);
+                        decryptedByteCount = cs.ReadAtLeast(decryptedBytes, decryptedBytes.Length, false);
                     }
                 }
             }

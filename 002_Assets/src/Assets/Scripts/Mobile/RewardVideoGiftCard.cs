@@ -8,9 +8,6 @@
  */
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.Dough.View;
-using Assets.Scripts.Data.ConditionalReward.Impl;
-using Assets.Scripts.Library;
-using Assets.Scripts.Managers;
 using Assets.Scripts.Objects;
 using Assets.Scripts.Objects.Chests;
 using Assets.Scripts.Utils.Analytics;

@@ -11,7 +11,6 @@ using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.Dough.View;
 using Assets.Scripts.Data;
 using Assets.Scripts.Data.ConditionalReward;
-using Assets.Scripts.Mobile.Monetization.Managers;
 using DorlaVia.Adverts;
 using DorlaVia.View.Behaviour;
 using UnityEngine;

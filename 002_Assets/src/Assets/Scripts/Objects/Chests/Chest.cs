@@ -4,12 +4,9 @@
  * that ChestRewardCard reads.
  */
 using Assets.Scripts.Data.ConditionalReward;
-using Assets.Scripts.Managers;
 using Assets.Scripts.Objects;
 using Assets.Scripts.Objects.Chests;
 using Assets.Scripts.Objects.Player;
-using Assets.Scripts.Objects.XP;
-using Assets.Scripts.Shaders;
 using Assets.Scripts.Utils;
 using Assets.Scripts.Utils.I2Utils;
 using I2.Loc;

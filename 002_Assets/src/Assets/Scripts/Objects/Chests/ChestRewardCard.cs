@@ -5,8 +5,6 @@
  * its color. Background, ribbon and localize references are optional; the chest images and both
  * root objects are required.
  */
-using Assets.Scripts.Library;
-using Assets.Scripts.Managers;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;

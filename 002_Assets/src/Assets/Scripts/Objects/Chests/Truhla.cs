@@ -9,12 +9,8 @@ using System;
 using strange.extensions.signal.impl;
 using UnityEngine;
 using TMPro;
-using Assets.Scripts.Managers;
-using Assets.Scripts.SceneLoading;
-using Assets.Scripts.Data.TrophyPath;
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Data.ConditionalReward;
-using Assets.Scripts.Game.GameModes.ConnectMines;
 using Assets.Scripts.Playfab.Data;
 using Assets.Scripts.Utils;
 
