@@ -39,7 +39,12 @@ namespace Stubs.Engine
         /// <summary>When false, no placeholders are made (fields stay null as in an empty scene).</summary>
         public static bool Enabled = true;
 
+        /// <summary>Asked first for each placeholder (owner, field type, field name): a non-null answer is
+        /// used instead of a blank (e.g. to link a field to an object the example made).</summary>
+        public static Func<Component, Type, string, Object> Override;
+
         private static readonly Assembly _engineAssembly = typeof(Object).Assembly;
+        private static readonly List<Type> _filling = new List<Type>();
 
         /// <summary>For abstract engine types: the concrete stand-in a placeholder uses.</summary>
         private static readonly Dictionary<Type, Type> _concrete = new Dictionary<Type, Type>();
@@ -55,7 +60,15 @@ namespace Stubs.Engine
             {
                 return;
             }
-            FillObject(c, c, depth, skip, 0);
+            _filling.Add(c.GetType());
+            try
+            {
+                FillObject(c, c, depth, skip, 0);
+            }
+            finally
+            {
+                _filling.RemoveAt(_filling.Count - 1);
+            }
         }
 
         private static void FillObject(Component owner, object target, int depth, ISet<string> skip, int nesting)
@@ -98,6 +111,11 @@ namespace Stubs.Engine
         /// <summary>A blank stand-in of type t for a field, or null when none can be made.</summary>
         internal static Object Make(Component owner, Type t, string fieldName, int depth)
         {
+            var given = Override?.Invoke(owner, t, fieldName);
+            if (given != null && t.IsInstanceOfType(given))
+            {
+                return given;
+            }
             if (t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour))
             {
                 return null;
@@ -131,6 +149,14 @@ namespace Stubs.Engine
                 if (t.IsAbstract || t.IsInterface || t.ContainsGenericParameters || depth + 1 > MaxDepth)
                 {
                     return null;
+                }
+                foreach (var filling in _filling)
+                {
+                    // a component whose fields name its own type (or a base of it) would nest copies of itself
+                    if (t.IsAssignableFrom(filling) || filling.IsAssignableFrom(t))
+                    {
+                        return null;
+                    }
                 }
                 var child = BlankChild(owner, fieldName);
                 return Lifecycle.AddComponent(child, t, depth + 1);
