@@ -249,6 +249,7 @@ namespace Stubs.Engine
             Application.ClearEvents();
             UnityEngine.SceneManagement.SceneManager.Reset();
             Physics2D.Reset();
+            UnityEngine.EventSystems.EventSystem.ResetAll();
             EngineLog.ResetCounters();
             EngineSettings.OpenedUrls.Clear();
             Paused = false;
