@@ -1,5 +1,6 @@
 // Stand-in engine internals (not an engine API): the user's finger and keyboard for the example and
-// tests. Click finds an active object by name or path ("Parent/Child") and taps it: pointer down, up
+// tests. Click finds an active object by name or path ("Parent/Child"; when several match, the one
+// drawn on top: the last in hierarchy order) and taps it: pointer down, up
 // and click go to the first object, from it up through its parents, that handles each (a Button
 // invokes onClick when interactable, a Toggle flips, the game's pointer handlers run). Type writes into
 // an input field (onValueChanged, then onEndEdit; optionally onSubmit).
@@ -38,6 +39,7 @@ namespace Stubs.Engine
                 return "no active object '" + nameOrPath + "'";
             }
             GameObject target = null;
+            candidates.Reverse();
             foreach (var go in candidates)
             {
                 if (ExecuteEvents.GetEventHandler<IPointerClickHandler>(go) != null
@@ -98,11 +100,13 @@ namespace Stubs.Engine
             }
         }
 
-        /// <summary>Types text into the input field on the object (or below it): the text is set
+        /// <summary>Types text into the input field on the object (or below it; the topmost match): the text is set
         /// (onValueChanged), then editing ends (onEndEdit); with submit, onSubmit as on the return key.</summary>
         public static string Type(string nameOrPath, string text, bool submit = false)
         {
-            foreach (var go in FindAll(nameOrPath))
+            var candidates = FindAll(nameOrPath);
+            candidates.Reverse();
+            foreach (var go in candidates)
             {
                 var tmp = go.GetComponentInChildren<TMP_InputField>();
                 if (tmp != null)
