@@ -1,6 +1,7 @@
 // Stand-in engine internals (not an engine API): the text view of the scene that stands in for
 // rendering — the active objects, roots and children indented, with their texts (Text and
-// TextMeshPro), buttons (interactable or not), toggles (on / off), input fields and sliders.
+// TextMeshPro), buttons (interactable or not), toggles (on / off), input fields and sliders; the full
+// view also names images' sprites. A CanvasGroup at alpha 0 is marked [alpha 0].
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -49,7 +50,7 @@ namespace Stubs.Engine
 
         private static bool Write(StringBuilder sb, GameObject go, int depth, bool compact)
         {
-            var features = Describe(go);
+            var features = Describe(go, !compact);
             var childText = new StringBuilder();
             bool anyChild = false;
             foreach (var child in go._transform._children.ToArray())
@@ -59,7 +60,7 @@ namespace Stubs.Engine
                     anyChild |= Write(childText, child._gameObject, depth + 1, compact);
                 }
             }
-            if (compact && features.Length == 0 && !anyChild)
+            if (compact && (features.Length == 0 || features == "[alpha 0]") && !anyChild)
             {
                 return false;
             }
@@ -73,8 +74,9 @@ namespace Stubs.Engine
             return true;
         }
 
-        /// <summary>What one object shows: its texts, button, toggle, input field, slider.</summary>
-        public static string Describe(GameObject go)
+        /// <summary>What one object shows: its texts, button, toggle, input field, slider (and, when asked,
+        /// its image's sprite).</summary>
+        public static string Describe(GameObject go, bool images = false)
         {
             var parts = new List<string>();
             foreach (var c in go._components)
@@ -115,6 +117,18 @@ namespace Stubs.Engine
                         break;
                     case Dropdown dropdown:
                         parts.Add("[dropdown " + dropdown.value + "]");
+                        break;
+                    case CanvasGroup group:
+                        if (group.alpha <= 0f)
+                        {
+                            parts.Add("[alpha 0]");
+                        }
+                        break;
+                    case Image image:
+                        if (images && image.sprite != null)
+                        {
+                            parts.Add("[image " + image.sprite.name + "]");
+                        }
                         break;
                 }
             }
