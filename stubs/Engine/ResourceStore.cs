@@ -43,6 +43,7 @@ namespace Stubs.Engine
     {
         private static readonly Dictionary<string, Object> _loaded = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
         private static readonly Dictionary<string, Object> _blanks = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
+        private static readonly Dictionary<Type, string> _assetPathByType = new Dictionary<Type, string>();
         private static readonly string[] TextExtensions = { ".json", ".txt", ".bytes", ".csv", ".xml", ".html", ".htm", ".yaml" };
         private const string PrefabExt = ".prefab.json";
         private const string AssetExt = ".asset.json";
@@ -52,6 +53,7 @@ namespace Stubs.Engine
         {
             _loaded.Clear();
             _blanks.Clear();
+            _assetPathByType.Clear();
         }
 
         private static string Normalize(string path)
@@ -227,18 +229,24 @@ namespace Stubs.Engine
         /// <summary>The ScriptableObject asset whose file is named after the type (anywhere under Resources), or null.</summary>
         internal static ScriptableObject LoadAssetByTypeName(Type type)
         {
-            var root = EngineSettings.ResourcesPath;
-            if (root == null || !Directory.Exists(root))
+            if (!_assetPathByType.TryGetValue(type, out var rel))
             {
-                return null;
-            }
-            foreach (var file in Directory.GetFiles(root, type.Name + AssetExt, SearchOption.AllDirectories))
-            {
-                var rel = StripExtension(Path.GetRelativePath(root, file).Replace(Path.DirectorySeparatorChar, '/'));
-                if (LoadAny(rel, type) is ScriptableObject so && type.IsInstanceOfType(so))
+                rel = null;
+                var root = EngineSettings.ResourcesPath;
+                if (root != null && Directory.Exists(root))
                 {
-                    return so;
+                    var files = Directory.GetFiles(root, type.Name + AssetExt, SearchOption.AllDirectories);
+                    Array.Sort(files, StringComparer.Ordinal);
+                    if (files.Length > 0)
+                    {
+                        rel = StripExtension(Path.GetRelativePath(root, files[0]).Replace(Path.DirectorySeparatorChar, '/'));
+                    }
                 }
+                _assetPathByType[type] = rel;
+            }
+            if (rel != null && LoadAny(rel, type) is ScriptableObject so && type.IsInstanceOfType(so))
+            {
+                return so;
             }
             return null;
         }
