@@ -232,7 +232,18 @@ namespace UnityEngine
         public Rect textureRect => m_Rect;
         public Vector2 pivot => m_Pivot;
         public float pixelsPerUnit => m_PixelsPerUnit;
-        public Texture2D texture => m_Texture;
+        /// <summary>The sprite's texture; a blank sprite has a blank texture of its size.</summary>
+        public Texture2D texture
+        {
+            get
+            {
+                if (m_Texture == null)
+                {
+                    m_Texture = new Texture2D(Mathf.Max(1, (int)m_Rect.width), Mathf.Max(1, (int)m_Rect.height)) { name = name };
+                }
+                return m_Texture;
+            }
+        }
         public Vector4 border => Vector4.zero;
         public Bounds bounds => new Bounds(Vector3.zero, new Vector3(m_Rect.width / m_PixelsPerUnit, m_Rect.height / m_PixelsPerUnit, 0f));
         public bool packed => false;

@@ -178,7 +178,8 @@ namespace UnityEngine
     }
 
     /// <summary>Particles as state: playing / emitting flags, module values and a particle count that
-    /// Emit adds to and Clear empties. Nothing is simulated.</summary>
+    /// Emit adds to and Clear empties. Nothing is simulated. Like the engine's, it comes with its renderer.</summary>
+    [RequireComponent(typeof(ParticleSystemRenderer))]
     public sealed class ParticleSystem : Component
     {
         [SerializeField] private bool m_PlayOnAwake = true;
