@@ -1,13 +1,9 @@
 using System.Collections.Generic;
 using Assets.Scripts.Core;
 using static Assets.Scripts.Data.GlobalData;
-using Assets.Scripts.Data.Waves;
-using Assets.Scripts.Gameplay_Specific.Input.PureLogic;
-using Assets.Scripts.Gameplay_Specific.Model.Spider;
 using Assets.Scripts.Playfab;
 using PlayFab.ClientModels;
 using UnityEngine;
-using Assets.Scripts.UserData.Skins;
 using Assets.Scripts.Utils;
 
 

@@ -9,7 +9,6 @@ using System;
 using Assets.Scripts.Data;
 using Assets.Scripts.Playfab.Data;
 using Assets.Scripts.Screens.LevelScreen;
-using Assets.Scripts.UI.Spells;
 using PlayFab.ClientModels;
 using strange.extensions.signal.impl;
 using UnityEngine;

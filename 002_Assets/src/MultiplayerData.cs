@@ -8,9 +8,7 @@ using Assets.Scripts.Data.Character;
 using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards.Characters;
 using Assets.Scripts.Screens.LevelScreen;
-using Assets.Scripts.Tracking;
 using Assets.Scripts.Windows;
-using Assets.Scripts.Windows.DeckWindow;
 using I2.Loc;
 using DorlaVia.Server;
 using System;
@@ -22,9 +20,7 @@ using Assets.Scripts.Playfab;
 using PlayFab.Json;
 using DorlaVia.Server.Playfab;
 using DorlaVia.Utils;
-using Assets.Scripts.CloudScript.MultiPlayer;
 using PlayFab.CloudScriptModels;
-using Assets.Scripts.PlayFab;
 
 /// <summary>
 /// The only constructor sets all six values together, so there is no parameterless way to build

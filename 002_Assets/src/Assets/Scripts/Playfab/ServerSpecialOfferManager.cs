@@ -7,7 +7,6 @@
  * field holders with no logic.
  */
 using System.Collections.Generic;
-using Assets.Scripts.Data.Chests;
 using Assets.Scripts.Data.Offers;
 using Assets.Scripts.Objects.Chests;
 using Assets.Scripts.Objects.LeveledCards.Presets;

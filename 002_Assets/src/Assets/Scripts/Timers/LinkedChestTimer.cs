@@ -9,7 +9,6 @@
  * live.
  */
 using System;
-using Assets.Scripts.Audio;
 using Assets.Scripts.Data;
 using Assets.Scripts.Objects.Chests;
 using Assets.Scripts.Playfab.Data;
@@ -18,7 +17,6 @@ using Assets.Scripts.Utils.Firebase;
 using Assets.Scripts.Windows;
 using Assets.Scripts.Core;
 using Assets.Scripts.Objects;
-using Assets.Scripts.Core.Managers;
 using Assets.Scripts.Graphic;
 using DorlaVia.Server.Playfab;
 using DorlaVia.Timer;

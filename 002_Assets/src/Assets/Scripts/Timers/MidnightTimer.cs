@@ -2,7 +2,6 @@
  * Counts down to the next midnight UTC under a fixed timer ID and writes the remaining time to a
  * text field. Each enable expires any earlier run and restarts from the current UTC time of day.
  */
-using DorlaVia.Mission.Objectives;
 using DorlaVia.Timer;
 using DorlaVia.Utils;
 using System;

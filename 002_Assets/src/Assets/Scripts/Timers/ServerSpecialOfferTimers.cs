@@ -8,10 +8,8 @@
 using Assets.Scripts.Core;
 using System;
 using Assets.Scripts.Playfab;
-using Assets.Scripts.Navigation;
 using Assets.Scripts.Data;
 using UnityEngine;
-using Assets.Scripts.Data.Timers;
 using DorlaVia.Timer;
 using DorlaVia.Utils;
 using Assets.Scripts.Playfab.Data;

@@ -16,18 +16,13 @@ using ConditionalReward = Assets.Scripts.Data.ConditionalReward;
 using Assets.Scripts.Data.Character;
 using Assets.Scripts.Data.Multiplayer;
 using Assets.Scripts.Data.Offers;
-using Assets.Scripts.Data.SubscribedSeasonRewards;
 using Assets.Scripts.Data.Subscriptions;
-using Assets.Scripts.GeneralTutorial;
-using Assets.Scripts.Localization.LanguageCodes;
 using Assets.Scripts.Mobile.PlayfabUtils;
-using Assets.Scripts.Network;
 using Assets.Scripts.Objects;
 using Assets.Scripts.Objects.Chests;
 using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards.Characters;
 using Assets.Scripts.Objects.LeveledCards.Equipment;
-using Assets.Scripts.Objects.LeveledCards.Interfaces;
 using Assets.Scripts.Objects.LeveledCards.Presets;
 using Assets.Scripts.Objects.LeveledCards.Reward;
 using Assets.Scripts.Playfab;
@@ -37,11 +32,9 @@ using Assets.Scripts.Utils;
 using Assets.Scripts.Utils.Firebase;
 using Assets.Scripts.Windows;
 using DorlaVia.Adverts;
-using DorlaVia.Controls;
 using DorlaVia.Notifications;
 using DorlaVia.Purchasing;
 using DorlaVia.Server.Login;
-using DorlaVia.System.Utils;
 using DorlaVia.Timer;
 using DorlaVia.Timer.Util;
 using DorlaVia.Utils;
@@ -321,7 +314,7 @@ namespace DorlaVia.Server.Playfab
 
         private void OnPurchaseResult(Product product, bool successful, PurchaseFailureReason reason)
         {
-            if (!Singleton<global::DorlaVia.Purchasing.IAPManager>.Instance.CurrentPurchaseID.HasValue)
+            if (Singleton<global::DorlaVia.Purchasing.IAPManager>.Instance.CurrentPurchaseID == null)
             {
                 InPurchasingProcess = false;
             }
@@ -723,6 +716,11 @@ namespace DorlaVia.Server.Playfab
         {
             get { return _signalOnDataSyncDone; }
         }
+
+        /// <summary>
+        /// True once SignalOnDataSyncDone has been dispatched, i.e. the first data sync after login is done.
+        /// </summary>
+        public bool FirstSyncDone { get; private set; }
 
         private readonly Signal _onFreeChestLoaded = new Signal();
 
@@ -1189,6 +1187,7 @@ namespace DorlaVia.Server.Playfab
                 GrantFirstPurchaseToken();
             }
 
+            FirstSyncDone = true;
             _signalOnDataSyncDone.Dispatch();
         }
 
@@ -1456,7 +1455,7 @@ namespace DorlaVia.Server.Playfab
             PlayFabClientAPI.ExecuteCloudScript(request, CloudScriptOkResponse, OnApiError);
         }
 
-        public void AddChestToPlayer(ChestSlotID slotID, ChestID chestType, bool shop, bool free, bool skull, int time)
+        public void AddChestToPlayer(ChestSlotID slotID, ChestID chestType, bool shop = false, bool free = false, bool skull = false, int time = -1)
         {
             var request = new ExecuteCloudScriptRequest
             {
@@ -3709,6 +3708,7 @@ namespace DorlaVia.Server.Playfab
             _loadingProgress = 1;
             
             Singleton<AAdsManager>.Instance.HasRemoveAds = IsPremiumUser;
+            FirstSyncDone = true;
             SignalOnDataSyncDone.Dispatch();
             return 1;
         }
@@ -3821,6 +3821,15 @@ namespace DorlaVia.Server.Playfab
         public enum DataResyncContext
         {
             FreeCardsCountMismatch
+        }
+
+        /// <summary>
+        /// A player's data record as a cloud function sends it back (named by the clan replies; no
+        /// member is read yet).
+        /// </summary>
+        [Serializable]
+        public class UserGenericData
+        {
         }
 
         public void ReportDataResync(DataResyncContext dRcontext)

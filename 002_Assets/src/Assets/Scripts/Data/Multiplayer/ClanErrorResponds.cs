@@ -5,18 +5,11 @@
  * object, null included, leaves the struct at its defaults: Code 0 and a null Message.
  */
 using System;
-using Assets.Scripts.Core.Cloud;
-using Assets.Scripts.Data.Multiplayer.LeagueMatch.Battle;
-using Assets.Scripts.Screens.BaseScreens;
 using DorlaVia.Server.Playfab;
 using DorlaVia.Utils;
-using DorlaVia.Utils.AbTest;
-using DorlaVia.Utils.AbTest.StaticAccessor;
 using PlayFab;
 using PlayFab.ClientModels;
 using PlayFab.Json;
-using BraroLinUtils.Server.ClanSevenDream;
-using BraroLinUtils.Server.ClanSevenDream.MembershipTypes;
 using UnityEngine;
 using UserGenericData = DorlaVia.Server.Playfab.PlayfabManager.UserGenericData;
 
@@ -24,10 +17,7 @@ namespace Assets.Scripts.Data.Multiplayer
 {
     using UnityEngine;
     using DorlaVia.Server.Playfab;
-    using BraroLinUtils.Server.ClanSevenDream;
     using System;
-    using DorlaVia.Localization;
-    using Assets.Scripts.Screens.BaseScreens;
     using PlayFab.ClientModels;
     public struct ClanErrorResponds
     {

@@ -10,13 +10,8 @@ using System.Collections.Generic;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem;
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.Dough.Rewarding;
-using Assets.Scripts.Helpers;
 using Assets.Scripts.Playfab.Data;
-using DorlaVia.Networking.SmartFoxServer;
-using DorlaVia.Server.Cloud;
-using DorlaVia.Server.Cloud.Data;
 using DorlaVia.Server.Playfab;
-using DorlaVia.Server.Services;
 using DorlaVia.Utils;
 using UnityEngine;
 

@@ -20,9 +20,6 @@ using DorlaVia.Server.Playfab;
 using System.Collections.Generic;
 using System.Globalization;
 using DorlaVia.Timer;
-using DorlaVia.Server.Playfab.Data;
-using DorlaVia.Server.Playfab.Monetary.Data;
-using DorlaVia.Server.Playfab.Monetary.Data.Responses;
 using DorlaVia.Utils;
 using UnityEngine.Purchasing;
 

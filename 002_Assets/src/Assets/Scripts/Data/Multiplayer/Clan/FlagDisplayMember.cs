@@ -7,7 +7,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using TMPro;
-using Assets.Scripts.Tracking;
 
 namespace Assets.Scripts.Data.Multiplayer.Clan
 {
