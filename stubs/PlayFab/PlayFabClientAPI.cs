@@ -135,6 +135,12 @@ namespace PlayFab
             Transport.Send("/Client/LinkCustomID", request, resultCallback, errorCallback, customData, ClientService.LinkCustomID);
         }
 
+        public static void LinkFacebookAccount(LinkFacebookAccountRequest request, Action<LinkFacebookAccountResult> resultCallback, Action<PlayFabError> errorCallback,
+            object customData = null, Dictionary<string, string> extraHeaders = null)
+        {
+            Transport.Send("/Client/LinkFacebookAccount", request, resultCallback, errorCallback, customData, ClientService.LinkFacebookAccount);
+        }
+
         public static void AndroidDevicePushNotificationRegistration(AndroidDevicePushNotificationRegistrationRequest request, Action<AndroidDevicePushNotificationRegistrationResult> resultCallback, Action<PlayFabError> errorCallback,
             object customData = null, Dictionary<string, string> extraHeaders = null)
         {

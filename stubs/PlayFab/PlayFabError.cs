@@ -18,6 +18,7 @@ namespace PlayFab
         Success = 0,
         InvalidParams = 1000,
         AccountNotFound = 1001,
+        AccountAlreadyLinked = 1011,
         LinkedAccountAlreadyClaimed = 1012,
         FailedByPaymentProvider = 1015,
         InvalidReceipt = 1021,

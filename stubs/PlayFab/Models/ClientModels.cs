@@ -480,6 +480,16 @@ namespace PlayFab.ClientModels
         public string EventId;
     }
 
+    public class LinkFacebookAccountRequest : PlayFabRequestCommon
+    {
+        public string AccessToken;
+        public bool? ForceLink;
+    }
+
+    public class LinkFacebookAccountResult : PlayFabResultCommon
+    {
+    }
+
     public class LinkCustomIDRequest : PlayFabRequestCommon
     {
         public string CustomId;

@@ -470,6 +470,39 @@ namespace Stubs.PlayFab
             return new LinkCustomIDResult();
         }
 
+        /// <summary>
+        /// Links the Facebook login (its access token stands for the Facebook user here) to the
+        /// account. A login linked to another account moves over only with ForceLink.
+        /// </summary>
+        public static LinkFacebookAccountResult LinkFacebookAccount(LinkFacebookAccountRequest request)
+        {
+            PlayerRecord player = Accounts.Current();
+            if (string.IsNullOrEmpty(request.AccessToken))
+            {
+                throw new ServerError(PlayFabErrorCode.InvalidParams, "AccessToken is required");
+            }
+            if (player.FacebookId == request.AccessToken)
+            {
+                return new LinkFacebookAccountResult();
+            }
+            if (player.FacebookId != null)
+            {
+                throw new ServerError(PlayFabErrorCode.AccountAlreadyLinked, "The account is already linked to another Facebook login");
+            }
+            PlayerRecord holder = PlayFabServer.State.Players.Values.FirstOrDefault(p => p != player && p.FacebookId == request.AccessToken);
+            if (holder != null)
+            {
+                if (request.ForceLink != true)
+                {
+                    throw new ServerError(PlayFabErrorCode.LinkedAccountAlreadyClaimed, "The Facebook login is linked to another account");
+                }
+                holder.FacebookId = null;
+            }
+            player.FacebookId = request.AccessToken;
+            PlayFabServer.Save();
+            return new LinkFacebookAccountResult();
+        }
+
         public static AndroidDevicePushNotificationRegistrationResult AndroidDevicePushNotificationRegistration(AndroidDevicePushNotificationRegistrationRequest request)
         {
             PlayerRecord player = Accounts.Current();

@@ -36,6 +36,8 @@ namespace Stubs.PlayFab
         public string EntityId;
         public string DeviceId;
         public string CustomId;
+        /// <summary>The Facebook login linked to the account, or null.</summary>
+        public string FacebookId;
         public string PushToken;
         public string DisplayName;
         /// <summary>Two-letter country code of the player's location.</summary>

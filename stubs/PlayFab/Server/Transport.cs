@@ -13,13 +13,15 @@ namespace Stubs.PlayFab
         /// <summary>
         /// Sends a request to a server handler. A ServerError thrown by the handler becomes the
         /// PlayFabError given to errorCallback; any other exception is a server fault
-        /// (InternalServerError). Either callback may be null.
+        /// (InternalServerError). Either callback may be null. As the SDK does, a call that needs a
+        /// session made before login throws PlayFabException at once and sends nothing.
         /// </summary>
         public static void Send<TRequest, TResult>(string endpoint, TRequest request, Action<TResult> resultCallback,
             Action<PlayFabError> errorCallback, object customData, Func<TRequest, TResult> handler)
             where TRequest : PlayFabRequestCommon
             where TResult : PlayFabResultCommon
         {
+            RequireSession(endpoint);
             bool reachable = Network.Reachable;
             TRequest sent = reachable ? PlainJson.Copy(request) : null;
             FrameQueue.Post(() =>
@@ -68,6 +70,23 @@ namespace Stubs.PlayFab
                     Deliver(resultCallback, result);
                 }
             });
+        }
+
+        /// <summary>
+        /// Client calls other than the logins need the session ticket of a login; entity calls need
+        /// the entity token the login gave. Without it the SDK refuses to send the call.
+        /// </summary>
+        private static void RequireSession(string endpoint)
+        {
+            if (endpoint.StartsWith("/Client/Login", StringComparison.Ordinal) || PlayFabServer.SessionTicket != null)
+            {
+                return;
+            }
+            if (endpoint.StartsWith("/Client/", StringComparison.Ordinal))
+            {
+                throw new PlayFabException(PlayFabExceptionCode.NotLoggedIn, "Must be logged in to call this method");
+            }
+            throw new PlayFabException(PlayFabExceptionCode.EntityTokenNotSet, "Must call GetEntityToken before calling this method");
         }
 
         /// <summary>Runs a callback; an exception in the game's callback is logged as the engine would, not thrown on.</summary>

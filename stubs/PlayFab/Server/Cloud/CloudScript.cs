@@ -248,6 +248,24 @@ namespace Stubs.PlayFab
 
         #endregion
 
+        /// <summary>
+        /// The answer of a function that changed the player: the given keys and values, the
+        /// player's balances ("VirtualCurrency", code to balance) and the read-only data version
+        /// after the change ("DataVersion"). The game's result checker applies each part.
+        /// </summary>
+        public JsonObject Changed(params object[] keysAndValues)
+        {
+            JsonObject answer = Object(keysAndValues);
+            var balances = new JsonObject();
+            foreach (var pair in Accounts.Balances(Player))
+            {
+                balances[pair.Key] = pair.Value;
+            }
+            answer["VirtualCurrency"] = balances;
+            answer["DataVersion"] = Player.ReadOnlyDataVersion;
+            return answer;
+        }
+
         public JsonObject TitleObject(string key)
         {
             return Title.ReadTitleJson(key) as JsonObject;

@@ -21,7 +21,7 @@ namespace Stubs.PlayFab
                 throw c.Fail("currencyAmount must not be negative");
             }
             int balance = Accounts.AddCurrency(c.Player, code, amount);
-            return CloudContext.Object("currencyName", code, "balance", balance);
+            return c.Changed("currencyName", code, "balance", balance);
         }
 
         /// <summary>{currencyName, currencyAmount, ver}: takes the amount, or fails when the balance is short.</summary>
@@ -31,7 +31,7 @@ namespace Stubs.PlayFab
             string code = c.RequiredString("currencyName");
             int amount = Math.Abs(c.Int("currencyAmount"));
             int balance = Accounts.SubtractCurrency(c.Player, code, amount);
-            return CloudContext.Object("currencyName", code, "balance", balance);
+            return c.Changed("currencyName", code, "balance", balance);
         }
 
         /// <summary>{Name, Value}: grants the item, or adds uses to the one owned.</summary>
@@ -39,7 +39,7 @@ namespace Stubs.PlayFab
         public static object AddUserItemUses(CloudContext c)
         {
             ItemInstance item = Grant(c, c.RequiredString("Name"), c.Int("Value"));
-            return CloudContext.Object("ID", item.ItemId, "RemainingUses", item.RemainingUses ?? 0);
+            return c.Changed("ID", item.ItemId, "RemainingUses", item.RemainingUses ?? 0);
         }
 
         /// <summary>{items:[{ID, Amount}]}: AddUserItemUses for each entry.</summary>
@@ -59,7 +59,7 @@ namespace Stubs.PlayFab
                 ItemInstance item = Grant(c, Convert.ToString(id), amount == null ? 1 : Convert.ToInt32(amount));
                 granted.Add(CloudContext.Object("ID", item.ItemId, "RemainingUses", item.RemainingUses ?? 0));
             }
-            return granted;
+            return c.Changed("Items", granted);
         }
 
         private static ItemInstance Grant(CloudContext c, string itemId, int uses)

@@ -22,11 +22,11 @@ namespace Stubs.PlayFab
             JsonObject existing = c.ReadOnlyObject("DailyRew");
             if (existing != null)
             {
-                return existing;
+                return c.Changed("DailyRew", existing);
             }
             var daily = CloudContext.Object("ActualReward", 0, "Timer", c.UnixNow + 24 * 3600, "AllTimeIndex", 0);
             c.SetReadOnly("DailyRew", daily);
-            return daily;
+            return c.Changed("DailyRew", daily);
         }
 
         /// <summary>{ver}: resets DailyData.</summary>
@@ -65,7 +65,7 @@ namespace Stubs.PlayFab
             JsonObject stats = GameData.Stats(c.Player);
             stats["TimerMatchesPlayed"] = 0;
             c.SetReadOnly("Stats", stats);
-            return CloudContext.Object("Reset", true, PeriodKey, period);
+            return c.Changed("Reset", true, PeriodKey, period);
         }
 
         /// <summary>{ver}: new card offers in PeriodData, the rest kept.</summary>
@@ -75,7 +75,7 @@ namespace Stubs.PlayFab
             JsonObject period = Period(c);
             period["Cards"] = NewCardOffers(c);
             c.SetReadOnly(PeriodKey, period);
-            return period["Cards"];
+            return c.Changed("Cards", period["Cards"]);
         }
 
         /// <summary>Counts a doubled reward watched by video (PeriodData.UVAD).</summary>
@@ -85,7 +85,7 @@ namespace Stubs.PlayFab
             JsonObject period = Period(c);
             period["UVAD"] = Number(period, "UVAD") + 1;
             c.SetReadOnly(PeriodKey, period);
-            return period["UVAD"];
+            return c.Changed("UVAD", period["UVAD"]);
         }
 
         /// <summary>{AddCoins}: match coins - CN and PeriodData.ArenaIncome grow by them.</summary>
@@ -97,11 +97,11 @@ namespace Stubs.PlayFab
             {
                 throw c.Fail("AddCoins must not be negative");
             }
-            int balance = Accounts.AddCurrency(c.Player, "CN", coins);
+            Accounts.AddCurrency(c.Player, "CN", coins);
             JsonObject period = Period(c);
             period["ArenaIncome"] = Number(period, "ArenaIncome") + coins;
             c.SetReadOnly(PeriodKey, period);
-            return CloudContext.Object("CN", balance, "ArenaIncome", period["ArenaIncome"]);
+            return c.Changed("ArenaIncome", period["ArenaIncome"]);
         }
 
         /// <summary>
@@ -121,7 +121,7 @@ namespace Stubs.PlayFab
             }
             var record = CloudContext.Object("lastComplete", Math.Max(league - 2, -1));
             c.SetReadOnly("BossComplete", record);
-            return record;
+            return c.Changed("BossComplete", record);
         }
 
         /// <summary>
