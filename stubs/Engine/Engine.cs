@@ -219,7 +219,8 @@ namespace Stubs.Engine
         }
 
         /// <summary>A fresh engine: every object dropped without callbacks, clock, input, schedules, queues,
-        /// caches and log handlers cleared. Statics of the game's own classes are not touched.</summary>
+        /// caches, log handlers, settings and placeholder options back to their defaults. Statics of the
+        /// game's own classes are not touched; the log's console options stay.</summary>
         public static void Reset()
         {
             foreach (var c in Registry.Components.ToArray())
@@ -251,7 +252,8 @@ namespace Stubs.Engine
             Physics2D.Reset();
             UnityEngine.EventSystems.EventSystem.ResetAll();
             EngineLog.ResetCounters();
-            EngineSettings.OpenedUrls.Clear();
+            EngineSettings.Reset();
+            Placeholders.Reset();
             Paused = false;
             HasQuit = false;
             _inFrame = false;

@@ -32,6 +32,22 @@ namespace Stubs.Engine
 
         private static string _resourcesPath;
 
+        /// <summary>Back to the defaults above (a fresh engine).</summary>
+        internal static void Reset()
+        {
+            Version = "1.0.0";
+            Identifier = "com.example.soccercards";
+            ProductName = "SoccerCards";
+            CompanyName = "Studio";
+            Platform = RuntimePlatform.Android;
+            SystemLanguage = SystemLanguage.English;
+            IsDebugBuild = false;
+            ScreenWidth = 1080;
+            ScreenHeight = 1920;
+            ScreenDpi = 420f;
+            OpenedUrls.Clear();
+        }
+
         /// <summary>The data folder: the environment variable when set, else a folder under the temp dir.
         /// Created when absent.</summary>
         public static string PersistentDataPath

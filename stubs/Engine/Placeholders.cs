@@ -47,11 +47,25 @@ namespace Stubs.Engine
         private static readonly List<Type> _filling = new List<Type>();
 
         /// <summary>For abstract engine types: the concrete stand-in a placeholder uses.</summary>
-        private static readonly Dictionary<Type, Type> _concrete = new Dictionary<Type, Type>();
-
-        internal static void RegisterConcrete(Type abstractType, Type concrete)
+        private static readonly Dictionary<Type, Type> _concrete = new Dictionary<Type, Type>
         {
-            _concrete[abstractType] = concrete;
+            { typeof(UnityEngine.UI.Graphic), typeof(UnityEngine.UI.Image) },
+            { typeof(UnityEngine.UI.MaskableGraphic), typeof(UnityEngine.UI.Image) },
+            { typeof(TMPro.TMP_Text), typeof(TMPro.TextMeshProUGUI) },
+            { typeof(UnityEngine.UI.LayoutGroup), typeof(UnityEngine.UI.VerticalLayoutGroup) },
+            { typeof(UnityEngine.UI.HorizontalOrVerticalLayoutGroup), typeof(UnityEngine.UI.VerticalLayoutGroup) },
+            { typeof(UnityEngine.UI.BaseMeshEffect), typeof(UnityEngine.UI.Shadow) },
+            { typeof(Collider2D), typeof(BoxCollider2D) },
+            { typeof(Renderer), typeof(SpriteRenderer) },
+            { typeof(UnityEngine.EventSystems.UIBehaviour), typeof(UnityEngine.UI.Image) },
+            { typeof(UnityEngine.EventSystems.BaseRaycaster), typeof(UnityEngine.UI.GraphicRaycaster) }
+        };
+
+        internal static void Reset()
+        {
+            MaxDepth = 3;
+            Enabled = true;
+            Override = null;
         }
 
         internal static void Fill(Component c, int depth, ISet<string> skip = null)
