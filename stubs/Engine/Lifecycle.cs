@@ -330,10 +330,11 @@ namespace Stubs.Engine
 
         internal static void DestroyNow(Object obj)
         {
-            if (!Object.IsAlive(obj))
+            if (!Object.IsAlive(obj) || obj._destroying)
             {
                 return;
             }
+            obj._destroying = true;
             switch (obj)
             {
                 case GameObject go:
@@ -363,6 +364,14 @@ namespace Stubs.Engine
         private static void DestroyGameObject(GameObject go)
         {
             var all = new List<GameObject>(Hierarchy.DepthFirst(go, true));
+            foreach (var g in all)
+            {
+                g._destroying = true;
+                foreach (var c in g._components)
+                {
+                    c._destroying = true;
+                }
+            }
             foreach (var g in all)
             {
                 if (g._lastActive)

@@ -15,6 +15,8 @@ namespace UnityEngine
         private readonly int _instanceId;
         private string _name = "";
         internal bool _destroyed;
+        /// <summary>Set while its OnDisable / OnDestroy run, so destroying it again from them does nothing.</summary>
+        internal bool _destroying;
 
         public Object()
         {
