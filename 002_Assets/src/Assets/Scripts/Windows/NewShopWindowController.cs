@@ -12,38 +12,21 @@ using System.Collections;
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.Dough.Rewarding;
 using Assets.Scripts.Data.Offers;
-using Assets.Scripts.Data.PlayerProfiling;
-using Assets.Scripts.Data.PlayerProfiling.Upgrades;
-using Assets.Scripts.Data.PlayerProfiling.Weapons;
-using Assets.Scripts.Data.Serialization;
-using Assets.Scripts.Data.Serialization.Save;
-using Assets.Scripts.GameRules;
 using Assets.Scripts.Graphic.Buttons;
-using Assets.Scripts.Graphic.DisplayObjects;
-using Assets.Scripts.Graphic.Gradient;
 using Assets.Scripts.Graphic.Offers;
-using Assets.Scripts.Net;
-using Assets.Scripts.Objects.CardSLots;
-using Assets.Scripts.Objects.ChestGeneration;
 using Assets.Scripts.Objects.Chests;
 using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards.Presets;
 using Assets.Scripts.Timers;
-using Assets.Scripts.UI.Managers;
-using Assets.Scripts.UI.UIObjects;
-using Assets.Scripts.UI.UIObjects.ScreenObjects.RewardingScreenObjects;
 using Assets.Scripts.Utils;
 using Assets.Scripts.Utils.Firebase;
 using Assets.Scripts.Windows.Extensions;
-using Assets.Scripts.Windows.Shared;
 using Assets.Scripts.Windows.Tutorial;
 using DorlaVia;
 using DorlaVia.ExtensionMethods;
 using DorlaVia.View.Window;
-using Purchasing.Assets.Scripts.Objects.PlayerPackages;
 using UnityEngine;
 using UnityEngine.UI;
-using Logger = Assets.Scripts.Utils.Debugging.Logger;
 
 namespace Assets.Scripts.Windows
 {
