@@ -13,7 +13,6 @@ using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards.Presets;
 using Assets.Scripts.Playfab;
 using Assets.Scripts.Screens;
-using Assets.Scripts.Tracking;
 using Assets.Scripts.Windows.Clan;
 using I2.Loc;
 using DorlaVia;
@@ -29,19 +28,14 @@ using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
 using Assets.Scripts.Objects.LeveledCards.Characters;
-using Assets.Scripts.Objects.LeveledCards.Decks;
 using Assets.Scripts.Objects;
-using Assets.Scripts.Objects.LeveledCards.Characters.Abilities;
 using strange.extensions.signal.impl;
-using DorlaVia.Tracking;
-using DorlaVia.Utils.Fiber.Functions;
 using PlayFab;
 using PlayFab.Json;
 using UnityEngine.Analytics;
 using UnityEngine.Events;
 using DG.Tweening;
 using Facebook.Unity;
-using Assets.Scripts.Screens.MainMenu.ButtonSlide;
 
 public class ClanScreenController : PuppetBaseScreenController
 {

@@ -7,7 +7,6 @@
  */
 using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Playfab;
-using Assets.Scripts.Tracking;
 using Assets.Scripts.Windows;
 using Assets.Scripts.Windows.Clan;
 using I2.Loc;

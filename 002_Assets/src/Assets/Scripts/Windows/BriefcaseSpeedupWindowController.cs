@@ -17,7 +17,8 @@ namespace Assets.Scripts.Windows
 	using Extensions;
 	using Objects.Chests;
 	using Playfab.Data;
-	using Server.Playfab;
+	using DorlaVia.Server.Playfab;
+	using DorlaVia.Utils;
 	using UI;
 	using Utils;
 	using Utils.Firebase;

@@ -6,15 +6,11 @@
  */
 using System.Collections.Generic;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem;
-using Assets.Scripts.Data.PlayerProfiling;
 using Assets.Scripts.Objects.LeveledCards.Characters;
 using Assets.Scripts.Objects.LeveledCards.Presets;
-using Assets.Scripts.Scenes;
 using Assets.Scripts.Windows.Extensions;
 using Assets.Scripts.Windows.Leagues;
-using Assets.Scripts.Windows.Shared;
 using DorlaVia;
-using DorlaVia.AssetManagement.ScriptableObjects;
 using DorlaVia.ExtensionMethods;
 using DorlaVia.View.Window;
 using UnityEngine;

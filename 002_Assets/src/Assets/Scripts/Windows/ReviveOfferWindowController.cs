@@ -10,7 +10,6 @@ using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.Dough.View;
 using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Data;
-using Assets.Scripts.Data.SO;
 using DorlaVia.Adverts;
 using DorlaVia.Server.Playfab;
 using DorlaVia.Timer;

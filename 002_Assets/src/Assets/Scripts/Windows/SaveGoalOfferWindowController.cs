@@ -15,7 +15,6 @@ using Assets.Scripts.Utils.Firebase;
 using Assets.Scripts.Windows.Extensions;
 using I2.Loc;
 using DorlaVia.Adverts;
-using DorlaVia.Data;
 using DorlaVia.Timer;
 using DorlaVia.Utils;
 using DorlaVia.View.Window;

@@ -13,8 +13,6 @@ using Assets.Scripts.Windows.Extensions;
 using I2.Loc;
 using DorlaVia;
 using DorlaVia.Adverts;
-using DorlaVia.Data;
-using DorlaVia.Localization;
 using DorlaVia.Utils;
 using DorlaVia.View.Window;
 using UnityEngine;

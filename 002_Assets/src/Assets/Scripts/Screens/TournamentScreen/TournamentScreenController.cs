@@ -11,10 +11,8 @@ using System.Linq;
 using Assets.Scripts.Core;
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Data;
-using Assets.Scripts.ExternalAssets.SoccerMatchManager;
 using Assets.Scripts.Objects;
 using Assets.Scripts.Utils.Firebase;
-using Assets.Scripts.Utils.Playfab;
 using Assets.Scripts.Windows;
 using DorlaVia.View.Screen;
 using DorlaVia.View.Window;
@@ -23,7 +21,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Assets.Scripts.Playfab.Data;
-using Assets.Scripts.Utils.Tutorials;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem;
 
 namespace Assets.Scripts.Screens.TournamentScreen

@@ -6,7 +6,6 @@
  */
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.Dough.View;
-using Assets.Scripts.Data.SO;
 using I2.Loc;
 using Assets.Scripts.Utils.I2Utils;
 using DorlaVia.Server.Playfab;

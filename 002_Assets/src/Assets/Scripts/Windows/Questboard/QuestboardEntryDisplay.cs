@@ -16,7 +16,6 @@ using Assets.Scripts.Utils.Firebase;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Assets.Scripts.Data.SO;
 using Assets.Scripts.Core.Dough;
 
 namespace Assets.Scripts.Windows.Questboard
