@@ -6,8 +6,6 @@
  * won counters keep private serialized backing fields so they persist behind properties.
  */
 using System.Collections.Generic;
-using Assets.Scripts.Core.Events.StuffPlayed;
-using Assets.Scripts.Data.FootballPlayer;
 using Assets.Scripts.Playfab.Data;
 using DorlaVia.Saving;
 using DorlaVia.Server.Cloud;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Assets.Scripts.Objects.LeveledCards;
+using Assets.Scripts.Objects.LeveledCards.Characters;
 using Assets.Scripts.Playfab.Data;
 using PlayFab;
 using PlayFab.ClientModels;
@@ -13,6 +14,6 @@ namespace Assets.Scripts.Playfab
         /// Unity serializes these public fields, so the Inspector can edit them.
         /// </summary>
         public Avatars avatar;
-        public List<CardDefinition> cards;
+        public List<CharacterCardDefinition> cards;
     }
 }

@@ -89,7 +89,7 @@ namespace Assets.Scripts.Data.Character
                 AccessoryID = AccessoryID
             };
             // Add card levels
-            if (CardID != CharacterCardID.None)
+            if (CardID != CharacterCardID.Undefined)
             {
                 CharacterCard characterCard = CharacterCard.GetCachedCard(CardID);
                 newSettings.CardLvl = characterCard.Data.Level;
@@ -140,7 +140,7 @@ namespace Assets.Scripts.Data.Character
 
         public FootballLevelStatsNormalized GetCharacterStatsNormalized()
         {
-            if (CardID == CharacterCardID.None)
+            if (CardID == CharacterCardID.Undefined)
                 return new FootballLevelStatsNormalized(0, 0, 0);
             return CardUpgradeConstants.GetFootballLevelStatsNormalized(CardID, -1);
         }
@@ -181,7 +181,7 @@ namespace Assets.Scripts.Data.Character
                 
             };
             // Add card levels
-            if (settings.CardID != CharacterCardID.None && jsonObject.ContainsKey("CardLvl"))
+            if (settings.CardID != CharacterCardID.Undefined && jsonObject.ContainsKey("CardLvl"))
                 newSettings.CardLvl = Convert.ToInt32(jsonObject["CardLvl"]);
             // A level is read only when its item ID is set, so a level key for a None item is
             // ignored. Convert.ToInt32 throws on non-numeric text.
@@ -223,7 +223,7 @@ namespace Assets.Scripts.Data.Character
 
         public FootballLevelStatsNormalized GetCharacterStatsNormalized()
         {
-            if (CardID == CharacterCardID.None)
+            if (CardID == CharacterCardID.Undefined)
                 return new FootballLevelStatsNormalized(0, 0, 0);
             return CardUpgradeConstants.GetFootballLevelStatsNormalized(CardID, CardLvl);
         }

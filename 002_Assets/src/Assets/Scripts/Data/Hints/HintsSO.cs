@@ -9,11 +9,8 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using Assets.Scripts.Core.Cloud;
-using Assets.Scripts.Core.View.View.Shop;
 using DorlaVia.Server.Playfab;
 using DorlaVia.Utils;
-using DorlaVia.Utils.Extensions;
 using strange.extensions.signal.impl;
 using UnityEngine;
 

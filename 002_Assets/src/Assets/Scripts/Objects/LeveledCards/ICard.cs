@@ -1,6 +1,4 @@
-using Assets.Scripts.Manager;
 using Assets.Scripts.Objects.LeveledCards.Presets;
-using Assets.Scripts.Screens.LobbyScreen;
 
 namespace Assets.Scripts.Objects.LeveledCards
 {
@@ -17,14 +15,6 @@ namespace Assets.Scripts.Objects.LeveledCards
         /// Only a getter here, so implementers decide how unlocking is worked out.
         /// </summary>
         bool Unlocked { get; }
-
-        void SelectForMatch();
-        int GetBaseLevel();
-
-        /// <summary>
-        /// Lets the UI compare this card against whichever card is currently picked for a match.
-        /// </summary>
-        bool IsBetterThanCurrentlySelectedCard();
     }
 
     /// <summary>

@@ -15,7 +15,6 @@ namespace Assets.Scripts.Objects.LeveledCards
         /// Player level at which the card becomes available.
         /// </summary>
         int AvailableFromLvl { get; }
-        int VideoCost { get; }
     }
 
     /// <summary>

@@ -20,14 +20,8 @@ using Assets.Scripts.Objects.LeveledCards.Presets;
 using Assets.Scripts.Objects.SpecialAbility;
 using Assets.Scripts.Playfab;
 using Assets.Scripts.Playfab.Data;
-using Assets.Scripts.Playfab.DataCache;
-using Assets.Scripts.Playfab.Definition;
-using Assets.Scripts.Useful.Classes;
 using Assets.Scripts.Utils;
-using Assets.Scripts.Utils.Constants;
-using Assets.Scripts.Utils.GameAnalytics;
 using Assets.Scripts.Utils.I2Utils;
-using Assets.Scripts.Utils.Localization;
 
 using UnityEngine;
 using DorlaVia.Utils;
