@@ -8,14 +8,12 @@ using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Utils;
 using Assets.Scripts.Data;
 using DorlaVia.Utils;
-using Assets.ExternalAssets.DorlaVia.Localization;
 using Assets.Scripts.Windows;
 using I2.Loc;
 using UnityEngine.UI;
 using System;
 using DorlaVia.View.Window;
 using Assets.Scripts.Playfab.Data;
-using Assets.ExternalAssets.DorlaVia.CampaignSystem.SeasonPasses;
 
 [Serializable]
 public class CampaignOpponent

@@ -141,7 +141,7 @@ public class PowerUpPresetData
 [Serializable]
 public class EffectData
 {
-	public PowerUp.EffectType type;
+	public Objects.PowerUp.EffectType type;
 
 	public float prob;
 	public float str;

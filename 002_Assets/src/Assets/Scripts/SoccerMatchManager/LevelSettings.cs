@@ -13,7 +13,6 @@ using Assets.Scripts.Objects.LeveledCards.Presets;
 using Assets.Scripts.Objects;
 using Assets.Scripts.Objects.LevelObjects;
 using Assets.Scripts.Screens.LevelScreen;
-using Assets.Scripts.View.SoccerMatch;
 using UnityEngine;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem;
 

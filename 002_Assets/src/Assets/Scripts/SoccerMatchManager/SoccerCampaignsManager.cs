@@ -9,7 +9,6 @@
  */
 using Assets.ExternalAssets.DorlaVia.CampaignSystem;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.ChangeType;
-using Assets.ExternalAssets.DorlaVia.CampaignSystem.Multiplayer;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.Season;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.SoccerSystem;
@@ -17,7 +16,6 @@ using Assets.Scripts.Data.Campaign;
 using Assets.Scripts.Data.Character;
 using static Assets.Scripts.Data.GlobalData;
 using Assets.Scripts.Data.ConditionalReward;
-using Assets.Scripts.Data.Playfab;
 using Assets.Scripts.Objects.LeveledCards.Presets;
 using Assets.Scripts.Screens.LevelScreen;
 using System.Collections.Generic;

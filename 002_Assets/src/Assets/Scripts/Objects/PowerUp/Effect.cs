@@ -2,7 +2,6 @@
  * Serializable settings for one power-up effect: its type, probability weight, strength, duration,
  * self-effect and shield flags, and two icon sprites.
  */
-using Assets.Scripts.Graphic.Effects;
 using UnityEngine;
 
 namespace Assets.Scripts.Objects.PowerUp

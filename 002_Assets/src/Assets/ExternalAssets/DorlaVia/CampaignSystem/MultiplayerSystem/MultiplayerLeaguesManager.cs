@@ -7,15 +7,14 @@
  * tutorial path builds a reduced set from the first league, and the base start methods pass the
  * result to the level screen.
  */
+using Assets.ExternalAssets.DorlaVia.CampaignSystem.ChangeType;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.Match;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.Season;
 using Assets.Scripts.AI;
 using static Assets.Scripts.Core.Game;
-using Assets.Scripts.Core.Tracking;
 using Assets.Scripts.Data;
 using Assets.Scripts.Objects.Chests;
 using Assets.Scripts.Playfab;
-using Assets.Scripts.Playfab.OnboardingLogic;
 using Assets.Scripts.Screens.LevelScreen;
 using DorlaVia.Server.Playfab;
 using DorlaVia.Utils;

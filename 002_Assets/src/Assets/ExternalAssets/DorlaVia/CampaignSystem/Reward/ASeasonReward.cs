@@ -8,7 +8,6 @@ using Assets.ExternalAssets.DorlaVia.CampaignSystem.ChangeType;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.IDs;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.Season;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.UnlockRequirement;
-using Assets.Scripts.LootBox;
 using strange.extensions.signal.impl;
 using System;
 using UnityEngine;

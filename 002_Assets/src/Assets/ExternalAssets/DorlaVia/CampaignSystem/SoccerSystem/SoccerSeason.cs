@@ -13,6 +13,7 @@ using Assets.ExternalAssets.DorlaVia.CampaignSystem.Season;
 using Assets.Scripts.Data.Campaign;
 using Assets.Scripts.Data.ConditionalReward;
 using Assets.Scripts.Objects.Chests;
+using Assets.Scripts.Objects.LeveledCards.Presets;
 using Assets.Scripts.SoccerMatchManager;
 using DorlaVia.Saving;
 using UnityEngine;
