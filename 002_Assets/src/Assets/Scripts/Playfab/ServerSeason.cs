@@ -319,6 +319,231 @@ public static class ServerSeasonLoader
 		LoadSeasonsFromServer(seasonIds);
 	}
 
+	#region Title data and user data given with the login
+
+	/// <summary>
+	/// The last star presets read from title data, kept so seasons made later get theirs too.
+	/// </summary>
+	private static List<MatchStarsPresetData> _matchStarsPresets;
+
+	/// <summary>
+	/// Reads the "MatchStarsPresets" title data ({mStars:[{r1,r2}]}) and gives each campaign season
+	/// the entry at its position (SeasonIndex 1 reads entry 0); seasons past the list keep theirs.
+	/// </summary>
+	public static void OverwriteMatchStarsPresets(string json)
+	{
+		var data = JsonUtility.FromJson<MatchStarsPresetDataList>(json);
+		if (data == null || data.mStars == null)
+		{
+			Debug.LogError("ServerSeasonLoader.OverwriteMatchStarsPresets(): no presets in title data.");
+			return;
+		}
+		_matchStarsPresets = data.mStars;
+		ApplyMatchStarsPresets();
+	}
+
+	private static void ApplyMatchStarsPresets()
+	{
+		if (_matchStarsPresets == null)
+			return;
+
+		foreach (var season in SoccerCampaignsManager.Instance.Seasons.OfType<SoccerSeason>())
+		{
+			int index = season.SeasonIndex - 1;
+			if (index < 0 || index >= _matchStarsPresets.Count || _matchStarsPresets[index] == null)
+				continue;
+			if (season.MatchStarsPreset == null)
+				season.MatchStarsPreset = ScriptableObject.CreateInstance<MatchStarsPreset>();
+			season.MatchStarsPreset.FromMatchStarsPresetData(_matchStarsPresets[index]);
+		}
+	}
+
+	/// <summary>
+	/// Reads the "CampaignDefinition" title data, a list of seasons in campaign order
+	/// (SeasonDefCondensed): per season its matches (m: n the opponent's name, o the opponent cards
+	/// as card ID and level pairs), the stars that complete it (ts) and its background (bg). The
+	/// other keys (eq, cRew, rMin, rMax) are the server's own. Season i overwrites the campaign's
+	/// season i; missing seasons are made under the campaign manager. Matches follow each other:
+	/// the first of the campaign is open, every other one needs a star in the match before it.
+	/// </summary>
+	public static void OverwriteSeasonDefinitionsFromTitleData(string json)
+	{
+		List<SeasonDefCondensed> definitions;
+		try
+		{
+			definitions = PlayFab.Json.PlayFabSimpleJson.DeserializeObject<List<SeasonDefCondensed>>(json);
+		}
+		catch (Exception e)
+		{
+			Debug.LogError("ServerSeasonLoader.OverwriteSeasonDefinitionsFromTitleData(): invalid campaign definition: " + e.Message);
+			return;
+		}
+		if (definitions == null)
+			return;
+
+		var manager = SoccerCampaignsManager.Instance;
+		int levelNumber = 1;
+		SoccerMatch previousMatch = null;
+		string previousSeasonID = null;
+
+		for (int i = 0; i < definitions.Count; i++)
+		{
+			var definition = definitions[i];
+			if (definition == null)
+				continue;
+
+			var season = manager.GetSeason(i) as SoccerSeason;
+			if (season == null)
+			{
+				var seasonObject = new GameObject("Season " + (i + 1));
+				seasonObject.transform.SetParent(manager.transform, false);
+				season = seasonObject.AddComponent<SoccerSeason>();
+				manager.AddSeason(season);
+			}
+			if (season.UniqueID == null)
+				season.UniqueID = new SeasonPresetID();
+			if (string.IsNullOrEmpty(season.UniqueID.Value))
+				season.UniqueID.PresetID = (SeasonIDs.ID)((int)SeasonIDs.ID.Campaign1 + i);
+			if (string.IsNullOrEmpty(season.SeasonName))
+				season.SeasonName = season.UniqueID.Value;
+
+			Assets.Scripts.Data.Campaign.CampaignBackgroundID background;
+			if (!string.IsNullOrEmpty(definition.bg) && Enum.TryParse(definition.bg, out background))
+				season.Background = background;
+
+			if (season.CompletionSeasonRequirement == null)
+				season.CompletionSeasonRequirement = new SeasonStarRequirement();
+			season.CompletionSeasonRequirement.Enabled = true;
+			season.CompletionSeasonRequirement.SeasonID = season.UniqueID;
+			season.CompletionSeasonRequirement.StarsToUnlock = definition.ts;
+
+			var matches = new List<SoccerMatch>();
+			var matchDefinitions = definition.m ?? new List<MatchDefCondensed>();
+			for (int j = 0; j < matchDefinitions.Count; j++)
+			{
+				var match = FromMatchDefCondensed(matchDefinitions[j], j, levelNumber++);
+				if (previousMatch == null)
+				{
+					match.NoLock = true;
+				}
+				else
+				{
+					match.MatchRequirement.Enabled = true;
+					match.MatchRequirement.SeasonID = new SeasonPresetID { Value = previousSeasonID };
+					match.MatchRequirement.MatchID = new CampaignMatchPresetID { Value = previousMatch.UniqueID.Value };
+					match.MatchRequirement.StarsToUnlock = 1;
+				}
+				matches.Add(match);
+				previousMatch = match;
+				previousSeasonID = season.UniqueID.Value;
+			}
+
+			System.Reflection.FieldInfo matchesField = season.GetType().GetField("Matches",
+				System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+			matchesField.SetValue(season, matches);
+			season.InitializeFromMatches();
+		}
+
+		manager.RefreshSeasons();
+		ApplyMatchStarsPresets();
+	}
+
+	/// <summary>
+	/// One match of a season definition: n is the opponent's name, o lists opponent card IDs each
+	/// followed by its level; unknown card IDs are skipped.
+	/// </summary>
+	private static SoccerMatch FromMatchDefCondensed(MatchDefCondensed definition, int index, int levelNumber)
+	{
+		var match = new SoccerMatch();
+		match.UniqueID = new CampaignMatchPresetID();
+		match.UniqueID.PresetID = CampaignMatchIDs.FromIndex(index);
+		match.LevelNumber = levelNumber;
+		match.StarsMaximum = 3;
+		match.MatchRequirement = new MatchUnlockRequirement();
+		match.SeasonRequirement = new SeasonStarRequirement();
+		match.TotalStarRequirement = new TotalStarRequirement();
+		match.CrownsRequirement = new CrownsRequirement();
+		match.OpponentName = definition.n;
+
+		var opponents = definition.o ?? new List<object>();
+		for (int i = 0; i + 1 < opponents.Count; i += 2)
+		{
+			CharacterCardID cardID;
+			if (opponents[i] == null || !Enum.TryParse(Convert.ToString(opponents[i]), out cardID))
+			{
+				Debug.LogErrorFormat("ServerSeasonLoader: unknown opponent card '{0}'.", opponents[i]);
+				continue;
+			}
+			match.OpponentCards.Add(new CampaignOpponent
+			{
+				ID = cardID,
+				BaseLevel = Convert.ToInt32(opponents[i + 1]),
+				MaxCount = 1
+			});
+		}
+		return match;
+	}
+
+	/// <summary>
+	/// Reads the "CampaignRewards" title data: the stars each season reward needs, by reward
+	/// position (e.g. [5,10,15]). They become the campaign's reward requirements.
+	/// </summary>
+	public static void ParseCampaignRewards(string json)
+	{
+		int[] starRequirements;
+		try
+		{
+			starRequirements = PlayFab.Json.PlayFabSimpleJson.DeserializeObject<int[]>(json);
+		}
+		catch (Exception e)
+		{
+			Debug.LogError("ServerSeasonLoader.ParseCampaignRewards(): invalid campaign rewards: " + e.Message);
+			return;
+		}
+		if (starRequirements == null || starRequirements.Length == 0)
+			return;
+
+		var manager = SoccerCampaignsManager.Instance;
+		manager.SetRewardStarReqs(starRequirements);
+		foreach (var season in manager.Seasons)
+		{
+			var rewards = season.GetCampaignRewards();
+			for (int i = 0; i < rewards.Count; i++)
+			{
+				rewards[i].CompletionSeasonRequirement.Enabled = true;
+				rewards[i].CompletionSeasonRequirement.StarsToUnlock = manager.GetRewardStarReq(i, manager.CurrentDifficulty);
+				rewards[i].CompletionSeasonRequirement.LinkToSourceObject(manager);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Applies the player's read-only "CampaignProgress" ({s:[{m:[stars]}]}): the stars of each
+	/// match, season by season in campaign order; matches past the saved progress get 0.
+	/// </summary>
+	public static void OverwriteUserProgress(string json)
+	{
+		var progress = JsonUtility.FromJson<UserCampaignProgress>(json);
+		var seasonProgresses = progress != null && progress.s != null ? progress.s : new List<UserSeasonProgress>();
+
+		var manager = SoccerCampaignsManager.Instance;
+		var seasons = manager.Seasons;
+		for (int i = 0; i < seasons.Count; i++)
+		{
+			var stars = i < seasonProgresses.Count && seasonProgresses[i] != null ? seasonProgresses[i].m : null;
+			var matches = seasons[i].GetMatches();
+			for (int j = 0; j < matches.Count; j++)
+			{
+				matches[j].SetNumberOfUnlockedStars(stars != null && j < stars.Count ? stars[j] : 0);
+			}
+		}
+
+		manager.RefreshLatestMatchProperties();
+		manager.SaveIfNeeded();
+	}
+
+	#endregion
+
 	/// <summary>
 	/// Reacts only to CampaignUnlock; other change types leave the listener attached.
 	/// </summary>

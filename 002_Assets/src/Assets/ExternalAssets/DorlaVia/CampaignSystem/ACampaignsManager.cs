@@ -130,6 +130,20 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem
         }
 
         /// <summary>
+        /// Adds a season after the others (e.g. one made from server data); links it at the next
+        /// RefreshSeasons.
+        /// </summary>
+        public void AddSeason(ASeason season)
+        {
+            EnsureInitialized();
+            if (season == null || _seasons.Contains(season))
+                return;
+            _seasons.Add(season);
+            season.SeasonIndex = _seasons.Count;
+            season.GlobalChangeSignal.AddListener(OnSeasonGlobalChange);
+        }
+
+        /// <summary>
         /// Call after a season's matches were replaced: links what is new and announces a full
         /// change.
         /// </summary>

@@ -37,6 +37,7 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.Season
 
         private List<ASeasonMatch> _matches = new List<ASeasonMatch>();
         private readonly HashSet<ASeasonMatch> _linkedMatches = new HashSet<ASeasonMatch>();
+        private readonly HashSet<SeasonReward> _linkedRewards = new HashSet<SeasonReward>();
         private readonly Signal<ASeason, CampaignChangeType> _changeSignal = new Signal<ASeason, CampaignChangeType>();
         private readonly Signal<ASeason, CampaignGlobalChangeType> _globalChangeSignal = new Signal<ASeason, CampaignGlobalChangeType>();
         private bool _initialized;
@@ -191,8 +192,8 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.Season
 
         /// <summary>
         /// Links every unlock requirement of the season, its matches and its rewards to their
-        /// sources. Each match is linked once; a season whose matches were replaced links the new
-        /// ones.
+        /// sources (a reward with no season named follows this one). Each match is linked once, so
+        /// a season whose matches were replaced links the new ones; rewards count again.
         /// </summary>
         public virtual void LinkRequirementObjects(ACampaignsManager aCampaignsManager)
         {
@@ -214,7 +215,12 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.Season
 
             foreach (var reward in Rewards)
             {
-                reward.LinkRequirementObjects(aCampaignsManager);
+                if (reward.CompletionSeasonRequirement.SeasonID == null || string.IsNullOrEmpty(reward.CompletionSeasonRequirement.SeasonID.Value))
+                    reward.CompletionSeasonRequirement.SeasonID = UniqueID;
+                if (_linkedRewards.Add(reward))
+                    reward.LinkRequirementObjects(aCampaignsManager);
+                else
+                    reward.CompletionSeasonRequirement.LinkToSourceObject(aCampaignsManager);
             }
         }
 
