@@ -119,7 +119,7 @@ namespace Assets.Scripts.Mobile
       ApplicationDataTemporary.SkipAd = Mathf.Min(ApplicationDataTemporary.SkipAd + ApplicationDataLoaded.AddSkipAdOnWatch, ApplicationDataLoaded.MaxSkippedAds);
       DorlaVia.Utils.Singleton<DorlaVia.Server.Playfab.PlayfabManager>.Instance.UseVideoAdDouble();
       // Logged as AfterLevelSkipAd when the level screen is current, otherwise as AfterLevelNoAds.
-      Assets.Scripts.Utils.Analytics.FirebaseAnalyticsImpl.LogVideoAdWatch(Assets.Scripts.Core.Game.ScreenMgr.CurrentScreenID == Assets.Scripts.Core.View.Screen.ScreenIDs.LEVEL_SCREEN ? Assets.Scripts.Utils.Firebase.FirebaseManager.VideoAdWatchContext.AfterLevelSkipAd : Assets.Scripts.Utils.Firebase.FirebaseManager.VideoAdWatchContext.AfterLevelNoAds);
+      Assets.Scripts.Utils.Firebase.FirebaseManager.LogVideoAdWatch(Assets.Scripts.Core.Game.ScreenMgr.CurrentScreenID == Assets.Scripts.Core.View.Screen.ScreenIDs.LEVEL_SCREEN ? Assets.Scripts.Utils.Firebase.FirebaseManager.VideoAdWatchContext.AfterLevelSkipAd : Assets.Scripts.Utils.Firebase.FirebaseManager.VideoAdWatchContext.AfterLevelNoAds);
     }
   }
 }

@@ -7,17 +7,11 @@ using UnityEngine;
 using UnityEngine.UI;
 using Assets.Scripts.Core;
 using Assets.Scripts.Utils;
-using Assets.ExternalAssets.DorlaVia.View.Window;
-using Assets.Scripts.AbstractClasses.SaveDesign;
 using Assets.Scripts.Objects.LeveledCards;
-using Assets.Scripts.PoolManagements;
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.Dough.View;
 using Assets.Scripts.Data.ConditionalReward;
-using Assets.Scripts.Data.MatchData;
-using Assets.Scripts.Objects.Stadium;
 using Assets.Scripts.Playfab;
-using Assets.Scripts.UI.Windows.Shop;
 using Assets.Scripts.Utils.I2Utils;
 
 namespace Assets.Scripts.Mobile

@@ -8,17 +8,12 @@ using UnityEngine;
 using UnityEngine.UI;
 using Assets.Scripts.Core;
 using Assets.Scripts.Utils;
-using Assets.ExternalAssets.DorlaVia.View.Window;
-using Assets.Scripts.AbstractClasses.SaveDesign;
+using DorlaVia.View.Window;
 using Assets.Scripts.Objects.LeveledCards;
-using Assets.Scripts.PoolManagements;
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.Dough.View;
 using Assets.Scripts.Data.ConditionalReward;
-using Assets.Scripts.Data.MatchData;
-using Assets.Scripts.Objects.Stadium;
 using Assets.Scripts.Playfab;
-using Assets.Scripts.UI.Windows.Shop;
 using Assets.Scripts.Utils.I2Utils;
 
 namespace Assets.Scripts.Mobile
@@ -29,14 +24,14 @@ public class RateAppUtils  {
 	{
 		if(GlobalData.ApplicationData.RateAppOff) return false;
 
-		if(GlobalData.StatsData.MatchesPlayed < MatchesPlayedLimit) return false;
+		if(GlobalData.StatsData.MatchesPlayedTotal < MatchesPlayedLimit) return false;
 
 		long currentTimeTicks = DateTime.UtcNow.Ticks;
 		long hoursBetweenIntsertionTicks = TimeSpan.FromHours(HoursBetweenDisplay).Ticks;
 
 		if (currentTimeTicks - GlobalData.ApplicationData.RateAppLastShown > hoursBetweenIntsertionTicks)
 		{
-			Singleton<WindowManager>.Instance.OpenWindow(WindowID.RateAppWindow);
+			WindowManager.Instance.OpenWindowOnRoot(WindowID.RateApp);
 			return true;
 		} 
 		return false;

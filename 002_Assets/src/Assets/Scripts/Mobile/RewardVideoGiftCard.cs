@@ -51,7 +51,7 @@ public class RewardVideoGiftCard : VideoRewardButton
         // button is disabled in every case.
         var onVideoClicked = base.OnVideoClicked();
         if (onVideoClicked)
-            FirebaseAnalyticsImpl.LogVideoAdClick(FirebaseManager.VideoAdWatchContext.RewardedChestGift);
+            FirebaseManager.LogVideoAdClick(FirebaseManager.VideoAdWatchContext.RewardedChestGift);
 
         if (HideOnClicked != null)
         {
@@ -115,7 +115,7 @@ public class RewardVideoGiftCard : VideoRewardButton
             Debug.LogError("No CurrencyDisplay");
         }
 
-        FirebaseAnalyticsImpl.LogVideoAdWatch(FirebaseManager.VideoAdWatchContext.RewardedChestGift);
+        FirebaseManager.LogVideoAdWatch(FirebaseManager.VideoAdWatchContext.RewardedChestGift);
 
         // While the base still reports a pending reward, the button stays active.
         if(!_rewardPending)

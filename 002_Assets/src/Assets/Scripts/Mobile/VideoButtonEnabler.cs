@@ -6,7 +6,6 @@
  * readiness and disables the button when no video is ready.
  */
 using System;
-using Assets.Scripts.Mobile.Monetization.Managers;
 using Assets.Scripts.Utils.I2Utils;
 using I2.Loc;
 using DorlaVia.Adverts;

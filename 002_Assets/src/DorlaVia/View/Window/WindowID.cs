@@ -40,6 +40,7 @@ namespace DorlaVia.View.Window
         public const string PlayerProfile = "PlayerProfile";
         public const string PlayerUpgraded = "PlayerUpgraded";
         public const string PreLevelWindow = "PreLevelWindow";
+        public const string RateApp = "RateApp";
         public const string ReviveOffer = "ReviveOffer";
         public const string ServerOffer = "ServerOffer";
         public const string SettingsIngame = "SettingsIngame";

@@ -1,4 +1,4 @@
-using Assets.ExternalAssets.DorlaVia.EditorUtils.EditorAtributes;
+using DorlaVia.EditorUtils.EditorAtributes;
 using Facebook.Unity;
 using strange.extensions.signal.impl;
 using System;

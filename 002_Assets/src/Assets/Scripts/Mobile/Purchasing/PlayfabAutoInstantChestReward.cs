@@ -1,6 +1,5 @@
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Data;
-using Assets.Scripts.Data.Reward;
 using DorlaVia.Purchasing;
 using DorlaVia.Server.Playfab;
 using DorlaVia.Utils;

@@ -19,6 +19,7 @@ namespace Assets.Scripts.Utils.Firebase
         /// it is called.
         /// </summary>
         public static string EventVideoAdWatchName = "video_ad_watched";
+        public static string EventVideoAdClickName = "video_ad_clicked";
         
         public static string EventPiggyBankOpened = "piggy_bank_opened";
         public static string EventPiggyBankDowngraded = "piggy_bank_downgraded";
@@ -99,7 +100,9 @@ namespace Assets.Scripts.Utils.Firebase
             ChestRewardDouble,
             FreeRareCard_Instant,
             DailyQuestDouble,
-            SaveGoalOffer
+            SaveGoalOffer,
+            AfterLevelSkipAd,
+            AfterLevelNoAds
         }
         
         /// <summary>
@@ -214,6 +217,14 @@ namespace Assets.Scripts.Utils.Firebase
             FirebaseAnalytics.LogEvent(EventVideoAdWatchName, "context", context.ToString());
         }
         
+        /// <summary>
+        /// Logs that a video ad was asked for in the given context, before it is watched.
+        /// </summary>
+        public static void LogVideoAdClick(VideoAdWatchContext context)
+        {
+            FirebaseAnalytics.LogEvent(EventVideoAdClickName, "context", context.ToString());
+        }
+
         /// <summary>
         /// Logs Firebase's standard virtual-currency spend event, with the currency given by its
         /// enum name and the amount as a long value.
