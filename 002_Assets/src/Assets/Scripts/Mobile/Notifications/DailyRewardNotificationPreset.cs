@@ -35,7 +35,7 @@ namespace Assets.Scripts.Mobile.Notifications
             if (Data.GlobalData.ApplicationData.DailyRewNotifEnabled)
             {
                 TimerController controller = Core.Game.DailyRewardsMgr.DailyTimer;
-                if (controller.State == TimerController.TimerState.STARTED)
+                if (controller.State == TimerController.TimerState.Running)
                 {
                     // not opened but started
                     if (DailyRewardOpenedTicks == 0) 

@@ -78,7 +78,7 @@ namespace Assets.Scripts.Mobile.Purchasing
 
             if (BI == null)
             {
-                Debug.Log("[PlayfabAutoCurrencyReward] Bundles aren't loaded! Can't apply reward.");
+                UnityEngine.Debug.Log("[PlayfabAutoCurrencyReward] Bundles aren't loaded! Can't apply reward.");
                 return null;
             }
 
@@ -94,7 +94,7 @@ namespace Assets.Scripts.Mobile.Purchasing
                 }
                 else
                 {
-                    Debug.LogError("Bundle try set items for bought");
+                    UnityEngine.Debug.LogError("Bundle try set items for bought");
                 }
             }
             else
@@ -109,7 +109,7 @@ namespace Assets.Scripts.Mobile.Purchasing
                     log += "" + item.Key + ", ";
                 }
 
-                Debug.LogError(log);
+                UnityEngine.Debug.LogError(log);
             }
 
             return res;

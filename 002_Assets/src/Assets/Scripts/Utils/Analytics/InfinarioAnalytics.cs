@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 
 using Assets.Scripts.Core;
-using Assets.Scripts.Core.AssetManagment;
+using DorlaVia.Utils;
 using Assets.Scripts.Core.Dough;
 using static Assets.Scripts.Data.GlobalData;
-using Assets.Scripts.Modes.Events;
+using DorlaVia.Server.Playfab;
 using Assets.Scripts.Playfab;
 
 using UnityEngine;
@@ -48,7 +48,7 @@ namespace Assets.Scripts.Utils.Analytics {
 
             // If the sync finished before this component started, the signal has already fired, so
             // tracking starts right away instead of waiting.
-            if (Singleton<PlayfabManager>.Instance.FirstSyncDone) {
+            if (!Singleton<PlayfabManager>.Instance.IsLoading) {
                 StartTracking();
             } else {
                 // The listener is not removed after it fires. Each firing while subscribed reruns
@@ -161,8 +161,8 @@ namespace Assets.Scripts.Utils.Analytics {
                 { "coins_balance", Currency.Instance.Coins },
                 { "diamonds_balance", Currency.Instance.Diamonds },
                 { "shields_balance", Currency.Instance.GetCurrency(CurrencyID.Shields) },
-                { "games_won", StatsData.MatchesWon },
-                { "games_lost", StatsData.MatchesPlayed - StatsData.MatchesWon },
+                { "games_won", StatsData.MatchesWonTotal },
+                { "games_lost", StatsData.MatchesPlayedTotal - StatsData.MatchesWonTotal },
                 { "current_xp", Singleton<PlayfabManager>.Instance.Player.XP },
                 { "current_rank", Singleton<PlayfabManager>.Instance.PlayerPosition },
                 { "current_fame", Singleton<PlayfabManager>.Instance.Crowns },
