@@ -150,6 +150,18 @@ namespace DorlaVia.Timer
         }
 
         /// <summary>
+        /// Forgets the timer with TimerID if it has run out; a running timer is kept.
+        /// </summary>
+        public void RemoveExpiredTimer()
+        {
+            if (string.IsNullOrEmpty(_timerID))
+                return;
+            if (Timers.IsTimerDefined(_timerID) && !Timers.IsTimerRunning(_timerID))
+                Timers.RemoveTimer(_timerID);
+            RefreshState(false);
+        }
+
+        /// <summary>
         /// Seconds until the timer runs out; zero when it is not running.
         /// </summary>
         public double GetRemainingTimeInSeconds()

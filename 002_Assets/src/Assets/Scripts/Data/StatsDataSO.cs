@@ -8,8 +8,6 @@
 using System.Collections.Generic;
 using Assets.Scripts.Playfab.Data;
 using DorlaVia.Saving;
-using DorlaVia.Server.Cloud;
-using DorlaVia.Server.Cloud.Data;
 using DorlaVia.Server.Playfab;
 using UnityEngine;
 

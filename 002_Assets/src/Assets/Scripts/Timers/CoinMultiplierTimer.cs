@@ -26,10 +26,10 @@ namespace Assets.Scripts.Timers
 		{
 			switch (newState)
 			{
-			// Every state other than Active hides the countdown and shows the placeholder.
+			// Every state other than Running hides the countdown and shows the placeholder.
 			// TimerDisplay must be assigned; Placeholder is optional.
-			case TimerState.NotStarted:
-			case TimerState.NotActive:
+			case TimerState.Undefined:
+			case TimerState.NotRunning:
 			case TimerState.Expired:
 				TimerDisplay.SetActive(value: false);
 				if (Placeholder != null)
@@ -37,7 +37,7 @@ namespace Assets.Scripts.Timers
 					Placeholder.SetActive(value: true);
 				}
 				break;
-			case TimerState.Active:
+			case TimerState.Running:
 				TimerDisplay.SetActive(value: true);
 				if (Placeholder != null)
 				{

@@ -678,7 +678,7 @@ namespace Assets.Scripts.Windows
 			VideoEnabled = videoEnabled;
 		}
 
-		public static ChestSlotSpeedupSetup GetNew(Chest chest, int slotIndex, string slotUniqueID, string timerID, bool videoEnabled)
+		public static ChestSlotSpeedupSetup GetNew(Chest chest, int slotIndex, string slotUniqueID, string timerID, bool videoEnabled = true)
 		{
 			return new ChestSlotSpeedupSetup(chest, slotIndex, slotUniqueID, timerID, videoEnabled);
 		}
