@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Assets.Scripts.Core;
 using static Assets.Scripts.Data.GlobalData;
 using Assets.Scripts.Playfab;
+using DorlaVia.Server.Playfab;
 using PlayFab.ClientModels;
 using UnityEngine;
 using Assets.Scripts.Utils;

@@ -4010,7 +4010,7 @@ namespace DorlaVia.Server.Playfab
                     GeneratePlayStreamEvent = true,
                 };
 
-                PlayFabClientAPI.ExecuteCloudScript<OpponentTeamData>(getOpponent,
+                PlayFabClientAPI.ExecuteCloudScript(getOpponent,
                     MultiplayerData.OnTournamentOpponentReceivedCallback,
                     OnApiError);
             }
