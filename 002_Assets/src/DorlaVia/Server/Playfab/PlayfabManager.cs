@@ -2442,8 +2442,8 @@ namespace DorlaVia.Server.Playfab
                     JsonObject slotRewardsData = (JsonObject) chestsData["CHT"];
                     if (slotRewardsData.ContainsKey("Value"))
                     {
-                        string rawData = Convert.ToString(slotRewardsData["Value"]);
-                        JsonArray timersJarr = PlayFabSimpleJson.DeserializeObject<JsonArray>(rawData);
+                        string rawTimersData = Convert.ToString(slotRewardsData["Value"]);
+                        JsonArray timersJarr = PlayFabSimpleJson.DeserializeObject<JsonArray>(rawTimersData);
 
                         for (int i = 0; i < timersJarr.Count; i++)
                         {
@@ -2828,7 +2828,7 @@ namespace DorlaVia.Server.Playfab
 
                             if (cardssListOk.Count > index)
                             {
-                                if (cardssListOk[index].cardID != CharacterCardID.None)
+                                if (cardssListOk[index].cardID != CharacterCardID.Undefined)
                                 {
                                     Debug.LogError("Try add item on same place");
                                     continue;

@@ -60,10 +60,13 @@ namespace Assets.Scripts.Data.AppData
         public int LastChampionshipPage;
         public bool PromoCodeInserted;
         public bool FBPromoRewardClicked;
+        public bool InstagramPromoRewardClicked;
         public int ChangeNameSkippedTimes = 0;
         public string PFLoginType;
         public int TournamentBetIndex;
         public int FBReward = 100;
+        public int InstagramReward = 100;
+        public int SingleOfferVideosUsed;
         public bool infinarioFirstRun;
 
         /// <summary>
@@ -119,6 +122,9 @@ namespace Assets.Scripts.Data.AppData
             LastChampionshipPage = 1;
             FBPromoRewardClicked = false;
             FBReward = 100;
+            InstagramPromoRewardClicked = false;
+            InstagramReward = 100;
+            SingleOfferVideosUsed = 0;
             LastOfferBoughtDT = string.Empty;
             PFLoginType = PlayfabLoginType.NoLogin.ToStringID();
             infinarioFirstRun = false;
