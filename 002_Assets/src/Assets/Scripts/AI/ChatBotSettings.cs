@@ -6,8 +6,6 @@
  */
 using System.Collections.Generic;
 using Assets.Scripts.AI.Soccer;
-using Assets.Scripts.Helpers;
-using Assets.Scripts.Managers;
 using Assets.Scripts.Screens.LevelScreen.Chat;
 using I2.Loc;
 using DorlaVia.EditorUtils.EditorAtributes;

@@ -79,6 +79,12 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem
         #endregion
 
         #region Initialization
+        protected virtual void OnEnable()
+        {
+            if (IsMainManager)
+                MainManager = this;
+        }
+
         public List<ASeason> Seasons
         {
             get
@@ -94,7 +100,7 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem
                 return;
             _initialized = true;
 
-            if (IsMainManager || MainManager == null)
+            if (IsMainManager)
                 MainManager = this;
 
             if (_seasons == null)
