@@ -35,6 +35,9 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.SoccerSystem
         [SerializeField]
         protected List<SoccerMatch> Matches = new List<SoccerMatch>();
 
+        [NonSerialized]
+        private readonly HashSet<SoccerMatch> _difficultyLinkedMatches = new HashSet<SoccerMatch>();
+
         public CampaignBackgroundID Background;
         public MatchStarsPreset MatchStarsPreset;
         public PowerUpPreset DefaultPowerUpPreset;
@@ -175,7 +178,8 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.SoccerSystem
             {
                 if (match.DifficultyCompletionReq == null)
                     continue;
-                match.LinkDifficultyRequirementObjects();
+                if (_difficultyLinkedMatches.Add(match))
+                    match.LinkDifficultyRequirementObjects();
                 match.DifficultyCompletionReq.LinkToMatch(match, manager.OnSelectedDifficultyChanged);
             }
         }
