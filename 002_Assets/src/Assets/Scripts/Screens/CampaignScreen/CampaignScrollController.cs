@@ -1,4 +1,5 @@
 using Assets.ExternalAssets.DorlaVia.CampaignSystem;
+using ChangeType = Assets.ExternalAssets.DorlaVia.CampaignSystem.ChangeType;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.IDs;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.Season;
 using Assets.Scripts.Graphic;
