@@ -202,7 +202,10 @@ namespace Assets.Scripts.Playfab.Data
 
         private void OnGetCountryLeaderboardSuccess(GetLeaderboardResult result)
         {
-            string country = Singleton<PlayfabManager>.Instance.PlayerCountry;
+            // The player's own entry tells the country best: at login the profile (and with it
+            // PlayerCountry) may not be loaded yet.
+            var ownInTop = result.Leaderboard != null ? FindOwnEntry(result.Leaderboard) : null;
+            string country = (ownInTop != null ? CountryOf(ownInTop) : null) ?? Singleton<PlayfabManager>.Instance.PlayerCountry;
             var countryEntries = new List<PlayerLeaderboardEntry>();
             if (result.Leaderboard != null)
             {
