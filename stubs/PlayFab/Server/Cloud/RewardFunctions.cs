@@ -294,12 +294,12 @@ namespace Stubs.PlayFab
             return c.Changed();
         }
 
-        /// <summary>The piggy bank drops one tier (not below the first).</summary>
+        /// <summary>The piggy bank drops one tier (not below the first, 0).</summary>
         [CloudFunction("DowngradePiggyBank")]
         public static object DowngradePiggyBank(CloudContext c)
         {
             JsonObject piggy = Piggy(c);
-            piggy["Tier"] = Math.Max(1, PeriodFunctions.Number(piggy, "Tier") - 1);
+            piggy["Tier"] = Math.Max(0, PeriodFunctions.Number(piggy, "Tier") - 1);
             piggy.Remove("FullSince");
             c.SetReadOnly("PiggyBank", piggy);
             return c.Changed();
@@ -307,10 +307,10 @@ namespace Stubs.PlayFab
 
         private static JsonObject Piggy(CloudContext c)
         {
-            return c.ReadOnlyObject("PiggyBank") ?? CloudContext.Object("Tier", 1, "Coins", 0, "Created", c.UnixNow);
+            return c.ReadOnlyObject("PiggyBank") ?? CloudContext.Object("Tier", 0, "Coins", 0, "Created", c.UnixNow);
         }
 
-        /// <summary>The capacity of a tier (1-based, title data PiggyBank), 0 when unknown.</summary>
+        /// <summary>The capacity of a tier (an index into title data PiggyBank tierIDs), 0 when unknown.</summary>
         private static int Capacity(CloudContext c, int tier)
         {
             JsonObject definition = c.TitleObject("PiggyBank");
@@ -319,7 +319,7 @@ namespace Stubs.PlayFab
                 return 0;
             }
             var ids = (JsonArray) definition["tierIDs"];
-            int index = Math.Max(0, Math.Min(ids.Count - 1, tier - 1));
+            int index = Math.Max(0, Math.Min(ids.Count - 1, tier));
             object tierDefinition;
             return ids.Count > 0 && ((JsonObject) definition["tiers"]).TryGetValue(Convert.ToString(ids[index]), out tierDefinition) && tierDefinition is JsonObject
                 ? PeriodFunctions.Number((JsonObject) tierDefinition, "capacity")
