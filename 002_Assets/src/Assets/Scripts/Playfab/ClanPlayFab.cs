@@ -1149,6 +1149,13 @@ namespace Assets.Scripts.Playfab
         {
         }
 
+        /// <summary>
+        /// The answer of FixClanStatistics, which HandleResult routes here by name; nothing to apply.
+        /// </summary>
+        public void FixClanStatistics(object result)
+        {
+        }
+
 
         [ContextMenu("TestSaved")]
         public void TestSavedData()
