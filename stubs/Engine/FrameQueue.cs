@@ -18,7 +18,8 @@ namespace Stubs.Engine
             }
         }
 
-        /// <summary>Called once a frame by the frame loop; runs what was posted before this frame.</summary>
+        /// <summary>Called once a frame by the frame loop; runs what was posted before this frame
+        /// (exceptions are logged, like the engine's).</summary>
         public static void RunPending()
         {
             Action[] actions;
@@ -29,7 +30,8 @@ namespace Stubs.Engine
             }
             foreach (var action in actions)
             {
-                action();
+                // as in the engine, an exception in one callback is logged and the others still run
+                Messages.Guard(action, null);
             }
         }
 
