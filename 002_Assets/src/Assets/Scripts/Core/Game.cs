@@ -4,7 +4,7 @@
  * Game.ScreenMgr, Game.WindowMgr, Game.WindowExt and Game.DailyRewardsMgr. Version gives the
  * build's version text.
  */
-using Assets.Scripts.Screens.DailyRewardsScreen;
+using Assets.Scripts.Mobile;
 using Assets.Scripts.Windows.Extensions;
 using DorlaVia.Utils;
 using DorlaVia.View.Screen;

@@ -18,7 +18,6 @@ using Assets.Scripts.Data.Hints;
 using Assets.Scripts.Data.Multiplayer.Clan;
 using Assets.Scripts.Objects.Chests;
 using Assets.Scripts.Objects.LeveledCards;
-using Assets.Scripts.Screens.DailyRewardsScreen;
 using DorlaVia.Server.Playfab;
 using DorlaVia.Utils;
 using UnityEngine;

@@ -12,7 +12,7 @@ using DorlaVia.Timer;
 using strange.extensions.signal.impl;
 using UnityEngine;
 
-namespace Assets.Scripts.Screens.DailyRewardsScreen
+namespace Assets.Scripts.Mobile
 {
     public class DailyRewardsManager : MonoBehaviour
     {
