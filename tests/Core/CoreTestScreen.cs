@@ -57,6 +57,15 @@ public class CoreTestScreen : BaseScreenController, IWindowManagerUpdateCallback
         Calls.Add(name + ":Focus(" + hasFocus + ")");
     }
 
+    /// <summary>
+    /// Records the event and stops it when its ID starts with "stop".
+    /// </summary>
+    public override void HandleGameEvent(string eventID, out bool stopPropagation, object param = null)
+    {
+        Calls.Add(name + ":GameEvent(" + eventID + "," + param + ")");
+        stopPropagation = eventID.StartsWith("stop");
+    }
+
     public void OnWindowManagerUpdate(WindowEventType eventType, WindowDetail windowDetail)
     {
         Calls.Add(name + ":Window(" + eventType + ")");

@@ -120,4 +120,26 @@ public class ScreenTests
             Assert.Equal(1, clicks);
         }
     }
+
+    [Fact]
+    public void AGameEventSentFromAWindowTravelsUpToTheScreenBelowIt()
+    {
+        using (var world = new CoreWorld())
+        {
+            world.Screens.ChangeScreen("CoreTestA");
+            var window = world.Windows.OpenWindowOnRoot("PlayfabChooseLogin");
+            CoreTestScreen.Calls.Clear();
+
+            window.WindowController.SendGameEvent("reward", true, 5);
+            window.WindowController.SendGameEvent("local", false, 6);
+
+            Assert.Equal(new[] { "CoreTestA:GameEvent(reward,5)" }, CoreTestScreen.Calls);
+
+            world.Screens.ChangeScreen("CoreTestB");
+            CoreTestScreen.Calls.Clear();
+            window.WindowController.SendGameEvent("stop", true, 7);
+
+            Assert.Equal(new[] { "CoreTestB:GameEvent(stop,7)" }, CoreTestScreen.Calls);
+        }
+    }
 }

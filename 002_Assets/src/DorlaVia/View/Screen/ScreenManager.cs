@@ -1,9 +1,10 @@
 /*
  * Switches the game between its screens. ChangeScreen loads the screen's prefab from Resources
  * (Screens/<id>), closes and destroys the screen shown so far, and opens the new one with the given
- * arguments; OnScreenChangedSignal then announces the new ID. The active screen has focus while no
- * window is open, and a screen implementing IWindowManagerUpdateCallback receives every window
- * event.
+ * arguments; OnScreenChangedSignal then announces the new ID. The active screen is the parent of
+ * the window manager's event tree, so game events sent from windows reach it last. It has focus
+ * while no window is open, and a screen implementing IWindowManagerUpdateCallback receives every
+ * window event.
  */
 using DorlaVia.View.Window;
 using strange.extensions.signal.impl;
@@ -76,6 +77,13 @@ namespace DorlaVia.View.Screen
             CurrentScreenID = screenID;
             ActiveSceneController = controller;
 
+            // Game events sent from windows travel up through the window layers to the screen below
+            // them.
+            if (_windowManager != null && _windowManager.RootViewEventBehaviour != null)
+            {
+                controller.AddChildBehaviour(_windowManager.RootViewEventBehaviour);
+            }
+
             controller.InitializeScreen();
             controller.PrepareScreen(args ?? new object[0]);
             controller.OnScreenActiveChange(true);
@@ -98,6 +106,11 @@ namespace DorlaVia.View.Screen
             ActiveSceneController = null;
             if (screen == null)
                 return;
+
+            if (_windowManager != null && _windowManager.RootViewEventBehaviour != null)
+            {
+                _windowManager.RootViewEventBehaviour.RemoveFromParent();
+            }
 
             screen.SetFocus(false);
             screen.OnScreenClosing();
