@@ -13,7 +13,6 @@ using Assets.Scripts.Data.Campaign;
 using Assets.Scripts.Data.Cards;
 using Assets.Scripts.Data.Character;
 using static Assets.Scripts.Data.GlobalData;
-using Assets.Scripts.Data.Mission;
 using Assets.Scripts.Graphic.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards.Presets;
 using Assets.Scripts.Playfab;
