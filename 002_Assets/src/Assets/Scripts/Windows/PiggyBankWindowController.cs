@@ -19,7 +19,6 @@ using DorlaVia.Adverts;
 using DorlaVia.Purchasing;
 using DorlaVia.Server.Playfab;
 using DorlaVia.Utils;
-using DorlaVia.View.Audio;
 using DorlaVia.View.Window;
 using TMPro;
 using UnityEngine;

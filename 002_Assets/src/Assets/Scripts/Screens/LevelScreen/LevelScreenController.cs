@@ -7,7 +7,6 @@
  * a normal game or a tutorial. Window events pause play through Time.timeScale, and the options
  * window can return a surrender.
  */
-using Assets.ExternalAssets.DorlaVia.LevelProps;
 using Assets.Scripts.Core.Graphic;
 using Assets.Scripts.Data;
 using Assets.Scripts.Objects.LevelObjects;
@@ -21,7 +20,6 @@ using DorlaVia.View.Screen;
 using System;
 using System.Collections.Generic;
 using DorlaVia.View.Window;
-using Assets.Scripts.Windows.Results;
 using I2.Loc;
 using Facebook.Unity;
 
