@@ -121,4 +121,27 @@ public class TimerTests
             Assert.Equal(TimerController.TimerState.NotRunning, timer.State);
         }
     }
+
+    [Fact]
+    public void TimeTakenOffARunningTimerShortensItAndTakingMoreThanIsLeftExpiresIt()
+    {
+        using (new TestWorld())
+        {
+            var timer = NewTimer("_openBRFC");
+            timer.StartTimer(600, "slot1");
+
+            timer.RemoveTime(300);
+            Assert.InRange(timer.GetRemainingTimeInSeconds(), 290, 300);
+
+            timer.RemoveExpiredTimer();
+            Assert.Equal(TimerController.TimerState.Running, timer.State);
+
+            timer.RemoveTime(900);
+            Assert.Equal(TimerController.TimerState.Expired, timer.State);
+
+            timer.RemoveExpiredTimer();
+            Assert.Equal(TimerController.TimerState.NotRunning, timer.State);
+            Assert.False(TimerManager.Instance.tm.IsTimerDefined("_openBRFC"));
+        }
+    }
 }

@@ -150,6 +150,28 @@ namespace DorlaVia.Timer
         }
 
         /// <summary>
+        /// Removes the timer from the saved timers once it has expired; a running timer stays.
+        /// </summary>
+        public void RemoveExpiredTimer()
+        {
+            if (string.IsNullOrEmpty(_timerID) || !Timers.IsTimerExpired(_timerID))
+                return;
+            Timers.RemoveTimer(_timerID);
+            RefreshState(false);
+        }
+
+        /// <summary>
+        /// Takes the given seconds off a running timer; taking more than is left makes it expire.
+        /// </summary>
+        public void RemoveTime(double seconds)
+        {
+            if (string.IsNullOrEmpty(_timerID) || !Timers.IsTimerRunning(_timerID))
+                return;
+            Timers.ChangeTimerDurationIfRunning(_timerID, GetRemainingTimeInSeconds() - seconds);
+            RefreshState(false);
+        }
+
+        /// <summary>
         /// Seconds until the timer runs out; zero when it is not running.
         /// </summary>
         public double GetRemainingTimeInSeconds()
