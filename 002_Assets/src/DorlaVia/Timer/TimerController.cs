@@ -150,14 +150,24 @@ namespace DorlaVia.Timer
         }
 
         /// <summary>
-        /// Forgets the timer with TimerID if it has run out; a running timer is kept.
+        /// Removes the timer from the saved timers once it has expired; a running timer stays.
         /// </summary>
         public void RemoveExpiredTimer()
         {
-            if (string.IsNullOrEmpty(_timerID))
+            if (string.IsNullOrEmpty(_timerID) || !Timers.IsTimerExpired(_timerID))
                 return;
-            if (Timers.IsTimerDefined(_timerID) && !Timers.IsTimerRunning(_timerID))
-                Timers.RemoveTimer(_timerID);
+            Timers.RemoveTimer(_timerID);
+            RefreshState(false);
+        }
+
+        /// <summary>
+        /// Takes the given seconds off a running timer; taking more than is left makes it expire.
+        /// </summary>
+        public void RemoveTime(double seconds)
+        {
+            if (string.IsNullOrEmpty(_timerID) || !Timers.IsTimerRunning(_timerID))
+                return;
+            Timers.ChangeTimerDurationIfRunning(_timerID, GetRemainingTimeInSeconds() - seconds);
             RefreshState(false);
         }
 
