@@ -40,7 +40,7 @@ namespace Assets.Scripts.Data
 		public int LabExperiments;
 
 		public int ChestStars;
-		public int ChestSkulls;
+		public int ChestGoals;
 
 		public long LastChestTimeTicks = 0;
 		public int NumOfRevives = 0;
@@ -63,7 +63,7 @@ namespace Assets.Scripts.Data
 		
 		// LEAGUES
 
-		public int ChestSkullsAdded;
+		public int ChestGoalsAdded;
 
 		/// <summary>
 		/// TimerMatchesPlayed, MatchesPlayedLeague, LastChestTimeTicks, ChestSkullsAdded and
@@ -91,7 +91,7 @@ namespace Assets.Scripts.Data
 			LabExperiments = 0;
 
 			ChestStars = 0;
-			ChestSkulls = 0;
+			ChestGoals = 0;
 			NumOfRevives = 0;
 
 			MAX_PROMO_SHOW = 2;
@@ -118,6 +118,19 @@ namespace Assets.Scripts.Data
 		public int MatchesWonTotal
 		{
 			get { return MatchesWonMultiplayer + MatchesWonCampaign; }
+		}
+
+		/// <summary>
+		/// The same totals under the names the analytics, rate-app and match windows read.
+		/// </summary>
+		public int MatchesPlayed
+		{
+			get { return MatchesPlayedTotal; }
+		}
+
+		public int MatchesWon
+		{
+			get { return MatchesWonTotal; }
 		}
 
 		public int MatchesLostTotal

@@ -53,7 +53,7 @@ namespace Assets.Scripts.Objects
 
             for (int i = 0; i < Players.Count; i++)
             {
-                if (cards[i].CharacterSettings.CardID != CharacterCardID.None)
+                if (cards[i].CharacterSettings.CardID != CharacterCardID.Undefined)
                 {
                     CharacterCardDefinition def = LeveledCardPresets.Instance.GetCardDefinition(cards[i].CharacterSettings.CardID);
 

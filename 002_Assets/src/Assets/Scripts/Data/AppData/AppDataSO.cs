@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using DorlaVia.Saving;
 using Assets.Scripts.Mobile.PlayfabUtils;
 using strange.extensions.signal.impl;
@@ -63,7 +64,21 @@ namespace Assets.Scripts.Data.AppData
         public string PFLoginType;
         public int TournamentBetIndex;
         public int FBReward = 100;
+        public bool InstagramPromoRewardClicked;
+        public int InstagramReward = 100;
         public bool infinarioFirstRun;
+        /// <summary>
+        /// Rewarded videos used today on the single (food) offer; the server's period data resets it.
+        /// </summary>
+        public int SingleOfferVideosUsed;
+        /// <summary>
+        /// True when the player has turned rewarded video ads off.
+        /// </summary>
+        public bool VideoAdsOff;
+        /// <summary>
+        /// ServerOfferLastShownTime in its saved (round-trip text) form; null or empty until first set.
+        /// </summary>
+        public string ServerOfferLastShownTimeSave;
 
         /// <summary>
         /// This is serialized under the field name. The property below routes every assignment
@@ -78,6 +93,21 @@ namespace Assets.Scripts.Data.AppData
         }
 
         private readonly Signal<string> _signalControlTypeChange = new Signal<string>();
+
+        /// <summary>
+        /// Time before which no server offer is shown again; DateTime.MinValue until first set.
+        /// Kept in ServerOfferLastShownTimeSave, as the save format has no DateTime.
+        /// </summary>
+        public DateTime ServerOfferLastShownTime
+        {
+            get
+            {
+                return string.IsNullOrEmpty(ServerOfferLastShownTimeSave)
+                    ? DateTime.MinValue
+                    : DateTime.Parse(ServerOfferLastShownTimeSave, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
+            }
+            set { ServerOfferLastShownTimeSave = value.ToString("o", CultureInfo.InvariantCulture); }
+        }
 
         public Signal<string> SignalOnControlTypeChange
         {
@@ -118,6 +148,8 @@ namespace Assets.Scripts.Data.AppData
             LastChampionshipPage = 1;
             FBPromoRewardClicked = false;
             FBReward = 100;
+            InstagramPromoRewardClicked = false;
+            InstagramReward = 100;
             LastOfferBoughtDT = string.Empty;
             PFLoginType = PlayfabLoginType.NoLogin.ToStringID();
             infinarioFirstRun = false;

@@ -1,6 +1,6 @@
 /*
  * Shows a small card icon: the head sprite from the card's definition and its level as text. An
- * empty slot (CharacterCardID.None) hides both the icon and the level, and the early return leaves
+ * empty slot (CharacterCardID.Undefined) hides both the icon and the level, and the early return leaves
  * the old sprite, level text and stored ability in place.
  */
 using Assets.Scripts.Objects.LeveledCards;
@@ -22,7 +22,7 @@ namespace Assets.Scripts.Grahic.LeveledCards
 
         public void Initialize (CharacterCardID cardID, int level, int selectedAbility)
         {
-            if( cardID == CharacterCardID.None )
+            if( cardID == CharacterCardID.Undefined )
             {
                 SetOccupied( false );
                 return;

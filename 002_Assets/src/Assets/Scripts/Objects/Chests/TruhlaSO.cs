@@ -71,6 +71,21 @@ public class TruhlaSO
     }
 
     /// <summary>
+    /// True while the server's record of one of the four slots has its unlock timer running (only
+    /// one chest unlocks at a time).
+    /// </summary>
+    public bool IsAnyChestOpening()
+    {
+        for (ChestSlotID slotID = ChestSlotID.Slot1; slotID <= ChestSlotID.Slot4; slotID++)
+        {
+            ChestSlotReward slotReward = ChestManager.Instance.GetSlotReward(slotID);
+            if (slotReward != null && slotReward.IsRunning())
+                return true;
+        }
+        return false;
+    }
+
+    /// <summary>
     /// Returns -1 when all four slots are empty.
     /// </summary>
     public int GetIndexOfFirstOccupiedSlot()
