@@ -8,8 +8,6 @@
 using System.Collections.Generic;
 using Assets.Scripts.Playfab.Data;
 using DorlaVia.Saving;
-using DorlaVia.Server.Cloud;
-using DorlaVia.Server.Cloud.Data;
 using DorlaVia.Server.Playfab;
 using UnityEngine;
 
@@ -118,19 +116,6 @@ namespace Assets.Scripts.Data
 		public int MatchesWonTotal
 		{
 			get { return MatchesWonMultiplayer + MatchesWonCampaign; }
-		}
-
-		/// <summary>
-		/// The same totals under the names the analytics, rate-app and match windows read.
-		/// </summary>
-		public int MatchesPlayed
-		{
-			get { return MatchesPlayedTotal; }
-		}
-
-		public int MatchesWon
-		{
-			get { return MatchesWonTotal; }
 		}
 
 		public int MatchesLostTotal

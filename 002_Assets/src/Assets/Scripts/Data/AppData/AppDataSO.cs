@@ -73,10 +73,6 @@ namespace Assets.Scripts.Data.AppData
         /// </summary>
         public int SingleOfferVideosUsed;
         /// <summary>
-        /// True when the player has turned rewarded video ads off.
-        /// </summary>
-        public bool VideoAdsOff;
-        /// <summary>
         /// ServerOfferLastShownTime in its saved (round-trip text) form; null or empty until first set.
         /// </summary>
         public string ServerOfferLastShownTimeSave;
