@@ -38,7 +38,7 @@ namespace Assets.Scripts.Data
 		public int LabExperiments;
 
 		public int ChestStars;
-		public int ChestSkulls;
+		public int ChestGoals;
 
 		public long LastChestTimeTicks = 0;
 		public int NumOfRevives = 0;
@@ -61,7 +61,7 @@ namespace Assets.Scripts.Data
 		
 		// LEAGUES
 
-		public int ChestSkullsAdded;
+		public int ChestGoalsAdded;
 
 		/// <summary>
 		/// TimerMatchesPlayed, MatchesPlayedLeague, LastChestTimeTicks, ChestSkullsAdded and
@@ -89,7 +89,7 @@ namespace Assets.Scripts.Data
 			LabExperiments = 0;
 
 			ChestStars = 0;
-			ChestSkulls = 0;
+			ChestGoals = 0;
 			NumOfRevives = 0;
 
 			MAX_PROMO_SHOW = 2;

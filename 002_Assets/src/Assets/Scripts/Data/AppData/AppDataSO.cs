@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using DorlaVia.Saving;
 using Assets.Scripts.Mobile.PlayfabUtils;
 using strange.extensions.signal.impl;
@@ -60,14 +61,21 @@ namespace Assets.Scripts.Data.AppData
         public int LastChampionshipPage;
         public bool PromoCodeInserted;
         public bool FBPromoRewardClicked;
-        public bool InstagramPromoRewardClicked;
         public int ChangeNameSkippedTimes = 0;
         public string PFLoginType;
         public int TournamentBetIndex;
         public int FBReward = 100;
+        public bool InstagramPromoRewardClicked;
         public int InstagramReward = 100;
-        public int SingleOfferVideosUsed;
         public bool infinarioFirstRun;
+        /// <summary>
+        /// Rewarded videos used today on the single (food) offer; the server's period data resets it.
+        /// </summary>
+        public int SingleOfferVideosUsed;
+        /// <summary>
+        /// ServerOfferLastShownTime in its saved (round-trip text) form; null or empty until first set.
+        /// </summary>
+        public string ServerOfferLastShownTimeSave;
 
         /// <summary>
         /// This is serialized under the field name. The property below routes every assignment
@@ -82,6 +90,21 @@ namespace Assets.Scripts.Data.AppData
         }
 
         private readonly Signal<string> _signalControlTypeChange = new Signal<string>();
+
+        /// <summary>
+        /// Time before which no server offer is shown again; DateTime.MinValue until first set.
+        /// Kept in ServerOfferLastShownTimeSave, as the save format has no DateTime.
+        /// </summary>
+        public DateTime ServerOfferLastShownTime
+        {
+            get
+            {
+                return string.IsNullOrEmpty(ServerOfferLastShownTimeSave)
+                    ? DateTime.MinValue
+                    : DateTime.Parse(ServerOfferLastShownTimeSave, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
+            }
+            set { ServerOfferLastShownTimeSave = value.ToString("o", CultureInfo.InvariantCulture); }
+        }
 
         public Signal<string> SignalOnControlTypeChange
         {
@@ -124,7 +147,6 @@ namespace Assets.Scripts.Data.AppData
             FBReward = 100;
             InstagramPromoRewardClicked = false;
             InstagramReward = 100;
-            SingleOfferVideosUsed = 0;
             LastOfferBoughtDT = string.Empty;
             PFLoginType = PlayfabLoginType.NoLogin.ToStringID();
             infinarioFirstRun = false;
