@@ -1,4 +1,5 @@
 using static Assets.Scripts.Core.Game;
+using Assets.Scripts.Data;
 using static Assets.Scripts.Data.GlobalData;
 using Assets.Scripts.Utils;
 using System.Collections;

@@ -1,3 +1,4 @@
+using Assets.Scripts.Data;
 using static Assets.Scripts.Data.GlobalData;
 
 namespace Assets.Scripts.Mobile

@@ -79,7 +79,7 @@ namespace Assets.Scripts.Mobile.Purchasing
             }
 
 
-            Singleton<OfferManager>.Instance.AddLastBoughtTimestamp();
+            Singleton<OfferManager>.Instance.AddLastBoughtTimestamp(false);
             ApplicationData.BoughtOffersList.Add(productId);
 
             ((ADataStorage)Assets.Scripts.Data.GlobalData.ApplicationDS).Save();
