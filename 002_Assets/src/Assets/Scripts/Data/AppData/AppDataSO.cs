@@ -35,7 +35,6 @@ namespace Assets.Scripts.Data.AppData
         public int UsedVideoAdDouble;
         public int UsedVideoAdCardOffer;
         public int MaxUseVideoAdCardOffer = 1;
-        public bool VideoAdsOff;
         public bool FreeCardGot;
         public bool FreeRareCardGot;
         public int RareCardVideoProgress;
