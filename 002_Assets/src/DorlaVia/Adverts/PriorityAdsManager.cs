@@ -125,6 +125,8 @@ namespace DorlaVia.Adverts
             if (shown)
             {
                 OnAdvertsServed(adverts);
+                // The shown video is used up; the networks announce only new loads.
+                OnRewardedVideoAvailabilityChange(false);
             }
             else
             {
