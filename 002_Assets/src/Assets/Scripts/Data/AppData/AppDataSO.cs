@@ -35,6 +35,7 @@ namespace Assets.Scripts.Data.AppData
         public int UsedVideoAdDouble;
         public int UsedVideoAdCardOffer;
         public int MaxUseVideoAdCardOffer = 1;
+        public bool VideoAdsOff;
         public bool FreeCardGot;
         public bool FreeRareCardGot;
         public int RareCardVideoProgress;
