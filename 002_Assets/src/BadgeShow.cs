@@ -7,25 +7,19 @@
  * array length.
  */
 using System;
-using Assets.Scripts.Core.Controller;
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Data.Multiplayer.Clan;
-using Assets.Scripts.Data.Multiplayer.LeagueMatch;
 using Assets.Scripts.Objects.LeveledCards;
 using DorlaVia.Server.Playfab;
 using DorlaVia.Utils;
-using DorlaVia.Utils.Extensions;
 using PlayFab.AuthenticationModels;
 using PlayFab.ClientModels;
 using PlayFab.Json;
 using UnityEngine;
 using UnityEngine.UI;
-using DorlaVia.Localization;
 using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Core.View.Screen;
-using Assets.Scripts.Objects.LoginTutorial;
 using Newtonsoft.Json;
-using DailyTaskType = Assets.Scripts.Objects.DailyTasks.DailyTasks.DailyTaskType;
 using ScreenIDs = Assets.Scripts.Core.View.Screen.ScreenIDs;
 using PlayerProfileViewConstraints = PlayFab.ClientModels.PlayerProfileViewConstraints;
 

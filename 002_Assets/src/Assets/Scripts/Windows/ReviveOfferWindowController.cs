@@ -14,6 +14,7 @@ using DorlaVia.Adverts;
 using DorlaVia.Server.Playfab;
 using DorlaVia.Timer;
 using DorlaVia.Utils;
+using DorlaVia.View.Window;
 using Assets.Scripts.Utils.Firebase;
 using Assets.Scripts.Windows.Extensions;
 using TMPro;

@@ -180,7 +180,7 @@ namespace Assets.Scripts.Windows
                 // Diamonds open the Diamonds tab; any other currency opens the Waffles tab.
                 NewShopWindowController.Tab tabToShow = _actualPrice.ID == CurrencyID.Diamonds
                     ? NewShopWindowController.Tab.Diamonds
-                    : NewShopWindowController.Tab.Waffles;
+                    : NewShopWindowController.Tab.Coins;
                 WindowExt.ShowShop(GetOpenedWindowDetail(), tabToShow);
 
                 // _shopping is set before ExpireTimer so the resulting expiry does not close the

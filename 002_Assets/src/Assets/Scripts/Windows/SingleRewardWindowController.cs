@@ -1,16 +1,16 @@
-using Assets.ExternalAssets.DorlaVia.View.Window;
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.Dough.View;
-using Assets.Scripts.Mobile;
+using DorlaVia.Adverts;
 using Assets.Scripts.Playfab;
-using Assets.Scripts.Utils.Analytics;
+using Assets.Scripts.Utils.Firebase;
+using DorlaVia.Server.Playfab;
 using Assets.Scripts.Windows.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 
 namespace Assets.Scripts.Windows
 {
-    public class SingleRewardWindowController : PuppetBaseWindowController
+    public class SingleRewardWindowController : WindowControllerExtended
     {
         [Space(10)]
         public Sprite CoinsMainSprite;
@@ -40,8 +40,8 @@ namespace Assets.Scripts.Windows
             {
                 DoubleRewardButton.onClick.AddListener(OnVideoClicked);
 
-                if (MobileManager.Instance != null)
-                    MobileManager.Instance.OnRewardedVideoCompletedSignal.AddListener(OnVideoCompleted);
+                if (AAdsManager.Instance != null)
+                    AAdsManager.Instance.OnRewardedVideoResultSignal.AddListener(OnVideoCompleted);
             }
         }
 
@@ -55,8 +55,8 @@ namespace Assets.Scripts.Windows
             {
                 DoubleRewardButton.onClick.RemoveListener(OnVideoClicked);
 
-                if (MobileManager.Instance != null)
-                    MobileManager.Instance.OnRewardedVideoCompletedSignal.RemoveListener(OnVideoCompleted);
+                if (AAdsManager.Instance != null)
+                    AAdsManager.Instance.OnRewardedVideoResultSignal.RemoveListener(OnVideoCompleted);
             }
         }
 
@@ -94,7 +94,7 @@ namespace Assets.Scripts.Windows
         {
             Currency.Instance.AddCurrency(_currencyAmount, true);
 
-            PropagateGameEvent(GameEventID, true);
+            SendGameEvent(GameEventID, true);
 
             CloseWindow();
         }
@@ -103,12 +103,12 @@ namespace Assets.Scripts.Windows
         {
             SoundManager.PlaySFX(Data.SoundModel.Instance.ButtonClick);
 
-            if (MobileManager.Instance.IsRewardedVideoReady == true)
+            if (AAdsManager.Instance.IsRewardedVideoReady == true)
             {
                 PlayfabManager.Instance.PreventNextResyncOnUnpause();
 
-                MobileManager.Instance.ShowRewardedVideoIfReady(FreeOfferVideoID);
-                GlobalAnalytics.LogVideoAdClicked(VideoAdWatchContext.FreeCoinsDouble, 1, 1, CurrencyUtils.IDToSaveID(_currencyAmount.ID), (int)_currencyAmount.Value * 2);
+                AAdsManager.Instance.ShowRewardedVideoIfReady(FreeOfferVideoID);
+                FirebaseManager.LogVideoAdClick(FirebaseManager.VideoAdWatchContext.FreeCoinsDouble);
             }
         }
 
@@ -118,13 +118,13 @@ namespace Assets.Scripts.Windows
             {
                 if (completed == true)
                 {
-                    GlobalAnalytics.LogVideoAdWatch(VideoAdWatchContext.FreeCoinsDouble, 1, 1, CurrencyUtils.IDToSaveID(_currencyAmount.ID), (int)_currencyAmount.Value * 2);
+                    FirebaseManager.LogVideoAdWatch(FirebaseManager.VideoAdWatchContext.FreeCoinsDouble);
 
                     CurrencyAmount currencyAmount = new CurrencyAmount(_currencyAmount.ID, _currencyAmount.Value * 2);
 
                     Currency.Instance.AddCurrency(currencyAmount, true);
 
-                    PropagateGameEvent(GameEventID, true);
+                    SendGameEvent(GameEventID, true);
 
                     CloseWindow();
                 }

@@ -1,16 +1,16 @@
-using Assets.ExternalAssets.DorlaVia.Utils.Extensions;
-using Assets.ExternalAssets.DorlaVia.View.Window;
 using Assets.Scripts.Core;
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.Dough.Rewarding;
-using Assets.Scripts.Core.Timer;
+using DorlaVia.Timer;
 using Assets.Scripts.Playfab;
 using Assets.Scripts.Core.View.Screen;
-using Assets.Scripts.Core.Helpers;
+using DorlaVia.Utils;
 using static Assets.Scripts.Data.GlobalData;
 using Assets.Scripts.Data.Offers;
 using Assets.Scripts.Graphic.Offers;
-using Assets.Scripts.Utils.Analytics;
+using Assets.Scripts.Utils.Firebase;
+using DorlaVia.Server.Playfab;
+using DorlaVia.View.Window;
 using Assets.Scripts.Utils.I2Utils;
 using Assets.Scripts.Windows.Extensions;
 using System;
@@ -21,7 +21,7 @@ using UnityEngine.UI;
 
 namespace Assets.Scripts.Windows
 {
-    public class SpecialOfferWindowController : PuppetBaseWindowController
+    public class SpecialOfferWindowController : WindowControllerExtended
     {
         public static String SpecialOfferEventID = "SpecialOffer";
 
@@ -57,7 +57,7 @@ namespace Assets.Scripts.Windows
                 FirebaseManager.LogSpecialOfferShow(_rewardPack.ID);
             }
 
-            GlobalAnalytics.LogNewScreen(Assets.ExternalAssets.DorlaVia.View.Window.WindowID.SpecialOfferWindow.ToString(), PuppetScreenClass.Menu);
+            FirebaseManager.LogNewScreen(WindowID.SpecialOffer, FirebaseManager.PuppetScreenClass.Menu);
         }
 
         private void OnEnable()
@@ -108,7 +108,7 @@ namespace Assets.Scripts.Windows
         {
             FirebaseManager.LogSpecialOfferBought(_rewardPack.ID);
          
-            Singleton<PlayfabManager>.Instance.ValidatesStorePurchase(product); // because it's an offer. do only here
+            Singleton<PlayfabManager>.Instance.ValidateStorePurchase(product, null); // because it's an offer. do only here
 
             if (Item1 != null && _rewardPack.Rewards[0] != null)
             {
@@ -120,17 +120,17 @@ namespace Assets.Scripts.Windows
                 GetReward(Item2);
             }
 
-            Singleton<OfferManager>.Instance.AddLastBoughtTimestamp();
+            Singleton<OfferManager>.Instance.AddLastBoughtTimestamp(false);
             ApplicationData.BoughtOffersList.Add(_rewardPack.ID);
             ApplicationDS.Save();
 
-            Singleton<WindowManager>.Instance.OpenWindow(Assets.ExternalAssets.DorlaVia.View.Window.WindowID.SpecialOfferCelebrationWindow, null,
+            Singleton<WindowManager>.Instance.OpenWindowOnRoot(WindowID.BoughtCurrency,
                 new List<CurrencyAmount> {Item1.Currency, Item2.Currency}, null, null); // festa
 
             String eventID = SpecialOfferEventID;
             String returnScreenID = _rewardPack.AfterPurchaseReturn.ToStringID();
 
-            PropagateGameEvent(eventID, true, returnScreenID);
+            SendGameEvent(eventID, true, returnScreenID);
             CloseWindow();
 
         }
@@ -183,7 +183,7 @@ namespace Assets.Scripts.Windows
 
             if (!Singleton<OfferManager>.Instance.RewardTimerRunning)
             {
-                OfferManager.SpecialOfferTimerRef.RunTimer(_rewardPack.HourDuration, _rewardPack.ID);
+                OfferManager.SpecialOfferTimerRef.StartTimer(_rewardPack.HourDuration * 3600, _rewardPack.ID);
             }
             
             FillRewards();
@@ -254,7 +254,7 @@ namespace Assets.Scripts.Windows
                         String eventID = SpecialOfferEventID;
                         String returnScreenID = ScreenID.Undefined.ToStringID();
                         
-                        PropagateGameEvent(eventID, true, returnScreenID);
+                        SendGameEvent(eventID, true, returnScreenID);
 
                         CloseWindow();
                     }
@@ -279,7 +279,7 @@ namespace Assets.Scripts.Windows
             String eventID = SpecialOfferEventID;
             String returnScreenID = ScreenID.Undefined.ToStringID();
 
-            PropagateGameEvent(eventID, true, returnScreenID);
+            SendGameEvent(eventID, true, returnScreenID);
 
             CloseWindow();
         }

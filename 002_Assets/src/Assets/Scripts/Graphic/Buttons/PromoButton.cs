@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Assets.Scripts.Playfab;
+using DorlaVia.Server.Playfab;
 using static Assets.Scripts.Data.GlobalData;
 
 namespace Assets.Scripts.Graphic.Buttons

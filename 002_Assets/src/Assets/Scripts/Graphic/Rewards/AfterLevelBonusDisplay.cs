@@ -7,6 +7,7 @@
  */
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.Dough.View;
+using Assets.Scripts.Data;
 using static Assets.Scripts.Data.GlobalData;
 using UnityEngine;
 using UnityEngine.Events;

@@ -8,6 +8,7 @@
 using System;
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.Dough.View;
+using Assets.Scripts.Data;
 using static Assets.Scripts.Data.GlobalData;
 using TMPro;
 using UnityEngine;

@@ -52,6 +52,8 @@ namespace Assets.Scripts.Utils.Firebase
         
         public static string EventServerOfferShown = "server_special_offer_shown";
         public static string EventServerOfferBought = "server_special_offer_bought";
+        public static string EventSpecialOfferShown = "special_offer_shown";
+        public static string EventSpecialOfferBought = "special_offer_bought";
         public static string EventPurchaseContext = "purchase_context";
         
         public static string EventCardLevelUp = "card_level_up";
@@ -542,6 +544,16 @@ namespace Assets.Scripts.Utils.Firebase
         public static void LogServerSpecialOfferBought(string offerID)
         {
             FirebaseAnalytics.LogEvent(EventServerOfferBought, "offerID", offerID);
+        }
+
+        public static void LogSpecialOfferShow(string offerID)
+        {
+            FirebaseAnalytics.LogEvent(EventSpecialOfferShown, "offerID", offerID);
+        }
+
+        public static void LogSpecialOfferBought(string offerID)
+        {
+            FirebaseAnalytics.LogEvent(EventSpecialOfferBought, "offerID", offerID);
         }
 
         public static void LogPurchaseContext(string data)

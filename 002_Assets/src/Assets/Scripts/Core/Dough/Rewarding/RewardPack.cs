@@ -1,3 +1,4 @@
+using Assets.Scripts.Core.View.Screen;
 using Assets.Scripts.Data.Offers;
 using UnityEngine;
 
@@ -10,6 +11,17 @@ namespace Assets.Scripts.Core.Dough.Rewarding
     [CreateAssetMenu(fileName = "RewardPack", menuName = "DorlaVia/Currency/Reward Pack")]
     public class RewardPack : ScriptableObject
     {
+        /// <summary>
+        /// Which title the offer window shows for the pack.
+        /// </summary>
+        public enum RewardPackType
+        {
+            SpecialOffer,
+            StarterPack
+        }
+
+        public RewardPackType Type;
+
         /// <summary>
         /// The store product ID, which is also the ID of the catalog bundle that holds the
         /// server's amounts.
@@ -33,5 +45,20 @@ namespace Assets.Scripts.Core.Dough.Rewarding
         /// All of these must pass as well.
         /// </summary>
         public OfferCondition[] OtherConditions = new OfferCondition[0];
+
+        /// <summary>
+        /// How many hours the offer stays on sale once shown.
+        /// </summary>
+        public int HourDuration = 24;
+
+        /// <summary>
+        /// The discount the offer window shows, in percent.
+        /// </summary>
+        public int PercentDiscount;
+
+        /// <summary>
+        /// The screen the game goes to after the pack is bought.
+        /// </summary>
+        public ScreenID AfterPurchaseReturn = ScreenID.Undefined;
     }
 }

@@ -4,7 +4,6 @@
  */
 using Assets.Scripts.Core.Dough;
 using static Assets.Scripts.Data.GlobalData;
-using Assets.Scripts.Gifting.Data;
 using Assets.Scripts.Timers;
 using DorlaVia.Timer;
 using DorlaVia.Utils;
