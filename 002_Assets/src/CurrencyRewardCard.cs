@@ -4,8 +4,6 @@
  * already recorded in DailyLimit, so the scene objects must match DailyLimit at start for the
  * switch to show correctly.
  */
-using Assets.Scripts.Library;
-using Assets.Scripts.Managers;
 using Assets.Scripts.Objects.Chests;
 using Assets.Scripts.Playfab.Data;
 using TMPro;

@@ -1,7 +1,6 @@
 using Assets.Scripts.Data.Multiplayer;
 using Assets.Scripts.Data.Multiplayer.Clan;
 using Assets.Scripts.UI;
-using Assets.Scripts.UI.Management;
 using Assets.Scripts.Utils;
 
 namespace Assets.Scripts.Windows

@@ -6,7 +6,6 @@
  */
 using Assets.Scripts.Core.Dough;
 using static Assets.Scripts.Data.GlobalData;
-using Assets.Scripts.Systems.League;
 using DorlaVia.Utils;
 using UnityEngine;
 using UnityEngine.Events;

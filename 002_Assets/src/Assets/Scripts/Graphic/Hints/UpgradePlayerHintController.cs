@@ -4,7 +4,6 @@
  * deactivates itself on enable.
  */
 using Assets.Scripts.Core.Dough;
-using Assets.Scripts.Currency.Data;
 using static Assets.Scripts.Data.GlobalData;
 using Assets.Scripts.Graphic.Player;
 using UnityEngine;

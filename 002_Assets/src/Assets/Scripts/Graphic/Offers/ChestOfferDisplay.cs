@@ -5,7 +5,7 @@
  */
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.Dough.View;
-using Assets.Scripts.Playfab.ServerSpecialOfferManager;
+using static Assets.Scripts.Playfab.ServerSpecialOfferManager;
 using TMPro;
 using UnityEngine;
 

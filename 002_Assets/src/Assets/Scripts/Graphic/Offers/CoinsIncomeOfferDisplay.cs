@@ -4,7 +4,7 @@
  */
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.Dough.View;
-using Assets.Scripts.Playfab.ServerSpecialOfferManager;
+using static Assets.Scripts.Playfab.ServerSpecialOfferManager;
 using Assets.Scripts.Utils.I2Utils;
 using I2.Loc;
 using DorlaVia.Utils;

@@ -12,7 +12,6 @@ using Assets.Scripts.Data.Multiplayer.Clan;
 using Assets.Scripts.Objects.Chests;
 using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards.Characters;
-using Assets.Scripts.Objects.LeveledCards.Enums;
 using Assets.Scripts.Objects.LeveledCards.Presets;
 using Assets.Scripts.Playfab.Data;
 using DorlaVia.Server.Playfab;

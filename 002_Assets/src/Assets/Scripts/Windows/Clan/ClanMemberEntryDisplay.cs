@@ -11,8 +11,6 @@ using PlayFab.ClientModels;
 using System.Collections.Generic;
 using DorlaVia.Utils;
 using DorlaVia.View.Window;
-using DorlaVia.Multiplayer.Graphic;
-using Assets.Scripts.Players;
 using Assets.Scripts.Utils.I2Utils;
 using UnityEngine;
 using UnityEngine.UI;

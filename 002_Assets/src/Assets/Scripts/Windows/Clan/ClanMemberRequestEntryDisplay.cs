@@ -10,8 +10,6 @@
 using PlayFab;
 using PlayFab.ClientModels;
 using System.Collections.Generic;
-using Assets.Scripts.Graphic.Overlays;
-using Assets.Scripts.Players;
 using Assets.Scripts.Playfab;
 using Assets.Scripts.Utils.I2Utils;
 using DorlaVia.Server.Playfab;

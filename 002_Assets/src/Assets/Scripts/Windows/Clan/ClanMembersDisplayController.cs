@@ -10,7 +10,6 @@ using PlayFab.ClientModels;
 using strange.extensions.signal.impl;
 using System;
 using System.Collections.Generic;
-using Assets.Scripts.Graphic.Overlays;
 using Assets.Scripts.Data.Multiplayer;
 using Assets.Scripts.Playfab;
 using DorlaVia.Server.Playfab;

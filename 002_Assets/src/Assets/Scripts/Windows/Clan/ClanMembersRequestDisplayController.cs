@@ -10,7 +10,6 @@
 using PlayFab.ClientModels;
 using System;
 using System.Collections.Generic;
-using Assets.Scripts.Graphic.Overlays;
 using Assets.Scripts.Data.Multiplayer;
 using Assets.Scripts.Playfab;
 using Assets.Scripts.Utils.I2Utils;
