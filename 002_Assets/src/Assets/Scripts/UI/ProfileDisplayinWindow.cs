@@ -8,7 +8,6 @@
 namespace Assets.Scripts.UI {
     using Assets.Scripts.Core.Dough.View;
     using Assets.Scripts.Playfab;
-    using Assets.Scripts.View.Window;
     using DorlaVia.Server.Playfab;
     using DorlaVia.Utils;
     using DorlaVia.View.Behaviour;
