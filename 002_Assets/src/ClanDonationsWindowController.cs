@@ -21,6 +21,7 @@ using Assets.Scripts.Windows.Clan;
 using Assets.Scripts.Windows.Extensions;
 using DorlaVia.Server.Playfab;
 using DorlaVia.Timer;
+using DorlaVia.Timer.Util;
 using DorlaVia.Utils;
 using DorlaVia.View.Window;
 using PlayFab.ClientModels;

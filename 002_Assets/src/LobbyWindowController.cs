@@ -31,13 +31,13 @@ public class LobbyWindowController : WindowControllerExtended
         startTime = Time.realtimeSinceStartup;
         Player.SetupPlayer();
 
-        if (Assets.Scripts.Playfab.MultiplayerData.NextOpponent != null &&
-            Assets.Scripts.Playfab.MultiplayerData.NextOpponent.Character != null && 
-            !Assets.Scripts.Playfab.MultiplayerData.IsCurrentlyGettingOpponent && !waitForNewOpponent)
-            Opponent.SetupOpponent(Assets.Scripts.Playfab.MultiplayerData.NextOpponent);
+        if (MultiplayerData.NextOpponent != null &&
+            MultiplayerData.NextOpponent.Character != null && 
+            !MultiplayerData.IsCurrentlyGettingOpponent && !waitForNewOpponent)
+            Opponent.SetupOpponent(MultiplayerData.NextOpponent);
         else
         {
-            Assets.Scripts.Playfab.MultiplayerData.OnOpponentTeamLoadedSignal.AddListener(OpponentLoaded);
+            MultiplayerData.OnOpponentTeamLoadedSignal.AddListener(OpponentLoaded);
         }
 
         if (ProgressFill != null)
@@ -57,7 +57,7 @@ public class LobbyWindowController : WindowControllerExtended
     protected internal override void OnWindowClosed(bool onPreload)
     {
         PlayfabManager.Instance.OnLevelLoaded.RemoveListener(OnMatchStarting);
-        Assets.Scripts.Playfab.MultiplayerData.OnOpponentTeamLoadedSignal.RemoveListener(OpponentLoaded);
+        MultiplayerData.OnOpponentTeamLoadedSignal.RemoveListener(OpponentLoaded);
     }
 
     private void OnMatchStarting()
@@ -102,14 +102,14 @@ public class LobbyWindowController : WindowControllerExtended
 
     private void OpponentLoaded()
     {
-        Assets.Scripts.Playfab.MultiplayerData.OnOpponentTeamLoadedSignal.RemoveListener(OpponentLoaded);
+        MultiplayerData.OnOpponentTeamLoadedSignal.RemoveListener(OpponentLoaded);
         if (waitForNewOpponent)
         {
-            Opponent.SetupOpponent(Assets.Scripts.Playfab.MultiplayerData.NextOpponent);
+            Opponent.SetupOpponent(MultiplayerData.NextOpponent);
         }
         else
         {
-            Opponent.SetupOpponent(Assets.Scripts.Playfab.MultiplayerData.CurrentOpponent);
+            Opponent.SetupOpponent(MultiplayerData.CurrentOpponent);
         }
         waitForNewOpponent = false;
     }

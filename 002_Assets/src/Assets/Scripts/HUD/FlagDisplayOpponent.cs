@@ -38,7 +38,7 @@ namespace Assets.Scripts.HUD
     {
       // Reads the static MultiplayerData.CurrentOpponent rather than the settings argument, so the
       // opponent must be set before this call.
-      if (MultiplayerData.CurrentOpponent.Type == MPType.Player)
+      if (MultiplayerData.CurrentOpponent.Type == Assets.Scripts.Playfab.Data.OpponentType.Player)
       {
         FlagImage.gameObject.SetActive(true);
         LevelDisplay.SetActive(true);
