@@ -31,13 +31,13 @@ public class LobbyWindowController : WindowControllerExtended
         startTime = Time.realtimeSinceStartup;
         Player.SetupPlayer();
 
-        if (MultiplayerData.NextOpponent != null &&
-            MultiplayerData.NextOpponent.Character != null && 
-            !MultiplayerData.IsCurrentlyGettingOpponent && !waitForNewOpponent)
-            Opponent.SetupOpponent(MultiplayerData.NextOpponent);
+        if (Assets.Scripts.Playfab.MultiplayerData.NextOpponent != null &&
+            Assets.Scripts.Playfab.MultiplayerData.NextOpponent.Character != null && 
+            !Assets.Scripts.Playfab.MultiplayerData.IsCurrentlyGettingOpponent && !waitForNewOpponent)
+            Opponent.SetupOpponent(Assets.Scripts.Playfab.MultiplayerData.NextOpponent);
         else
         {
-            MultiplayerData.OnOpponentTeamLoadedSignal.AddListener(OpponentLoaded);
+            Assets.Scripts.Playfab.MultiplayerData.OnOpponentTeamLoadedSignal.AddListener(OpponentLoaded);
         }
 
         if (ProgressFill != null)
@@ -57,7 +57,7 @@ public class LobbyWindowController : WindowControllerExtended
     protected internal override void OnWindowClosed(bool onPreload)
     {
         PlayfabManager.Instance.OnLevelLoaded.RemoveListener(OnMatchStarting);
-        MultiplayerData.OnOpponentTeamLoadedSignal.RemoveListener(OpponentLoaded);
+        Assets.Scripts.Playfab.MultiplayerData.OnOpponentTeamLoadedSignal.RemoveListener(OpponentLoaded);
     }
 
     private void OnMatchStarting()
@@ -102,14 +102,14 @@ public class LobbyWindowController : WindowControllerExtended
 
     private void OpponentLoaded()
     {
-        MultiplayerData.OnOpponentTeamLoadedSignal.RemoveListener(OpponentLoaded);
+        Assets.Scripts.Playfab.MultiplayerData.OnOpponentTeamLoadedSignal.RemoveListener(OpponentLoaded);
         if (waitForNewOpponent)
         {
-            Opponent.SetupOpponent(MultiplayerData.NextOpponent);
+            Opponent.SetupOpponent(Assets.Scripts.Playfab.MultiplayerData.NextOpponent);
         }
         else
         {
-            Opponent.SetupOpponent(MultiplayerData.CurrentOpponent);
+            Opponent.SetupOpponent(Assets.Scripts.Playfab.MultiplayerData.CurrentOpponent);
         }
         waitForNewOpponent = false;
     }
