@@ -274,20 +274,43 @@ namespace Stubs.Engine
             return result;
         }
 
-        /// <summary>An engine object named by a Resources path (or, inside a prefab, "." / "./A/B").</summary>
-        private static Object ResolvePath(JToken token, Type type, GameObject prefabRoot)
+        /// <summary>An engine object named by a Resources path (or, inside a prefab, "." / "./A/B"; inside a
+        /// scene also "/Root/A/B", an object of another root of the same scene).</summary>
+        private static Object ResolvePath(JToken token, Type type, GameObject prefabRoot, IList<GameObject> sceneRoots = null)
         {
             if (token.Type != JTokenType.String)
             {
                 return null;
             }
             var s = ((string)token).Trim();
+            Transform t = null;
+            bool local = false;
             if (prefabRoot != null && (s == "." || s.StartsWith("./")))
             {
-                var t = s == "." ? prefabRoot._transform : Hierarchy.FindChildPath(prefabRoot._transform, s.Substring(2));
+                local = true;
+                t = s == "." ? prefabRoot._transform : Hierarchy.FindChildPath(prefabRoot._transform, s.Substring(2));
+            }
+            else if (sceneRoots != null && s.StartsWith("/"))
+            {
+                local = true;
+                var parts = s.Substring(1).Split(new[] { '/' }, 2);
+                foreach (var r in sceneRoots)
+                {
+                    if (r.name == parts[0])
+                    {
+                        t = parts.Length == 1 ? r._transform : Hierarchy.FindChildPath(r._transform, parts[1]);
+                        if (t != null)
+                        {
+                            break;
+                        }
+                    }
+                }
+            }
+            if (local)
+            {
                 if (t == null)
                 {
-                    Debug.LogWarning("Resources: no object '" + s + "' in prefab '" + prefabRoot.name + "'.");
+                    Debug.LogWarning("Resources: no object '" + s + "' in '" + (prefabRoot != null ? prefabRoot.name : "the scene") + "'.");
                     return null;
                 }
                 if (type == typeof(GameObject))
@@ -337,6 +360,44 @@ namespace Stubs.Engine
                 Placeholders.Fill(p.Component, 0, explicitNulls);
             }
             return root;
+        }
+
+        /// <summary>Builds a scene's objects from their prefab-form entries, not yet awake: each is an
+        /// inactive template until WakeScene. Field references may also name "/Root/A/B" (another root
+        /// of the same scene).</summary>
+        internal static List<GameObject> BuildScene(IList<JObject> entries)
+        {
+            var roots = new List<GameObject>();
+            var pendingByRoot = new List<List<Pending>>();
+            foreach (var json in entries)
+            {
+                var pending = new List<Pending>();
+                roots.Add(BuildObject(json, null, "GameObject", pending));
+                pendingByRoot.Add(pending);
+            }
+            for (int i = 0; i < roots.Count; i++)
+            {
+                var root = roots[i];
+                foreach (var p in pendingByRoot[i])
+                {
+                    var explicitNulls = new HashSet<string>();
+                    if (p.Fields != null)
+                    {
+                        FieldSerializer.Overwrite(p.Fields, p.Component, (token, t) => ResolvePath(token, t, root, roots), explicitNulls);
+                    }
+                    FieldSerializer.ApplyDefaults(p.Component);
+                    Placeholders.Fill(p.Component, 0, explicitNulls);
+                }
+            }
+            return roots;
+        }
+
+        /// <summary>Puts a built scene object into the scene as a root (not yet awake).</summary>
+        internal static void PlaceInScene(GameObject root)
+        {
+            root._isTemplate = false;
+            root._lastActive = false;
+            Registry.AddRoot(root);
         }
 
         private static GameObject BuildObject(JObject json, Transform parent, string defaultName, List<Pending> pending)
