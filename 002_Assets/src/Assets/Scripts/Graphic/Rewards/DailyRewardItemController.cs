@@ -89,7 +89,7 @@ namespace Assets.Scripts.Graphic.Rewards
                 case State.Claimable:
                 {
                     if(Button)
-                        Button.interactable = false;
+                        Button.interactable = true;
                     CurrencyDisplay.SetCurrency(currencyAmount);
                     CurrencyIconDisplay.SetCurrency(currencyAmount.ID);
                     if (DayNumberText != null)
