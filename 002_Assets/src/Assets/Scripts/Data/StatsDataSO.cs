@@ -8,8 +8,6 @@
 using System.Collections.Generic;
 using Assets.Scripts.Playfab.Data;
 using DorlaVia.Saving;
-using DorlaVia.Server.Cloud;
-using DorlaVia.Server.Cloud.Data;
 using DorlaVia.Server.Playfab;
 using UnityEngine;
 
@@ -40,7 +38,7 @@ namespace Assets.Scripts.Data
 		public int LabExperiments;
 
 		public int ChestStars;
-		public int ChestSkulls;
+		public int ChestGoals;
 
 		public long LastChestTimeTicks = 0;
 		public int NumOfRevives = 0;
@@ -63,7 +61,7 @@ namespace Assets.Scripts.Data
 		
 		// LEAGUES
 
-		public int ChestSkullsAdded;
+		public int ChestGoalsAdded;
 
 		/// <summary>
 		/// TimerMatchesPlayed, MatchesPlayedLeague, LastChestTimeTicks, ChestSkullsAdded and
@@ -91,7 +89,7 @@ namespace Assets.Scripts.Data
 			LabExperiments = 0;
 
 			ChestStars = 0;
-			ChestSkulls = 0;
+			ChestGoals = 0;
 			NumOfRevives = 0;
 
 			MAX_PROMO_SHOW = 2;
