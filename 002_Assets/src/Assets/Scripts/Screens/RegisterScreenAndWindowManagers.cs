@@ -5,7 +5,6 @@
  */
 using Assets.Scripts.Core;
 using Assets.Scripts.Mobile;
-using Assets.Scripts.Screens.LoadingScreen;
 using Assets.Scripts.Windows.Extensions;
 using DorlaVia.View.Screen;
 using DorlaVia.View.Window;
