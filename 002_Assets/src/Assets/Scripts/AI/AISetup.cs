@@ -4,7 +4,6 @@
  * initializers, so both paths start from identical values. The probabilities are per-update
  * chances that BaseSoccerStrategy scales by the player's chance modifiers before rolling.
  */
-using Assets.Scripts.Screens.LevelScreen.Managers;
 using DorlaVia.DataStructures.MinMax;
 using DorlaVia.EditorUtils.EditorAtributes;
 using UnityEngine;

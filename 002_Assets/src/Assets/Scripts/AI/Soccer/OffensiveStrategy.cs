@@ -4,7 +4,6 @@
  * The move decision then aims the player just behind the ball.
  */
 using Assets.Scripts.Objects;
-using Assets.Scripts.Objects.Swaps;
 using UnityEngine;
 
 namespace Assets.Scripts.AI.Soccer {
