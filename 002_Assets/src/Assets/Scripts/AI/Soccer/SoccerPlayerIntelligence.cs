@@ -6,10 +6,8 @@
  * live from MatchManager, and the brain may override the stats that the rest of the game sees.
  */
 using Assets.Scripts.Core;
-using Assets.Scripts.Managers;
 using Assets.Scripts.Objects;
 using Assets.Scripts.Objects.LeveledCards;
-using Assets.Scripts.Objects.LeveledCards.Locks;
 using Assets.Scripts.Objects.LeveledCards.Presets;
 using Assets.Scripts.Objects.LeveledCards.Stats;
 using Assets.Scripts.Objects.Player;
