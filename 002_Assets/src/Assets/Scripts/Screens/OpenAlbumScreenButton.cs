@@ -3,8 +3,6 @@ using Assets.Scripts.Core.View.Screen;
 using Assets.Scripts.Data.Cards;
 using Assets.Scripts.Data.Hints;
 using Assets.Scripts.Objects.LeveledCards;
-using Assets.Scripts.Objects.LeveledCards.CharacterCards;
-using Assets.Scripts.Objects.LeveledCards.Cosmetics;
 using Assets.Scripts.Objects.LeveledCards.Presets;
 using Assets.Scripts.Screens.AlbumScreen;
 using Assets.Scripts.Data;

@@ -52,7 +52,7 @@ namespace Assets.Scripts.Graphic.LeveledCards
             {
                 // Album art shows the bare character, with default values standing in for hat and
                 // accessory.
-                View.AvatarController.SetPlayer(def.AvatarDefinition, default, default);
+                View.AvatarController.SetPlayer(def.AvatarDefinition, null, null);
             }
 
             //Update locked image and level note

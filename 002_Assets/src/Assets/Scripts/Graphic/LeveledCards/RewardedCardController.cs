@@ -141,7 +141,7 @@ namespace Assets.Scripts.Graphic.LeveledCards
 
                 if (player != null)
                 {
-                    if (player.IsUpgradable() || player.Data.Level < 1)
+                    if (CardUpgradeConstants.IsUpgradable(player) || player.Data.Level < 1)
                     {
                         int num = player.Data.NumOfCardsOwned + _numOfRewardedCards;
                         var targetLevel = player.Data.Level + 1;

@@ -12,14 +12,12 @@ using Assets.Scripts.Data.Cards;
 using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards.Equipment;
 using Assets.Scripts.Objects.LeveledCards.Presets;
-using Assets.Scripts.Objects.LeveledCards.Upgrades;
 using Assets.Scripts.Screens.AlbumScreen;
 using Assets.Scripts.Data.Character;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;
 using DorlaVia.Utils;
-using DorlaVia.Variables.Int;
 using DorlaVia.View.Window;
 using TMPro;
 
@@ -150,7 +148,7 @@ namespace Assets.Scripts.Graphic.LeveledCards
 
                 if (card != null)
                 {
-                    if (card.IsUpgradable() || card.IData.Level < 1)
+                    if (CardUpgradeConstants.IsUpgradable(card) || card.IData.Level < 1)
                     {
                         int num = card.IData.NumOfCardsOwned + _numOfRewardedCards;
                         var targetLevel = card.IData.Level + 1;

@@ -9,7 +9,6 @@
 using System.Collections.Generic;
 using Assets.Scripts.Graphic.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards;
-using Assets.Scripts.Objects.Main;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -213,6 +212,6 @@ namespace Assets.Scripts.Screens.AlbumScreen
             /// Explicit interface member that exposes the component's GameObject through
             /// IAlbumCardsStack, so ChangeTab can activate and deactivate it.
             /// </summary>
-            GameObject IAlbumCardsStack.gameObject => gameObject;
+            GameObject ICardsStack.gameObject => gameObject;
         }
     }

@@ -1,11 +1,7 @@
 using Assets.Scripts.Graphic.LeveledCards;
-using Assets.Scripts.Graphic.Level.VisualEffects.Cameras;
-using Assets.Scripts.Graphic.UI.Player;
-using Assets.Scripts.Manager;
 using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards.Presets;
 using Assets.Scripts.Utils.I2Utils;
-using ServicesManager;
 using UnityEngine;
 
 namespace Assets.Scripts.Windows.TradeWindow

@@ -1,7 +1,6 @@
 using Assets.Scripts.Data.Cards;
 using Assets.Scripts.Graphic.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards;
-using Assets.Scripts.Objects.LeveledCards.Perks;
 using Assets.Scripts.Objects.LeveledCards.Presets;
 using DorlaVia.Server.Playfab;
 using DorlaVia.Utils;
