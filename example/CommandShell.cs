@@ -27,8 +27,13 @@ namespace Example
             _out = output;
         }
 
-        /// <summary>True once the quit command ran.</summary>
-        public bool HasQuit { get; private set; }
+        private bool _quitCommand;
+
+        /// <summary>True once the quit command ran or the app quit by itself (e.g. a quit button).</summary>
+        public bool HasQuit
+        {
+            get { return _quitCommand || Engine.HasQuit; }
+        }
 
         public const string Help =
 @"commands (one per line; '#' starts a comment):
@@ -57,6 +62,11 @@ namespace Example
                 return true;
             }
             _out.WriteLine("> " + line);
+            if (Engine.HasQuit && !line.StartsWith("quit", StringComparison.OrdinalIgnoreCase))
+            {
+                _out.WriteLine("the app has quit");
+                return false;
+            }
             string[] parts = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
             string command = parts[0].ToLowerInvariant();
             string rest = line.Substring(parts[0].Length).Trim();
@@ -101,8 +111,11 @@ namespace Example
                         return NetworkCommand(parts);
                     case "quit":
                     case "exit":
-                        Engine.Quit();
-                        HasQuit = true;
+                        if (!Engine.HasQuit)
+                        {
+                            Engine.Quit();
+                        }
+                        _quitCommand = true;
                         _out.WriteLine("quit");
                         return true;
                     case "help":
@@ -146,6 +159,10 @@ namespace Example
             }
             _out.WriteLine(UiDriver.Click(target));
             Engine.Frame();
+            if (Engine.HasQuit)
+            {
+                _out.WriteLine("the app quit");
+            }
             return true;
         }
 
