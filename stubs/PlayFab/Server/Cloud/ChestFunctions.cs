@@ -253,8 +253,9 @@ namespace Stubs.PlayFab
             Dictionary<string, int> rarities = GameData.CardRarities();
             foreach (JsonObject entry in ((JsonArray) rewards).OfType<JsonObject>())
             {
-                double probability = entry.ContainsKey("P") ? Convert.ToDouble(entry["P"]) : 1;
-                if (Accounts.RandomValue() >= probability)
+                // P is a percentage, as the game reads it.
+                double probability = entry.ContainsKey("P") ? Convert.ToDouble(entry["P"]) : 100;
+                if (Accounts.RandomValue() >= probability / 100)
                 {
                     continue;
                 }
