@@ -4,6 +4,8 @@ using Assets.Scripts.Data;
 using DorlaVia.Server.Playfab;
 using DorlaVia.View.Window;
 using Example;
+using PlayFab.ClientModels;
+using Stubs.PlayFab;
 using Stubs.Engine;
 using UnityEngine;
 using Xunit;
@@ -30,22 +32,24 @@ public class StartTests
             Assert.NotNull(Game.DailyRewardsMgr);
             Assert.NotEmpty(Game.WindowMgr.WindowDefinitions);
 
-            Assert.True(Engine.RunUntil(() => first.FirstScreenLoaded, 10f), "loading did not finish");
+            Assert.True(Engine.RunUntil(() => first.FirstScreenLoaded, 10f), "loading did not finish:\n" + LastLog());
             Assert.False(PlayfabManager.Instance.IsLoading);
             Assert.Equal(1f, PlayfabManager.Instance.LoadingProgress);
             Assert.True(PlayfabManager.Instance.IsLoggedIn);
             Assert.Equal(1, GlobalData.ApplicationData.AppOpenCount);
             string account = PlayfabManager.Instance.PlayfabId;
 
-            // A win makes the next start a returning player's.
-            GlobalData.StatsData.MatchesWonMultiplayer = 1;
-            GlobalData.StatsDS.Save();
+            // The account wins a multiplayer match (as the server records it; the match itself is a later
+            // issue), so the next start is a returning player's. The app then stops.
+            PlayFabServer.State.Players[account].ReadOnlyData["Stats"] = new UserDataRecord { Value = "{\"MatchesPlayed\":1,\"MatchesWon\":1}" };
+            PlayFabServer.Save();
+            PlayFabServer.EndSession();
 
             Engine.Reset();
             FreshProcess.Reset();
             var second = new Launcher();
             second.Start();
-            Assert.True(Engine.RunUntil(() => second.FirstScreenLoaded, 10f), "loading did not finish");
+            Assert.True(Engine.RunUntil(() => second.FirstScreenLoaded, 10f), "loading did not finish:\n" + LastLog());
             Engine.RunFrames(5);
 
             Assert.Equal(account, PlayfabManager.Instance.PlayfabId);
@@ -73,11 +77,17 @@ public class StartTests
 
             Stubs.Engine.Network.Reachable = true;
             UiDriver.Click("Retry");
-            Assert.True(Engine.RunUntil(() => launcher.FirstScreenLoaded, 10f), "loading did not finish after Retry");
+            Assert.True(Engine.RunUntil(() => launcher.FirstScreenLoaded, 10f), "loading did not finish after Retry:\n" + LastLog());
             Engine.RunFrames(2);
 
             Assert.True(PlayfabManager.Instance.IsLoggedIn);
             Assert.DoesNotContain(Game.WindowMgr.OpenedWindows, w => w.WindowDefinition.ID == WindowID.NetworkError);
         }
+    }
+
+    private static string LastLog()
+    {
+        return string.Join("\n", EngineLog.History.Skip(System.Math.Max(0, EngineLog.History.Length - 15)))
+            + (EngineLog.LastException != null ? "\n" + EngineLog.LastException : "");
     }
 }
