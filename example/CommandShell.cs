@@ -5,6 +5,10 @@ using System.IO;
 using System.Linq;
 using Assets.Scripts.Core;
 using Assets.Scripts.Data;
+using Assets.Scripts.Data.Cards;
+using Assets.Scripts.Objects.LeveledCards;
+using Assets.Scripts.Objects.LeveledCards.Characters;
+using Assets.Scripts.Objects.LeveledCards.Presets;
 using DorlaVia.Server.Playfab;
 using DorlaVia.View.Window;
 using Stubs.Engine;
@@ -290,7 +294,11 @@ namespace Example
                 _out.WriteLine("loading: " + (playfab.IsLoading ? "in progress" : "done") + ", " + loaded + "/8 [" + string.Join(", ", flags) + "]");
                 _out.WriteLine("login: " + (playfab.IsLoggedIn ? "logged in as " + playfab.PlayfabId + " (" + playfab.PlayerName + ", " + playfab.PlayerCountry + ")" : "not logged in"));
             }
-            _out.WriteLine("app opens: " + GlobalData.ApplicationData.AppOpenCount);
+            _out.WriteLine("app opens: " + GlobalData.ApplicationData.AppOpenCount
+                + "; multiplayer matches played " + GlobalData.StatsData.MatchesPlayedMultiplayer + ", won " + GlobalData.StatsData.MatchesWonMultiplayer);
+            var selected = GlobalData.CampaignGlobalData.SelectedCharacter;
+            _out.WriteLine("cards: " + ABaseCard<CharacterCardID, CharacterCardDefinition, CharacterCardData, CharacterCard>.GetNumOfOwnedCards()
+                + " character card(s) owned; selected " + (selected != null ? selected.CardID.ToString() : "none"));
             _out.WriteLine("screen: " + (Game.ScreenMgr != null && Game.ScreenMgr.CurrentScreenID != null ? Game.ScreenMgr.CurrentScreenID : "(none)"));
 
             WindowManager windows = Object.FindObjectOfType<WindowManager>();

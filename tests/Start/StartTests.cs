@@ -1,6 +1,10 @@
 using System.Linq;
 using Assets.Scripts.Core;
 using Assets.Scripts.Data;
+using Assets.Scripts.Data.Cards;
+using Assets.Scripts.Objects.LeveledCards;
+using Assets.Scripts.Objects.LeveledCards.Characters;
+using Assets.Scripts.Objects.LeveledCards.Presets;
 using DorlaVia.Server.Playfab;
 using DorlaVia.View.Window;
 using Example;
@@ -38,6 +42,13 @@ public class StartTests
             Assert.True(PlayfabManager.Instance.IsLoggedIn);
             Assert.Equal(1, GlobalData.ApplicationData.AppOpenCount);
             string account = PlayfabManager.Instance.PlayfabId;
+
+            // The starter card is granted and selected; with no win the first screen is the first match,
+            // against the opponent the loading fetched.
+            Assert.True(ABaseCard<CharacterCardID, CharacterCardDefinition, CharacterCardData, CharacterCard>.GetNumOfOwnedCards() >= 1);
+            Assert.Equal(CardIDUtils.ToEnum(CardIDUtils.Default), GlobalData.CampaignGlobalData.SelectedCharacter.CardID);
+            Engine.RunFrames(2);
+            Assert.NotNull(MultiplayerData.CurrentOpponent);
 
             // The account wins a multiplayer match (as the server records it; the match itself is a later
             // issue), so the next start is a returning player's. The app then stops.
