@@ -15,19 +15,34 @@ namespace Stubs.Engine
     public static class SceneText
     {
         /// <summary>The scene as text. compact leaves out objects with nothing to show in their subtree;
-        /// root, when given, limits the view to that object (name or path).</summary>
+        /// root, when given, limits the view to that object (a root object of that name, else the first
+        /// active object with that name or path).</summary>
         public static string Render(bool compact = true, string root = null)
         {
             var sb = new StringBuilder();
             IEnumerable<GameObject> roots;
             if (root != null)
             {
-                var found = Hierarchy.FindAll(root, false);
-                if (found.Count == 0)
+                // a root object of that name first (e.g. a screen), else the first match in hierarchy order
+                GameObject start = null;
+                foreach (var go in Registry.Roots.ToArray())
                 {
-                    return "(no active object '" + root + "')\n";
+                    if (!go._destroyed && go.activeInHierarchy && go.name == root)
+                    {
+                        start = go;
+                        break;
+                    }
                 }
-                roots = new[] { found[0] };
+                if (start == null)
+                {
+                    var found = Hierarchy.FindAll(root, false);
+                    if (found.Count == 0)
+                    {
+                        return "(no active object '" + root + "')\n";
+                    }
+                    start = found[0];
+                }
+                roots = new[] { start };
             }
             else
             {
