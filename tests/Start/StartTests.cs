@@ -67,6 +67,7 @@ public class StartTests
             Assert.Equal(2, GlobalData.ApplicationData.AppOpenCount);
             Assert.Equal("Main", Game.ScreenMgr.CurrentScreenID);
             Assert.NotNull(UiDriver.Find("NavigationBar"));
+            Assert.NotNull(UiDriver.Find("Top/Coins"));
         }
     }
 
