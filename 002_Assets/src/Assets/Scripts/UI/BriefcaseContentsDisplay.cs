@@ -48,7 +48,8 @@ namespace Assets.Scripts.UI
         }
 
         /// <summary>
-        /// A max below min is ignored, so the row shows the min alone.
+        /// The row and its text are shown or hidden together. A max below min is ignored, so the
+        /// row shows the min alone.
         /// </summary>
         private void SetItem(GameObject display, TextMeshProUGUI text, ConditionalRewardExtensions.AmountRange range)
         {
@@ -58,9 +59,13 @@ namespace Assets.Scripts.UI
                 display.SetActive(show);
             }
 
-            if (show && text != null)
+            if (text != null)
             {
-                text.text = range.Min + (range.Max > range.Min ? "-" + range.Max : string.Empty);
+                text.gameObject.SetActive(show);
+                if (show)
+                {
+                    text.text = range.Min + (range.Max > range.Min ? "-" + range.Max : string.Empty);
+                }
             }
         }
     }

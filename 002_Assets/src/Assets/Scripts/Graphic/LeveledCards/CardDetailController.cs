@@ -54,7 +54,8 @@ namespace Assets.Scripts.Graphic.LeveledCards
         private AlbumTab _tab;
 
         /// <summary>
-        /// A hat or accessory tab whose card has no definition puts the character in focus.
+        /// A hat or accessory tab whose card has no definition, or is the "Undefined" placeholder
+        /// card, puts the character in focus.
         /// </summary>
         public void DisplayCard(CharacterCard card, HatCard hat, AccessoryCard accessory, AlbumTab albumTab)
         {
@@ -156,15 +157,20 @@ namespace Assets.Scripts.Graphic.LeveledCards
             switch (_tab)
             {
                 case AlbumTab.Hat:
-                    if (_hat != null && _hat.Definition != null)
+                    if (IsShownCard(_hat))
                         return _hat;
                     break;
                 case AlbumTab.Accessory:
-                    if (_accessory != null && _accessory.Definition != null)
+                    if (IsShownCard(_accessory))
                         return _accessory;
                     break;
             }
             return _card;
+        }
+
+        private static bool IsShownCard(ICard card)
+        {
+            return card != null && card.IDefinition != null && !card.StringID.Equals("Undefined");
         }
 
         /// <summary>
