@@ -1,7 +1,6 @@
 /*
  * Declares an empty MonoBehaviour with no fields or behaviour.
  */
-using Assets.Scripts.Utils.Pools;
 using UnityEngine;
 
 namespace Assets.Scripts.Screens
