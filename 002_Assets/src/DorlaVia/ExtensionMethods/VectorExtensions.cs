@@ -40,5 +40,14 @@ namespace DorlaVia.ExtensionMethods
         {
             return new Vector3(vector.x, vector.y, z);
         }
+
+        /// <summary>
+        /// The part of the vector along the given direction.
+        /// </summary>
+        public static Vector2 ProjectOn(this Vector2 vector, Vector2 onNormal)
+        {
+            float sqrMagnitude = Vector2.Dot(onNormal, onNormal);
+            return sqrMagnitude < Mathf.Epsilon ? Vector2.zero : onNormal * (Vector2.Dot(vector, onNormal) / sqrMagnitude);
+        }
     }
 }

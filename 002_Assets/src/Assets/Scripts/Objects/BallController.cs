@@ -8,7 +8,6 @@
  */
 using Assets.Scripts.AI;
 using Assets.Scripts.Data;
-using Assets.Scripts.Objects.Goal;
 using Assets.Scripts.Objects.Player;
 using DorlaVia.ExtensionMethods;
 using strange.extensions.signal.impl;

@@ -22,7 +22,6 @@ using Assets.Scripts.Core.View.Screen;
 using Assets.Scripts.Core.View.Window;
 using Assets.Scripts.Graphic;
 using Assets.Scripts.Graphic.Rewards;
-using Assets.Scripts.Graphic.Screen.Slots;
 using Assets.Scripts.Mobile;
 using Assets.Scripts.Objects.Chests;
 using Assets.Scripts.Objects.LeveledCards;
@@ -40,13 +39,11 @@ using UnityEngine.UI;
 using Assets.Scripts.Data.Offers;
 using Assets.Scripts.Data.Cards;
 using DorlaVia.Utils;
-using Assets.Scripts.Core.Game.Trackers;
 using Facebook.Unity;
 using Assets.Scripts.Data;
 using Assets.Scripts.Screens.LevelScreen;
 using I2.Loc;
 using Assets.Scripts.Utils.I2Utils;
-using ExtensionMethods;
 
 
 
@@ -357,7 +354,6 @@ namespace Assets.Scripts.Windows
 						DoAfterAnimation();	
 					}
 				}
-				AchievementsMgr.DoOnLevelEndAchievementsCheck();
 			}
 		}
 

@@ -17,7 +17,6 @@ using Assets.Scripts.Core.Dough.Rewarding;
 using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Core.View.Screen;
 using Assets.Scripts.Core.View.Window;
-using Assets.Scripts.CurrencyConvertor;
 using Assets.Scripts.Data;
 using Assets.Scripts.Data.Cards;
 using Assets.Scripts.Data.Multiplayer;
@@ -27,14 +26,12 @@ using Assets.Scripts.Objects.LeveledCards.Characters;
 using Assets.Scripts.Objects.LeveledCards.Presets;
 using Assets.Scripts.Playfab;
 using Assets.Scripts.Playfab.Data;
-using Assets.Scripts.Quest;
 using Assets.Scripts.SoccerMatchManager;
 using Assets.Scripts.UI;
 using Assets.Scripts.Utils;
 using Assets.Scripts.Graphic;
 using Assets.Scripts.Graphic.LeveledCards.Player;
 using Assets.Scripts.Graphic.Rewards;
-using Assets.Scripts.Graphic.UI;
 using DG.Tweening;
 using DorlaVia.EditorUtils.EditorAtributes;
 using DorlaVia.Utils;
@@ -45,19 +42,13 @@ using Assets.Scripts.Utils.Firebase;
 using Assets.Scripts.Data.Offers;
 using I2.Loc;
 using Assets.Scripts.Utils.I2Utils;
-using Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem.RandomChestDefinition;
 using DorlaVia.Server.Playfab;
 using Newtonsoft.Json;
 using Assets.Scripts.Mobile;
-using Assets.Scripts.Data.Store;
 using Assets.Scripts.Core.Graphic;
-using Assets.Scripts.Library;
-using Assets.Scripts.Data.GlobalStats;
 using UnityEngine.SceneManagement;
 using UnityEngine;
 using UnityEngine.UI;
-using Assets.Scripts.Core.Version;
-using Assets.Scripts.Objects.Ads;
 using Debug = UnityEngine.Debug;
 
 namespace Assets.Scripts.Windows
@@ -600,7 +591,6 @@ namespace Assets.Scripts.Windows
 				// Stats are saved and achievements checked once per open, after the result has
 				// been handled.
 				GlobalData.StatsDS.Save();
-				AchievementsMgr.DoOnLevelEndAchievementsCheck();
 			}
 
 			if (LeftPlayerAvatar != null)

@@ -7,6 +7,7 @@ namespace DorlaVia.View.Window
     public static class WindowID
     {
         public const string AfterLevel = "AfterLevel";
+        public const string AfterLevelCampaign = "AfterLevelCampaign";
         public const string BoughtCurrency = "BoughtCurrency";
         public const string ChangeName = "ChangeName";
         public const string ChestSpeedup = "ChestSpeedup";

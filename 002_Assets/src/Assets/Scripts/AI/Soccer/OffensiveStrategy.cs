@@ -4,6 +4,8 @@
  * The move decision then aims the player just behind the ball.
  */
 using Assets.Scripts.Objects;
+using Ability = Assets.Scripts.Objects.Ability;
+using PowerUp = Assets.Scripts.Objects.PowerUp;
 using UnityEngine;
 
 namespace Assets.Scripts.AI.Soccer {

@@ -9,7 +9,6 @@
  */
 using Assets.Scripts.AI;
 using Assets.Scripts.Core.Utils;
-using Assets.Scripts.Objects.LeveledCards.Characters.StatsH;
 using Assets.Scripts.Objects.LeveledCards.Stats;
 using Assets.Scripts.SoccerMatchManager;
 using System;

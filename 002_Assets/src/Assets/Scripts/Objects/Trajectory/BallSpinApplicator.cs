@@ -50,7 +50,7 @@ namespace Assets.Scripts.Objects.Trajectory
                 return;
 
             Player.PlayerController lastPlayerKicked = MatchManager.LastPlayerKicked;
-            if (lastPlayerKicked != null && MatchManager.LastKickedType != KickType.Shot)
+            if (lastPlayerKicked != null && MatchManager.LastKickedType != Player.KickType.High)
             {
                 if (!_isPeakAboveBrankaHeight)
                 {

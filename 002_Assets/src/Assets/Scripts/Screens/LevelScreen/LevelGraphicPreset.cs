@@ -1,8 +1,9 @@
 /*
- * The look of a match's level (a league's or the tutorial's): the fog colour and the background
- * prefab the level screen spawns. The weighted art picks of the level screen belong here too once
- * the level screen's picker types exist.
+ * The look of a match's level (a league's or the tutorial's): the fog colour, the background
+ * prefab the level screen spawns, and the weighted art it picks for the sky, ground, grass,
+ * clouds, field lines and tribune.
  */
+using Assets.Scripts.Core.Graphic;
 using UnityEngine;
 
 namespace Assets.Scripts.Screens.LevelScreen
@@ -12,5 +13,11 @@ namespace Assets.Scripts.Screens.LevelScreen
     {
         public Color FogColor = Color.white;
         public GameObject BackgroundPrefab;
+        public WeightedProbabilitySprite[] SkyProbabilitySprites;
+        public WeightedProbabilityColor[] GroundProbabilityColors;
+        public WeightedProbabilitySprite[] GrassProbabilitySprites;
+        public WeightedProbabilityColor[] CloudProbabilityColors;
+        public WeightedProbabilitySprite[] LinesProbabilitySprites;
+        public WeightedProbabilitySprite[] TribuneProbabilitySprites;
     }
 }
