@@ -1,8 +1,10 @@
 // Stand-in for the engine's 2D physics types: Rigidbody2D, Collider2D and its shapes, Collision2D,
 // ContactPoint2D, RaycastHit2D, ContactFilter2D and Physics2D. Bodies and colliders hold their state
 // (velocity, forces, gravity scale, drag, shapes, ignore pairs); impulses change velocity at once and
-// forces accumulate for a simulation to apply (none runs yet: the match is a later job). Queries
-// (Raycast, OverlapPoint/Circle) test the circle and box colliders geometrically (box rotation ignored).
+// forces accumulate until the fixed step, where Stubs.Engine.PhysicsWorld (hooked up when the first
+// body or collider is made) moves the bodies, resolves contacts and sends the collision and trigger
+// messages. Queries (Raycast, OverlapPoint/Circle) test the circle and box colliders geometrically
+// (box rotation ignored).
 using System;
 using System.Collections.Generic;
 
@@ -66,7 +68,12 @@ namespace UnityEngine
         private float _angularVelocity;
         private bool _sleeping;
 
-        /// <summary>Force accumulated since the last simulation step (applied and cleared by a simulation).</summary>
+        public Rigidbody2D()
+        {
+            Stubs.Engine.PhysicsWorld.EnsureHooked();
+        }
+
+        /// <summary>Force accumulated since the last simulation step (applied and cleared by the next step).</summary>
         public Vector2 AccumulatedForce { get; set; }
 
         /// <summary>Torque accumulated since the last simulation step.</summary>
@@ -232,6 +239,11 @@ namespace UnityEngine
         [SerializeField] private Vector2 m_Offset;
         [SerializeField] private PhysicsMaterial2D m_Material;
         [SerializeField] private float m_Density = 1f;
+
+        protected Collider2D()
+        {
+            Stubs.Engine.PhysicsWorld.EnsureHooked();
+        }
 
         public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
         public Vector2 offset { get => m_Offset; set => m_Offset = value; }
@@ -806,17 +818,25 @@ namespace UnityEngine
             return Raycast(start, end - start, (end - start).magnitude, layerMask);
         }
 
+        /// <summary>Runs one simulation step by hand; only when autoSimulation is off (else returns false).</summary>
         public static bool Simulate(float step)
         {
-            return false;
+            if (autoSimulation || step <= 0f)
+            {
+                return false;
+            }
+            Stubs.Engine.PhysicsWorld.Step(step);
+            return true;
         }
 
-        /// <summary>Forgets the ignored pairs and layers (a fresh start).</summary>
+        /// <summary>Forgets the ignored pairs and layers and the current contacts (a fresh start).</summary>
         internal static void Reset()
         {
             _ignoredPairs.Clear();
             _ignoredLayers.Clear();
             gravity = new Vector2(0f, -9.81f);
+            autoSimulation = true;
+            Stubs.Engine.PhysicsWorld.Clear();
         }
     }
 }
