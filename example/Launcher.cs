@@ -21,6 +21,10 @@ namespace Example
         public const string FirstScreenSceneFile = "FirstScreen.scene.json";
         public const string WindowDefinitionsFolder = "WindowDefinitions";
 
+        /// <summary>The layers of the project's physics settings: players, and the goals' score triggers.</summary>
+        public const int PlayerLayer = 8;
+        public const int GoalTriggerLayer = 10;
+
         private bool _firstScreenRequested;
 
         /// <summary>The folder of the scene files (beside the program).</summary>
@@ -43,6 +47,8 @@ namespace Example
         /// </summary>
         public void Start()
         {
+            // The project's layer collision matrix: a goal's score trigger takes the ball, not the players.
+            Physics2D.IgnoreLayerCollision(PlayerLayer, GoalTriggerLayer);
             LaunchObjects = SceneLoader.Load(Path.Combine(ScenesFolder, LaunchSceneFile), FillSceneLists);
             PlayfabManager manager = PlayfabManager.Instance;
             if (manager != null)

@@ -22,7 +22,7 @@
 //     (Stubs.Engine.Placeholders). A loaded prefab is an inactive template outside the scene: Instantiate
 //     copies it.
 //
-//   <path>.asset.json   a ScriptableObject: { "type": "Full.Type.Name", "data": { ...JsonUtility JSON... } }
+//   <path>.asset.json   a ScriptableObject (or a PhysicsMaterial2D with its bounciness and friction): { "type": "Full.Type.Name", "data": { ...JsonUtility JSON... } }
 //     with engine-object fields as Resources paths. Awake and OnEnable run after the data is read.
 //
 //   <path>.json / .txt / .bytes / .csv / .xml   a TextAsset (text and bytes).
@@ -258,6 +258,13 @@ namespace Stubs.Engine
             var json = JObject.Parse(File.ReadAllText(file));
             var typeName = (string)json["type"];
             var type = TypeResolver.Find(typeName);
+            if (type == typeof(PhysicsMaterial2D))
+            {
+                var material = new PhysicsMaterial2D(Path.GetFileName(path));
+                material.bounciness = (float?)json["data"]?["bounciness"] ?? 0f;
+                material.friction = (float?)json["data"]?["friction"] ?? 0.4f;
+                return _loaded[path] = material;
+            }
             if (type == null || !typeof(ScriptableObject).IsAssignableFrom(type))
             {
                 Debug.LogError("Resources: '" + path + "' names an unknown ScriptableObject type '" + typeName + "'.");

@@ -6,6 +6,7 @@ using Assets.Scripts.HUD;
 using Assets.Scripts.Localization;
 using Assets.Scripts.Objects;
 using Assets.Scripts.Objects.Branka;
+using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Objects.Player;
 using Assets.Scripts.Objects.Trajectory;
 using Assets.Scripts.Playfab.Data;
@@ -234,7 +235,10 @@ namespace Assets.Scripts.SoccerMatchManager
             {
                 intelligence.Initialize(card.CharacterSettings.CardID, card.CharacterSettings.CardLvl, brain);
             }
-            player.KickCalculator.Initialize(intelligence.PlayerStats.KickStrength, BrankaHeight, nerf);
+            // The kick maths take the card's attack as a 0..1 share of the attack range.
+            float kickStrength = Mathf.InverseLerp(CardUpgradeConstants.AttackMin, CardUpgradeConstants.AttackMax,
+                intelligence.PlayerStats.BaseStats.BaseStrength);
+            player.KickCalculator.Initialize(kickStrength, BrankaHeight, nerf);
         }
 
         public void ResetShieldData()
@@ -328,8 +332,7 @@ namespace Assets.Scripts.SoccerMatchManager
                 return;
             }
             CurrentTime += Time.deltaTime;
-            // A tie where draws are not allowed goes on until the next goal.
-            if (CurrentTime >= Settings.MatchTime && (ScoreLeft != ScoreRight || Settings.DrawAllowed))
+            if (CurrentTime >= Settings.MatchTime)
             {
                 EndGame();
             }
@@ -463,9 +466,8 @@ namespace Assets.Scripts.SoccerMatchManager
             BallController.ResetObject();
             BallController.EnableRegularTrail();
             PowerUpManager.ResetLastTouchPlayerState();
-            _lastPlayerKicked = null;
+            LastPlayerKicked = null;
             LastKickedType = KickType.None;
-            OnLastPlayerKickedChanged.Dispatch();
         }
 
         private void SetPlayersEnabled(bool enabled)
