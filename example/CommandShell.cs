@@ -49,6 +49,7 @@ namespace Example
   axis NAME VALUE          hold an input axis (e.g. Horizontal -1..1) until changed
   button NAME down|up      hold or release an input button (e.g. Fire1)
   key KEYCODE down|up      hold or release a key (e.g. Space)
+  touch NAME|PATH down|up  hold or lift a finger on an object (the match's touch buttons)
   show [full] [NAME|PATH]  print the scene as text (full: also empty objects and images)
   status                   print the screen, open windows, loading, login and the app-open counter
   log [N]                  print the last N engine log lines (default 20)
@@ -95,6 +96,8 @@ namespace Example
                         return Button(parts);
                     case "key":
                         return Key(parts);
+                    case "touch":
+                        return Touch(parts);
                     case "show":
                         return Show(parts);
                     case "status":
@@ -206,6 +209,18 @@ namespace Example
             }
             InputState.SetButton(parts[1], held.Value);
             _out.WriteLine("button " + parts[1] + (held.Value ? " held" : " released"));
+            return true;
+        }
+
+        private bool Touch(string[] parts)
+        {
+            bool? down = parts.Length > 2 ? Held(parts[2]) : null;
+            if (down == null)
+            {
+                _out.WriteLine("touch needs a name or path and down|up");
+                return false;
+            }
+            _out.WriteLine(UiDriver.Touch(parts[1], down.Value));
             return true;
         }
 

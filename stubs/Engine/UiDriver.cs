@@ -3,7 +3,8 @@
 // drawn on top: the last in hierarchy order) and taps it: pointer down, up
 // and click go to the first object, from it up through its parents, that handles each (a Button
 // invokes onClick when interactable, a Toggle flips, the game's pointer handlers run). Type writes into
-// an input field (onValueChanged, then onEndEdit; optionally onSubmit).
+// an input field (onValueChanged, then onEndEdit; optionally onSubmit). Touch holds a finger down on an
+// object, or lifts it, until told otherwise (the match's touch buttons).
 using System;
 using System.Collections.Generic;
 using TMPro;
@@ -98,6 +99,24 @@ namespace Stubs.Engine
             {
                 PointerOverUi = false;
             }
+        }
+
+        /// <summary>Holds a finger on the object (pointer down) or lifts it (pointer up), to the first handler from
+        /// it upwards; a held touch button stays down across frames until lifted.</summary>
+        public static string Touch(string nameOrPath, bool down)
+        {
+            var target = Find(nameOrPath);
+            if (target == null)
+            {
+                return "no active object '" + nameOrPath + "'";
+            }
+            var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, pointerId = 0 };
+            var handler = down
+                ? ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler)
+                : ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
+            return handler == null
+                ? "'" + nameOrPath + "' does not react to touches"
+                : (down ? "touching '" : "lifted from '") + Hierarchy.PathOf(handler) + "'";
         }
 
         /// <summary>Types text into the input field on the object (or below it; the topmost match): the text is set

@@ -27,7 +27,7 @@ namespace Stubs.PlayFab
         /// a won match gives WinCrowns, a lost one takes LossCrowns (a tutorial match takes none),
         /// a draw changes nothing; a tournament match also adds to the tournament statistics. The
         /// Stats record counts the match, the streaks and the XP (_appData XPPerWin). Answers
-        /// {MPPoints, Won, OrigOwnPts, OrigOppPts, PtsDiff, WinnerP, LoserP}.
+        /// {Stats, MPPoints, Won, OrigOwnPts, OrigOppPts, PtsDiff, WinnerP, LoserP}.
         /// </summary>
         [CloudFunction("TmpMatchResult")]
         public static object TmpMatchResult(CloudContext c)
@@ -65,6 +65,7 @@ namespace Stubs.PlayFab
             c.SetReadOnly("Stats", stats);
 
             return c.Changed(
+                "Stats", stats,
                 "MPPoints", after,
                 "Won", won,
                 "OrigOwnPts", before,

@@ -626,6 +626,11 @@ namespace DorlaVia.Server.Playfab
                 manager.ParseSubscribedSubscriptions(record, version);
             }
 
+            if ((record = ObjectValue(data, "Stats")) != null)
+            {
+                manager.ParseUserStats(record);
+            }
+
             if ((record = ObjectValue(data, "BossComplete")) != null && record.TryGetValue("lastComplete", out value))
             {
                 manager.Player.LastKilledBoss = Convert.ToInt32(value);
