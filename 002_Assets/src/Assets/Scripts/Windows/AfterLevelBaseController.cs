@@ -1,3 +1,5 @@
+using System;
+using System.Collections;
 using Assets.Scripts.Data;
 using Assets.Scripts.SoccerMatchManager;
 using DorlaVia.Adverts;
@@ -12,6 +14,21 @@ namespace Assets.Scripts.Windows
     public abstract class AfterLevelBaseController : WindowControllerExtended
     {
         protected MatchManager.Result _result;
+
+        /// <summary>
+        /// The window's opening takes a frame (its appear animation), so its displays have started
+        /// (and set their first state) before OnWindowOpened sets them up for the match.
+        /// </summary>
+        public override void WindowOpeningHandler(Action onOpened)
+        {
+            StartCoroutine(OpenNextFrame(onOpened));
+        }
+
+        private IEnumerator OpenNextFrame(Action onOpened)
+        {
+            yield return null;
+            base.WindowOpeningHandler(onOpened);
+        }
 
         /// <summary>
         /// Interstitials begin only once MatchesPlayed exceeds the threshold: with a threshold of

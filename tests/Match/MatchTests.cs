@@ -1,0 +1,193 @@
+using System.Linq;
+using Assets.Scripts.AI.Soccer;
+using Assets.Scripts.Core;
+using Assets.Scripts.Data;
+using Assets.Scripts.SoccerMatchManager;
+using DorlaVia.View.Window;
+using Example;
+using Stubs.Engine;
+using Stubs.PlayFab;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The match as a new player reaches it from the start: the first screen is the Level screen with a
+/// league match against the server's opponent, played by held touch buttons against the AI.
+/// </summary>
+[Collection("Engine")]
+public class MatchTests
+{
+    [Fact]
+    public void AMatchWithHeldInputIsWonThroughTheGoalTriggersRecordedAndLeadsToTheMainScreen()
+    {
+        using (new TestWorld())
+        {
+            MatchManager match = StartFirstMatch();
+            // The player holds the high kick and runs to stay behind the ball (to its left), by the touch buttons.
+            UiDriver.Touch("TouchControls/KickHigh", true);
+            Assert.True(Engine.RunUntil(() =>
+            {
+                bool behind = match.BallController.transform.position.x > match.PlayerLeftController.transform.position.x;
+                UiDriver.Touch("TouchControls/Right", behind);
+                UiDriver.Touch("TouchControls/Left", !behind);
+                return IsOpen(WindowID.AfterLevel);
+            }, 120f), "no result window:\n" + LastLog());
+
+            Assert.Equal(MatchManager.MatchState.Ended, match.CurrentState);
+            Assert.True(match.CurrentTime >= match.Settings.MatchTime);
+            Assert.True(match.ScoreLeft > match.ScoreRight, "not won " + match.ScoreLeft + ":" + match.ScoreRight);
+            Assert.Equal(match.ScoreLeft + ":" + match.ScoreRight, Text("AfterLevel/Score"));
+            Assert.True(UiDriver.Find("AfterLevel/WinnerLeft").activeSelf);
+
+            // The server counts the won match and answers with it.
+            Engine.RunFrames(3);
+            string stats = PlayFabServer.State.Players[PlayfabManager().PlayfabId].ReadOnlyData["Stats"].Value;
+            Assert.Contains("\"MatchesPlayed\":1", stats);
+            Assert.Contains("\"MatchesWon\":1", stats);
+            Assert.Equal(1, GlobalData.StatsData.MatchesWonMultiplayer);
+
+            // The chest reveals the rewards, the XP flies to the profile, then Next leads to the main screen.
+            UiDriver.Click("ChestButton");
+            Assert.True(Engine.RunUntil(() => UiDriver.Find("AfterLevel/Next") != null, 20f), "no Next:\n" + LastLog());
+            UiDriver.Click("AfterLevel/Next");
+            Assert.True(Engine.RunUntil(() => Game.ScreenMgr.CurrentScreenID == "Main", 5f), LastLog());
+        }
+    }
+
+    [Fact]
+    public void SurrenderFromTheInMatchSettingsEndsTheMatchAsADefeat()
+    {
+        using (new TestWorld())
+        {
+            MatchManager match = StartFirstMatch();
+            PutBallIn(match, match.BrankaRight);
+            Assert.Equal(1, match.ScoreLeft);
+
+            UiDriver.Click("Options");
+            UiDriver.Click("SurrenderButton");
+            UiDriver.Click("YesButton");
+            Assert.True(Engine.RunUntil(() => IsOpen(WindowID.AfterLevel), 10f), LastLog());
+
+            Assert.Equal(MatchManager.Result.Defeat, match.GetResult());
+            Assert.True(UiDriver.Find("AfterLevel/WinnerRight").activeSelf);
+            string stats = PlayFabServer.State.Players[PlayfabManager().PlayfabId].ReadOnlyData["Stats"].Value;
+            Assert.Contains("\"MatchesPlayed\":1", stats);
+            Assert.DoesNotContain("MatchesWon", stats);
+        }
+    }
+
+    [Fact]
+    public void TheResultIsTheLeftPlayersAndATieIsADrawOnlyWhereTheSettingsAllowIt()
+    {
+        using (new TestWorld())
+        {
+            MatchManager match = StartFirstMatch();
+            Assert.Equal(MatchManager.Result.Defeat, match.GetResult());
+            match.Settings.DrawAllowed = true;
+            Assert.Equal(MatchManager.Result.Draw, match.GetResult());
+
+            PutBallIn(match, match.BrankaLeft);
+            Assert.Equal(1, match.ScoreRight);
+            Assert.Equal(MatchManager.Result.Defeat, match.GetResult());
+            PutBallIn(match, match.BrankaRight);
+            PutBallIn(match, match.BrankaRight);
+            Assert.Equal(2, match.ScoreLeft);
+            Assert.Equal(MatchManager.Result.Victory, match.GetResult());
+        }
+    }
+
+    [Fact]
+    public void TheBallCountsInTheGoalMouthOnlyWhilePlayingAndAPlayerThereIsNoGoal()
+    {
+        using (new TestWorld())
+        {
+            MatchManager match = StartFirstMatch();
+            Assert.Equal(MatchManager.MatchState.KickOff, match.CurrentState);
+            MoveIntoMouth(match.BallController.gameObject, match.BrankaRight);
+            Engine.RunFrames(3);
+            Assert.Equal(0, match.ScoreLeft);
+            match.BallController.ResetObject();
+
+            Engine.RunUntil(() => match.CurrentState == MatchManager.MatchState.Playing, 5f);
+            MoveIntoMouth(match.PlayerLeftController.gameObject, match.BrankaRight);
+            Engine.RunFrames(3);
+            Assert.Equal(0, match.ScoreLeft);
+        }
+    }
+
+    [Fact]
+    public void TheTrailingAIGetsStrongerAndItsKicksReachOnlyTheBallInFrontOfIt()
+    {
+        using (new TestWorld())
+        {
+            MatchManager match = StartFirstMatch();
+            var ai = (AIBrainPSC)match.PlayerRightController.SoccerPlayerIntelligence.ActiveBrain;
+            PutBallIn(match, match.BrankaRight);
+            Engine.RunUntil(() => match.CurrentState == MatchManager.MatchState.Playing, 5f);
+            Engine.RunSeconds(1f);
+            Assert.Equal(1f + ai.AIPreset.DeltaModPerScorePoint, ai.CurrentDynamicHandicap, 3);
+
+            // The right player kicks to the left: the ball just left of it is in reach, the ball behind it is not.
+            var right = match.PlayerRightController;
+            var ball = match.BallController.transform;
+            ball.position = right.transform.position + new Vector3(-0.5f, -0.3f, 0f);
+            right.KickCalculator.UpdateReach(right, right.PlayerStatsHolder);
+            Assert.True(right.KickCalculator.InRange);
+            ball.position = right.transform.position + new Vector3(0.5f, -0.3f, 0f);
+            right.KickCalculator.UpdateReach(right, right.PlayerStatsHolder);
+            Assert.False(right.KickCalculator.InRange);
+            var left = match.PlayerLeftController;
+            ball.position = left.transform.position + new Vector3(0.5f, -0.3f, 0f);
+            left.KickCalculator.UpdateReach(left, left.PlayerStatsHolder);
+            Assert.True(left.KickCalculator.InRange);
+        }
+    }
+
+    private static MatchManager StartFirstMatch()
+    {
+        FreshProcess.Reset();
+        var launcher = new Launcher();
+        launcher.Start();
+        Assert.True(Engine.RunUntil(() => launcher.FirstScreenLoaded, 10f), LastLog());
+        Engine.RunFrames(2);
+        Assert.Equal("Level", Game.ScreenMgr.CurrentScreenID);
+        return Object.FindObjectOfType<MatchManager>();
+    }
+
+    /// <summary>Waits for play, puts the ball in the goal's mouth and waits for the next kick-off.</summary>
+    private static void PutBallIn(MatchManager match, Assets.Scripts.Objects.Branka.BrankaController goal)
+    {
+        Engine.RunUntil(() => match.CurrentState == MatchManager.MatchState.Playing, 5f);
+        MoveIntoMouth(match.BallController.gameObject, goal);
+        Engine.RunUntil(() => match.CurrentState == MatchManager.MatchState.Goal, 1f);
+        Engine.RunUntil(() => match.CurrentState != MatchManager.MatchState.Goal, 5f);
+    }
+
+    private static void MoveIntoMouth(GameObject obj, Assets.Scripts.Objects.Branka.BrankaController goal)
+    {
+        var mouth = goal.GetComponentInChildren<ScoreTrigger>().GetComponent<BoxCollider2D>();
+        obj.transform.position = (Vector2)goal.transform.position + mouth.offset;
+        obj.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+    }
+
+    private static bool IsOpen(string windowID)
+    {
+        return Game.WindowMgr.OpenedWindows.Any(w => w.WindowDefinition.ID == windowID && w.State == WindowDetail.WindowState.Opened);
+    }
+
+    private static string Text(string path)
+    {
+        return UiDriver.Find(path).GetComponent<TMPro.TextMeshProUGUI>().text;
+    }
+
+    private static DorlaVia.Server.Playfab.PlayfabManager PlayfabManager()
+    {
+        return DorlaVia.Server.Playfab.PlayfabManager.Instance;
+    }
+
+    private static string LastLog()
+    {
+        return string.Join("\n", EngineLog.History.Skip(System.Math.Max(0, EngineLog.History.Length - 15)))
+            + (EngineLog.LastException != null ? "\n" + EngineLog.LastException : "");
+    }
+}
