@@ -143,6 +143,42 @@ public class MatchTests
         }
     }
 
+    [Fact]
+    public void TheTutorialMatchUnlocksItsButtonsStepByStepAndEndsWonWithTheFirstGoal()
+    {
+        using (new TestWorld())
+        {
+            StartFirstMatch();
+            Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem.MultiplayerLeaguesManager.Instance.StartTutorialMatch();
+            Engine.RunFrames(2);
+            MatchManager match = Object.FindObjectOfType<MatchManager>();
+            Assert.True(match.Settings.IsTutorial);
+            // The opponent stands still, so the steps and the goal depend on the player alone.
+            match.PlayerRightController.SoccerPlayerIntelligence.ThinkingEnabled = false;
+            Engine.RunSeconds(4f);
+            foreach (string step in new[] { "Left", "Jump", "Right" })
+            {
+                Assert.True(UiDriver.Find("TouchControls/" + step).GetComponent<UnityEngine.UI.Button>().interactable, step);
+                UiDriver.Touch("TouchControls/" + step, true);
+                Engine.RunSeconds(1f);
+                UiDriver.Touch("TouchControls/" + step, step == "Right");
+            }
+            Assert.True(Engine.RunUntil(() => EngineLog.History.Any(line => line.Contains("_1_4_reachedGhost")), 5f), LastLog());
+
+            UiDriver.Touch("TouchControls/KickHigh", true);
+            Assert.True(Engine.RunUntil(() =>
+            {
+                bool behind = match.BallController.transform.position.x > match.PlayerLeftController.transform.position.x;
+                UiDriver.Touch("TouchControls/Right", behind);
+                UiDriver.Touch("TouchControls/Left", !behind);
+                return match.CurrentState == MatchManager.MatchState.Ended;
+            }, 120f), "no end: " + match.ScoreLeft + ":" + match.ScoreRight + " " + match.CurrentState + " " + match.CurrentTime + "\n" + LastLog());
+            Assert.Equal(1, match.ScoreLeft);
+            Assert.True(Engine.RunUntil(() => Game.ScreenMgr.CurrentScreenID == "Main", 5f), LastLog());
+            Assert.True(GlobalData.CampaignGlobalData.Tutorial1Played);
+        }
+    }
+
     private static MatchManager StartFirstMatch()
     {
         FreshProcess.Reset();

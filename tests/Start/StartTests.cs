@@ -50,8 +50,8 @@ public class StartTests
             Engine.RunFrames(2);
             Assert.NotNull(MultiplayerData.CurrentOpponent);
 
-            // The account wins a multiplayer match (as the server records it; the match itself is a later
-            // issue), so the next start is a returning player's. The app then stops.
+            // The account has won a multiplayer match (as the server records one), so the next start is a
+            // returning player's. The app then stops.
             PlayFabServer.State.Players[account].ReadOnlyData["Stats"] = new UserDataRecord { Value = "{\"MatchesPlayed\":1,\"MatchesWon\":1}" };
             PlayFabServer.Save();
             PlayFabServer.EndSession();

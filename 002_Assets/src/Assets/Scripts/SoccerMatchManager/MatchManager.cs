@@ -1,5 +1,6 @@
 using System.Collections;
 using Assets.Scripts.AI.Soccer;
+using Assets.Scripts.Core.View.Screen;
 using Assets.Scripts.Data;
 using Assets.Scripts.Data.Multiplayer;
 using Assets.Scripts.HUD;
@@ -79,11 +80,6 @@ namespace Assets.Scripts.SoccerMatchManager
         public float KickOffDelay = 1f;
         public float AfterGoalDelay = 2f;
         public float ResultWindowDelay = 2f;
-
-        /// <summary>
-        /// Seconds StartTutorial waits before the tutorial's hints begin.
-        /// </summary>
-        public float TutorialDelay = 3.5f;
 
         public float FloorY { get; set; }
         public float FieldWidth { get; set; }
@@ -253,24 +249,21 @@ namespace Assets.Scripts.SoccerMatchManager
         }
 
         /// <summary>
-        /// Starts the match, and after TutorialDelay the tutorial's hints over the touch buttons.
+        /// Starts the tutorial match: play with the tutorial's scripted hints over the touch
+        /// buttons. It has no time limit and ends with the player's first goal.
         /// </summary>
         public void StartTutorial()
         {
             StartGame();
             if (TutorialLevelController != null)
             {
-                Invoke("InitializeTutorial", TutorialDelay);
+                TutorialLevelController.InitializeTutorial(TouchControls, FloorY);
             }
         }
 
-        private void InitializeTutorial()
-        {
-            TutorialLevelController.InitializeTutorial(TouchControls, FloorY);
-        }
-
         /// <summary>
-        /// Ends the match at once as the player's defeat.
+        /// Ends the match at once as the player's defeat: the opponent gets the winning goal, since
+        /// the result is read from the score.
         /// </summary>
         public void Surrender()
         {
@@ -332,7 +325,7 @@ namespace Assets.Scripts.SoccerMatchManager
                 return;
             }
             CurrentTime += Time.deltaTime;
-            if (CurrentTime >= Settings.MatchTime)
+            if (CurrentTime >= Settings.MatchTime && !Settings.IsTutorial)
             {
                 EndGame();
             }
@@ -388,17 +381,18 @@ namespace Assets.Scripts.SoccerMatchManager
             BallController.GoalExplosion();
             UpdateHud();
             SignalOnGoalScored.Dispatch(byLeftPlayer);
-            if (TutorialLevelController != null && Settings.IsTutorial)
+            bool tutorialWon = Settings.IsTutorial && byLeftPlayer;
+            if (TutorialLevelController != null && tutorialWon)
             {
                 TutorialLevelController.OnGoal();
             }
-            StartCoroutine(AfterGoal());
+            StartCoroutine(AfterGoal(tutorialWon));
         }
 
-        private IEnumerator AfterGoal()
+        private IEnumerator AfterGoal(bool tutorialWon)
         {
             yield return new WaitForSeconds(AfterGoalDelay);
-            if (CurrentTime >= Settings.MatchTime)
+            if ((CurrentTime >= Settings.MatchTime && !Settings.IsTutorial) || tutorialWon)
             {
                 EndGame();
             }
@@ -452,9 +446,18 @@ namespace Assets.Scripts.SoccerMatchManager
             }
         }
 
+        /// <summary>
+        /// The result window shows a league, tournament or campaign match; the tutorial match,
+        /// which belongs to no league, goes on to the main screen.
+        /// </summary>
         private IEnumerator OpenResultWindow()
         {
             yield return new WaitForSecondsRealtime(ResultWindowDelay);
+            if (Settings.IsTutorial)
+            {
+                ScreenMgr.ChangeScreen(ScreenIDs.MAIN_SCREEN);
+                yield break;
+            }
             string windowID = Settings is CampaignLevelSettings ? WindowID.AfterLevelCampaign : WindowID.AfterLevel;
             WindowMgr.OpenWindow(windowID, (WindowDetail)null, this, null, null);
         }
