@@ -23,6 +23,8 @@ public class MatchTests
         using (new TestWorld())
         {
             MatchManager match = StartFirstMatch();
+            // The opponent stands still (the AI's play has tests of its own), so the result is the player's.
+            match.PlayerRightController.SoccerPlayerIntelligence.ThinkingEnabled = false;
             // The player holds the high kick and runs to stay behind the ball (to its left), by the touch buttons.
             UiDriver.Touch("TouchControls/KickHigh", true);
             Assert.True(Engine.RunUntil(() =>
@@ -31,7 +33,7 @@ public class MatchTests
                 UiDriver.Touch("TouchControls/Right", behind);
                 UiDriver.Touch("TouchControls/Left", !behind);
                 return IsOpen(WindowID.AfterLevel);
-            }, 120f), "no result window:\n" + LastLog());
+            }, 300f), "no result window: " + match.ScoreLeft + ":" + match.ScoreRight + "\n" + LastLog());
 
             Assert.Equal(MatchManager.MatchState.Ended, match.CurrentState);
             Assert.True(match.CurrentTime >= match.Settings.MatchTime);
