@@ -10,6 +10,7 @@ using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards.Characters;
 using Assets.Scripts.Objects.LeveledCards.Presets;
 using DorlaVia.Server.Playfab;
+using DorlaVia.Social.Screenshots;
 using DorlaVia.View.Window;
 using Stubs.Engine;
 using UnityEngine;
@@ -51,7 +52,9 @@ namespace Example
   key KEYCODE down|up      hold or release a key (e.g. Space)
   touch NAME|PATH down|up  hold or lift a finger on an object (the match's touch buttons)
   show [full] [NAME|PATH]  print the scene as text (full: also empty objects and images)
-  status                   print the screen, open windows, loading, login and the app-open counter
+  status                   print the screen, open windows, loading, login, the app-open counter and the settings
+  notifications [click ID] list the local notifications the stand-in holds / tap the one with this id
+  screenshot               share a screenshot (Resources/Screenshots/Share) through the game's screenshot manager
   log [N]                  print the last N engine log lines (default 20)
   pause | resume           send the app to the background / bring it back
   network off|on           make the network (and the stand-in server) unreachable / reachable
@@ -105,6 +108,10 @@ namespace Example
                         return true;
                     case "log":
                         return Log(parts);
+                    case "notifications":
+                        return Notifications(parts);
+                    case "screenshot":
+                        return Screenshot();
                     case "pause":
                         Engine.Pause(true);
                         _out.WriteLine("app paused (in the background)");
@@ -274,6 +281,66 @@ namespace Example
             return true;
         }
 
+        /// <summary>The stand-in's scheduled local notifications, soonest first; "click ID" delivers one as a
+        /// tap on it.</summary>
+        private bool Notifications(string[] parts)
+        {
+            if (parts.Length > 2 && parts[1].Equals("click", StringComparison.OrdinalIgnoreCase))
+            {
+                int id = int.Parse(parts[2], CultureInfo.InvariantCulture);
+                bool clicked = Stubs.UTNotifications.NotificationSchedule.Click(id);
+                Engine.Frame();
+                _out.WriteLine(clicked ? "notification #" + id + " tapped" : "no notification #" + id);
+                return clicked;
+            }
+            var all = Stubs.UTNotifications.NotificationSchedule.All;
+            _out.WriteLine("scheduled notifications: " + (all.Count == 0 ? "(none)" : all.Count.ToString(CultureInfo.InvariantCulture)));
+            foreach (var notification in all)
+            {
+                _out.WriteLine("  " + notification);
+            }
+            return true;
+        }
+
+        /// <summary>Shares a screenshot as a game's share button would (ScreenshotSharingManager.ShareScreenshot),
+        /// runs frames until it has finished, and prints what was hidden and shown at the capture.</summary>
+        private bool Screenshot()
+        {
+            var context = Resources.Load<ScreenshotContext>("Screenshots/Share");
+            bool finished = false;
+            string captured = null;
+            Action<LogType, string> onLog = (type, message) =>
+            {
+                if (message.StartsWith("[NativeShare]", StringComparison.Ordinal))
+                {
+                    captured = Describe<HideInScreenshots>("hidden") + "; " + Describe<ShowOnlyInScreenshots>("shown");
+                }
+            };
+            EngineLog.Logged += onLog;
+            try
+            {
+                ScreenshotSharingManager.Instance.ShareScreenshot(context, () => finished = true);
+                for (int i = 0; i < 30 * 10 && !finished; i++)
+                {
+                    Engine.Frame();
+                }
+            }
+            finally
+            {
+                EngineLog.Logged -= onLog;
+            }
+            _out.WriteLine(captured != null ? "screenshot shared; at the capture: " + captured : "no screenshot was shared");
+            _out.WriteLine("after it: " + Describe<HideInScreenshots>("hidden") + "; " + Describe<ShowOnlyInScreenshots>("shown"));
+            return captured != null;
+        }
+
+        /// <summary>The active objects carrying T, each with its canvas group's alpha.</summary>
+        private static string Describe<T>(string label) where T : Component
+        {
+            var items = Object.FindObjectsOfType<T>().Select(c => c.name + " alpha " + c.GetComponent<CanvasGroup>().alpha.ToString(CultureInfo.InvariantCulture));
+            return label + "-in-screenshot objects: " + string.Join(", ", items);
+        }
+
         private bool NetworkCommand(string[] parts)
         {
             bool? on = parts.Length > 1 ? Held(parts[1]) : null;
@@ -314,6 +381,11 @@ namespace Example
             var selected = GlobalData.CampaignGlobalData.SelectedCharacter;
             _out.WriteLine("cards: " + ABaseCard<CharacterCardID, CharacterCardDefinition, CharacterCardData, CharacterCard>.GetNumOfOwnedCards()
                 + " character card(s) owned; selected " + (selected != null ? selected.CardID.ToString() : "none"));
+            _out.WriteLine("settings: sound " + (GlobalData.ApplicationData.SoundEnabled ? "on" : "off")
+                + " (SoundManager " + (Stubs.SoundManagerPro.SoundState.SFXMuted ? "muted" : "playing") + "), music "
+                + (GlobalData.ApplicationData.MusicEnabled ? "on" : "off") + " (" + (Stubs.SoundManagerPro.SoundState.MusicMuted ? "muted" : "playing")
+                + "), language " + I2.Loc.LocalizationManager.CurrentLanguage + ", controls " + GlobalData.ApplicationData.ControlType
+                + ", daily reward notifications " + (GlobalData.ApplicationData.DailyRewNotifEnabled ? "on" : "off"));
             _out.WriteLine("screen: " + (Game.ScreenMgr != null && Game.ScreenMgr.CurrentScreenID != null ? Game.ScreenMgr.CurrentScreenID : "(none)"));
 
             WindowManager windows = Object.FindObjectOfType<WindowManager>();

@@ -1,7 +1,8 @@
 // Stand-in for I2 Localization's LocalizationManager (I2.Loc): the current language and term
 // translation. A term resolves to its own key unless a term file ships: an optional Resources text
 // asset "I2Languages" holding plain JSON { "English": { "Term/Key": "Text", ... }, "Spanish": { ... } }.
-// None ships by default.
+// None ships by default. As in I2, a language set is kept in PlayerPrefs ("I2 Language") and is the
+// current language of the next start.
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -12,6 +13,9 @@ namespace I2.Loc
     {
         /// <summary>The Resources path of the optional term file.</summary>
         public const string TermFilePath = "I2Languages";
+
+        /// <summary>The PlayerPrefs key of the chosen language.</summary>
+        private const string LanguagePrefsKey = "I2 Language";
 
         private static Dictionary<string, Dictionary<string, string>> _languages;
         private static string _currentLanguage;
@@ -32,6 +36,7 @@ namespace I2.Loc
                     return;
                 }
                 _currentLanguage = value;
+                PlayerPrefs.SetString(LanguagePrefsKey, value);
                 LocalizeAll();
             }
         }
@@ -113,7 +118,8 @@ namespace I2.Loc
             }
             if (_currentLanguage == null)
             {
-                _currentLanguage = _languages.ContainsKey("English") || _languages.Count == 0
+                string saved = PlayerPrefs.GetString(LanguagePrefsKey, "");
+                _currentLanguage = saved.Length > 0 ? saved : _languages.ContainsKey("English") || _languages.Count == 0
                     ? "English"
                     : new List<string>(_languages.Keys)[0];
             }

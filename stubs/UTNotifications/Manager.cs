@@ -1,6 +1,6 @@
 // Stand-in for UTNotifications (UTNotifications.Manager, ReceivedNotification): a list of scheduled
-// local notifications (schedule, cancel, cancel all), kept in memory; no push provider, so no
-// registration id is ever sent. While the app runs (not paused), notifications that fall due are
+// local notifications (schedule, cancel, cancel all), kept in memory; the push provider answers
+// Initialize with a registration id (a token made from the device id) on the next frame. While the app runs (not paused), notifications that fall due are
 // delivered at the end of the frame through OnNotificationsReceived. Stubs.UTNotifications.NotificationSchedule
 // lists them and can deliver one as if the player had tapped it.
 using System;
@@ -58,7 +58,7 @@ namespace UTNotifications
 
         public event Action<IList<ReceivedNotification>> OnNotificationsReceived;
 
-        /// <summary>(provider name, registration id): never raised, as no push provider exists here.</summary>
+        /// <summary>(provider name, registration id): raised on the frame after Initialize.</summary>
         public event Action<string, string> OnSendRegistrationId;
 
         public bool Initialize(bool willHandleReceivedNotifications, int startId = 0, bool incrementalId = false)
@@ -80,6 +80,15 @@ namespace UTNotifications
             {
                 OnInitialized();
             }
+            Stubs.Engine.FrameQueue.Post(() =>
+            {
+                string token = "push-" + UnityEngine.SystemInfo.deviceUniqueIdentifier;
+                UnityEngine.Debug.Log("[UTNotifications] push registration id " + token);
+                if (OnSendRegistrationId != null)
+                {
+                    OnSendRegistrationId("FCM", token);
+                }
+            });
             return true;
         }
 

@@ -214,11 +214,11 @@ namespace UnityEngine
             Debug.Log("Application.OpenURL: " + url);
         }
 
-        /// <summary>Answers on the next frame with no advertising id and tracking off (a device with
-        /// no ad id); returns true as the request is supported.</summary>
+        /// <summary>Answers on the next frame with an advertising id made from the device id, tracking
+        /// on and no error; returns true as the request is supported.</summary>
         public static bool RequestAdvertisingIdentifierAsync(AdvertisingIdentifierCallback delegateMethod)
         {
-            FrameQueue.Post(() => delegateMethod?.Invoke("", false, ""));
+            FrameQueue.Post(() => delegateMethod?.Invoke("aaid-" + SystemInfo.deviceUniqueIdentifier, true, ""));
             return true;
         }
 

@@ -15,10 +15,39 @@ namespace DorlaVia.Server.Login
     {
         /// <summary>
         /// Links the account to the Facebook session. forceLink moves a Facebook login that is
-        /// linked to another server account over to this one. The callback gets how it ended;
-        /// without a Facebook session it gets NotLogedInLinkAccount at once.
+        /// linked to another server account over to this one. The callback gets how it ended.
+        /// Without a Facebook session the player is asked to log in to Facebook first; a log-in
+        /// that fails or is cancelled (or no Facebook at all) gives NotLogedInLinkAccount.
         /// </summary>
         public void LinkToFacebookAccount(bool forceLink, Action<PlayfabLinkResult> resultCallback)
+        {
+            var facebook = FacebookManager.Instance;
+            if (facebook != null && !facebook.IsLoggedIn && facebook.State == FacebookState.Initialized)
+            {
+                Action onLoggedIn = null;
+                Action onFailed = null;
+                onLoggedIn = () =>
+                {
+                    facebook.OnFacebookLoginFailedSignal.RemoveListener(onFailed);
+                    facebook.OnFacebookLoginSuccededSignal.RemoveListener(onLoggedIn);
+                    LinkLoggedIn(forceLink, resultCallback);
+                };
+                onFailed = () =>
+                {
+                    facebook.OnFacebookLoginFailedSignal.RemoveListener(onFailed);
+                    facebook.OnFacebookLoginSuccededSignal.RemoveListener(onLoggedIn);
+                    Report(resultCallback, PlayfabLinkResult.NotLogedInLinkAccount);
+                };
+                facebook.OnFacebookLoginSuccededSignal.AddListener(onLoggedIn);
+                facebook.OnFacebookLoginFailedSignal.AddListener(onFailed);
+                facebook.LogIn();
+                return;
+            }
+
+            LinkLoggedIn(forceLink, resultCallback);
+        }
+
+        private void LinkLoggedIn(bool forceLink, Action<PlayfabLinkResult> resultCallback)
         {
             var facebook = FacebookManager.Instance;
             if (facebook == null || !facebook.IsLoggedIn || string.IsNullOrEmpty(facebook.AccessTokenString))
