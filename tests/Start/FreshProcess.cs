@@ -9,15 +9,15 @@ using Assets.Scripts.Data;
 /// <summary>
 /// The state a new process would have in the game's own statics that the start keeps across a run: the
 /// server layer's loading flags, the saved-data stores (bound to the data folder they were first read from),
-/// the once-per-session flags and the opponent data. The values a new process starts with are read from a
-/// fresh load of the game's assembly; an object an initializer made (e.g. a signal) is made anew. The engine's
-/// state is TestWorld's.
+/// the once-per-session flags, the opponent data and the notifications' push token and callbacks. The values a
+/// new process starts with are read from a fresh load of the game's assembly; an object an initializer made
+/// (e.g. a signal) is made anew. The engine's state is TestWorld's.
 /// </summary>
 public static class FreshProcess
 {
     private const BindingFlags Statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-    private static readonly Type[] Types = { typeof(PlayfabManager), typeof(GlobalData), typeof(MultiplayerData) };
+    private static readonly Type[] Types = { typeof(PlayfabManager), typeof(GlobalData), typeof(MultiplayerData), typeof(DorlaVia.Notifications.NotificationsManager) };
 
     private static Assembly _fresh;
 

@@ -3,7 +3,8 @@ using System.IO;
 using Stubs.Engine;
 
 /// <summary>
-/// A fresh start for one test: its own data folder, a fresh engine and fresh stand-ins. Dispose removes the folder.
+/// A fresh start for one test: its own data folder, a fresh engine and fresh stand-ins (the engine's and the
+/// packages'). Dispose removes the folder.
 /// </summary>
 public sealed class TestWorld : IDisposable
 {
@@ -15,6 +16,7 @@ public sealed class TestWorld : IDisposable
         Directory.CreateDirectory(DataFolder);
         Environment.SetEnvironmentVariable(EngineSettings.PersistentDataEnv, DataFolder);
         Engine.Reset();
+        Stubs.Packages.PackageStandIns.Reset();
         Network.Reachable = true;
     }
 
