@@ -212,22 +212,72 @@ namespace Stubs.PlayFab
         }
 
         /// <summary>
-        /// {seasonID, matchIndex, scorePlayer, scoreOpp, bWon, difficulty}: keeps the best score
-        /// difference of each campaign match and difficulty (internal data); the stars stay the
-        /// device's.
+        /// {seasonID, matchIndex, scorePlayer, scoreOpp, bWon, difficulty}: a won match earns the
+        /// win's star and one for each star goal of the season's MatchStarsPresets entry it met,
+        /// kept as the game keeps them (difficulty * 3 + stars). A better count raises the match's
+        /// entry of RO CampaignProgress {s:[{m:[stars]}]} (seasons "_camp1", "_camp2", ... in
+        /// order) and the CampaignTotalStars statistic. Answers {seasonID, matchIndex, stars} with
+        /// the match's kept stars.
         /// </summary>
         [CloudFunction("onMatchFinished")]
         public static object OnMatchFinished(CloudContext c)
         {
-            string key = "Campaign_" + c.String("seasonID") + "_" + c.Int("matchIndex") + "_" + c.Int("difficulty");
-            int diff = c.Int("scorePlayer") - c.Int("scoreOpp");
-            string best;
-            int bestDiff;
-            if (c.Bool("bWon") && (!c.Player.InternalData.TryGetValue(key, out best) || !int.TryParse(best, out bestDiff) || diff > bestDiff))
+            string seasonID = c.String("seasonID") ?? "";
+            int season;
+            if (!seasonID.StartsWith("_camp") || !int.TryParse(seasonID.Substring(5), out season) || season < 1)
             {
-                c.Player.InternalData[key] = diff.ToString();
+                throw c.Fail("Unknown campaign season " + seasonID);
             }
-            return c.Changed();
+            season--;
+            int matchIndex = c.Int("matchIndex");
+            int stars = c.Bool("bWon") ? 1 : 0;
+            var presets = c.TitleObject("MatchStarsPresets");
+            var list = presets != null ? presets["mStars"] as JsonArray : null;
+            var preset = stars > 0 && list != null && season < list.Count ? list[season] as JsonObject : null;
+            foreach (string goal in new[] { "r1", "r2" })
+            {
+                if (preset != null && preset.ContainsKey(goal) && StarGoalMet((JsonObject) preset[goal], c))
+                {
+                    stars++;
+                }
+            }
+
+            var progress = c.ReadOnlyObject("CampaignProgress") ?? new JsonObject();
+            var seasons = progress.ContainsKey("s") ? (JsonArray) progress["s"] : new JsonArray();
+            progress["s"] = seasons;
+            while (seasons.Count <= season)
+            {
+                seasons.Add(CloudContext.Object("m", new JsonArray()));
+            }
+            var matches = (JsonArray) ((JsonObject) seasons[season])["m"];
+            while (matches.Count <= matchIndex)
+            {
+                matches.Add(0);
+            }
+            int kept = Convert.ToInt32(matches[matchIndex]);
+            if (stars > 0 && c.Int("difficulty") * 3 + stars > kept)
+            {
+                Statistics.Add(c.Player, "CampaignTotalStars", c.Int("difficulty") * 3 + stars - kept);
+                kept = c.Int("difficulty") * 3 + stars;
+                matches[matchIndex] = kept;
+                c.SetReadOnly("CampaignProgress", progress);
+            }
+            return c.Changed("seasonID", seasonID, "matchIndex", matchIndex, "stars", kept);
+        }
+
+        /// <summary>A star goal {rType, rVal}: 0 the win, 1 at least rVal goals scored, 2 at most rVal let in.</summary>
+        private static bool StarGoalMet(JsonObject goal, CloudContext c)
+        {
+            int value = Convert.ToInt32(goal["rVal"]);
+            switch (Convert.ToInt32(goal["rType"]))
+            {
+                case 1:
+                    return c.Int("scorePlayer") >= value;
+                case 2:
+                    return c.Int("scoreOpp") <= value;
+                default:
+                    return c.Bool("bWon");
+            }
         }
 
         /// <summary>{seasonIndex, quality, difficulty}: kept for the season (internal data).</summary>

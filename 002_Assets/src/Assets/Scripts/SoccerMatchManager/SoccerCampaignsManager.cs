@@ -181,11 +181,16 @@ namespace Assets.Scripts.SoccerMatchManager
 
 
             // Stars already earned at the selected difficulty. The player controls Channel1
-            // against the AI, and the energy price comes from loaded application data.
+            // against the AI's brain, and the energy price comes from loaded application data;
+            // the length and power-ups are the match's and its season's.
             result.UnlockedStars = match.GetNumberOfUnlockedStarsAtCurrentDifficulty();
             result.OpponentControlType = PlayerControlType.AI;
             result.PlayerControlType = PlayerControlType.Channel1;
             result.EnergyCost = ApplicationDataLoaded.MatchEnergyPriceCmp;
+            result.OpponentBrain = Assets.Scripts.AI.AIManager.Instance.OpponentAIBrain;
+            result.MatchTime = match.MatchTime;
+            result.MaxActivePowerUps = match.MaxPowerUps;
+            result.PowerUpPreset = season.DefaultPowerUpPreset;
 
             result.LevelNumber = match.LevelNumber;
             result.SeasonID = seasonID;

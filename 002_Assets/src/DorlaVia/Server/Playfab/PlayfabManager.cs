@@ -3599,6 +3599,11 @@ namespace DorlaVia.Server.Playfab
                     GlobalData.ApplicationDataLoaded.XPPerWin = Convert.ToInt32(val);
                 }
 
+                if (jData.TryGetValue("MatchEnergyPriceCmp", out val))
+                {
+                    GlobalData.ApplicationDataLoaded.MatchEnergyPriceCmp = Convert.ToInt32(val);
+                }
+
                 if (jData.TryGetValue("SuperpowerFromMatches", out val))
                 {
                     GlobalData.ApplicationDataLoaded.SuperpowerFromMatches = Convert.ToInt32(val);

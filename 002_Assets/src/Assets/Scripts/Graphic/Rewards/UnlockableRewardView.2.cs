@@ -1,29 +1,11 @@
-using System.Text;
-using Assets.ExternalAssets.DorlaVia.View;
-using Assets.Scripts.Core.Helpers;
-using Assets.Scripts.Managers.Player;
-using Assets.Scripts.Objects.Appearance;
-using UnityEngine;
+using DorlaVia.Utils;
 using UnityEngine.UI;
 
 namespace Assets.Scripts.Graphic.Rewards
 {
-    public class UnlockableRewardView : SingleButtonViewBehaviour
+    public partial class UnlockableRewardView
     {
-        public Image RewardIcon;
         public Text UnlockStateText;
-
-        [Header("Button")]
-        public GameObject ClaimButtonGO;
-
-        //--------------------------------------------------------------------
-        public void SetIcon(Sprite rewardSprite)
-        {
-            if (RewardIcon != null)
-            {
-                RewardIcon.sprite = rewardSprite;
-            }
-        }
 
         //--------------------------------------------------------------------
         public void SetUnlockState(int required, int collected)
@@ -43,16 +25,5 @@ namespace Assets.Scripts.Graphic.Rewards
                 UnlockStateText.text = textBuilder.ToString();
             }
         }
-
-        //--------------------------------------------------------------------
-        public void SetClaimable(bool claimable)
-        {
-            if (ClaimButtonGO != null)
-            {
-                // The claim button is hidden whenever the reward cannot be claimed.
-                ClaimButtonGO.SetActive(claimable);
-            }
-        }
-
     }
 }

@@ -16,7 +16,7 @@ namespace Assets.Scripts.Graphic.Rewards
     /// <summary>
     /// View that display the possibleReward (generating or not)
     /// </summary>
-    public class UnlockableRewardView : SingleButtonViewBehaviour
+    public partial class UnlockableRewardView : SingleButtonViewBehaviour
     {
         public Image RewardIcon;
 

@@ -1,9 +1,11 @@
 /*
  * One season's page of the campaign screen: the season it stands for and the match nodes on its
  * view. Setting SelectedMatchID marks that match's node as the selected one and unmarks the others.
+ * On enable the page's briefcase is given its season.
  */
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.IDs;
 using Assets.Scripts.Screens.CampaignScreen.Display;
+using Assets.Scripts.SoccerMatchManager;
 using UnityEngine;
 
 namespace Assets.Scripts.Screens.CampaignScreen
@@ -18,6 +20,11 @@ namespace Assets.Scripts.Screens.CampaignScreen
         /// The season's match nodes; the ones under this object when left empty.
         /// </summary>
         public SeasonMatchController[] MatchControllers;
+
+        /// <summary>
+        /// The season's star briefcase, if the page has one.
+        /// </summary>
+        public BriefcaseRewardController Briefcase;
 
         private string _selectedMatchID;
 
@@ -44,6 +51,14 @@ namespace Assets.Scripts.Screens.CampaignScreen
         private void Awake()
         {
             UniqueID.UpdateIDs();
+        }
+
+        private void OnEnable()
+        {
+            if (Briefcase != null)
+            {
+                Briefcase.Season = SoccerCampaignsManager.Instance.GetSeason(UniqueID.Value);
+            }
         }
 
         /// <summary>

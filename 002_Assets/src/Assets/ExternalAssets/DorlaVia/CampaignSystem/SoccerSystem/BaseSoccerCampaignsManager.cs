@@ -1,13 +1,17 @@
 /*
  * Base of the single-player campaign manager: the main campaign manager, whose seasons are
  * SoccerSeasons. A match starts from its level settings (GetCampaignLevelSettings, given by the
- * subclass): the season and match are recorded as the last played and saved, OnMatchStarted is
- * sent and the level screen opens with the settings.
+ * subclass): the season and match are recorded as the last played and saved, the server hears of
+ * the match (PlayfabManager.OnMatchStarting), OnMatchStarted is sent and the level screen opens
+ * with the settings.
  */
 using System;
 using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Core.View.Screen;
 using Assets.Scripts.Data;
+using Assets.Scripts.SoccerMatchManager;
+using DorlaVia.Server.Playfab;
+using DorlaVia.Utils;
 using UnityEngine;
 
 namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.SoccerSystem
@@ -58,6 +62,10 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.SoccerSystem
             campaignData.LastCampID = lvlSettings.SeasonID;
             campaignData.LastCampMatchID = lvlSettings.MatchID;
             GlobalData.CampaignGlobalDS.Save();
+
+            var campaignSettings = lvlSettings as CampaignLevelSettings;
+            if (campaignSettings != null)
+                Singleton<PlayfabManager>.Instance.OnMatchStarting(campaignSettings);
 
             OnMatchStarted.Dispatch();
             ScreenMgr.ChangeScreen(ScreenIDs.LEVEL_SCREEN, lvlSettings);
