@@ -81,8 +81,9 @@ namespace Assets.Scripts.Screens.LevelScreen.Chat
 
         private void OnMatchSettingsApplied()
         {
-            // modify, if tutorial or boss match is active, dont use ai chatbot
-            if (_matchManager.Settings.IsTutorial || MultiplayerData.CurrentOpponent.Type == Playfab.Data.OpponentType.Boss)
+            // modify, if tutorial or boss match is active, dont use ai chatbot (a campaign match
+            // may come before any multiplayer opponent was taken)
+            if (_matchManager.Settings.IsTutorial || (MultiplayerData.CurrentOpponent != null && MultiplayerData.CurrentOpponent.Type == Playfab.Data.OpponentType.Boss))
             {
                 // _currentChatBot stays unset on this path. No reaction listener is registered, so
                 // none of the reaction methods run.
