@@ -145,9 +145,19 @@ namespace Stubs.PlayFab
             return Logged(c, "last midnight " + GameData.Unix(c.Now.Date));
         }
 
+        /// <summary>
+        /// A campaign match starts: its energy price (_appData MatchEnergyPriceCmp), which the game
+        /// spent on the device, is taken from the player's energy (EP) too, while the player holds it.
+        /// </summary>
         [CloudFunction("onMatchStarting")]
         public static object OnMatchStarting(CloudContext c)
         {
+            JsonObject appData = c.TitleObject("_appData");
+            int price = appData != null && appData.ContainsKey("MatchEnergyPriceCmp") ? Convert.ToInt32(appData["MatchEnergyPriceCmp"]) : 0;
+            if (price > 0 && Accounts.Balance(c.Player, "EP") >= price)
+            {
+                Accounts.SubtractCurrency(c.Player, "EP", price);
+            }
             return Logged(c, "campaign match starting: season " + c.String("seasonID") + ", match " + c.Int("matchIndex"));
         }
 
