@@ -119,6 +119,71 @@ public class CampaignTests
         }
     }
 
+    [Fact]
+    public void AMatchUnlocksWithAStarInTheMatchBeforeItAndTheNextMatchIsTheNextUnlockedOne()
+    {
+        using (new TestWorld())
+        {
+            OpenCampaign(StartReturningPlayer());
+            var campaign = SoccerCampaignsManager.Instance;
+            string seasonID, matchID;
+
+            Assert.True(campaign.GetSeasonMatch("_camp1", "_cmat2").IsLocked);
+            campaign.GetNextMatch("_camp1", "_cmat1", out seasonID, out matchID);
+            Assert.Equal("_cmat1", matchID);
+
+            campaign.GetSeasonMatch("_camp1", "_cmat1").SetNumberOfUnlockedStars(1);
+            Assert.True(campaign.GetSeasonMatch("_camp1", "_cmat2").IsUnlocked);
+            Assert.True(campaign.GetSeasonMatch("_camp1", "_cmat3").IsLocked);
+            campaign.GetNextMatch("_camp1", "_cmat1", out seasonID, out matchID);
+            Assert.Equal("_cmat2", matchID);
+            Assert.True(campaign.GetCurrentMatch(out seasonID, out matchID));
+            Assert.Equal("_cmat2", matchID);
+            Engine.RunFrames(1);
+            Assert.True(MatchButton(2).enabled);
+            Assert.Equal("Latest", Stadium(2));
+            Assert.Equal("Bronze", Stadium(1));
+        }
+    }
+
+    [Fact]
+    public void AReplayWithoutMoreStarsKeepsTheStarsAndPaysAThirdOfTheCoins()
+    {
+        using (new TestWorld())
+        {
+            string account = StartReturningPlayer();
+            OpenCampaign(account);
+            SoccerCampaignsManager.Instance.GetSeasonMatch("_camp1", "_cmat1").SetNumberOfUnlockedStars(3);
+
+            UiDriver.Click("Season1/Match1");
+            UiDriver.Click("BeforeCampaign/StartMatch");
+            Assert.Equal(3, ((CampaignLevelSettings)WinMatch().Settings).UnlockedStars);
+            UiDriver.Click("AfterLevelCampaign/Rewards/ChestButton");
+            Assert.True(Engine.RunUntil(() => UiDriver.Find("AfterLevelCampaign/Next") != null, 20f), LastLog());
+
+            Assert.Equal("10", Text("CurrencyReward(Clone)/Amount"));
+            Assert.Equal(3, SoccerCampaignsManager.Instance.GetSeasonMatch("_camp1", "_cmat1").GetNumberOfUnlockedStars());
+        }
+    }
+
+    [Fact]
+    public void TheServersStarCountOverwritesTheMatchsStarsWhicheverComesFirst()
+    {
+        using (new TestWorld())
+        {
+            StartReturningPlayer();
+            var match = SoccerCampaignsManager.Instance.GetSeasonMatch("_camp1", "_cmat2");
+
+            Assets.Scripts.Playfab.MatchStarsChecker.SetMatchStarsForCheck("_camp1", 1, 2);
+            Assets.Scripts.Playfab.MatchStarsChecker.CheckMatchStars();
+            Assert.Equal(2, match.GetNumberOfUnlockedStars());
+
+            Assets.Scripts.Playfab.MatchStarsChecker.CheckMatchStars();
+            Assets.Scripts.Playfab.MatchStarsChecker.SetMatchStarsForCheck("_camp1", 1, 1);
+            Assert.Equal(1, match.GetNumberOfUnlockedStars());
+        }
+    }
+
     /// <summary>The first start (the first match), then a returning player with four multiplayer wins.</summary>
     private static string StartReturningPlayer()
     {
