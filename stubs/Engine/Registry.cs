@@ -150,7 +150,10 @@ namespace Stubs.Engine
                     }
                 }
             }
-            return list.ToArray();
+            // The array's element type is the type asked for, as the engine makes it, so callers may cast it to T[].
+            var result = (Object[])Array.CreateInstance(type, list.Count);
+            list.CopyTo(result);
+            return result;
         }
 
         internal static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object

@@ -76,7 +76,9 @@ namespace Stubs.PlayFab
         /// {ChestSlot, ChestType, Shop, Free, Skull, Time}: rolls a chest of the type (title data
         /// ChestDefinition) into the slot; slot -1 takes the first free ordinary slot and a skull
         /// chest goes to the skull slot. Time (when not negative) replaces the unlock time. A
-        /// bought, free or skull chest can be opened at once. Answers the slots with ChestSlot.
+        /// bought, free or skull chest can be opened at once; a bought (Shop) chest costs its shop
+        /// price in diamonds (SP in its definition; the client pays it on the device and sends no
+        /// price). Answers the slots with ChestSlot.
         /// </summary>
         [CloudFunction("AddChestToPlayer")]
         public static object AddChestToPlayer(CloudContext c)
@@ -108,6 +110,10 @@ namespace Stubs.PlayFab
             }
             slots.SlotRewards.RemoveAll(r => r.SlotId == slot);
             timers.RemoveAll(t => t.SlotId == slot);
+            if (c.Bool("Shop"))
+            {
+                Accounts.SubtractCurrency(c.Player, "DM", definition.ContainsKey("SP") ? Convert.ToInt32(definition["SP"]) : 0);
+            }
             if (c.Bool("Shop") || c.Bool("Free") || skull)
             {
                 SetTimer(c, record, timers, 0);
