@@ -204,9 +204,17 @@ namespace DorlaVia.Server.Playfab
             ApplyServerData(result);
         }
 
+        /// <summary>
+        /// Only the emptied slot is taken: the claim window adds the chest's currencies and cards on
+        /// the device when its reveal ends, so the server's balances would count them twice.
+        /// </summary>
         public void OpenChest(object result)
         {
-            ApplyServerData(result);
+            var data = result as JsonObject;
+            if (data != null && data.ContainsKey("ChestSlotRewards"))
+            {
+                Manager.ParseChestData(data);
+            }
             Manager.OnChestOpened.Dispatch();
         }
 

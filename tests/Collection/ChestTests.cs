@@ -1,0 +1,122 @@
+using System.Linq;
+using Assets.Scripts.Core.Dough;
+using Assets.Scripts.Objects.LeveledCards.Characters;
+using DorlaVia.View.Window;
+using Stubs.Engine;
+using Stubs.PlayFab;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The chest slots on the main screen: a chest the server put in a slot is unlocked, skipped with
+/// diamonds and claimed into the balances and cards; the Rewards screen sells chests for diamonds.
+/// </summary>
+[Collection("Engine")]
+public class ChestTests
+{
+    [Fact]
+    public void AChestInASlotIsUnlockedSkippedWithDiamondsAndClaimedIntoTheBalancesAndCards()
+    {
+        using (new TestWorld())
+        {
+            ReturningPlayer.Start(p => ReturningPlayer.Cloud(p, ChestFunctions.AddChestToPlayer, "ChestSlot", 0, "ChestType", "Wooden"));
+            ChestSlotRecord chest = ChestFunctions.Slots(ReturningPlayer.Server).SlotRewards.Single();
+            ChestContent card = chest.Cards.Single();
+            int cardsBefore = CharacterCard.GetCachedCard(card.ID).Data.NumOfCardsOwned;
+
+            UiDriver.Click("Slot1/Open");
+            Engine.RunFrames(3);
+            Assert.True(ReturningPlayer.IsOpen(WindowID.ChestSpeedup), ReturningPlayer.LastLog());
+            UiDriver.Click("ChestSpeedup/OpenButton");
+            Engine.RunFrames(3);
+            ChestTimerRecord timer = ChestFunctions.Timers(ReturningPlayer.Server).Single();
+            Assert.Equal(900, timer.Duration);
+
+            // 900 s left cost one diamond a started 10 minutes: 2.
+            Assert.Equal("2", UiDriver.Find("ChestSpeedup/SkipPrice/AmountText").GetComponent<TMPro.TextMeshProUGUI>().text);
+            UiDriver.Click("ChestSpeedup/SkipButton");
+            Engine.RunFrames(3);
+            Assert.Equal(18, Currency.Instance.GetCurrency(CurrencyID.Diamonds));
+            Assert.Equal(18, Accounts.Balance(ReturningPlayer.Server, "DM"));
+
+            UiDriver.Click("Slot1/Claim");
+            Engine.RunFrames(3);
+            Assert.True(ReturningPlayer.IsOpen(WindowID.ClaimChest), ReturningPlayer.LastLog());
+            Assert.True(Engine.RunUntil(() =>
+            {
+                var button = UiDriver.Find("ClaimChest/ChestRewardsDisplay/ChestButton").GetComponent<Button>();
+                if (button.interactable)
+                {
+                    UiDriver.Click("ClaimChest/ChestRewardsDisplay/ChestButton");
+                }
+                return UiDriver.Find("ClaimChest/CloseButton") != null;
+            }, 20f), ReturningPlayer.LastLog());
+
+            int coins = 500 + chest.Currs.Single(c => c.ID == "CN").Amount;
+            Assert.Equal(coins, Currency.Instance.GetCurrency(CurrencyID.Coins));
+            Assert.Equal(coins, Accounts.Balance(ReturningPlayer.Server, "CN"));
+            Assert.Equal(cardsBefore + card.Amount, CharacterCard.GetCachedCard(card.ID).Data.NumOfCardsOwned);
+            Assert.Empty(ChestFunctions.Slots(ReturningPlayer.Server).SlotRewards);
+        }
+    }
+
+    [Fact]
+    public void TheRewardsScreenSellsAChestForDiamondsIntoAFreeSlotReadyToClaimAndRefusesWithoutEnough()
+    {
+        using (new TestWorld())
+        {
+            ReturningPlayer.Start();
+            UiDriver.Click("NavigationBar/Rewards");
+            Engine.RunFrames(3);
+            Assert.Equal("Rewards", Assets.Scripts.Core.Game.ScreenMgr.CurrentScreenID);
+
+            UiDriver.Click("Wooden/OpenBtn");
+            Engine.RunFrames(3);
+            UiDriver.Click("ChestSpeedup/SkipButton");
+            Engine.RunFrames(3);
+            Assert.Equal(10, Currency.Instance.GetCurrency(CurrencyID.Diamonds));
+            Assert.Equal(10, Accounts.Balance(ReturningPlayer.Server, "DM"));
+            ChestSlotRecord bought = ChestFunctions.Slots(ReturningPlayer.Server).SlotRewards.Single();
+            Assert.Equal(0, bought.SlotId);
+            Assert.Equal(0, bought.Duration);
+            UiDriver.Click("ChestSpeedup/GenerateButton");
+            Engine.RunFrames(3);
+            Assert.False(ReturningPlayer.IsOpen(WindowID.ChestSpeedup));
+
+            // A chest dearer than the diamonds held sends the player to the shop and buys nothing.
+            UiDriver.Click("Gold/OpenBtn");
+            Engine.RunFrames(3);
+            UiDriver.Click("ChestSpeedup/SkipButton");
+            Engine.RunFrames(3);
+            Assert.True(ReturningPlayer.IsOpen(WindowID.Shop));
+            Assert.Equal(10, Accounts.Balance(ReturningPlayer.Server, "DM"));
+            Assert.Single(ChestFunctions.Slots(ReturningPlayer.Server).SlotRewards);
+
+            UiDriver.Click("NavigationBar/Play");
+            Engine.RunFrames(3);
+            Assert.True(UiDriver.Find("Slot1/Claim").activeInHierarchy);
+        }
+    }
+
+    [Fact]
+    public void SkippingAnUnlockCostsADiamondAStartedTenMinutesAndIsRefusedWithoutEnough()
+    {
+        using (new TestWorld())
+        {
+            ReturningPlayer.Start(p => ReturningPlayer.Cloud(p, ChestFunctions.AddChestToPlayer, "ChestSlot", 1, "ChestType", "Gold"));
+            UiDriver.Click("Slot2/Open");
+            Engine.RunFrames(3);
+            // 28800 s: 48 diamonds, more than the 20 held.
+            Assert.Equal("48", UiDriver.Find("ChestSpeedup/SkipPrice/AmountText").GetComponent<TMPro.TextMeshProUGUI>().text);
+            UiDriver.Click("ChestSpeedup/OpenButton");
+            Engine.RunFrames(3);
+            UiDriver.Click("ChestSpeedup/SkipButton");
+            Engine.RunFrames(3);
+
+            Assert.True(ReturningPlayer.IsOpen(WindowID.Shop));
+            Assert.Equal(20, Currency.Instance.GetCurrency(CurrencyID.Diamonds));
+            Assert.Equal(20, Accounts.Balance(ReturningPlayer.Server, "DM"));
+            Assert.Equal(28800, ChestFunctions.Timers(ReturningPlayer.Server).Single().Duration);
+        }
+    }
+}

@@ -1,0 +1,66 @@
+using System;
+using System.Linq;
+using Assets.Scripts.Core;
+using DorlaVia.Server.Playfab;
+using DorlaVia.View.Window;
+using Example;
+using PlayFab.ClientModels;
+using PlayFab.Json;
+using Stubs.Engine;
+using Stubs.PlayFab;
+using Xunit;
+
+/// <summary>
+/// A returning player's start, as the example makes it: a first start makes the account, the server
+/// records a won match (so the next start shows the main screen) and whatever the test prepares, then
+/// the app starts again.
+/// </summary>
+public static class ReturningPlayer
+{
+    public static void Start(Action<PlayerRecord> prepare = null)
+    {
+        FreshProcess.Reset();
+        var first = new Launcher();
+        first.Start();
+        Assert.True(Engine.RunUntil(() => first.FirstScreenLoaded, 10f), LastLog());
+        Engine.RunFrames(2);
+        PlayerRecord player = PlayFabServer.State.Players[PlayfabManager.Instance.PlayfabId];
+        player.ReadOnlyData["Stats"] = new UserDataRecord { Value = "{\"MatchesPlayed\":1,\"MatchesWon\":1}" };
+        prepare?.Invoke(player);
+        PlayFabServer.Save();
+        PlayFabServer.EndSession();
+
+        Engine.Reset();
+        FreshProcess.Reset();
+        var second = new Launcher();
+        second.Start();
+        Assert.True(Engine.RunUntil(() => second.FirstScreenLoaded, 10f), LastLog());
+        Engine.RunFrames(5);
+        Assert.Equal("Main", Game.ScreenMgr.CurrentScreenID);
+    }
+
+    /// <summary>The player's record on the server as it is now.</summary>
+    public static PlayerRecord Server
+    {
+        get { return PlayFabServer.State.Players[PlayfabManager.Instance.PlayfabId]; }
+    }
+
+    /// <summary>Runs a cloud function of the server stand-in for the player, as the game would call it.</summary>
+    public static object Cloud(PlayerRecord player, Func<CloudContext, object> function, params object[] args)
+    {
+        object result = function(new CloudContext(player, CloudContext.Object(args), new System.Collections.Generic.List<LogStatement>()));
+        PlayFabServer.Save();
+        return result;
+    }
+
+    public static bool IsOpen(string windowID)
+    {
+        return Game.WindowMgr.OpenedWindows.Any(w => w.WindowDefinition.ID == windowID && w.State == WindowDetail.WindowState.Opened);
+    }
+
+    public static string LastLog()
+    {
+        return string.Join("\n", EngineLog.History.Skip(Math.Max(0, EngineLog.History.Length - 15)))
+            + (EngineLog.LastException != null ? "\n" + EngineLog.LastException : "");
+    }
+}
