@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
 using Assets.Scripts.Core;
+using Assets.Scripts.Objects.LeveledCards.Characters;
+using Assets.Scripts.Objects.LeveledCards.Equipment;
 using DorlaVia.Server.Playfab;
 using DorlaVia.View.Window;
 using Example;
@@ -19,24 +21,41 @@ public static class ReturningPlayer
 {
     public static void Start(Action<PlayerRecord> prepare = null)
     {
-        FreshProcess.Reset();
+        FreshCards();
         var first = new Launcher();
         first.Start();
         Assert.True(Engine.RunUntil(() => first.FirstScreenLoaded, 10f), LastLog());
         Engine.RunFrames(2);
         PlayerRecord player = PlayFabServer.State.Players[PlayfabManager.Instance.PlayfabId];
         player.ReadOnlyData["Stats"] = new UserDataRecord { Value = "{\"MatchesPlayed\":1,\"MatchesWon\":1}" };
+        // The outfit the server keeps (as SetCharacterSettings writes it): the starter card.
+        player.ReadOnlyData["Character"] = new UserDataRecord { Value = "{\"CardID\":\"Barnetta\"}" };
         prepare?.Invoke(player);
         PlayFabServer.Save();
         PlayFabServer.EndSession();
 
         Engine.Reset();
-        FreshProcess.Reset();
+        FreshCards();
         var second = new Launcher();
         second.Start();
         Assert.True(Engine.RunUntil(() => second.FirstScreenLoaded, 10f), LastLog());
         Engine.RunFrames(5);
         Assert.Equal("Main", Game.ScreenMgr.CurrentScreenID);
+    }
+
+    /// <summary>
+    /// FreshProcess's reset and the card caches and card signals a new process starts without (the
+    /// objects of an earlier run listen to them no more).
+    /// </summary>
+    public static void FreshCards()
+    {
+        FreshProcess.Reset();
+        CharacterCard.ClearCachedCard();
+        HatCard.ClearCachedCard();
+        AccessoryCard.ClearCachedCard();
+        CharacterCard.SignalOnCardHighlightedInAlbum.RemoveAllListeners();
+        HatCard.SignalOnCardHighlightedInAlbum.RemoveAllListeners();
+        AccessoryCard.SignalOnCardHighlightedInAlbum.RemoveAllListeners();
     }
 
     /// <summary>The player's record on the server as it is now.</summary>

@@ -197,6 +197,7 @@ namespace Stubs.PlayFab
         /// <summary>
         /// {name, price, level, cards}: upgrades a card from level to level + 1 - pays price coins
         /// and uses the cards the new level needs (title data CardRarityStats CardStatsGen.LCP).
+        /// The level is the one the client sends (a card won but not yet unlocked is at 0).
         /// </summary>
         [CloudFunction("UpgradeCard")]
         public static object UpgradeCard(CloudContext c)
@@ -207,7 +208,7 @@ namespace Stubs.PlayFab
             {
                 throw c.Fail("Card not owned: " + name);
             }
-            int level = Math.Max(1, GameData.Level(c.Player, name));
+            int level = c.Int("level", Math.Max(1, GameData.Level(c.Player, name)));
             int needed = NeededCards(c, level + 1);
             if ((item.RemainingUses ?? 0) < needed)
             {

@@ -1,0 +1,118 @@
+using System.Linq;
+using Assets.Scripts.Core.Dough;
+using Assets.Scripts.Objects.LeveledCards;
+using Assets.Scripts.Objects.LeveledCards.Characters;
+using Assets.Scripts.Screens.AlbumScreen;
+using DorlaVia.View.Window;
+using Stubs.Engine;
+using Stubs.PlayFab;
+using TMPro;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The album from the navigation bar: its tabs and card stacks, the highlighted card's details and
+/// the upgrade of a card with duplicates and coins.
+/// </summary>
+[Collection("Engine")]
+public class AlbumTests
+{
+    [Fact]
+    public void TheAlbumShowsOwnedAndLockedCardsOfEachTabAndTheHighlightedCardsDetails()
+    {
+        using (new TestWorld())
+        {
+            ReturningPlayer.Start();
+            UiDriver.Click("NavigationBar/Album");
+            Engine.RunFrames(3);
+            Assert.Equal("1/6", Text("CardStackPlayers/CardStats"));
+            Assert.Equal("1", Text("CardStackPlayers/Barnetta/View/LevelNumText"));
+            Assert.True(UiDriver.Find("CardStackPlayers/Giroud/View/LockGO").activeSelf);
+            UiDriver.Click("CardStackPlayers/Barnetta/View/Button");
+            Assert.Equal("FPFLPlayers/Barnetta", Text("Album/SelectedCard/Detail/NameText"));
+            Assert.Equal("1", Text("Album/SelectedCard/Detail/LevelText"));
+
+            UiDriver.Click("CardStackPlayers/Dzeko/View/Button");
+            Assert.Equal("FPFLPlayers/Dzeko", Text("Album/SelectedCard/Detail/NameText"));
+            Assert.Equal("0", Text("Album/SelectedCard/Detail/LevelText"));
+
+            UiDriver.Click("Tabs/Hats");
+            Assert.Equal(AlbumTab.Hat, Object().ActiveTab);
+            Assert.False(UiDriver.Find("Album/CardStackPlayers") != null);
+            Assert.Equal("0/2", Text("CardStackHats/CardStats"));
+            UiDriver.Click("Tabs/Accessories");
+            UiDriver.Click("GlassesSun1/View/Button");
+            Assert.Equal("FPFLPlayers/GlassesSun1", Text("Album/SelectedCard/Detail/NameText"));
+        }
+    }
+
+    [Fact]
+    public void ACardWithEnoughDuplicatesAndCoinsIsUpgradedOnTheDeviceAndTheServer()
+    {
+        using (new TestWorld())
+        {
+            ReturningPlayer.Start(p => Accounts.GrantItem(p, "Barnetta", 4));
+            CharacterCard card = CharacterCard.GetCachedCard("Barnetta");
+            Assert.Equal(4, card.Data.NumOfCardsOwned);
+            int price = CardUpgradeConstants.GetUpgradeCoinPrice(card, 2);
+            UiDriver.Click("NavigationBar/Album");
+            Engine.RunFrames(3);
+            UiDriver.Click("CardStackPlayers/Barnetta/View/Button");
+            Assert.True(UiDriver.Find("Album/Upgrade").GetComponent<Button>().interactable);
+            Assert.Equal(price.ToString(), Text("Upgrade/Ready/Price/AmountText"));
+
+            UiDriver.Click("Album/Upgrade");
+            Engine.RunFrames(3);
+            Assert.True(ReturningPlayer.IsOpen(WindowID.PlayerUpgraded), ReturningPlayer.LastLog());
+            Assert.Equal(2, card.Data.Level);
+            Assert.Equal(0, card.Data.NumOfCardsOwned);
+            Assert.Equal(500 - price, Currency.Instance.GetCurrency(CurrencyID.Coins));
+            Assert.Equal(500 - price, Accounts.Balance(ReturningPlayer.Server, "CN"));
+            var item = Accounts.FindItem(ReturningPlayer.Server, "Barnetta");
+            Assert.Equal("2", item.CustomData["lvl"]);
+            // The card itself is one of its uses.
+            Assert.Equal(1, item.RemainingUses);
+        }
+    }
+
+    [Fact]
+    public void TheUpgradeIsRefusedWithTooFewDuplicatesAndWithTooFewCoinsSendsToTheShop()
+    {
+        using (new TestWorld())
+        {
+            ReturningPlayer.Start(p =>
+            {
+                Accounts.GrantItem(p, "Dzeko", 1);
+                Accounts.GrantItem(p, "Reyes", 3);
+                Accounts.SubtractCurrency(p, "CN", 500);
+            });
+            UiDriver.Click("NavigationBar/Album");
+            Engine.RunFrames(3);
+            UiDriver.Click("CardStackPlayers/Barnetta/View/Button");
+            // Barnetta holds 0 of the 4 cards level 2 needs, Dzeko 1 of the 2 an unlock needs.
+            Assert.False(UiDriver.Find("Album/Upgrade").GetComponent<Button>().interactable);
+            Assert.True(UiDriver.Find("Upgrade/NeedMoreCards").activeSelf);
+            UiDriver.Click("CardStackPlayers/Dzeko/View/Button");
+            Assert.False(UiDriver.Find("Album/Upgrade").GetComponent<Button>().interactable);
+
+            // Reyes has its 2 cards (3 uses: one is the card itself) but the unlock's coins are missing.
+            UiDriver.Click("CardStackPlayers/Reyes/View/Button");
+            Assert.True(UiDriver.Find("Album/Upgrade").GetComponent<Button>().interactable);
+            UiDriver.Click("Album/Upgrade");
+            Engine.RunFrames(3);
+            Assert.True(ReturningPlayer.IsOpen(WindowID.Shop));
+            Assert.Equal(0, CharacterCard.GetCachedCard("Reyes").Data.Level);
+            Assert.Equal(3, Accounts.FindItem(ReturningPlayer.Server, "Reyes").RemainingUses);
+        }
+    }
+
+    private static AlbumScreenController Object()
+    {
+        return UnityEngine.Object.FindObjectOfType<AlbumScreenController>();
+    }
+
+    private static string Text(string path)
+    {
+        return UiDriver.Find(path).GetComponent<TextMeshProUGUI>().text;
+    }
+}
