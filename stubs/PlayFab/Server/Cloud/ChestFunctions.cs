@@ -307,7 +307,7 @@ namespace Stubs.PlayFab
             }
         }
 
-        /// <summary>Grants a chest's currencies and items; answers [{ID, Amount}].</summary>
+        /// <summary>Grants a chest's currencies and items; answers [{ID, Amount}] as rolled.</summary>
         private static JsonArray Grant(CloudContext c, ChestSlotRecord record)
         {
             var granted = new JsonArray();
@@ -318,7 +318,9 @@ namespace Stubs.PlayFab
             }
             foreach (ChestContent content in record.Cards.Concat(record.Hats).Concat(record.Accessories))
             {
-                Accounts.GrantItem(c.Player, content.ID, content.Amount);
+                // A card won for the first time is one use more: the card itself besides its
+                // duplicates, as the game counts it.
+                Accounts.GrantItem(c.Player, content.ID, content.Amount + (Accounts.FindItem(c.Player, content.ID) == null ? 1 : 0));
                 granted.Add(CloudContext.Object("ID", content.ID, "Amount", content.Amount));
             }
             return granted;

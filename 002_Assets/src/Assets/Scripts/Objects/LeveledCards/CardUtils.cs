@@ -1,6 +1,7 @@
 /*
  * Static helpers over the character card cache. They test whether a card is unlocked, reset or set
- * a card's owned count, select an owned card as the campaign character and save that choice, and
+ * a card's owned count, select an owned card (or hat or accessory) as the campaign character's and
+ * save that choice, and
  * draw random card IDs by rarity or from all definitions. Lookups go through
  * CharacterCard.GetCachedCard or CharacterCardData.GetCachedCardData, and candidate pools come
  * from CharacterCardDefinition.Definitions. Every method therefore reads and changes the same
@@ -89,6 +90,37 @@ namespace Assets.Scripts.Objects.LeveledCards
             if (characterCardData.Owned)
             {
                 GlobalData.CampaignGlobalData.SelectedCharacter.CardID = cardID;
+                GlobalData.CampaignGlobalDS.Save();
+                Assets.Scripts.Playfab.InventoryServer.Instance.SavePositions();
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// The hat form of SelectCard: an owned hat becomes the one worn, saved as the character is.
+        /// </summary>
+        public static bool SelectCard(Data.Character.HatID hatID)
+        {
+            if (HatCardData.GetCachedCardData(hatID).Owned)
+            {
+                GlobalData.CampaignGlobalData.SelectedCharacter.HatID = hatID;
+                GlobalData.CampaignGlobalDS.Save();
+                Assets.Scripts.Playfab.InventoryServer.Instance.SavePositions();
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// The accessory form of SelectCard: an owned accessory becomes the one worn, saved as the
+        /// character is.
+        /// </summary>
+        public static bool SelectCard(Data.Character.AccessoryID accessoryID)
+        {
+            if (AccessoryCardData.GetCachedCardData(accessoryID).Owned)
+            {
+                GlobalData.CampaignGlobalData.SelectedCharacter.AccessoryID = accessoryID;
                 GlobalData.CampaignGlobalDS.Save();
                 Assets.Scripts.Playfab.InventoryServer.Instance.SavePositions();
                 return true;
