@@ -106,6 +106,42 @@ public class AlbumTests
         }
     }
 
+    [Fact]
+    public void AnotherOwnedCharacterAndAccessoryAreSelectedAndKeptAfterARestart()
+    {
+        using (new TestWorld())
+        {
+            ReturningPlayer.Start(p =>
+            {
+                Accounts.GrantItem(p, "Dzeko", 1);
+                Accounts.GrantItem(p, "GlassesSun1", 1);
+            });
+            UiDriver.Click("NavigationBar/Album");
+            Engine.RunFrames(3);
+            UiDriver.Click("CardStackPlayers/Reyes/View/Button");
+            Assert.False(UiDriver.Find("Album/Select").GetComponent<Button>().interactable);
+            Assert.True(UiDriver.Find("Select/NotOwned").activeSelf);
+            UiDriver.Click("CardStackPlayers/Dzeko/View/Button");
+            UiDriver.Click("Album/Select");
+            UiDriver.Click("Tabs/Accessories");
+            UiDriver.Click("GlassesSun1/View/Button");
+            UiDriver.Click("Album/Select");
+            Engine.RunFrames(3);
+            Assert.True(UiDriver.Find("Select/Selected").activeSelf);
+            Assert.Contains("\"CardID\":\"Dzeko\"", ReturningPlayer.Server.ReadOnlyData["Character"].Value);
+            Assert.Contains("\"AccessoryID\":\"GlassesSun1\"", ReturningPlayer.Server.ReadOnlyData["Character"].Value);
+
+            ReturningPlayer.Restart();
+            var selected = Assets.Scripts.Data.GlobalData.CampaignGlobalData.SelectedCharacter;
+            Assert.Equal(Assets.Scripts.Objects.LeveledCards.Presets.CharacterCardID.Dzeko, selected.CardID);
+            Assert.Equal(Assets.Scripts.Data.Character.AccessoryID.GlassesSun1, selected.AccessoryID);
+            UiDriver.Click("NavigationBar/Album");
+            Engine.RunFrames(3);
+            UiDriver.Click("CardStackPlayers/Dzeko/View/Button");
+            Assert.True(UiDriver.Find("Select/Selected").activeSelf);
+        }
+    }
+
     private static AlbumScreenController Object()
     {
         return UnityEngine.Object.FindObjectOfType<AlbumScreenController>();

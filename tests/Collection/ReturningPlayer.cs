@@ -31,14 +31,19 @@ public static class ReturningPlayer
         // The outfit the server keeps (as SetCharacterSettings writes it): the starter card.
         player.ReadOnlyData["Character"] = new UserDataRecord { Value = "{\"CardID\":\"Barnetta\"}" };
         prepare?.Invoke(player);
+        Restart();
+    }
+
+    /// <summary>The app stops and starts again (a returning player with a won match sees the main screen).</summary>
+    public static void Restart()
+    {
         PlayFabServer.Save();
         PlayFabServer.EndSession();
-
         Engine.Reset();
         FreshCards();
-        var second = new Launcher();
-        second.Start();
-        Assert.True(Engine.RunUntil(() => second.FirstScreenLoaded, 10f), LastLog());
+        var launcher = new Launcher();
+        launcher.Start();
+        Assert.True(Engine.RunUntil(() => launcher.FirstScreenLoaded, 10f), LastLog());
         Engine.RunFrames(5);
         Assert.Equal("Main", Game.ScreenMgr.CurrentScreenID);
     }
