@@ -142,6 +142,51 @@ public class AlbumTests
         }
     }
 
+    [Fact]
+    public void DuplicatesAreTradedForACardOneRarityHigherAndTradingIsRefusedWhereTheCodeRefuses()
+    {
+        using (new TestWorld())
+        {
+            ReturningPlayer.Start(p =>
+            {
+                // Level 5 (500 XP) opens trading; Barnetta holds 10 duplicates, a common trade's 10.
+                p.ReadOnlyData["Stats"].Value = "{\"MatchesPlayed\":1,\"MatchesWon\":1,\"XP\":500}";
+                Accounts.GrantItem(p, "Barnetta", 10);
+                Accounts.GrantItem(p, "Dzeko", 5, new System.Collections.Generic.Dictionary<string, string> { { "lvl", "1" } });
+            });
+            UiDriver.Click("NavigationBar/Album");
+            Engine.RunFrames(3);
+            // Dzeko's 4 duplicates are too few.
+            UiDriver.Click("CardStackPlayers/Dzeko/View/Button");
+            Assert.False(UiDriver.Find("Album/Trade").GetComponent<Button>().interactable);
+            Assert.Equal("4/10", Text("Trade/NotEnoughCards/Count"));
+            // A card not yet unlocked (Reyes, level 0) cannot be traded.
+            UiDriver.Click("CardStackPlayers/Reyes/View/Button");
+            Assert.True(UiDriver.Find("Trade/Locked").activeSelf);
+
+            UiDriver.Click("CardStackPlayers/Barnetta/View/Button");
+            UiDriver.Click("Album/Trade");
+            Engine.RunFrames(3);
+            Assert.True(ReturningPlayer.IsOpen("Trade"), ReturningPlayer.LastLog());
+            Assert.Equal("10/10", Text("Trade/CardsText"));
+            Assert.False(UiDriver.Find("Trade/Trade10Button").GetComponent<Button>().interactable);
+            var owned = Assets.Scripts.Objects.LeveledCards.Characters.CharacterCardDefinition.Definitions
+                .ToDictionary(d => d.ID.ToString(), d => CharacterCard.GetCachedCard(d.ID).Data.NumOfCardsOwned);
+            UiDriver.Click("Trade/TradeButton");
+            Engine.RunFrames(5);
+
+            Assert.Equal(0, CharacterCard.GetCachedCard("Barnetta").Data.NumOfCardsOwned);
+            Assert.Equal(1, Accounts.FindItem(ReturningPlayer.Server, "Barnetta").RemainingUses);
+            Assert.Equal(400, Currency.Instance.GetCurrency(CurrencyID.Coins));
+            Assert.Equal(400, Accounts.Balance(ReturningPlayer.Server, "CN"));
+            var won = Assets.Scripts.Objects.LeveledCards.Characters.CharacterCardDefinition.Definitions
+                .Single(d => d.ID.ToString() != "Barnetta" && CharacterCard.GetCachedCard(d.ID).Data.NumOfCardsOwned != owned[d.ID.ToString()]);
+            Assert.True(won.Rarity > Assets.Scripts.Objects.LeveledCards.Presets.RarityTag.Common);
+            Assert.NotNull(UiDriver.Find("Trade/ClaimedCardParent"));
+            Assert.False(UiDriver.Find("Trade/TradeButton").GetComponent<Button>().interactable);
+        }
+    }
+
     private static AlbumScreenController Object()
     {
         return UnityEngine.Object.FindObjectOfType<AlbumScreenController>();

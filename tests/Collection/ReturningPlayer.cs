@@ -61,6 +61,9 @@ public static class ReturningPlayer
         CharacterCard.SignalOnCardHighlightedInAlbum.RemoveAllListeners();
         HatCard.SignalOnCardHighlightedInAlbum.RemoveAllListeners();
         AccessoryCard.SignalOnCardHighlightedInAlbum.RemoveAllListeners();
+        Assets.Scripts.Data.Cards.CharacterCardData.SignalNotifyChange.RemoveAllListeners();
+        Assets.Scripts.Data.Cards.HatCardData.SignalNotifyChange.RemoveAllListeners();
+        Assets.Scripts.Data.Cards.AccessoryCardData.SignalNotifyChange.RemoveAllListeners();
     }
 
     /// <summary>The player's record on the server as it is now.</summary>

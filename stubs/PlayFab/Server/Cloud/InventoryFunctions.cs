@@ -68,7 +68,9 @@ namespace Stubs.PlayFab
             {
                 throw c.Fail("The amount of " + itemId + " must be positive");
             }
-            return Accounts.GrantItem(c.Player, itemId, uses);
+            // An item granted for the first time is one use more: the card itself besides its
+            // duplicates, as the game counts it.
+            return Accounts.GrantItem(c.Player, itemId, uses + (Accounts.FindItem(c.Player, itemId) == null ? 1 : 0));
         }
 
         /// <summary>
