@@ -138,7 +138,10 @@ namespace Stubs.PlayFab
             return Answer(c);
         }
 
-        /// <summary>{ChestSlot}: a watched video takes VideoSkipSeconds off the slot's running timer.</summary>
+        /// <summary>
+        /// {ChestSlot}: a watched video takes the seconds the game takes off (title data _appData
+        /// VART, else VideoSkipSeconds) off the slot's running timer.
+        /// </summary>
         [CloudFunction("UpdateVideoTimestamp")]
         public static object UpdateVideoTimestamp(CloudContext c)
         {
@@ -149,7 +152,9 @@ namespace Stubs.PlayFab
             {
                 throw c.Fail("The chest in slot " + record.SlotId + " is not being unlocked");
             }
-            SetTimer(c, record, timers, (int) Math.Max(0, record.StartTime + (long) record.Duration - c.UnixNow - VideoSkipSeconds));
+            JsonObject appData = c.TitleObject("_appData");
+            int skip = appData != null && appData.ContainsKey("VART") ? Convert.ToInt32(appData["VART"]) : VideoSkipSeconds;
+            SetTimer(c, record, timers, (int) Math.Max(0, record.StartTime + (long) record.Duration - c.UnixNow - skip));
             Save(c, slots, timers);
             return Answer(c);
         }
