@@ -187,6 +187,29 @@ public class AlbumTests
         }
     }
 
+    [Fact]
+    public void UpgradeAndTradeCostsAndLimitsComeFromTheServersCardRarityStats()
+    {
+        using (new TestWorld())
+        {
+            ReturningPlayer.Start();
+            // CardStatsGen.LCP: the cards a level needs, the last entry for every level past the table.
+            Assert.Equal(2, CardUpgradeConstants.GetNeededCardsForLevelUpgrade(1));
+            Assert.Equal(4, CardUpgradeConstants.GetNeededCardsForLevelUpgrade(2));
+            Assert.Equal(1000, CardUpgradeConstants.GetNeededCardsForLevelUpgrade(30));
+            // Common CCI: coins by the level reached; ML: the highest level.
+            CharacterCard card = CharacterCard.GetCachedCard("Barnetta");
+            Assert.Equal(20, CardUpgradeConstants.GetUpgradeCoinPrice(card, 2));
+            Assert.Equal(10, CardUpgradeConstants.GetMaxLevel(Assets.Scripts.Objects.LeveledCards.Presets.RarityTag.Common));
+            card.Data.Level = 10;
+            Assert.False(CardUpgradeConstants.IsUpgradable(card));
+            // Trades: TradeCardCost duplicates and TradeCoinCost coins by rarity.
+            Assert.Equal(10, CardUpgradeConstants.GetTradeCardPrice(Assets.Scripts.Objects.LeveledCards.Presets.RarityTag.Common));
+            Assert.Equal(5, CardUpgradeConstants.GetTradeCardPrice(Assets.Scripts.Objects.LeveledCards.Presets.RarityTag.Rare));
+            Assert.Equal(100, CardUpgradeConstants.GetTradePrice(Assets.Scripts.Objects.LeveledCards.Presets.RarityTag.Common));
+        }
+    }
+
     private static AlbumScreenController Object()
     {
         return UnityEngine.Object.FindObjectOfType<AlbumScreenController>();
