@@ -76,7 +76,9 @@ namespace Stubs.PlayFab
         /// {ChestSlot, ChestType, Shop, Free, Skull, Time}: rolls a chest of the type (title data
         /// ChestDefinition) into the slot; slot -1 takes the first free ordinary slot and a skull
         /// chest goes to the skull slot. Time (when not negative) replaces the unlock time. A
-        /// bought, free or skull chest can be opened at once. Answers the slots with ChestSlot.
+        /// bought, free or skull chest can be opened at once; a bought (Shop) chest costs its shop
+        /// price in diamonds (SP in its definition; the client pays it on the device and sends no
+        /// price). Answers the slots with ChestSlot.
         /// </summary>
         [CloudFunction("AddChestToPlayer")]
         public static object AddChestToPlayer(CloudContext c)
@@ -108,6 +110,10 @@ namespace Stubs.PlayFab
             }
             slots.SlotRewards.RemoveAll(r => r.SlotId == slot);
             timers.RemoveAll(t => t.SlotId == slot);
+            if (c.Bool("Shop"))
+            {
+                Accounts.SubtractCurrency(c.Player, "DM", definition.ContainsKey("SP") ? Convert.ToInt32(definition["SP"]) : 0);
+            }
             if (c.Bool("Shop") || c.Bool("Free") || skull)
             {
                 SetTimer(c, record, timers, 0);
@@ -132,7 +138,10 @@ namespace Stubs.PlayFab
             return Answer(c);
         }
 
-        /// <summary>{ChestSlot}: a watched video takes VideoSkipSeconds off the slot's running timer.</summary>
+        /// <summary>
+        /// {ChestSlot}: a watched video takes the seconds the game takes off (title data _appData
+        /// VART, else VideoSkipSeconds) off the slot's running timer.
+        /// </summary>
         [CloudFunction("UpdateVideoTimestamp")]
         public static object UpdateVideoTimestamp(CloudContext c)
         {
@@ -143,7 +152,9 @@ namespace Stubs.PlayFab
             {
                 throw c.Fail("The chest in slot " + record.SlotId + " is not being unlocked");
             }
-            SetTimer(c, record, timers, (int) Math.Max(0, record.StartTime + (long) record.Duration - c.UnixNow - VideoSkipSeconds));
+            JsonObject appData = c.TitleObject("_appData");
+            int skip = appData != null && appData.ContainsKey("VART") ? Convert.ToInt32(appData["VART"]) : VideoSkipSeconds;
+            SetTimer(c, record, timers, (int) Math.Max(0, record.StartTime + (long) record.Duration - c.UnixNow - skip));
             Save(c, slots, timers);
             return Answer(c);
         }
@@ -301,7 +312,7 @@ namespace Stubs.PlayFab
             }
         }
 
-        /// <summary>Grants a chest's currencies and items; answers [{ID, Amount}].</summary>
+        /// <summary>Grants a chest's currencies and items; answers [{ID, Amount}] as rolled.</summary>
         private static JsonArray Grant(CloudContext c, ChestSlotRecord record)
         {
             var granted = new JsonArray();
@@ -312,7 +323,9 @@ namespace Stubs.PlayFab
             }
             foreach (ChestContent content in record.Cards.Concat(record.Hats).Concat(record.Accessories))
             {
-                Accounts.GrantItem(c.Player, content.ID, content.Amount);
+                // A card won for the first time is one use more: the card itself besides its
+                // duplicates, as the game counts it.
+                Accounts.GrantItem(c.Player, content.ID, content.Amount + (Accounts.FindItem(c.Player, content.ID) == null ? 1 : 0));
                 granted.Add(CloudContext.Object("ID", content.ID, "Amount", content.Amount));
             }
             return granted;

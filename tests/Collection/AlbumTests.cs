@@ -1,0 +1,222 @@
+using System.Linq;
+using Assets.Scripts.Core.Dough;
+using Assets.Scripts.Objects.LeveledCards;
+using Assets.Scripts.Objects.LeveledCards.Characters;
+using Assets.Scripts.Screens.AlbumScreen;
+using DorlaVia.View.Window;
+using Stubs.Engine;
+using Stubs.PlayFab;
+using TMPro;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The album from the navigation bar: its tabs and card stacks, the highlighted card's details and
+/// the upgrade of a card with duplicates and coins.
+/// </summary>
+[Collection("Engine")]
+public class AlbumTests
+{
+    [Fact]
+    public void TheAlbumShowsOwnedAndLockedCardsOfEachTabAndTheHighlightedCardsDetails()
+    {
+        using (new TestWorld())
+        {
+            ReturningPlayer.Start();
+            UiDriver.Click("NavigationBar/Album");
+            Engine.RunFrames(3);
+            Assert.Equal("1/6", Text("CardStackPlayers/CardStats"));
+            Assert.Equal("1", Text("CardStackPlayers/Barnetta/View/LevelNumText"));
+            Assert.True(UiDriver.Find("CardStackPlayers/Giroud/View/LockGO").activeSelf);
+            UiDriver.Click("CardStackPlayers/Barnetta/View/Button");
+            Assert.Equal("FPFLPlayers/Barnetta", Text("Album/SelectedCard/Detail/NameText"));
+            Assert.Equal("1", Text("Album/SelectedCard/Detail/LevelText"));
+
+            UiDriver.Click("CardStackPlayers/Dzeko/View/Button");
+            Assert.Equal("FPFLPlayers/Dzeko", Text("Album/SelectedCard/Detail/NameText"));
+            Assert.Equal("0", Text("Album/SelectedCard/Detail/LevelText"));
+
+            UiDriver.Click("Tabs/Hats");
+            Assert.Equal(AlbumTab.Hat, Object().ActiveTab);
+            Assert.False(UiDriver.Find("Album/CardStackPlayers") != null);
+            Assert.Equal("0/2", Text("CardStackHats/CardStats"));
+            UiDriver.Click("Tabs/Accessories");
+            UiDriver.Click("GlassesSun1/View/Button");
+            Assert.Equal("FPFLPlayers/GlassesSun1", Text("Album/SelectedCard/Detail/NameText"));
+        }
+    }
+
+    [Fact]
+    public void ACardWithEnoughDuplicatesAndCoinsIsUpgradedOnTheDeviceAndTheServer()
+    {
+        using (new TestWorld())
+        {
+            ReturningPlayer.Start(p => Accounts.GrantItem(p, "Barnetta", 4));
+            CharacterCard card = CharacterCard.GetCachedCard("Barnetta");
+            Assert.Equal(4, card.Data.NumOfCardsOwned);
+            int price = CardUpgradeConstants.GetUpgradeCoinPrice(card, 2);
+            UiDriver.Click("NavigationBar/Album");
+            Engine.RunFrames(3);
+            UiDriver.Click("CardStackPlayers/Barnetta/View/Button");
+            Assert.True(UiDriver.Find("Album/Upgrade").GetComponent<Button>().interactable);
+            Assert.Equal(price.ToString(), Text("Upgrade/Ready/Price/AmountText"));
+
+            UiDriver.Click("Album/Upgrade");
+            Engine.RunFrames(3);
+            Assert.True(ReturningPlayer.IsOpen(WindowID.PlayerUpgraded), ReturningPlayer.LastLog());
+            Assert.Equal(2, card.Data.Level);
+            Assert.Equal(0, card.Data.NumOfCardsOwned);
+            Assert.Equal(500 - price, Currency.Instance.GetCurrency(CurrencyID.Coins));
+            Assert.Equal(500 - price, Accounts.Balance(ReturningPlayer.Server, "CN"));
+            var item = Accounts.FindItem(ReturningPlayer.Server, "Barnetta");
+            Assert.Equal("2", item.CustomData["lvl"]);
+            // The card itself is one of its uses.
+            Assert.Equal(1, item.RemainingUses);
+        }
+    }
+
+    [Fact]
+    public void TheUpgradeIsRefusedWithTooFewDuplicatesAndWithTooFewCoinsSendsToTheShop()
+    {
+        using (new TestWorld())
+        {
+            ReturningPlayer.Start(p =>
+            {
+                Accounts.GrantItem(p, "Dzeko", 1);
+                Accounts.GrantItem(p, "Reyes", 3);
+                Accounts.SubtractCurrency(p, "CN", 500);
+            });
+            UiDriver.Click("NavigationBar/Album");
+            Engine.RunFrames(3);
+            UiDriver.Click("CardStackPlayers/Barnetta/View/Button");
+            // Barnetta holds 0 of the 4 cards level 2 needs, Dzeko 1 of the 2 an unlock needs.
+            Assert.False(UiDriver.Find("Album/Upgrade").GetComponent<Button>().interactable);
+            Assert.True(UiDriver.Find("Upgrade/NeedMoreCards").activeSelf);
+            UiDriver.Click("CardStackPlayers/Dzeko/View/Button");
+            Assert.False(UiDriver.Find("Album/Upgrade").GetComponent<Button>().interactable);
+
+            // Reyes has its 2 cards (3 uses: one is the card itself) but the unlock's coins are missing.
+            UiDriver.Click("CardStackPlayers/Reyes/View/Button");
+            Assert.True(UiDriver.Find("Album/Upgrade").GetComponent<Button>().interactable);
+            UiDriver.Click("Album/Upgrade");
+            Engine.RunFrames(3);
+            Assert.True(ReturningPlayer.IsOpen(WindowID.Shop));
+            Assert.Equal(0, CharacterCard.GetCachedCard("Reyes").Data.Level);
+            Assert.Equal(3, Accounts.FindItem(ReturningPlayer.Server, "Reyes").RemainingUses);
+        }
+    }
+
+    [Fact]
+    public void AnotherOwnedCharacterAndAccessoryAreSelectedAndKeptAfterARestart()
+    {
+        using (new TestWorld())
+        {
+            ReturningPlayer.Start(p =>
+            {
+                Accounts.GrantItem(p, "Dzeko", 1);
+                Accounts.GrantItem(p, "GlassesSun1", 1);
+            });
+            UiDriver.Click("NavigationBar/Album");
+            Engine.RunFrames(3);
+            UiDriver.Click("CardStackPlayers/Reyes/View/Button");
+            Assert.False(UiDriver.Find("Album/Select").GetComponent<Button>().interactable);
+            Assert.True(UiDriver.Find("Select/NotOwned").activeSelf);
+            UiDriver.Click("CardStackPlayers/Dzeko/View/Button");
+            UiDriver.Click("Album/Select");
+            UiDriver.Click("Tabs/Accessories");
+            UiDriver.Click("GlassesSun1/View/Button");
+            UiDriver.Click("Album/Select");
+            Engine.RunFrames(3);
+            Assert.True(UiDriver.Find("Select/Selected").activeSelf);
+            Assert.Contains("\"CardID\":\"Dzeko\"", ReturningPlayer.Server.ReadOnlyData["Character"].Value);
+            Assert.Contains("\"AccessoryID\":\"GlassesSun1\"", ReturningPlayer.Server.ReadOnlyData["Character"].Value);
+
+            ReturningPlayer.Restart();
+            var selected = Assets.Scripts.Data.GlobalData.CampaignGlobalData.SelectedCharacter;
+            Assert.Equal(Assets.Scripts.Objects.LeveledCards.Presets.CharacterCardID.Dzeko, selected.CardID);
+            Assert.Equal(Assets.Scripts.Data.Character.AccessoryID.GlassesSun1, selected.AccessoryID);
+            UiDriver.Click("NavigationBar/Album");
+            Engine.RunFrames(3);
+            UiDriver.Click("CardStackPlayers/Dzeko/View/Button");
+            Assert.True(UiDriver.Find("Select/Selected").activeSelf);
+        }
+    }
+
+    [Fact]
+    public void DuplicatesAreTradedForACardOneRarityHigherAndTradingIsRefusedWhereTheCodeRefuses()
+    {
+        using (new TestWorld())
+        {
+            ReturningPlayer.Start(p =>
+            {
+                // Level 5 (500 XP) opens trading; Barnetta holds 10 duplicates, a common trade's 10.
+                p.ReadOnlyData["Stats"].Value = "{\"MatchesPlayed\":1,\"MatchesWon\":1,\"XP\":500}";
+                Accounts.GrantItem(p, "Barnetta", 10);
+                Accounts.GrantItem(p, "Dzeko", 5, new System.Collections.Generic.Dictionary<string, string> { { "lvl", "1" } });
+            });
+            UiDriver.Click("NavigationBar/Album");
+            Engine.RunFrames(3);
+            // Dzeko's 4 duplicates are too few.
+            UiDriver.Click("CardStackPlayers/Dzeko/View/Button");
+            Assert.False(UiDriver.Find("Album/Trade").GetComponent<Button>().interactable);
+            Assert.Equal("4/10", Text("Trade/NotEnoughCards/Count"));
+            // A card not yet unlocked (Reyes, level 0) cannot be traded.
+            UiDriver.Click("CardStackPlayers/Reyes/View/Button");
+            Assert.True(UiDriver.Find("Trade/Locked").activeSelf);
+
+            UiDriver.Click("CardStackPlayers/Barnetta/View/Button");
+            UiDriver.Click("Album/Trade");
+            Engine.RunFrames(3);
+            Assert.True(ReturningPlayer.IsOpen("Trade"), ReturningPlayer.LastLog());
+            Assert.Equal("10/10", Text("Trade/CardsText"));
+            Assert.False(UiDriver.Find("Trade/Trade10Button").GetComponent<Button>().interactable);
+            var owned = Assets.Scripts.Objects.LeveledCards.Characters.CharacterCardDefinition.Definitions
+                .ToDictionary(d => d.ID.ToString(), d => CharacterCard.GetCachedCard(d.ID).Data.NumOfCardsOwned);
+            UiDriver.Click("Trade/TradeButton");
+            Engine.RunFrames(5);
+
+            Assert.Equal(0, CharacterCard.GetCachedCard("Barnetta").Data.NumOfCardsOwned);
+            Assert.Equal(1, Accounts.FindItem(ReturningPlayer.Server, "Barnetta").RemainingUses);
+            Assert.Equal(400, Currency.Instance.GetCurrency(CurrencyID.Coins));
+            Assert.Equal(400, Accounts.Balance(ReturningPlayer.Server, "CN"));
+            var won = Assets.Scripts.Objects.LeveledCards.Characters.CharacterCardDefinition.Definitions
+                .Single(d => d.ID.ToString() != "Barnetta" && CharacterCard.GetCachedCard(d.ID).Data.NumOfCardsOwned != owned[d.ID.ToString()]);
+            Assert.True(won.Rarity > Assets.Scripts.Objects.LeveledCards.Presets.RarityTag.Common);
+            Assert.NotNull(UiDriver.Find("Trade/ClaimedCardParent"));
+            Assert.False(UiDriver.Find("Trade/TradeButton").GetComponent<Button>().interactable);
+        }
+    }
+
+    [Fact]
+    public void UpgradeAndTradeCostsAndLimitsComeFromTheServersCardRarityStats()
+    {
+        using (new TestWorld())
+        {
+            ReturningPlayer.Start();
+            // CardStatsGen.LCP: the cards a level needs, the last entry for every level past the table.
+            Assert.Equal(2, CardUpgradeConstants.GetNeededCardsForLevelUpgrade(1));
+            Assert.Equal(4, CardUpgradeConstants.GetNeededCardsForLevelUpgrade(2));
+            Assert.Equal(1000, CardUpgradeConstants.GetNeededCardsForLevelUpgrade(30));
+            // Common CCI: coins by the level reached; ML: the highest level.
+            CharacterCard card = CharacterCard.GetCachedCard("Barnetta");
+            Assert.Equal(20, CardUpgradeConstants.GetUpgradeCoinPrice(card, 2));
+            Assert.Equal(10, CardUpgradeConstants.GetMaxLevel(Assets.Scripts.Objects.LeveledCards.Presets.RarityTag.Common));
+            card.Data.Level = 10;
+            Assert.False(CardUpgradeConstants.IsUpgradable(card));
+            // Trades: TradeCardCost duplicates and TradeCoinCost coins by rarity.
+            Assert.Equal(10, CardUpgradeConstants.GetTradeCardPrice(Assets.Scripts.Objects.LeveledCards.Presets.RarityTag.Common));
+            Assert.Equal(5, CardUpgradeConstants.GetTradeCardPrice(Assets.Scripts.Objects.LeveledCards.Presets.RarityTag.Rare));
+            Assert.Equal(100, CardUpgradeConstants.GetTradePrice(Assets.Scripts.Objects.LeveledCards.Presets.RarityTag.Common));
+        }
+    }
+
+    private static AlbumScreenController Object()
+    {
+        return UnityEngine.Object.FindObjectOfType<AlbumScreenController>();
+    }
+
+    private static string Text(string path)
+    {
+        return UiDriver.Find(path).GetComponent<TextMeshProUGUI>().text;
+    }
+}
