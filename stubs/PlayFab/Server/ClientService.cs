@@ -49,6 +49,7 @@ namespace Stubs.PlayFab
                 player.Country = PlayFabServer.Country;
             }
             PlayFabServer.SessionPlayFabId = player.PlayFabId;
+            RewardFunctions.KeepTodaysQuestboard(player);
             PlayFabServer.SessionTicket = player.PlayFabId + "-" + Accounts.NewId();
 
             var result = new LoginResult

@@ -116,6 +116,20 @@ namespace Stubs.PlayFab
             return c.Changed("ID", id, "DQuests", board);
         }
 
+        /// <summary>
+        /// Keeps the player's questboard (RO DQuests) that of today: at login a board of an earlier
+        /// day, or none, is dealt anew, as the title's daily reset would.
+        /// </summary>
+        public static void KeepTodaysQuestboard(PlayerRecord player)
+        {
+            var c = new CloudContext(player, new JsonObject(), new List<LogStatement>());
+            JsonObject stored = c.ReadOnlyObject("DQuests");
+            if (stored == null || PeriodFunctions.Number(stored, "Day") != GameData.Unix(c.Now.Date))
+            {
+                c.SetReadOnly("DQuests", Questboard(c));
+            }
+        }
+
         private static JsonObject Questboard(CloudContext c)
         {
             JsonObject board = c.ReadOnlyObject("DQuests");
