@@ -38,6 +38,47 @@ public class CompetitionTests
         }
     }
 
+    [Fact]
+    public void TheLeaguesWindowShowsEachLeaguesMatchCoinsAndItsRewards()
+    {
+        using (new TestWorld())
+        {
+            ThisDevice("Keeper", 1, 30);
+            StartAtMainScreen();
+
+            UiDriver.Click("Main/Leagues");
+            Assert.True(Engine.RunUntil(() => IsOpen(WindowID.Leagues), 5f), LastLog());
+            Assert.Equal("League 1", Text("Leagues/League/Name"));
+            Assert.Equal("10", Text("Leagues/League/CoinsPerMatch"));
+            UiDriver.Click("Leagues/Right");
+            Assert.Equal("League 2", Text("Leagues/League/Name"));
+            Assert.Equal("100+", Text("Leagues/League/CrownsRequired"));
+            Assert.Equal("15", Text("Leagues/League/CoinsPerMatch"));
+
+            UiDriver.Click("Leagues/League/ShowRewards");
+            Assert.True(Engine.RunUntil(() => IsOpen(WindowID.LeagueRewards), 5f), LastLog());
+            Assert.Equal("15-15", Text("LeagueRewards/MatchCoins"));
+            Assert.DoesNotContain(EngineLog.History, line => line.Contains("won't be counted"));
+        }
+    }
+
+    [Fact]
+    public void CrownsPastTheNextLeaguesLimitWithItsBossBeatenShowThePromotion()
+    {
+        using (new TestWorld())
+        {
+            PlayerRecord player = ThisDevice("Keeper", 4, 130);
+            Accounts.SetReadOnlyData(player, "BossComplete", "{\"lastComplete\":0}");
+            PlayFabServer.Save();
+            StartAtMainScreen();
+
+            Assert.True(Engine.RunUntil(() => IsOpen(WindowID.NewLeague), 10f), LastLog());
+            Assert.Equal("League 2", Text("NewLeague/League/Name"));
+            Assert.Equal("League 2", Text("LeagueProgress/Title"));
+            Assert.True(Engine.RunUntil(() => Text("LeagueProgress/Crowns") == "30 / 200", 5f), Text("LeagueProgress/Crowns"));
+        }
+    }
+
     private static string Row(GameObject row)
     {
         return string.Join(" ", new[] { "Position", "Name", "Crowns" }.Select(child => row.transform.Find(child).GetComponent<TMPro.TextMeshProUGUI>().text));
