@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Core;
+using Assets.Scripts.Playfab.Data;
+using Assets.Scripts.SoccerMatchManager;
+using Assets.Scripts.AI.Soccer;
 using Assets.Scripts.Windows.Leaderboard;
 using DorlaVia.View.Window;
 using Stubs.Engine;
@@ -76,6 +79,36 @@ public class CompetitionTests
             Assert.Equal("League 2", Text("NewLeague/League/Name"));
             Assert.Equal("League 2", Text("LeagueProgress/Title"));
             Assert.True(Engine.RunUntil(() => Text("LeagueProgress/Crowns") == "30 / 200", 5f), Text("LeagueProgress/Crowns"));
+        }
+    }
+
+    [Fact]
+    public void AtTheNextLeaguesLimitTheBossFightReplacesTheMatchAndABeatenBossIsRecorded()
+    {
+        using (new TestWorld())
+        {
+            PlayerRecord player = ThisDevice("Keeper", 4, 120);
+            StartAtMainScreen();
+            Assert.Null(UiDriver.Find("Battle/StartMatch"));
+
+            UiDriver.Click("Battle/BossFight");
+            Assert.True(Engine.RunUntil(() => Game.ScreenMgr.CurrentScreenID == "Level", 5f), LastLog());
+            Engine.RunFrames(2);
+            Assert.Equal(OpponentType.Boss, MultiplayerData.CurrentOpponent.Type);
+            Assert.Equal("Iron Ivan", MultiplayerData.CurrentOpponent.Name);
+
+            // The boss stands still and the player scores once, so the match is won when its time runs out.
+            var match = Object.FindObjectOfType<MatchManager>();
+            match.PlayerRightController.SoccerPlayerIntelligence.ThinkingEnabled = false;
+            Engine.RunUntil(() => match.CurrentState == MatchManager.MatchState.Playing, 5f);
+            var mouth = match.BrankaRight.GetComponentInChildren<ScoreTrigger>().GetComponent<BoxCollider2D>();
+            match.BallController.transform.position = (Vector2)match.BrankaRight.transform.position + mouth.offset;
+            match.BallController.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+            Assert.True(Engine.RunUntil(() => IsOpen(WindowID.AfterLevel), 120f), LastLog());
+            Engine.RunFrames(3);
+
+            Assert.Equal("{\"lastComplete\":0}", Accounts.ReadOnlyValue(PlayFabServer.State.Players[player.PlayFabId], "BossComplete").Replace(" ", ""));
+            Assert.Equal(0, DorlaVia.Server.Playfab.PlayfabManager.Instance.Player.LastKilledBoss);
         }
     }
 
