@@ -112,6 +112,46 @@ public class CompetitionTests
         }
     }
 
+    [Fact]
+    public void WonMatchesAdvanceTheDailyQuestsAndAFinishedQuestIsClaimed()
+    {
+        using (new TestWorld())
+        {
+            PlayerRecord player = ThisDevice("Keeper", 1, 30);
+            StartAtMainScreen();
+            UiDriver.Click("Main/Leaderboard");
+            Assert.True(Engine.RunUntil(() => IsOpen(WindowID.Leaderboard), 5f), LastLog());
+            Assert.Equal(new[] { "0/6", "0/3" }, Quests());
+            UiDriver.Click("Leaderboard/Close");
+            Engine.RunUntil(() => !IsOpen(WindowID.Leaderboard), 5f);
+
+            // What the result window's Continue sends after each of three won matches.
+            for (int i = 0; i < 3; i++)
+            {
+                DorlaVia.Server.Playfab.PlayfabManager.Instance.AfterMatchDailyQuest();
+                Engine.RunFrames(3);
+            }
+            UiDriver.Click("Main/Leaderboard");
+            Assert.True(Engine.RunUntil(() => IsOpen(WindowID.Leaderboard), 5f), LastLog());
+            Assert.Equal(new[] { "3/6", "done" }, Quests());
+
+            long diamonds = PlayFabServer.State.Players[player.PlayFabId].Currencies["DM"];
+            UiDriver.Click("Quests/QuestEntry(Clone)/Completed/Claim");
+            Assert.True(Engine.RunUntil(() => UiDriver.Find("Quests/QuestEntry(Clone)/Claimed") != null, 5f), LastLog());
+            Assert.Equal(diamonds + 5, PlayFabServer.State.Players[player.PlayFabId].Currencies["DM"]);
+            Assert.Contains("\"claimed\":true", Accounts.ReadOnlyValue(PlayFabServer.State.Players[player.PlayFabId], "DQuests").Replace(" ", ""));
+        }
+    }
+
+    /// <summary>Each quest row's progress ("done/required"), or "done" when it can be claimed.</summary>
+    private static string[] Quests()
+    {
+        return UiDriver.FindAll("QuestEntry(Clone)").Select(row => row.transform.Find("Completed").gameObject.activeSelf
+            ? "done"
+            : row.transform.Find("InProgress/Done").GetComponent<TMPro.TextMeshProUGUI>().text + "/" +
+              row.transform.Find("InProgress/Required").GetComponent<TMPro.TextMeshProUGUI>().text).ToArray();
+    }
+
     private static string Row(GameObject row)
     {
         return string.Join(" ", new[] { "Position", "Name", "Crowns" }.Select(child => row.transform.Find(child).GetComponent<TMPro.TextMeshProUGUI>().text));
