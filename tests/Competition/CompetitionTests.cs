@@ -152,6 +152,36 @@ public class CompetitionTests
               row.transform.Find("InProgress/Required").GetComponent<TMPro.TextMeshProUGUI>().text).ToArray();
     }
 
+    [Fact]
+    public void AnUnnamedPlayersOwnProfileAsksForANameRefusingShortAndTakenOnesAndKeepsAGoodOne()
+    {
+        using (new TestWorld())
+        {
+            PlayerRecord player = ThisDevice("Guest1234567", 4, 30);
+            Other("Rival", 60, "US");
+            StartAtMainScreen();
+
+            UiDriver.Click("Main/Profile");
+            Assert.True(Engine.RunUntil(() => IsOpen(WindowID.ChangeName) && Text("PlayerProfile/Player/Name") == "Guest1234567", 5f), LastLog());
+            Assert.Equal("4", Text("PlayerProfile/Stats/Wins"));
+
+            UiDriver.Type("ChangeName/Name", "ab");
+            UiDriver.Click("ChangeName/Submit");
+            Assert.NotNull(UiDriver.Find("ChangeName/ErrorNameTooShort"));
+
+            UiDriver.Type("ChangeName/Name", "Rival");
+            UiDriver.Click("ChangeName/Submit");
+            Assert.True(Engine.RunUntil(() => UiDriver.Find("ChangeName/ErrorNameTaken") != null, 5f), LastLog());
+            Assert.Null(UiDriver.Find("ChangeName/ErrorNameTooShort"));
+
+            UiDriver.Type("ChangeName/Name", "Striker");
+            UiDriver.Click("ChangeName/Submit");
+            Assert.True(Engine.RunUntil(() => !IsOpen(WindowID.ChangeName), 5f), LastLog());
+            Assert.Equal("Striker", PlayFabServer.State.Players[player.PlayFabId].DisplayName);
+            Assert.Equal("Striker", Text("PlayerProfile/Player/Name"));
+        }
+    }
+
     private static string Row(GameObject row)
     {
         return string.Join(" ", new[] { "Position", "Name", "Crowns" }.Select(child => row.transform.Find(child).GetComponent<TMPro.TextMeshProUGUI>().text));
