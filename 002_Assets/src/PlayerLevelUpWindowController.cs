@@ -158,26 +158,27 @@ public class PlayerLevelUpWindowController : WindowControllerExtended
     }
 
     /// <summary>
-    /// The rewards appear on scaled time: with Delay 5 and two rewards, the first lands at 5 s, the
+    /// The rewards appear on real time (the level screen under the result window pauses the game):
+    /// with Delay 5 and two rewards, the first lands at 5 s, the
     /// second at 6 s and the button at 7 s.
     /// </summary>
     IEnumerator DelayedAddreward()
     {
         var delayPerObject = 1F;
-        yield return new WaitForSeconds(Delay);
+        yield return new WaitForSecondsRealtime(Delay);
         if (reward.Length > 0)
         {
             Reward1.SetCurrency(reward[0]);
             Reward1.gameObject.SetActive(true);
             Currency.Instance.AddCurrency(reward[0], Reward1.transform.position);
-            yield return new WaitForSeconds(delayPerObject);
+            yield return new WaitForSecondsRealtime(delayPerObject);
         }
         if (reward.Length > 1)
         {
             Reward2.SetCurrency(reward[1]);
             Reward2.gameObject.SetActive(true);
             Currency.Instance.AddCurrency(reward[1], Reward2.transform.position);
-            yield return new WaitForSeconds(delayPerObject);
+            yield return new WaitForSecondsRealtime(delayPerObject);
         }
         if (ContinueButton)
         {
@@ -187,7 +188,7 @@ public class PlayerLevelUpWindowController : WindowControllerExtended
         {
             // Without a continue button, the window closes itself ten seconds after the last
             // reward.
-            yield return new WaitForSeconds(delayPerObject * 10F);
+            yield return new WaitForSecondsRealtime(delayPerObject * 10F);
             CloseWindow();
         }
     }

@@ -93,19 +93,10 @@ public class CompetitionTests
 
             UiDriver.Click("Battle/BossFight");
             Assert.True(Engine.RunUntil(() => Game.ScreenMgr.CurrentScreenID == "Level", 5f), LastLog());
-            Engine.RunFrames(2);
             Assert.Equal(OpponentType.Boss, MultiplayerData.CurrentOpponent.Type);
             Assert.Equal("Iron Ivan", MultiplayerData.CurrentOpponent.Name);
 
-            // The boss stands still and the player scores once, so the match is won when its time runs out.
-            var match = Object.FindObjectOfType<MatchManager>();
-            match.PlayerRightController.SoccerPlayerIntelligence.ThinkingEnabled = false;
-            Engine.RunUntil(() => match.CurrentState == MatchManager.MatchState.Playing, 5f);
-            var mouth = match.BrankaRight.GetComponentInChildren<ScoreTrigger>().GetComponent<BoxCollider2D>();
-            match.BallController.transform.position = (Vector2)match.BrankaRight.transform.position + mouth.offset;
-            match.BallController.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
-            Assert.True(Engine.RunUntil(() => IsOpen(WindowID.AfterLevel), 120f), LastLog());
-            Engine.RunFrames(3);
+            WinByOneGoal();
 
             Assert.Equal("{\"lastComplete\":0}", Accounts.ReadOnlyValue(PlayFabServer.State.Players[player.PlayFabId], "BossComplete").Replace(" ", ""));
             Assert.Equal(0, DorlaVia.Server.Playfab.PlayfabManager.Instance.Player.LastKilledBoss);
@@ -180,6 +171,44 @@ public class CompetitionTests
             Assert.Equal("Striker", PlayFabServer.State.Players[player.PlayFabId].DisplayName);
             Assert.Equal("Striker", Text("PlayerProfile/Player/Name"));
         }
+    }
+
+    [Fact]
+    public void AWonMatchsXPCrossingALevelOpensTheLevelUpWithItsReward()
+    {
+        using (new TestWorld())
+        {
+            ThisDevice("Keeper", 4, 30);
+            StartAtMainScreen();
+            Assert.Equal(1, DorlaVia.Server.Playfab.PlayfabManager.Instance.Player.Level);
+
+            UiDriver.Click("Battle/StartMatch");
+            Assert.True(Engine.RunUntil(() => Game.ScreenMgr.CurrentScreenID == "Level", 5f), LastLog());
+            WinByOneGoal();
+            UiDriver.Click("ChestButton");
+
+            Assert.True(Engine.RunUntil(() => IsOpen(WindowID.PlayerLevelUp), 20f), LastLog());
+            Assert.Equal("2", Text("PlayerLevelUp/Level"));
+            Assert.True(Engine.RunUntil(() => UiDriver.Find("PlayerLevelUp/Continue") != null, 10f), LastLog());
+            Assert.Equal("150", Text("PlayerLevelUp/Reward1/Amount"));
+            UiDriver.Click("PlayerLevelUp/Continue");
+            Assert.True(Engine.RunUntil(() => !IsOpen(WindowID.PlayerLevelUp), 5f), LastLog());
+            Assert.Equal(2, DorlaVia.Server.Playfab.PlayfabManager.Instance.Player.Level);
+        }
+    }
+
+    /// <summary>The opponent stands still and the player scores once, so the match is won when its time runs out.</summary>
+    private static void WinByOneGoal()
+    {
+        Engine.RunFrames(2);
+        var match = Object.FindObjectOfType<MatchManager>();
+        match.PlayerRightController.SoccerPlayerIntelligence.ThinkingEnabled = false;
+        Engine.RunUntil(() => match.CurrentState == MatchManager.MatchState.Playing, 5f);
+        var mouth = match.BrankaRight.GetComponentInChildren<ScoreTrigger>().GetComponent<BoxCollider2D>();
+        match.BallController.transform.position = (Vector2)match.BrankaRight.transform.position + mouth.offset;
+        match.BallController.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+        Assert.True(Engine.RunUntil(() => IsOpen(WindowID.AfterLevel), 120f), LastLog());
+        Engine.RunFrames(3);
     }
 
     private static string Row(GameObject row)

@@ -27,7 +27,7 @@ namespace Stubs.PlayFab
         /// a won match gives WinCrowns, a lost one takes LossCrowns (a tutorial match takes none),
         /// a draw changes nothing; a tournament match also adds to the tournament statistics. The
         /// Stats record counts the match, the streaks and the XP (_appData XPPerWin). Answers
-        /// {Stats, MPPoints, Won, OrigOwnPts, OrigOppPts, PtsDiff, WinnerP, LoserP}.
+        /// {Stats (with the XP from before), MPPoints, Won, OrigOwnPts, OrigOppPts, PtsDiff, WinnerP, LoserP}.
         /// </summary>
         [CloudFunction("TmpMatchResult")]
         public static object TmpMatchResult(CloudContext c)
@@ -47,6 +47,7 @@ namespace Stubs.PlayFab
             }
 
             JsonObject stats = GameData.Stats(c.Player);
+            int xpBefore = GameData.StatsValue(stats, "XP");
             stats["MatchesPlayed"] = GameData.StatsValue(stats, "MatchesPlayed") + 1;
             stats["TimerMatchesPlayed"] = GameData.StatsValue(stats, "TimerMatchesPlayed") + 1;
             if (won)
@@ -64,8 +65,12 @@ namespace Stubs.PlayFab
             }
             c.SetReadOnly("Stats", stats);
 
+            // The answer's Stats keep the XP from before the win: the result window adds the win's XP
+            // itself (and shows the level-up), as the next load of the Stats would.
+            var answered = PlainJson.Parse(PlainJson.Serialize(stats)) as JsonObject;
+            answered["XP"] = xpBefore;
             return c.Changed(
-                "Stats", stats,
+                "Stats", answered,
                 "MPPoints", after,
                 "Won", won,
                 "OrigOwnPts", before,
