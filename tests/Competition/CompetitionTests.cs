@@ -197,6 +197,30 @@ public class CompetitionTests
         }
     }
 
+    [Fact]
+    public void ATournamentMatchFromTheTournamentScreenCountsInTheTournamentBoardsAndReturnsThere()
+    {
+        using (new TestWorld())
+        {
+            PlayerRecord player = ThisDevice("Keeper", 4, 30);
+            StartAtMainScreen();
+            // Nothing of the main version opens the tournament screen; its match returns to it by this ID.
+            Game.ScreenMgr.ChangeScreen(Assets.Scripts.Core.View.Screen.ScreenIDs.CHAMPIONSHIP_SCREEN);
+            Assert.True(Engine.RunUntil(() => Game.ScreenMgr.CurrentScreenID == "Championship", 5f), LastLog());
+            Assert.NotNull(UiDriver.Find("Championship/StartMatch/Free"));
+
+            UiDriver.Click("Championship/StartMatch");
+            Assert.True(Engine.RunUntil(() => Game.ScreenMgr.CurrentScreenID == "Level", 5f), LastLog());
+            Assert.True(Object.FindObjectOfType<MatchManager>().IsTournament);
+            WinByOneGoal();
+            Assert.Equal(MatchFunctions.WinCrowns, Statistics.Value(PlayFabServer.State.Players[player.PlayFabId], "tournament_daily_score"));
+
+            Assert.True(Engine.RunUntil(() => UiDriver.Find("AfterLevel/Next") != null, 20f), LastLog());
+            UiDriver.Click("AfterLevel/Next");
+            Assert.True(Engine.RunUntil(() => Game.ScreenMgr.CurrentScreenID == "Championship", 5f), LastLog());
+        }
+    }
+
     /// <summary>The opponent stands still and the player scores once, so the match is won when its time runs out.</summary>
     private static void WinByOneGoal()
     {
