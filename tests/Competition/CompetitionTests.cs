@@ -208,6 +208,8 @@ public class CompetitionTests
             Game.ScreenMgr.ChangeScreen(Assets.Scripts.Core.View.Screen.ScreenIDs.CHAMPIONSHIP_SCREEN);
             Assert.True(Engine.RunUntil(() => Game.ScreenMgr.CurrentScreenID == "Championship", 5f), LastLog());
             Assert.NotNull(UiDriver.Find("Championship/StartMatch/Free"));
+            // The daily board's countdown to its next reset (the stand-in resets it at midnight, UTC).
+            Assert.True(Engine.RunUntil(() => Text("Championship/DailyReset/Time") != "---" && Text("Championship/DailyReset/Time") != "", 5f), LastLog());
 
             UiDriver.Click("Championship/StartMatch");
             Assert.True(Engine.RunUntil(() => Game.ScreenMgr.CurrentScreenID == "Level", 5f), LastLog());
@@ -218,6 +220,7 @@ public class CompetitionTests
             Assert.True(Engine.RunUntil(() => UiDriver.Find("AfterLevel/Next") != null, 20f), LastLog());
             UiDriver.Click("AfterLevel/Next");
             Assert.True(Engine.RunUntil(() => Game.ScreenMgr.CurrentScreenID == "Championship", 5f), LastLog());
+            Assert.True(Engine.RunUntil(() => Text("Championship/DailyPosition") == "#1", 5f), Text("Championship/DailyPosition"));
         }
     }
 
