@@ -24,6 +24,7 @@ options:
   --data DIR          the data folder (default: $UNITY_PERSISTENT_DATA_PATH, else ./.gamedata)
   --fresh             empty the data folder first (a first start)
   --offline           start with the network off
+  --server FILE       the stand-in server's state file, shared by several data folders (devices)
   --startup SECONDS   game time to run before the first command (default 2)
   --log all|warnings|errors|none   which engine log lines go to standard error (default all)
 Each other argument is one command (quote it); without commands they are read from standard input.";
@@ -51,6 +52,9 @@ Each other argument is one command (quote it); without commands they are read fr
                         break;
                     case "--offline":
                         offline = true;
+                        break;
+                    case "--server":
+                        Stubs.PlayFab.PlayFabServer.SharedStateFile = Path.GetFullPath(args[++i]);
                         break;
                     case "--startup":
                         startupSeconds = float.Parse(args[++i], CultureInfo.InvariantCulture);

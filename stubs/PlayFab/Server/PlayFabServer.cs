@@ -41,9 +41,15 @@ namespace Stubs.PlayFab
             get { return DateTime.UtcNow + TimeShift; }
         }
 
+        /// <summary>
+        /// A state file shared by several data folders (several devices playing on one server), or
+        /// null for the data folder's own DataFileName.
+        /// </summary>
+        public static string SharedStateFile;
+
         public static string DataFilePath
         {
-            get { return Path.Combine(UnityEngine.Application.persistentDataPath, DataFileName); }
+            get { return SharedStateFile ?? Path.Combine(UnityEngine.Application.persistentDataPath, DataFileName); }
         }
 
         /// <summary>
