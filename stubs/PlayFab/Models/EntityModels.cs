@@ -172,6 +172,8 @@ namespace PlayFab.EntityModels
 
     #region Files
 
+    /// <summary>Serializable as in the SDK: the game keeps the last chat file (FileData) in its saved data.</summary>
+    [Serializable]
     public class GetFileMetadata
     {
         public string Checksum;

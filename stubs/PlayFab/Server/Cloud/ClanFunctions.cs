@@ -385,7 +385,8 @@ namespace Stubs.PlayFab
             string card = Convert.ToString(request["CardID"]);
             ItemInstance owned = Accounts.FindItem(c.Player, card);
             int count = Math.Min(Math.Max(1, c.Int("Count")), PeriodFunctions.Number(request, "Requested") - PeriodFunctions.Number(request, "Donated"));
-            if (owned == null || (owned.RemainingUses ?? 0) < count)
+            // RemainingUses counts the giver's own copy too, which is never given away.
+            if (owned == null || (owned.RemainingUses ?? 0) - 1 < count)
             {
                 return DonateAnswer(c, CardNotInCollection, request, 0, 0);
             }
