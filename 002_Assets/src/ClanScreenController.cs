@@ -155,7 +155,7 @@ public class ClanScreenController : PuppetBaseScreenController
         if (errorId == 0)
         {
             // Close window and return, because incorrect window context(clan name)
-            foreach (var window in Singleton<WindowManager>.Instance.OpenedWindows)
+            foreach (var window in Singleton<WindowManager>.Instance.OpenedWindows.ToArray())
             {
                 if (window.WindowDefinition.ID == WindowID.ClanInfo || window.WindowDefinition.ID == WindowID.CreateClan)
                 {

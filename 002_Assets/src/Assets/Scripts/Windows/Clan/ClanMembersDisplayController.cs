@@ -145,7 +145,7 @@ namespace Assets.Scripts.Windows.Clan
             //Delete listeners and loaded displays
             foreach (var e in Entries)
             {
-                Destroy(e);
+                Destroy(e.gameObject);
             }
 
             Entries.Clear();
