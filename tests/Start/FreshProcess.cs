@@ -17,7 +17,7 @@ public static class FreshProcess
 {
     private const BindingFlags Statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-    private static readonly Type[] Types = { typeof(PlayfabManager), typeof(GlobalData), typeof(MultiplayerData) };
+    private static readonly Type[] Types = { typeof(PlayfabManager), typeof(GlobalData), typeof(MultiplayerData), typeof(Assets.Scripts.Playfab.ClanPlayFab) };
 
     private static Assembly _fresh;
 
