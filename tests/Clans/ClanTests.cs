@@ -105,6 +105,8 @@ public class ClanTests
             devices.Start("a");
             Click("Clans/Clan/ButtonInfo", 4f);
             Assert.Equal(2, UiDriver.FindAll("ClanInfo/Members/MemberEntry(Clone)").Count);
+            Assert.Equal("Clan/Leader", Text("ClanInfo/Members/MemberEntry(Clone)/TextMemberRank"));
+            Assert.Single(UiDriver.FindAll("TextMemberRank"));
             Click("RemoveBtn", 4f);
             Assert.Single(UiDriver.FindAll("ClanInfo/Members/MemberEntry(Clone)"));
             Assert.False(EntityService.IsMember(PlayFabServer.State.Groups[clanId], PlayFabServer.State.Players[mate].EntityId));
