@@ -1,0 +1,137 @@
+using System.Linq;
+using Assets.Scripts.Core;
+using Assets.Scripts.Core.Dough;
+using Assets.Scripts.Windows;
+using DorlaVia.View.Window;
+using Example;
+using Stubs.Engine;
+using Stubs.PlayFab;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The shop as a player reaches it from the main screen: its tabs, the diamonds-for-coins exchange (and its refusal,
+/// which opens the shop on the diamonds), and a real-money purchase that the store stand-in declines.
+/// </summary>
+[Collection("Engine")]
+public class ShopTests
+{
+    [Fact]
+    public void TheShopOpensFromTheMainScreenOnTheChestsTabAndSwitchesTabs()
+    {
+        using (new TestWorld())
+        {
+            StartOnMainScreen();
+            Click("NavigationBar/Shop");
+            Assert.True(IsOpen(WindowID.Shop), LastLog());
+            Assert.Equal(new[] { true, false, false, false }, TabStates());
+
+            Click("Shop/Tabs/Coins");
+            Assert.Equal(new[] { false, false, false, true }, TabStates());
+            Click("Shop/Tabs/Diamonds");
+            Assert.Equal(new[] { false, false, true, false }, TabStates());
+        }
+    }
+
+    [Fact]
+    public void DiamondsExchangedForCoinsChangeTheBalancesOnTheClientAndTheServerAndLogTheSpend()
+    {
+        using (new TestWorld())
+        {
+            StartOnMainScreen();
+            Click("NavigationBar/Shop");
+            Click("Shop/Scroller/Content/Coins/CoinsSmall");
+            Engine.RunFrames(3);
+
+            Assert.Equal(1000, Currency.Instance.Coins);
+            Assert.Equal(10, Currency.Instance.Diamonds);
+            Assert.Equal(1000, Accounts.Balance(Accounts.Current(), "CN"));
+            Assert.Equal(10, Accounts.Balance(Accounts.Current(), "DM"));
+            Assert.True(IsOpen(WindowID.BoughtCurrency));
+            Assert.Contains(EngineLog.History, line => line.Contains("spend_virtual_currency {context=ShopVC, item_name=coins_pack_small"));
+        }
+    }
+
+    [Fact]
+    public void AnExchangeWithoutEnoughDiamondsBuysNothingAndOpensTheShopOnTheDiamondsTab()
+    {
+        using (new TestWorld())
+        {
+            StartOnMainScreen();
+            Click("NavigationBar/Shop");
+            Click("Shop/Scroller/Content/Coins/CoinsBig");
+            Engine.RunFrames(3);
+
+            Assert.Equal(500, Currency.Instance.Coins);
+            Assert.Equal(20, Currency.Instance.Diamonds);
+            Assert.Equal(20, Accounts.Balance(Accounts.Current(), "DM"));
+            var shops = Game.WindowMgr.OpenedWindows.Where(w => w.WindowDefinition.ID == WindowID.Shop).ToList();
+            Assert.Equal(2, shops.Count);
+            var second = (NewShopWindowController) shops[1].WindowController;
+            Assert.True(second.DiamondTabButton.State);
+            Assert.False(second.ChestTabButton.State);
+        }
+    }
+
+    [Fact]
+    public void ARealMoneyPurchaseIsDeclinedByTheStoreAndEndsInTheListenersFailurePath()
+    {
+        using (new TestWorld())
+        {
+            StartOnMainScreen();
+            Click("NavigationBar/Shop");
+            Click("Shop/Scroller/Content/Diamonds/GemsSmall");
+            Engine.RunFrames(3);
+
+            Assert.Equal(20, Currency.Instance.Diamonds);
+            Assert.Equal(20, Accounts.Balance(Accounts.Current(), "DM"));
+            Assert.False(IsOpen(WindowID.BoughtCurrency));
+            Assert.Contains(EngineLog.History, line => line.Contains("[APlayfabPurchaseListener] Product 'gems_pack_small' - purchase failed! Reason: PaymentDeclined"));
+            Assert.Null(DorlaVia.Purchasing.IAPManager.Instance.CurrentPurchaseID);
+        }
+    }
+
+    /// <summary>Whether each tab (chests, offers, diamonds, coins) is lit.</summary>
+    private static bool[] TabStates()
+    {
+        return new[] { "Chests", "Offers", "Diamonds", "Coins" }
+            .Select(t => UiDriver.Find("Shop/Tabs/" + t).GetComponent<Assets.Scripts.Graphic.Buttons.CustomButtonEnabler>().State)
+            .ToArray();
+    }
+
+    /// <summary>A first start whose league match is surrendered; the result window's Next leads to the main screen.</summary>
+    private static void StartOnMainScreen()
+    {
+        PlayFabServer.EndSession();
+        FreshProcess.Reset();
+        var launcher = new Launcher();
+        launcher.Start();
+        Assert.True(Engine.RunUntil(() => launcher.FirstScreenLoaded, 10f), LastLog());
+        Engine.RunFrames(2);
+        Click("Options");
+        Click("SurrenderButton");
+        Click("YesButton");
+        Assert.True(Engine.RunUntil(() => IsOpen(WindowID.AfterLevel) && UiDriver.Find("AfterLevel/Next") != null, 10f), LastLog());
+        Click("AfterLevel/Next");
+        Assert.True(Engine.RunUntil(() => Game.ScreenMgr.CurrentScreenID == "Main", 5f), LastLog());
+        Engine.RunFrames(2);
+    }
+
+    private static void Click(string path)
+    {
+        string result = UiDriver.Click(path);
+        Assert.DoesNotContain("no active object", result);
+        Engine.RunFrames(1);
+    }
+
+    private static bool IsOpen(string windowID)
+    {
+        return Game.WindowMgr.OpenedWindows.Any(w => w.WindowDefinition.ID == windowID && w.State == WindowDetail.WindowState.Opened);
+    }
+
+    private static string LastLog()
+    {
+        return string.Join("\n", EngineLog.History.Skip(System.Math.Max(0, EngineLog.History.Length - 15)))
+            + (EngineLog.LastException != null ? "\n" + EngineLog.LastException : "");
+    }
+}
