@@ -1,6 +1,8 @@
 using System.Linq;
 using Assets.Scripts.Core;
 using Assets.Scripts.Core.Dough;
+using Assets.Scripts.Core.Dough.View;
+using Assets.Scripts.Data.Offers;
 using Assets.Scripts.Windows;
 using DorlaVia.View.Window;
 using Example;
@@ -11,7 +13,7 @@ using Xunit;
 
 /// <summary>
 /// The shop as a player reaches it from the main screen: its tabs, the diamonds-for-coins exchange (and its refusal,
-/// which opens the shop on the diamonds), and a real-money purchase that the store stand-in declines.
+/// which opens the shop on the diamonds), a daily card offer bought with coins, and a real-money purchase that the store stand-in declines.
 /// </summary>
 [Collection("Engine")]
 public class ShopTests
@@ -88,6 +90,29 @@ public class ShopTests
             Assert.False(IsOpen(WindowID.BoughtCurrency));
             Assert.Contains(EngineLog.History, line => line.Contains("[APlayfabPurchaseListener] Product 'gems_pack_small' - purchase failed! Reason: PaymentDeclined"));
             Assert.Null(DorlaVia.Purchasing.IAPManager.Instance.CurrentPurchaseID);
+        }
+    }
+
+    [Fact]
+    public void ADailyCardOfferIsBoughtWithCoinsAtARisingPriceAndTheServerTakesTheCoinsOnClose()
+    {
+        using (new TestWorld())
+        {
+            StartOnMainScreen();
+            Click("NavigationBar/Shop");
+            Click("Shop/Scroller/Content/Offers/Card3/BuyButton");
+            Assert.True(IsOpen(WindowID.OfferPlayer), LastLog());
+            Assert.Equal(200, UiDriver.Find("OfferPlayer/BuyBtnCurrency").GetComponent<CurrencyDisplay>().Amount);
+
+            Click("OfferPlayer/BuyBtn");
+            Assert.Equal(300, Currency.Instance.Coins);
+            Assert.Equal(400, UiDriver.Find("OfferPlayer/BuyBtnCurrency").GetComponent<CurrencyDisplay>().Amount);
+            Assert.Equal("49", UiDriver.Find("OfferPlayer/CardLeft").GetComponent<TMPro.TextMeshProUGUI>().text);
+
+            Click("OfferPlayer/CloseBtn");
+            Engine.RunFrames(3);
+            Assert.Equal(300, Accounts.Balance(Accounts.Current(), "CN"));
+            Assert.Contains(EngineLog.History, line => line.Contains("card_purchased {character=" + OfferManager.Instance.cardOffers[2].cardID + ", price=200}"));
         }
     }
 
