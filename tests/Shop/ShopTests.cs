@@ -13,7 +13,7 @@ using Xunit;
 
 /// <summary>
 /// The shop as a player reaches it from the main screen: its tabs, the diamonds-for-coins exchange (and its refusal,
-/// which opens the shop on the diamonds), a daily card offer bought with coins, and a real-money purchase that the store stand-in declines.
+/// which opens the shop on the diamonds), a daily card offer bought with coins or for a rewarded video, and a real-money purchase that the store stand-in declines.
 /// </summary>
 [Collection("Engine")]
 public class ShopTests
@@ -113,6 +113,24 @@ public class ShopTests
             Engine.RunFrames(3);
             Assert.Equal(300, Accounts.Balance(Accounts.Current(), "CN"));
             Assert.Contains(EngineLog.History, line => line.Contains("card_purchased {character=" + OfferManager.Instance.cardOffers[2].cardID + ", price=200}"));
+        }
+    }
+
+    [Fact]
+    public void TheFirstDailyCardOfferIsGivenForAWatchedRewardedVideoWithoutCoins()
+    {
+        using (new TestWorld())
+        {
+            StartOnMainScreen();
+            Assert.True(Engine.RunUntil(() => DorlaVia.Adverts.AAdsManager.Instance.IsRewardedVideoReady, 10f), LastLog());
+            Click("NavigationBar/Shop");
+            Click("Shop/Scroller/Content/Offers/Card1/BuyButton");
+            Click("OfferPlayer/VideoButton");
+            Engine.RunFrames(3);
+
+            Assert.Equal(500, Currency.Instance.Coins);
+            Assert.Equal("99", UiDriver.Find("OfferPlayer/CardLeft").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.Contains(EngineLog.History, line => line.Contains("video_ad_watched {context=FreeCommonCard}"));
         }
     }
 
