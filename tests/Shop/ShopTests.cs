@@ -13,7 +13,7 @@ using Xunit;
 
 /// <summary>
 /// The shop as a player reaches it from the main screen: its tabs, the diamonds-for-coins exchange (and its refusal,
-/// which opens the shop on the diamonds), a daily card offer bought with coins or for a rewarded video, and a real-money purchase that the store stand-in declines.
+/// which opens the shop on the diamonds), a daily card offer bought with coins or for a rewarded video, free coins once their timer has run out, and a real-money purchase that the store stand-in declines.
 /// </summary>
 [Collection("Engine")]
 public class ShopTests
@@ -131,6 +131,29 @@ public class ShopTests
             Assert.Equal(500, Currency.Instance.Coins);
             Assert.Equal("99", UiDriver.Find("OfferPlayer/CardLeft").GetComponent<TMPro.TextMeshProUGUI>().text);
             Assert.Contains(EngineLog.History, line => line.Contains("video_ad_watched {context=FreeCommonCard}"));
+        }
+    }
+
+    [Fact]
+    public void FreeCoinsAreClaimedWhenTheirTimerHasRunOutAndTheTimerStartsAgain()
+    {
+        using (new TestWorld())
+        {
+            StartOnMainScreen();
+            Click("NavigationBar/Shop");
+            var shop = (NewShopWindowController) Game.WindowMgr.OpenedWindows.First(w => w.WindowDefinition.ID == WindowID.Shop).WindowController;
+            Assert.Null(UiDriver.Find("Shop/Scroller/Content/Coins/FreeCoins/Claim"));
+
+            shop.FreeOfferTimer.ExpireTimer();
+            Engine.RunFrames(2);
+            Click("Shop/Scroller/Content/Coins/FreeCoins/Claim");
+            Assert.True(IsOpen(WindowID.FreeCurrency), LastLog());
+            Click("FreeCurrency/CloseButton");
+            Engine.RunFrames(3);
+
+            Assert.Equal(550, Currency.Instance.Coins);
+            Assert.False(IsOpen(WindowID.FreeCurrency));
+            Assert.Equal(DorlaVia.Timer.TimerController.TimerState.Running, shop.FreeOfferTimer.State);
         }
     }
 
