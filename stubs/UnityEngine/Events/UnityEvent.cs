@@ -10,7 +10,8 @@
 // on that object whose method is called (left out: the first component that has the method); method:
 // a public or private instance method with no parameter or one; argument (optional): a fixed value
 // for the one parameter (number, boolean, string, or an asset path for an engine object). Without an
-// argument a one-parameter method receives the event's own first argument (dynamic call).
+// argument a one-parameter method receives the event's own first argument (dynamic call), and a method
+// with as many parameters as the event has arguments receives them all.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -119,14 +120,15 @@ namespace UnityEngine.Events
             }
             var t = receiver.GetType();
             bool hasArgument = !string.IsNullOrEmpty(argument);
-            var m = hasArgument || args.Length > 0 ? FindMethod(t, 1) ?? FindMethod(t, 0) : FindMethod(t, 0) ?? FindMethod(t, 1);
+            var full = !hasArgument && args.Length > 1 ? FindMethod(t, args.Length) : null;
+            var m = full ?? (hasArgument || args.Length > 0 ? FindMethod(t, 1) ?? FindMethod(t, 0) : FindMethod(t, 0) ?? FindMethod(t, 1));
             if (m == null)
             {
                 Debug.LogWarning("UnityEvent: " + t.Name + " has no method " + method + " with at most one parameter.");
                 return;
             }
-            object[] callArgs = new object[0];
-            if (m.GetParameters().Length == 1)
+            object[] callArgs = full != null ? args : new object[0];
+            if (full == null && m.GetParameters().Length == 1)
             {
                 var p = m.GetParameters()[0].ParameterType;
                 object value;
