@@ -72,7 +72,7 @@ public class PiggyBankWindowTests
     }
 
     /// <summary>A first start whose league match is surrendered; the result window's Next leads to the main screen.</summary>
-    private static void StartOnMainScreen()
+    internal static void StartOnMainScreen()
     {
         PlayFabServer.EndSession();
         FreshProcess.Reset();
@@ -89,14 +89,14 @@ public class PiggyBankWindowTests
         Engine.RunFrames(2);
     }
 
-    private static void Click(string path)
+    internal static void Click(string path)
     {
         string result = UiDriver.Click(path);
         Assert.DoesNotContain("no active object", result);
         Engine.RunFrames(1);
     }
 
-    private static bool IsOpen(string windowID)
+    internal static bool IsOpen(string windowID)
     {
         return Game.WindowMgr.OpenedWindows.Any(w => w.WindowDefinition.ID == windowID && w.State == WindowDetail.WindowState.Opened);
     }

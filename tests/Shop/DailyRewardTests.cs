@@ -1,0 +1,42 @@
+using Assets.Scripts.Core;
+using Assets.Scripts.Core.Dough;
+using DorlaVia.View.Window;
+using Stubs.Engine;
+using Stubs.PlayFab;
+using Xunit;
+
+/// <summary>
+/// The daily reward from the main screen's notification button. A day passing is stood for by the code's own timer
+/// (TimerController.ExpireTimer) and by the server's DailyRew timer set to the past: the example's seconds do not move
+/// the clock the game and the server read.
+/// </summary>
+[Collection("Engine")]
+public class DailyRewardTests
+{
+    [Fact]
+    public void WhenTheDayIsDueTheButtonAlertsAndTheFirstDayIsClaimedOnClientAndServer()
+    {
+        using (new TestWorld())
+        {
+            PiggyBankWindowTests.StartOnMainScreen();
+            Assert.NotNull(UiDriver.Find("Main/DailyReward/Timer"));
+            Assert.Null(UiDriver.Find("Main/DailyReward/Alert"));
+
+            long past = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 1;
+            Accounts.SetReadOnlyData(Accounts.Current(), "DailyRew", "{\"ActualReward\":0,\"Timer\":" + past + ",\"AllTimeIndex\":0}");
+            Game.DailyRewardsMgr.DailyTimer.ExpireTimer();
+            Engine.RunFrames(2);
+            Assert.NotNull(UiDriver.Find("Main/DailyReward/Alert"));
+
+            PiggyBankWindowTests.Click("Main/DailyReward");
+            Assert.True(PiggyBankWindowTests.IsOpen(WindowID.DailyRewards));
+            PiggyBankWindowTests.Click("DailyRewards/Days/Day1");
+            Engine.RunFrames(3);
+
+            Assert.Equal(600, Currency.Instance.Coins);
+            Assert.Equal(600, Accounts.Balance(Accounts.Current(), "CN"));
+            Assert.False(Game.DailyRewardsMgr.Claimable);
+            Assert.NotNull(UiDriver.Find("Main/DailyReward/Timer"));
+        }
+    }
+}
