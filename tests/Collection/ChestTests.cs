@@ -119,4 +119,52 @@ public class ChestTests
             Assert.Equal(28800, ChestFunctions.Timers(ReturningPlayer.Server).Single().Duration);
         }
     }
+    [Fact]
+    public void ARewardedVideoCutsAnUnlockingSlotChestByTheServersVideoTime()
+    {
+        using (new TestWorld())
+        {
+            // Past the tutorials (four multiplayer wins), the speed-up window offers the video.
+            ReturningPlayer.Start(p =>
+            {
+                p.ReadOnlyData["Stats"] = new PlayFab.ClientModels.UserDataRecord { Value = "{\"MatchesPlayed\":4,\"MatchesWon\":4}" };
+                ReturningPlayer.Cloud(p, ChestFunctions.AddChestToPlayer, "ChestSlot", 0, "ChestType", "Gold");
+            });
+            UiDriver.Click("Slot1/Open");
+            Engine.RunFrames(3);
+            UiDriver.Click("ChestSpeedup/OpenButton");
+            Engine.RunFrames(3);
+            // The button waits for the ad network to load a video.
+            Assert.True(Engine.RunUntil(() => UiDriver.Find("ChestSpeedup/VideoButton") != null, 10f), ReturningPlayer.LastLog());
+
+            UiDriver.Click("ChestSpeedup/VideoButton");
+            Engine.RunFrames(3);
+            // 28800 s less the server's 3600 (_appData.VART), on the server and in the window.
+            Assert.Equal(25200, ChestFunctions.Timers(ReturningPlayer.Server).Single().Duration);
+            Assert.Equal("7h 00m", UiDriver.Find("ChestSpeedup/TimerText").GetComponent<TMPro.TextMeshProUGUI>().text);
+        }
+    }
+    [Fact]
+    public void QuittingWithTheSpeedupWindowOpenThrowsNothing()
+    {
+        using (new TestWorld())
+        {
+            ReturningPlayer.Start(p => ReturningPlayer.Cloud(p, ChestFunctions.AddChestToPlayer, "ChestSlot", 0, "ChestType", "Wooden"));
+            UiDriver.Click("Slot1/Open");
+            Engine.RunFrames(3);
+            Assert.True(ReturningPlayer.IsOpen(WindowID.ChestSpeedup));
+
+            Engine.Quit();
+            System.Exception thrown = EngineLog.LastException;
+            // A new process starts with no singleton quitting (the later tests' start).
+            foreach (System.Type type in typeof(Assets.Scripts.Playfab.Data.ChestManager).Assembly.GetTypes())
+            {
+                for (System.Type t = type; t != null && !t.ContainsGenericParameters; t = t.BaseType)
+                {
+                    t.GetField("_applicationIsQuitting", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly)?.SetValue(null, false);
+                }
+            }
+            Assert.Null(thrown);
+        }
+    }
 }

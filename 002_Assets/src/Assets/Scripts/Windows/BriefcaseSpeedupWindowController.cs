@@ -128,9 +128,12 @@ namespace Assets.Scripts.Windows
 
 			VideoButton.onClick.RemoveListener(OnVideoClicked);
 			// ShowVideoButton adds the availability listener only when no video is ready, so it is
-			// removed here as well.
-			Singleton<AAdsManager>.Instance.OnRewardedVideoAvailabilityChangeSignal.RemoveListener(ShowVideoButtonWhenReady);
-			Singleton<AAdsManager>.Instance.OnRewardedVideoResultSignal.RemoveListener(OnVideoCompleted);
+			// removed here as well. While the app quits the ads manager is gone (null).
+			if (Singleton<AAdsManager>.Instance != null)
+			{
+				Singleton<AAdsManager>.Instance.OnRewardedVideoAvailabilityChangeSignal.RemoveListener(ShowVideoButtonWhenReady);
+				Singleton<AAdsManager>.Instance.OnRewardedVideoResultSignal.RemoveListener(OnVideoCompleted);
+			}
 		}
 
 		protected internal override void PrepareToOpenWindow(object context)
