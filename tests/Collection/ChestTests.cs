@@ -145,6 +145,31 @@ public class ChestTests
         }
     }
     [Fact]
+    public void AnUnlockingSlotsPreviewOpensTheChestWindowWithItsContentsBesideTheStarChestsCount()
+    {
+        using (new TestWorld())
+        {
+            ReturningPlayer.Start(p => ReturningPlayer.Cloud(p, ChestFunctions.AddChestToPlayer, "ChestSlot", 1, "ChestType", "Gold"));
+            Assert.Equal("0", UiDriver.Find("Main/StarChest/Stars").GetComponent<TMPro.TextMeshProUGUI>().text);
+            UiDriver.Click("Slot2/Open");
+            Engine.RunFrames(3);
+            UiDriver.Click("ChestSpeedup/OpenButton");
+            Engine.RunFrames(3);
+            UiDriver.Click("ChestSpeedup/CloseButton");
+            Engine.RunFrames(3);
+            Assert.False(ReturningPlayer.IsOpen(WindowID.ChestSpeedup));
+
+            UiDriver.Click("Slot2/Preview");
+            Engine.RunFrames(3);
+            Assert.True(ReturningPlayer.IsOpen(WindowID.ChestSpeedup));
+            Assert.Equal("200-300", UiDriver.Find("ChestSpeedup/BriefcaseContentsDisplay/CoinsText").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.Equal("3-6", UiDriver.Find("ChestSpeedup/BriefcaseContentsDisplay/TotalCardsText").GetComponent<TMPro.TextMeshProUGUI>().text);
+            // The live skip price of the running unlock (28800 s, less the moments passed).
+            Assert.Equal("48", UiDriver.Find("ChestSpeedup/SkipPrice/AmountText").GetComponent<TMPro.TextMeshProUGUI>().text);
+        }
+    }
+
+    [Fact]
     public void QuittingWithTheSpeedupWindowOpenThrowsNothing()
     {
         using (new TestWorld())
