@@ -219,4 +219,19 @@ public class AlbumTests
     {
         return UiDriver.Find(path).GetComponent<TextMeshProUGUI>().text;
     }
+    [Fact]
+    public void TheNavigationBarsAlbumBadgeCountsTheCardsReadyToUnlockOrUpgrade()
+    {
+        using (new TestWorld())
+        {
+            ReturningPlayer.Start(p => Accounts.GrantItem(p, "Reyes", 3));
+            // The badge counts on the first screen change it hears of.
+            UiDriver.Click("NavigationBar/Album");
+            Engine.RunFrames(3);
+            UnityEngine.Transform badge = UiDriver.Find("NavigationBar/Album").transform.Find("Badge");
+            Assert.True(badge.gameObject.activeSelf, ReturningPlayer.LastLog());
+            // Reyes: its 2 cards for the unlock are in.
+            Assert.Equal("1", badge.Find("Number").GetComponent<TMPro.TextMeshProUGUI>().text);
+        }
+    }
 }
