@@ -1,3 +1,4 @@
+using static SurrenderedStart;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -225,25 +226,6 @@ public class PlatformTests
         return UiDriver.Find(path).GetComponent<CanvasGroup>().alpha;
     }
 
-    /// <summary>A first start whose league match is surrendered; the result window's Next leads to the main screen.</summary>
-    private static void StartOnMainScreen()
-    {
-        // A new process has no server session yet.
-        PlayFabServer.EndSession();
-        FreshProcess.Reset();
-        var launcher = new Launcher();
-        launcher.Start();
-        Assert.True(Engine.RunUntil(() => launcher.FirstScreenLoaded, 10f), LastLog());
-        Engine.RunFrames(2);
-        Click("Options");
-        Click("SurrenderButton");
-        Click("YesButton");
-        Assert.True(Engine.RunUntil(() => IsOpen(WindowID.AfterLevel) && UiDriver.Find("AfterLevel/Next") != null, 10f), LastLog());
-        Click("AfterLevel/Next");
-        Assert.True(Engine.RunUntil(() => Game.ScreenMgr.CurrentScreenID == "Main", 5f), LastLog());
-        Engine.RunFrames(2);
-    }
-
     /// <summary>The app stops and starts again on the same data folder (a new process).</summary>
     private static void Restart()
     {
@@ -261,23 +243,5 @@ public class PlatformTests
     {
         Click("Main/Settings");
         Assert.True(IsOpen(WindowID.GlobalSettings), LastLog());
-    }
-
-    private static void Click(string path)
-    {
-        string result = UiDriver.Click(path);
-        Assert.DoesNotContain("no active object", result);
-        Engine.RunFrames(1);
-    }
-
-    private static bool IsOpen(string windowID)
-    {
-        return Game.WindowMgr.OpenedWindows.Any(w => w.WindowDefinition.ID == windowID && w.State == WindowDetail.WindowState.Opened);
-    }
-
-    private static string LastLog()
-    {
-        return string.Join("\n", EngineLog.History.Skip(System.Math.Max(0, EngineLog.History.Length - 15)))
-            + (EngineLog.LastException != null ? "\n" + EngineLog.LastException : "");
     }
 }

@@ -1,3 +1,4 @@
+using static SurrenderedStart;
 using System.Linq;
 using Assets.Scripts.Core;
 using Assets.Scripts.Core.Dough;
@@ -163,41 +164,5 @@ public class ShopTests
         return new[] { "Chests", "Offers", "Diamonds", "Coins" }
             .Select(t => UiDriver.Find("Shop/Tabs/" + t).GetComponent<Assets.Scripts.Graphic.Buttons.CustomButtonEnabler>().State)
             .ToArray();
-    }
-
-    /// <summary>A first start whose league match is surrendered; the result window's Next leads to the main screen.</summary>
-    private static void StartOnMainScreen()
-    {
-        PlayFabServer.EndSession();
-        FreshProcess.Reset();
-        var launcher = new Launcher();
-        launcher.Start();
-        Assert.True(Engine.RunUntil(() => launcher.FirstScreenLoaded, 10f), LastLog());
-        Engine.RunFrames(2);
-        Click("Options");
-        Click("SurrenderButton");
-        Click("YesButton");
-        Assert.True(Engine.RunUntil(() => IsOpen(WindowID.AfterLevel) && UiDriver.Find("AfterLevel/Next") != null, 10f), LastLog());
-        Click("AfterLevel/Next");
-        Assert.True(Engine.RunUntil(() => Game.ScreenMgr.CurrentScreenID == "Main", 5f), LastLog());
-        Engine.RunFrames(2);
-    }
-
-    private static void Click(string path)
-    {
-        string result = UiDriver.Click(path);
-        Assert.DoesNotContain("no active object", result);
-        Engine.RunFrames(1);
-    }
-
-    private static bool IsOpen(string windowID)
-    {
-        return Game.WindowMgr.OpenedWindows.Any(w => w.WindowDefinition.ID == windowID && w.State == WindowDetail.WindowState.Opened);
-    }
-
-    private static string LastLog()
-    {
-        return string.Join("\n", EngineLog.History.Skip(System.Math.Max(0, EngineLog.History.Length - 15)))
-            + (EngineLog.LastException != null ? "\n" + EngineLog.LastException : "");
     }
 }
