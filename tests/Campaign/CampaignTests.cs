@@ -1,3 +1,4 @@
+using static SurrenderedStart;
 using System.Linq;
 using Assets.Scripts.Core;
 using Assets.Scripts.Core.Dough;
@@ -256,16 +257,5 @@ public class CampaignTests
         GameObject obj = UiDriver.Find(path);
         var text = obj.GetComponent<UnityEngine.UI.Text>();
         return text != null ? text.text : obj.GetComponent<TMPro.TextMeshProUGUI>().text;
-    }
-
-    private static bool IsOpen(string windowID)
-    {
-        return Game.WindowMgr.OpenedWindows.Any(w => w.WindowDefinition.ID == windowID && w.State == WindowDetail.WindowState.Opened);
-    }
-
-    private static string LastLog()
-    {
-        return string.Join("\n", EngineLog.History.Skip(System.Math.Max(0, EngineLog.History.Length - 15)))
-            + (EngineLog.LastException != null ? "\n" + EngineLog.LastException : "");
     }
 }

@@ -63,7 +63,7 @@ public class AlbumTests
 
             UiDriver.Click("Album/Upgrade");
             Engine.RunFrames(3);
-            Assert.True(ReturningPlayer.IsOpen(WindowID.PlayerUpgraded), ReturningPlayer.LastLog());
+            Assert.True(SurrenderedStart.IsOpen(WindowID.PlayerUpgraded), SurrenderedStart.LastLog());
             Assert.Equal(2, card.Data.Level);
             Assert.Equal(0, card.Data.NumOfCardsOwned);
             Assert.Equal(500 - price, Currency.Instance.GetCurrency(CurrencyID.Coins));
@@ -100,7 +100,7 @@ public class AlbumTests
             Assert.True(UiDriver.Find("Album/Upgrade").GetComponent<Button>().interactable);
             UiDriver.Click("Album/Upgrade");
             Engine.RunFrames(3);
-            Assert.True(ReturningPlayer.IsOpen(WindowID.Shop));
+            Assert.True(SurrenderedStart.IsOpen(WindowID.Shop));
             Assert.Equal(0, CharacterCard.GetCachedCard("Reyes").Data.Level);
             Assert.Equal(3, Accounts.FindItem(ReturningPlayer.Server, "Reyes").RemainingUses);
         }
@@ -167,7 +167,7 @@ public class AlbumTests
             UiDriver.Click("CardStackPlayers/Barnetta/View/Button");
             UiDriver.Click("Album/Trade");
             Engine.RunFrames(3);
-            Assert.True(ReturningPlayer.IsOpen("Trade"), ReturningPlayer.LastLog());
+            Assert.True(SurrenderedStart.IsOpen("Trade"), SurrenderedStart.LastLog());
             Assert.Equal("10/10", Text("Trade/CardsText"));
             Assert.False(UiDriver.Find("Trade/Trade10Button").GetComponent<Button>().interactable);
             var owned = Assets.Scripts.Objects.LeveledCards.Characters.CharacterCardDefinition.Definitions
@@ -229,7 +229,7 @@ public class AlbumTests
             UiDriver.Click("NavigationBar/Album");
             Engine.RunFrames(3);
             UnityEngine.Transform badge = UiDriver.Find("NavigationBar/Album").transform.Find("Badge");
-            Assert.True(badge.gameObject.activeSelf, ReturningPlayer.LastLog());
+            Assert.True(badge.gameObject.activeSelf, SurrenderedStart.LastLog());
             // Reyes: its 2 cards for the unlock are in.
             Assert.Equal("1", badge.Find("Number").GetComponent<TMPro.TextMeshProUGUI>().text);
         }

@@ -26,7 +26,7 @@ public class ChestTests
 
             UiDriver.Click("Slot1/Open");
             Engine.RunFrames(3);
-            Assert.True(ReturningPlayer.IsOpen(WindowID.ChestSpeedup), ReturningPlayer.LastLog());
+            Assert.True(SurrenderedStart.IsOpen(WindowID.ChestSpeedup), SurrenderedStart.LastLog());
             UiDriver.Click("ChestSpeedup/OpenButton");
             Engine.RunFrames(3);
             ChestTimerRecord timer = ChestFunctions.Timers(ReturningPlayer.Server).Single();
@@ -41,7 +41,7 @@ public class ChestTests
 
             UiDriver.Click("Slot1/Claim");
             Engine.RunFrames(3);
-            Assert.True(ReturningPlayer.IsOpen(WindowID.ClaimChest), ReturningPlayer.LastLog());
+            Assert.True(SurrenderedStart.IsOpen(WindowID.ClaimChest), SurrenderedStart.LastLog());
             Assert.True(Engine.RunUntil(() =>
             {
                 var button = UiDriver.Find("ClaimChest/ChestRewardsDisplay/ChestButton").GetComponent<Button>();
@@ -50,7 +50,7 @@ public class ChestTests
                     UiDriver.Click("ClaimChest/ChestRewardsDisplay/ChestButton");
                 }
                 return UiDriver.Find("ClaimChest/CloseButton") != null;
-            }, 20f), ReturningPlayer.LastLog());
+            }, 20f), SurrenderedStart.LastLog());
 
             int coins = 500 + chest.Currs.Single(c => c.ID == "CN").Amount;
             Assert.Equal(coins, Currency.Instance.GetCurrency(CurrencyID.Coins));
@@ -81,14 +81,14 @@ public class ChestTests
             Assert.Equal(0, bought.Duration);
             UiDriver.Click("ChestSpeedup/GenerateButton");
             Engine.RunFrames(3);
-            Assert.False(ReturningPlayer.IsOpen(WindowID.ChestSpeedup));
+            Assert.False(SurrenderedStart.IsOpen(WindowID.ChestSpeedup));
 
             // A chest dearer than the diamonds held sends the player to the shop and buys nothing.
             UiDriver.Click("Gold/OpenBtn");
             Engine.RunFrames(3);
             UiDriver.Click("ChestSpeedup/SkipButton");
             Engine.RunFrames(3);
-            Assert.True(ReturningPlayer.IsOpen(WindowID.Shop));
+            Assert.True(SurrenderedStart.IsOpen(WindowID.Shop));
             Assert.Equal(10, Accounts.Balance(ReturningPlayer.Server, "DM"));
             Assert.Single(ChestFunctions.Slots(ReturningPlayer.Server).SlotRewards);
 
@@ -113,7 +113,7 @@ public class ChestTests
             UiDriver.Click("ChestSpeedup/SkipButton");
             Engine.RunFrames(3);
 
-            Assert.True(ReturningPlayer.IsOpen(WindowID.Shop));
+            Assert.True(SurrenderedStart.IsOpen(WindowID.Shop));
             Assert.Equal(20, Currency.Instance.GetCurrency(CurrencyID.Diamonds));
             Assert.Equal(20, Accounts.Balance(ReturningPlayer.Server, "DM"));
             Assert.Equal(28800, ChestFunctions.Timers(ReturningPlayer.Server).Single().Duration);
@@ -135,7 +135,7 @@ public class ChestTests
             UiDriver.Click("ChestSpeedup/OpenButton");
             Engine.RunFrames(3);
             // The button waits for the ad network to load a video.
-            Assert.True(Engine.RunUntil(() => UiDriver.Find("ChestSpeedup/VideoButton") != null, 10f), ReturningPlayer.LastLog());
+            Assert.True(Engine.RunUntil(() => UiDriver.Find("ChestSpeedup/VideoButton") != null, 10f), SurrenderedStart.LastLog());
 
             UiDriver.Click("ChestSpeedup/VideoButton");
             Engine.RunFrames(3);
@@ -157,11 +157,11 @@ public class ChestTests
             Engine.RunFrames(3);
             UiDriver.Click("ChestSpeedup/CloseButton");
             Engine.RunFrames(3);
-            Assert.False(ReturningPlayer.IsOpen(WindowID.ChestSpeedup));
+            Assert.False(SurrenderedStart.IsOpen(WindowID.ChestSpeedup));
 
             UiDriver.Click("Slot2/Preview");
             Engine.RunFrames(3);
-            Assert.True(ReturningPlayer.IsOpen(WindowID.ChestSpeedup));
+            Assert.True(SurrenderedStart.IsOpen(WindowID.ChestSpeedup));
             Assert.Equal("200-300", UiDriver.Find("ChestSpeedup/BriefcaseContentsDisplay/CoinsText").GetComponent<TMPro.TextMeshProUGUI>().text);
             Assert.Equal("3-6", UiDriver.Find("ChestSpeedup/BriefcaseContentsDisplay/TotalCardsText").GetComponent<TMPro.TextMeshProUGUI>().text);
             // The live skip price of the running unlock (28800 s, less the moments passed).
@@ -177,7 +177,7 @@ public class ChestTests
             ReturningPlayer.Start(p => ReturningPlayer.Cloud(p, ChestFunctions.AddChestToPlayer, "ChestSlot", 0, "ChestType", "Wooden"));
             UiDriver.Click("Slot1/Open");
             Engine.RunFrames(3);
-            Assert.True(ReturningPlayer.IsOpen(WindowID.ChestSpeedup));
+            Assert.True(SurrenderedStart.IsOpen(WindowID.ChestSpeedup));
 
             Engine.Quit();
             System.Exception thrown = EngineLog.LastException;

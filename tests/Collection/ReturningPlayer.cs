@@ -1,3 +1,4 @@
+using static SurrenderedStart;
 using System;
 using System.Linq;
 using Assets.Scripts.Core;
@@ -78,16 +79,5 @@ public static class ReturningPlayer
         object result = function(new CloudContext(player, CloudContext.Object(args), new System.Collections.Generic.List<LogStatement>()));
         PlayFabServer.Save();
         return result;
-    }
-
-    public static bool IsOpen(string windowID)
-    {
-        return Game.WindowMgr.OpenedWindows.Any(w => w.WindowDefinition.ID == windowID && w.State == WindowDetail.WindowState.Opened);
-    }
-
-    public static string LastLog()
-    {
-        return string.Join("\n", EngineLog.History.Skip(Math.Max(0, EngineLog.History.Length - 15)))
-            + (EngineLog.LastException != null ? "\n" + EngineLog.LastException : "");
     }
 }

@@ -1,3 +1,4 @@
+using static SurrenderedStart;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Core;

@@ -1,3 +1,4 @@
+using static SurrenderedStart;
 using System.Linq;
 using Assets.Scripts.AI.Soccer;
 using Assets.Scripts.Core;
@@ -208,11 +209,6 @@ public class MatchTests
         obj.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
     }
 
-    private static bool IsOpen(string windowID)
-    {
-        return Game.WindowMgr.OpenedWindows.Any(w => w.WindowDefinition.ID == windowID && w.State == WindowDetail.WindowState.Opened);
-    }
-
     private static string Text(string path)
     {
         return UiDriver.Find(path).GetComponent<TMPro.TextMeshProUGUI>().text;
@@ -221,11 +217,5 @@ public class MatchTests
     private static DorlaVia.Server.Playfab.PlayfabManager PlayfabManager()
     {
         return DorlaVia.Server.Playfab.PlayfabManager.Instance;
-    }
-
-    private static string LastLog()
-    {
-        return string.Join("\n", EngineLog.History.Skip(System.Math.Max(0, EngineLog.History.Length - 15)))
-            + (EngineLog.LastException != null ? "\n" + EngineLog.LastException : "");
     }
 }

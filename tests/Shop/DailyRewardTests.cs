@@ -29,7 +29,7 @@ public class DailyRewardTests
             Assert.NotNull(UiDriver.Find("Main/DailyReward/Alert"));
 
             PiggyBankWindowTests.Click("Main/DailyReward");
-            Assert.True(PiggyBankWindowTests.IsOpen(WindowID.DailyRewards));
+            Assert.True(SurrenderedStart.IsOpen(WindowID.DailyRewards));
             PiggyBankWindowTests.Click("DailyRewards/Days/Day1");
             Engine.RunFrames(3);
 

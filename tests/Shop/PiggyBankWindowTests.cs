@@ -1,3 +1,4 @@
+using static SurrenderedStart;
 using System.Linq;
 using Assets.Scripts.Core;
 using Assets.Scripts.Core.Dough;
@@ -94,10 +95,5 @@ public class PiggyBankWindowTests
         string result = UiDriver.Click(path);
         Assert.DoesNotContain("no active object", result);
         Engine.RunFrames(1);
-    }
-
-    internal static bool IsOpen(string windowID)
-    {
-        return Game.WindowMgr.OpenedWindows.Any(w => w.WindowDefinition.ID == windowID && w.State == WindowDetail.WindowState.Opened);
     }
 }

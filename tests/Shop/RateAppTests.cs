@@ -28,7 +28,7 @@ public class RateAppTests
 
             Assert.Equal(25, Currency.Instance.Diamonds);
             Assert.True(GlobalData.ApplicationData.RateAppOff);
-            Assert.False(PiggyBankWindowTests.IsOpen(WindowID.RateApp));
+            Assert.False(SurrenderedStart.IsOpen(WindowID.RateApp));
             Assert.Contains(EngineLog.History, line => line.Contains("Application.OpenURL: market://details?id="));
             Assert.False(RateAppUtils.OpenWindowIfAppropriate());
 

@@ -1,3 +1,4 @@
+using static SurrenderedStart;
 using System.Linq;
 using Assets.Scripts.Core;
 using Assets.Scripts.Data;
@@ -95,11 +96,5 @@ public class StartTests
             Assert.True(PlayfabManager.Instance.IsLoggedIn);
             Assert.DoesNotContain(Game.WindowMgr.OpenedWindows, w => w.WindowDefinition.ID == WindowID.NetworkError);
         }
-    }
-
-    private static string LastLog()
-    {
-        return string.Join("\n", EngineLog.History.Skip(System.Math.Max(0, EngineLog.History.Length - 15)))
-            + (EngineLog.LastException != null ? "\n" + EngineLog.LastException : "");
     }
 }

@@ -1,3 +1,4 @@
+using static SurrenderedStart;
 using System.Linq;
 using Assets.Scripts.Core;
 using DorlaVia.View.Window;
@@ -48,19 +49,8 @@ public static class ServerPlayers
         Engine.RunFrames(5);
     }
 
-    public static bool IsOpen(string windowID)
-    {
-        return Game.WindowMgr.OpenedWindows.Any(w => w.WindowDefinition.ID == windowID && w.State == WindowDetail.WindowState.Opened);
-    }
-
     public static string Text(string path)
     {
         return UiDriver.Find(path).GetComponent<TMPro.TextMeshProUGUI>().text;
-    }
-
-    public static string LastLog()
-    {
-        return string.Join("\n", EngineLog.History.Skip(System.Math.Max(0, EngineLog.History.Length - 15)))
-            + (EngineLog.LastException != null ? "\n" + EngineLog.LastException : "");
     }
 }

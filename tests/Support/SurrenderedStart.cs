@@ -7,7 +7,7 @@ using Stubs.PlayFab;
 using Xunit;
 
 /// <summary>
-/// Test steps the start's tests share: a click that must find its object, the open-window check, the recent log,
+/// Test steps the tests share: a click that must find its object, the open-window check, the recent log,
 /// and a first start whose league match is surrendered so the result window's Next leads to the main screen.
 /// </summary>
 public static class SurrenderedStart
