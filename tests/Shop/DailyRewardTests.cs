@@ -8,7 +8,7 @@ using Xunit;
 /// <summary>
 /// The daily reward from the main screen's notification button. A day passing is stood for by the code's own timer
 /// (TimerController.ExpireTimer) and by the server's DailyRew timer set to the past: the example's seconds do not move
-/// the clock the game and the server read.
+/// the clock the game and the server read. A returning player whose reward is due at login finds its window open.
 /// </summary>
 [Collection("Engine")]
 public class DailyRewardTests
@@ -37,6 +37,23 @@ public class DailyRewardTests
             Assert.Equal(600, Accounts.Balance(Accounts.Current(), "CN"));
             Assert.False(Game.DailyRewardsMgr.Claimable);
             Assert.NotNull(UiDriver.Find("Main/DailyReward/Timer"));
+        }
+    }
+
+    [Fact]
+    public void ARewardDueAtLoginOpensTheWindowByItselfOnTheNextDay()
+    {
+        using (new TestWorld())
+        {
+            long past = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 60;
+            Accounts.SetReadOnlyData(ServerPlayers.ThisDevice("Keeper", 1, 0), "DailyRew", "{\"ActualReward\":1,\"Timer\":" + past + ",\"AllTimeIndex\":1}");
+            PlayFabServer.Save();
+            ServerPlayers.StartAtMainScreen();
+
+            Assert.True(Game.DailyRewardsMgr.Claimable);
+            Assert.True(SurrenderedStart.IsOpen(WindowID.DailyRewards), SurrenderedStart.LastLog());
+            Assert.NotNull(UiDriver.Find("DailyRewards/Days/Day1/Claimed"));
+            Assert.NotNull(UiDriver.Find("DailyRewards/Days/Day2/Claimable"));
         }
     }
 }

@@ -14,7 +14,7 @@ using Xunit;
 
 /// <summary>
 /// The shop as a player reaches it from the main screen: its tabs, the diamonds-for-coins exchange (and its refusal,
-/// which opens the shop on the diamonds), a daily card offer bought with coins or for a rewarded video, free coins once their timer has run out, and a real-money purchase that the store stand-in declines.
+/// which opens the shop on the diamonds), a daily card offer bought with coins or for a rewarded video, free coins once their timer has run out (also a timer kept from an earlier session), and a real-money purchase that the store stand-in declines.
 /// </summary>
 [Collection("Engine")]
 public class ShopTests
@@ -155,6 +155,18 @@ public class ShopTests
             Assert.Equal(550, Currency.Instance.Coins);
             Assert.False(IsOpen(WindowID.FreeCurrency));
             Assert.Equal(DorlaVia.Timer.TimerController.TimerState.Running, shop.FreeOfferTimer.State);
+        }
+    }
+
+    [Fact]
+    public void FreeCoinsWhoseSavedTimerHasRunOutAreClaimableAtTheShopsFirstOpening()
+    {
+        using (new TestWorld())
+        {
+            StartOnMainScreen();
+            DorlaVia.Timer.TimerManager.Instance.tm.CreateTimer(Assets.Scripts.Timers.FreeOfferTimerController.FreeOfferTimerID, 0);
+            Click("NavigationBar/Shop");
+            Assert.NotNull(UiDriver.Find("Shop/Scroller/Content/Coins/FreeCoins/Claim"));
         }
     }
 
