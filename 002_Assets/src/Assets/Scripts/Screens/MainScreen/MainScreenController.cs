@@ -1,7 +1,8 @@
 /*
  * Drives the main menu screen. When the screen gains focus it logs the view, refreshes the social
- * promo buttons and calls ShowPopupIfReady. That method opens at most one window per call, in a
- * fixed priority: unclaimed daily rewards, then a queued purchase reward, then the name prompt.
+ * promo buttons and calls ShowPopupIfReady, and when that opens nothing, ShowSpecialOffersIfReady.
+ * ShowPopupIfReady opens at most one window per call, in a fixed priority: unclaimed daily
+ * rewards, then a queued purchase reward, then the name prompt.
  * The profile button's listener is added on show and removed on hide and on closing. The class
  * also sends special-offer events on to other screens, steps through server offers one per call,
  * and finds the chest slot holding the tutorial chest.
@@ -114,7 +115,10 @@ namespace Assets.Scripts.Screens.MainScreen
 			if (hasFocus)
 			{
 				FirebaseManager.LogNewScreen(ScreenID.Main.ToString(), FirebaseManager.PuppetScreenClass.Menu);
-				ShowPopupIfReady();
+				if (!ShowPopupIfReady())
+				{
+					ShowSpecialOffersIfReady();
+				}
 				UpdatePromoButtons();
 			}
 		}
