@@ -137,7 +137,10 @@ namespace Assets.Scripts.Windows
             {
                 VideoButton.onClick.RemoveListener(OnVideoButtonClicked);
             }
-            Singleton<AAdsManager>.Instance.OnRewardedVideoResultSignal.RemoveListener(OnVideoCompleted);
+            if (Singleton<AAdsManager>.Instance != null)
+            {
+                Singleton<AAdsManager>.Instance.OnRewardedVideoResultSignal.RemoveListener(OnVideoCompleted);
+            }
         }
 
         void ShowVideoButton(bool show)
