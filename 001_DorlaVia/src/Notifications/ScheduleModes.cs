@@ -4,9 +4,9 @@
  */
 namespace DorlaVia.Notifications
 {
-    public enum ScheduleModes
-    {
-        OnSwitchToBackground,
-        OnGameStart
-    }
+	public enum ScheduleModes
+	{
+		OnSwitchToBackground,
+		OnGameStart
+	}
 }

@@ -4,11 +4,11 @@
  */
 namespace DorlaVia.Notifications
 {
-    public enum ScheduleTypes
-    {
-        SingleAfterSeconds,
-        SingleByDateTime,
-        RepeatingAfterSeconds,
-        RepeatingByDateTime
-    }
+	public enum ScheduleTypes
+	{
+		SingleAfterSeconds,
+		SingleByDateTime,
+		RepeatingAfterSeconds,
+		RepeatingByDateTime
+	}
 }

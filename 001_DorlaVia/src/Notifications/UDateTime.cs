@@ -8,37 +8,37 @@ using UnityEngine;
 
 namespace DorlaVia.Notifications
 {
-    [Serializable]
-    public struct UDateTime
-    {
-        /// <summary>
-        /// The value in the round-trip ("o") format; empty means DateTime's default value.
-        /// </summary>
-        [SerializeField]
-        private string _dateTime;
+	[Serializable]
+	public struct UDateTime
+	{
+		/// <summary>
+		/// The value in the round-trip ("o") format; empty means DateTime's default value.
+		/// </summary>
+		[SerializeField]
+		private string _dateTime;
 
-        public DateTime dateTime
-        {
-            get
-            {
-                return string.IsNullOrEmpty(_dateTime)
-                    ? default(DateTime)
-                    : DateTime.Parse(_dateTime, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
-            }
-            set
-            {
-                _dateTime = value.ToString("o", CultureInfo.InvariantCulture);
-            }
-        }
+		public DateTime dateTime
+		{
+			get
+			{
+				return string.IsNullOrEmpty(_dateTime)
+					? default(DateTime)
+					: DateTime.Parse(_dateTime, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
+			}
+			set
+			{
+				_dateTime = value.ToString("o", CultureInfo.InvariantCulture);
+			}
+		}
 
-        public static implicit operator DateTime(UDateTime udt)
-        {
-            return udt.dateTime;
-        }
+		public static implicit operator DateTime(UDateTime udt)
+		{
+			return udt.dateTime;
+		}
 
-        public static implicit operator UDateTime(DateTime dt)
-        {
-            return new UDateTime { dateTime = dt };
-        }
-    }
+		public static implicit operator UDateTime(DateTime dt)
+		{
+			return new UDateTime { dateTime = dt };
+		}
+	}
 }

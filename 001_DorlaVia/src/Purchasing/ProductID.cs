@@ -5,9 +5,9 @@ using System;
 
 namespace DorlaVia.Purchasing
 {
-    [Serializable]
-    public class ProductID
-    {
-        public string ID;
-    }
+	[Serializable]
+	public class ProductID
+	{
+		public string ID;
+	}
 }
