@@ -48,7 +48,7 @@ namespace Assets.Scripts.Utils.Analytics {
 
             // If the sync finished before this component started, the signal has already fired, so
             // tracking starts right away instead of waiting.
-            if (!Singleton<PlayfabManager>.Instance.IsLoading) {
+            if (Singleton<PlayfabManager>.Instance.FirstSyncDone) {
                 StartTracking();
             } else {
                 // The listener is not removed after it fires. Each firing while subscribed reruns
