@@ -209,4 +209,32 @@ public class ClanTests
             Assert.Equal("Lions", rows[1].GetComponent<ClanLeaderboardEntryDisplay>().TextClanName.text);
         }
     }
+
+    [Fact]
+    public void AWonLeagueMatchRaisesTheWinnersClanAndLowersTheBeatenOpponentsClanByTheCrownsALoserLoses()
+    {
+        using (var devices = new ClanDevices())
+        {
+            string winner = devices.Start("a");
+            Found("Lions");
+            string loser = devices.Start("b");
+            Found("Tigers");
+            Statistics.Set(PlayFabServer.State.Players[winner], "MPPoints", 100);
+            Statistics.Set(PlayFabServer.State.Players[loser], "MPPoints", 110);
+            Statistics.Set(PlayFabServer.State.Players[loser], ClanFunctions.PointsStatistic, 50);
+            PlayFabServer.Save();
+
+            // The winner's next start is given the other player as the league opponent, whom the league match's
+            // start takes and whose defeat the match's end sends.
+            devices.Start("a");
+            MultiplayerData.UseNextOpponent();
+            Assert.Equal(loser, MultiplayerData.CurrentOpponent.PlayfabID);
+            PlayfabManager.Instance.OnMultiplayerMatchCompleted(1, 0, true, false);
+            Engine.RunSeconds(1f);
+
+            Assert.Equal(110, PlayfabManager.Instance.LastMatchResults.OrigOppPts);
+            Assert.Equal(30, Statistics.Value(PlayFabServer.State.Players[winner], ClanFunctions.PointsStatistic));
+            Assert.Equal(30, Statistics.Value(PlayFabServer.State.Players[loser], ClanFunctions.PointsStatistic));
+        }
+    }
 }

@@ -27,7 +27,8 @@ namespace Stubs.PlayFab
         /// a won match gives WinCrowns, a lost one takes LossCrowns (a tutorial match takes none),
         /// a draw changes nothing; a tournament match also adds to the tournament statistics. The
         /// Stats record counts the match, the streaks and the XP (_appData XPPerWin). Answers
-        /// {Stats (with the XP from before), MPPoints, Won, OrigOwnPts, OrigOppPts, PtsDiff, WinnerP, LoserP}.
+        /// {Stats (with the XP from before), MPPoints, Won, OrigOwnPts, OrigOppPts (the crowns of
+        /// the opponent GetOpponent gave), PtsDiff, WinnerP, LoserP (what the loser loses, negative)}.
         /// </summary>
         [CloudFunction("TmpMatchResult")]
         public static object TmpMatchResult(CloudContext c)
@@ -35,6 +36,7 @@ namespace Stubs.PlayFab
             bool won = c.Bool("bWon");
             bool draw = !won && c.Int("scoreLeft") == c.Int("scoreRight");
             int before = Statistics.Value(c.Player, "MPPoints") ?? 0;
+            int opponentBefore = OpponentFunctions.OpponentCrowns(c.Player);
             int diff = won ? WinCrowns : draw || c.Bool("bTute") ? 0 : -Math.Min(LossCrowns, before);
             int after = before + diff;
             Statistics.Set(c.Player, "MPPoints", after);
@@ -74,10 +76,10 @@ namespace Stubs.PlayFab
                 "MPPoints", after,
                 "Won", won,
                 "OrigOwnPts", before,
-                "OrigOppPts", 0,
+                "OrigOppPts", opponentBefore,
                 "PtsDiff", diff,
                 "WinnerP", WinCrowns,
-                "LoserP", LossCrowns);
+                "LoserP", won ? -Math.Min(LossCrowns, opponentBefore) : diff);
         }
 
         /// <summary>

@@ -14,13 +14,41 @@ namespace Stubs.PlayFab
         /// <summary>Crown distances tried in turn when looking for a real player.</summary>
         private static readonly int[] _windows = { 50, 150, 400 };
 
+        /// <summary>The caller's internal data key holding the id of the opponent last given to them.</summary>
+        public const string OpponentKey = "Opponent";
+
         /// <summary>
         /// {ID, ver}: the player with that id (a revenge match), or else a random other player
-        /// whose crowns are near the caller's, or else a bot. The answer has the shape of
-        /// OpponentTeamData: {PlayFabId, Name, Character, MPPoints, Country, XP[, opponentClan]}.
+        /// whose crowns are near the caller's, or else a bot; kept as the caller's opponent
+        /// (OpponentKey). The answer has the shape of OpponentTeamData: {PlayFabId, Name,
+        /// Character, MPPoints, Country, XP[, opponentClan]}.
         /// </summary>
         [CloudFunction("GetOpponent")]
         public static object GetOpponent(CloudContext c)
+        {
+            JsonObject opponent = FindOpponent(c);
+            c.Player.InternalData[OpponentKey] = Convert.ToString(opponent["PlayFabId"]);
+            return opponent;
+        }
+
+        /// <summary>The crowns of the opponent last given to the player (a bot's from its entry); 0 when there is none.</summary>
+        public static int OpponentCrowns(PlayerRecord player)
+        {
+            string id;
+            if (!player.InternalData.TryGetValue(OpponentKey, out id))
+            {
+                return 0;
+            }
+            JsonObject bot = BotById(id, player);
+            PlayerRecord opponent;
+            if (bot != null)
+            {
+                return Convert.ToInt32(bot["MPPoints"]);
+            }
+            return PlayFabServer.State.Players.TryGetValue(id, out opponent) ? Statistics.Value(opponent, "MPPoints") ?? 0 : 0;
+        }
+
+        private static JsonObject FindOpponent(CloudContext c)
         {
             string id = c.String("ID");
             if (!string.IsNullOrEmpty(id))
