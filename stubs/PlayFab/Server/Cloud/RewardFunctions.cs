@@ -11,13 +11,6 @@ namespace Stubs.PlayFab
 {
     public static class RewardFunctions
     {
-        /// <summary>Quests of a day when the title data has no DailyQuestsDefinition.</summary>
-        private static readonly JsonArray _defaultQuests = new JsonArray
-        {
-            CloudContext.Object("id", "PlayMatches", "threshold_value", 3, "reward", 5),
-            CloudContext.Object("id", "PlayMoreMatches", "threshold_value", 6, "reward", 10)
-        };
-
         #region Daily reward
 
         /// <summary>
@@ -138,11 +131,7 @@ namespace Stubs.PlayFab
             {
                 return board;
             }
-            JsonObject definition = c.TitleObject("DailyQuestsDefinition");
-            object definedQuests;
-            JsonArray quests = definition != null && definition.TryGetValue("Quests", out definedQuests) && definedQuests is JsonArray
-                ? (JsonArray) definedQuests
-                : _defaultQuests;
+            var quests = (JsonArray) c.TitleObject("DailyQuestsDefinition")["Quests"];
             var dealt = new JsonArray();
             foreach (JsonObject quest in quests.OfType<JsonObject>())
             {
