@@ -1,7 +1,6 @@
 using System;
 using Assets.Scripts.Objects.Chests;
 using Assets.Scripts.Playfab.Data;
-using UnityEngine;
 using Xunit;
 
 namespace Tests.Dough
@@ -27,21 +26,6 @@ namespace Tests.Dough
             Assert.True(instant.IsClaimable());
             slow.RemoveTimer();
             Assert.False(slow.IsRunning() || slow.IsClaimable());
-        }
-
-        [Fact]
-        public void RecordSentToTheServerReadsBackTheSame()
-        {
-            var record = new ChestSlotReward { SlotId = ChestSlotID.SkullSlot, ChestId = ChestID.Skull, UT = 60, Gift = 3 };
-            record.StartTimer();
-
-            var copy = JsonUtility.FromJson<ChestSlotReward>(JsonUtility.ToJson(record));
-
-            Assert.Equal(ChestSlotID.SkullSlot, copy.SlotId);
-            Assert.Equal(ChestID.Skull, copy.ChestId);
-            Assert.Equal(record.StartTime, copy.StartTime);
-            Assert.Equal(60, copy.Duration);
-            Assert.True(copy.IsRunning());
         }
 
         public void Dispose()

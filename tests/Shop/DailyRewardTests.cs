@@ -1,3 +1,4 @@
+using static SurrenderedStart;
 using Assets.Scripts.Core;
 using Assets.Scripts.Core.Dough;
 using DorlaVia.View.Window;
@@ -18,7 +19,7 @@ public class DailyRewardTests
     {
         using (new TestWorld())
         {
-            PiggyBankWindowTests.StartOnMainScreen();
+            StartOnMainScreen();
             Assert.NotNull(UiDriver.Find("Main/DailyReward/Timer"));
             Assert.Null(UiDriver.Find("Main/DailyReward/Alert"));
 
@@ -28,9 +29,9 @@ public class DailyRewardTests
             Engine.RunFrames(2);
             Assert.NotNull(UiDriver.Find("Main/DailyReward/Alert"));
 
-            PiggyBankWindowTests.Click("Main/DailyReward");
+            Click("Main/DailyReward");
             Assert.True(SurrenderedStart.IsOpen(WindowID.DailyRewards));
-            PiggyBankWindowTests.Click("DailyRewards/Days/Day1");
+            Click("DailyRewards/Days/Day1");
             Engine.RunFrames(3);
 
             Assert.Equal(600, Currency.Instance.Coins);

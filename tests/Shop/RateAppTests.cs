@@ -1,3 +1,4 @@
+using static SurrenderedStart;
 using System;
 using System.Linq;
 using Assets.Scripts.Core.Dough;
@@ -19,12 +20,12 @@ public class RateAppTests
     {
         using (new TestWorld())
         {
-            PiggyBankWindowTests.StartOnMainScreen();
+            StartOnMainScreen();
             GlobalData.StatsData.MatchesPlayedMultiplayer = 12;
 
             Assert.True(RateAppUtils.OpenWindowIfAppropriate());
             Engine.RunFrames(1);
-            PiggyBankWindowTests.Click("RateApp/RateButton");
+            Click("RateApp/RateButton");
 
             Assert.Equal(25, Currency.Instance.Diamonds);
             Assert.True(GlobalData.ApplicationData.RateAppOff);
@@ -32,9 +33,9 @@ public class RateAppTests
             Assert.Contains(EngineLog.History, line => line.Contains("Application.OpenURL: market://details?id="));
             Assert.False(RateAppUtils.OpenWindowIfAppropriate());
 
-            PiggyBankWindowTests.Click("Main/Settings");
+            Click("Main/Settings");
             int urls = EngineLog.History.Count(line => line.Contains("Application.OpenURL"));
-            PiggyBankWindowTests.Click("GlobalSettings/RateUs");
+            Click("GlobalSettings/RateUs");
             Assert.Equal(urls + 1, EngineLog.History.Count(line => line.Contains("Application.OpenURL")));
         }
     }
@@ -44,13 +45,13 @@ public class RateAppTests
     {
         using (new TestWorld())
         {
-            PiggyBankWindowTests.StartOnMainScreen();
+            StartOnMainScreen();
             Assert.False(RateAppUtils.OpenWindowIfAppropriate());
 
             GlobalData.StatsData.MatchesPlayedMultiplayer = 12;
             Assert.True(RateAppUtils.OpenWindowIfAppropriate());
             Engine.RunFrames(1);
-            PiggyBankWindowTests.Click("RateApp/CloseButton");
+            Click("RateApp/CloseButton");
             Assert.False(RateAppUtils.OpenWindowIfAppropriate());
 
             GlobalData.ApplicationData.RateAppLastShown = DateTime.UtcNow.Ticks - TimeSpan.FromHours(RateAppUtils.HoursBetweenDisplay).Ticks - 1;

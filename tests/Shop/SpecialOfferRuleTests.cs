@@ -1,3 +1,4 @@
+using static SurrenderedStart;
 using System.Collections.Generic;
 using Assets.Scripts.Core.Dough.Rewarding;
 using Assets.Scripts.Data;
@@ -17,7 +18,7 @@ public class SpecialOfferRuleTests
     {
         using (new TestWorld())
         {
-            PiggyBankWindowTests.StartOnMainScreen();
+            StartOnMainScreen();
             RewardPack later = Pack("later", 2);
             RewardPack starter = Pack("starter", 1);
             RewardPack special = Pack("special", 1);
