@@ -1,11 +1,8 @@
 using static SurrenderedStart;
-using System.Linq;
-using Assets.Scripts.Core;
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Data;
 using DorlaVia.Purchasing;
 using DorlaVia.View.Window;
-using Example;
 using Stubs.Engine;
 using Stubs.PlayFab;
 using Xunit;
