@@ -80,6 +80,23 @@ public class MatchTests
     }
 
     [Fact]
+    public void TheChatSendsTheChosenBubbleAndTheBotAnswersIt()
+    {
+        using (new TestWorld())
+        {
+            StartFirstMatch();
+            // The bot's greeting at the start comes first, so its answer is the next bubble it shows.
+            Assert.True(Engine.RunUntil(() => UiDriver.Find("Chat/OpponentBubble") != null, 5f), LastLog());
+            Click("Chat/Open");
+            Click("Chat/Window/TextGoodLuck");
+            Assert.Equal("TextGoodLuck", Text("Chat/PlayerBubble/Text"));
+            Assert.Null(UiDriver.Find("Chat/Window"));
+            // Resources/AI/ChatBot answers Good luck with Thanks after 1 to 3 s.
+            Assert.True(Engine.RunUntil(() => Text("Chat/OpponentBubble/Text") == "TextThanks", 4f), LastLog());
+        }
+    }
+
+    [Fact]
     public void TheResultIsTheLeftPlayersAndATieIsADrawOnlyWhereTheSettingsAllowIt()
     {
         using (new TestWorld())
@@ -156,6 +173,7 @@ public class MatchTests
             Engine.RunFrames(2);
             MatchManager match = Object.FindObjectOfType<MatchManager>();
             Assert.True(match.Settings.IsTutorial);
+            Assert.Null(UiDriver.Find("Chat/Open"));
             // The opponent stands still, so the steps and the goal depend on the player alone.
             match.PlayerRightController.SoccerPlayerIntelligence.ThinkingEnabled = false;
             Engine.RunSeconds(4f);

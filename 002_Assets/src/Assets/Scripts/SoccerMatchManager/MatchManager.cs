@@ -215,6 +215,17 @@ namespace Assets.Scripts.SoccerMatchManager
             SetPlayersEnabled(false);
             SetState(MatchState.NotStarted);
             UpdateHud();
+            StartCoroutine(DispatchSettingsApplied());
+        }
+
+        /// <summary>
+        /// The settings are applied while the screen is prepared, right after it was instantiated and
+        /// before any of its scripts' Start; the engine runs Start before the first frame's Update, so the
+        /// signal waits for that frame and reaches the listeners added in Start (ChatEngine).
+        /// </summary>
+        private IEnumerator DispatchSettingsApplied()
+        {
+            yield return null;
             SignalOnSettingsApplied.Dispatch();
         }
 
