@@ -97,6 +97,29 @@ public class MatchTests
     }
 
     [Fact]
+    public void TheInMatchSettingsCloseAfterARefusedSurrenderAndTheMatchGoesOn()
+    {
+        using (new TestWorld())
+        {
+            MatchManager match = StartFirstMatch();
+            Engine.RunUntil(() => match.CurrentState == MatchManager.MatchState.Playing, 5f);
+            Click("Options");
+            Click("SurrenderButton");
+            Click("NoButton");
+            Assert.True(IsOpen(WindowID.SettingsIngame));
+            Assert.Equal(0f, Time.timeScale);
+
+            Click("SettingsIngame/Close");
+            Assert.True(Engine.RunUntil(() => Game.WindowMgr.OpenedWindows.Count == 0, 2f), LastLog());
+            float played = match.CurrentTime;
+            Engine.RunSeconds(2f);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.True(match.CurrentTime > played + 1.5f, "clock still: " + match.CurrentTime);
+            Assert.Equal(MatchManager.MatchState.Playing, match.CurrentState);
+        }
+    }
+
+    [Fact]
     public void TheResultIsTheLeftPlayersAndATieIsADrawOnlyWhereTheSettingsAllowIt()
     {
         using (new TestWorld())
