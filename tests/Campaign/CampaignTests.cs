@@ -62,6 +62,9 @@ public class CampaignTests
             var settings = (CampaignLevelSettings)match.Settings;
             Assert.Equal("_cmat1", settings.MatchID);
             Assert.Equal("Dzeko", settings.OpponentCard.CharacterSettings.CardID.ToString());
+            // The campaign's end is logged as such, not as a league match's.
+            Assert.Single(EngineLog.History, line => line.Contains("event: campaign_match_ended"));
+            Assert.DoesNotContain(EngineLog.History, line => line.Contains("event: match_ended"));
 
             // The win and both of the season's star goals (wins too) give three stars; the chest reveals the coins.
             Assert.True(UiDriver.Find("AfterLevelCampaign/Stars/Star3").activeSelf);

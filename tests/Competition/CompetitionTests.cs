@@ -217,6 +217,8 @@ public class CompetitionTests
             Assert.True(Object.FindObjectOfType<MatchManager>().IsTournament);
             WinByOneGoal();
             Assert.Equal(MatchFunctions.WinCrowns, Statistics.Value(PlayFabServer.State.Players[player.PlayFabId], "tournament_daily_score"));
+            Assert.Single(EngineLog.History, line => line.Contains("event: tournament_match_ended {won=1, scoreDifference=1}"));
+            Assert.DoesNotContain(EngineLog.History, line => line.Contains("event: match_ended"));
 
             Assert.True(Engine.RunUntil(() => UiDriver.Find("AfterLevel/Next") != null, 20f), LastLog());
             UiDriver.Click("AfterLevel/Next");

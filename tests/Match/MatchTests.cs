@@ -120,6 +120,26 @@ public class MatchTests
     }
 
     [Fact]
+    public void ALeagueMatchsEndLogsItsResultAndTheMatchesPlayedOnce()
+    {
+        using (new TestWorld())
+        {
+            StartFirstMatch();
+            // As after nine matches, so this end is also the ten-match milestone.
+            GlobalData.StatsData.MatchesPlayedMultiplayer = 9;
+            Click("Options");
+            Click("SurrenderButton");
+            Click("YesButton");
+            Assert.True(Engine.RunUntil(() => IsOpen(WindowID.AfterLevel), 10f), LastLog());
+
+            var events = EngineLog.History.Where(line => line.Contains("[Firebase] event: ")).ToArray();
+            Assert.Single(events, line => line.Contains("event: match_ended {won=0, scoreDifference=-1}"));
+            Assert.Single(events, line => line.Contains("event: matches_played {count=10, count_str=10, won=0, scoreDifference=-1}"));
+            Assert.Single(events, line => line.Contains("event: matches_10x"));
+        }
+    }
+
+    [Fact]
     public void TheResultIsTheLeftPlayersAndATieIsADrawOnlyWhereTheSettingsAllowIt()
     {
         using (new TestWorld())

@@ -13,6 +13,7 @@ using Assets.Scripts.Objects.Trajectory;
 using Assets.Scripts.Playfab.Data;
 using Assets.Scripts.Screens.LevelScreen;
 using Assets.Scripts.UI;
+using Assets.Scripts.Utils.Firebase;
 using DorlaVia.Server.Playfab;
 using DorlaVia.View.Window;
 using strange.extensions.signal.impl;
@@ -433,8 +434,8 @@ namespace Assets.Scripts.SoccerMatchManager
         }
 
         /// <summary>
-        /// Campaign levels report their match; a boss fight and any other match report as the
-        /// multiplayer result.
+        /// Campaign levels report their match (PlayfabManager.OnMatchFinished logs it); a boss fight and
+        /// any other match report as the multiplayer result and log their end here.
         /// </summary>
         private void SendResult(bool won)
         {
@@ -450,10 +451,23 @@ namespace Assets.Scripts.SoccerMatchManager
             else if (MultiplayerData.CurrentOpponent != null && MultiplayerData.CurrentOpponent.Type == OpponentType.Boss)
             {
                 playfab.OnMultiplayerBossMatchCompleted(ScoreLeft, ScoreRight, won, playfab.Player.LastKilledBoss + 1);
+                FirebaseManager.LogMatchEnded(won, ScoreLeft - ScoreRight);
             }
             else
             {
                 playfab.OnMultiplayerMatchCompleted(ScoreLeft, ScoreRight, won, Settings.IsTutorial, Settings.IsTournament);
+                // The server counts this match; its answer brings the new count only later.
+                int played = GlobalData.StatsData.MatchesPlayedTotal + 1;
+                if (Settings.IsTournament)
+                {
+                    FirebaseManager.LogTournamentMatchEnded(won, ScoreLeft - ScoreRight);
+                }
+                else
+                {
+                    FirebaseManager.LogMatchEnded(won, ScoreLeft - ScoreRight);
+                }
+                FirebaseManager.LogMatchesPlayed(played, won, ScoreLeft - ScoreRight);
+                FirebaseManager.LogTotalMatchesPlayed(played);
             }
         }
 
