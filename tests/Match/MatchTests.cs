@@ -80,6 +80,66 @@ public class MatchTests
     }
 
     [Fact]
+    public void TheChatSendsTheChosenBubbleAndTheBotAnswersIt()
+    {
+        using (new TestWorld())
+        {
+            StartFirstMatch();
+            // The bot's greeting at the start comes first, so its answer is the next bubble it shows.
+            Assert.True(Engine.RunUntil(() => UiDriver.Find("Chat/OpponentBubble") != null, 5f), LastLog());
+            Click("Chat/Open");
+            Click("Chat/Window/TextGoodLuck");
+            Assert.Equal("TextGoodLuck", Text("Chat/PlayerBubble/Text"));
+            Assert.Null(UiDriver.Find("Chat/Window"));
+            // Resources/AI/ChatBot answers Good luck with Thanks after 1 to 3 s.
+            Assert.True(Engine.RunUntil(() => Text("Chat/OpponentBubble/Text") == "TextThanks", 4f), LastLog());
+        }
+    }
+
+    [Fact]
+    public void TheInMatchSettingsCloseAfterARefusedSurrenderAndTheMatchGoesOn()
+    {
+        using (new TestWorld())
+        {
+            MatchManager match = StartFirstMatch();
+            Engine.RunUntil(() => match.CurrentState == MatchManager.MatchState.Playing, 5f);
+            Click("Options");
+            Click("SurrenderButton");
+            Click("NoButton");
+            Assert.True(IsOpen(WindowID.SettingsIngame));
+            Assert.Equal(0f, Time.timeScale);
+
+            Click("SettingsIngame/Close");
+            Assert.True(Engine.RunUntil(() => Game.WindowMgr.OpenedWindows.Count == 0, 2f), LastLog());
+            float played = match.CurrentTime;
+            Engine.RunSeconds(2f);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.True(match.CurrentTime > played + 1.5f, "clock still: " + match.CurrentTime);
+            Assert.Equal(MatchManager.MatchState.Playing, match.CurrentState);
+        }
+    }
+
+    [Fact]
+    public void ALeagueMatchsEndLogsItsResultAndTheMatchesPlayedOnce()
+    {
+        using (new TestWorld())
+        {
+            StartFirstMatch();
+            // As after nine matches, so this end is also the ten-match milestone.
+            GlobalData.StatsData.MatchesPlayedMultiplayer = 9;
+            Click("Options");
+            Click("SurrenderButton");
+            Click("YesButton");
+            Assert.True(Engine.RunUntil(() => IsOpen(WindowID.AfterLevel), 10f), LastLog());
+
+            var events = EngineLog.History.Where(line => line.Contains("[Firebase] event: ")).ToArray();
+            Assert.Single(events, line => line.Contains("event: match_ended {won=0, scoreDifference=-1}"));
+            Assert.Single(events, line => line.Contains("event: matches_played {count=10, count_str=10, won=0, scoreDifference=-1}"));
+            Assert.Single(events, line => line.Contains("event: matches_10x"));
+        }
+    }
+
+    [Fact]
     public void TheResultIsTheLeftPlayersAndATieIsADrawOnlyWhereTheSettingsAllowIt()
     {
         using (new TestWorld())
@@ -156,6 +216,7 @@ public class MatchTests
             Engine.RunFrames(2);
             MatchManager match = Object.FindObjectOfType<MatchManager>();
             Assert.True(match.Settings.IsTutorial);
+            Assert.Null(UiDriver.Find("Chat/Open"));
             // The opponent stands still, so the steps and the goal depend on the player alone.
             match.PlayerRightController.SoccerPlayerIntelligence.ThinkingEnabled = false;
             Engine.RunSeconds(4f);
