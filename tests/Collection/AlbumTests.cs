@@ -184,6 +184,11 @@ public class AlbumTests
             Assert.True(won.Rarity > Assets.Scripts.Objects.LeveledCards.Presets.RarityTag.Common);
             Assert.NotNull(UiDriver.Find("Trade/ClaimedCardParent"));
             Assert.False(UiDriver.Find("Trade/TradeButton").GetComponent<Button>().interactable);
+            // The card won for the first time: one card on the device, the card and its one card on the server, after a restart too.
+            Assert.Equal(1, CharacterCard.GetCachedCard(won.ID).Data.NumOfCardsOwned);
+            Assert.Equal(2, Accounts.FindItem(ReturningPlayer.Server, won.ID.ToString()).RemainingUses);
+            ReturningPlayer.Restart();
+            Assert.Equal(1, CharacterCard.GetCachedCard(won.ID).Data.NumOfCardsOwned);
         }
     }
 

@@ -42,7 +42,10 @@ namespace Stubs.PlayFab
             return c.Changed("ID", item.ItemId, "RemainingUses", item.RemainingUses ?? 0);
         }
 
-        /// <summary>{items:[{ID, Amount}]}: AddUserItemUses for each entry.</summary>
+        /// <summary>
+        /// {items:[{ID, Amount}]}: AddUserItemUses for each entry; the amount of a card unlocked by it
+        /// already counts the card itself (UnlockAndAddCards raised it).
+        /// </summary>
         [CloudFunction("AddUserItemsUses")]
         public static object AddUserItemsUses(CloudContext c)
         {
@@ -68,9 +71,7 @@ namespace Stubs.PlayFab
             {
                 throw c.Fail("The amount of " + itemId + " must be positive");
             }
-            // An item granted for the first time is one use more: the card itself besides its
-            // duplicates, as the game counts it.
-            return Accounts.GrantItem(c.Player, itemId, uses + (Accounts.FindItem(c.Player, itemId) == null ? 1 : 0));
+            return Accounts.GrantItem(c.Player, itemId, uses);
         }
 
         /// <summary>
