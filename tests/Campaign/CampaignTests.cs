@@ -71,7 +71,9 @@ public class CampaignTests
             Assert.Equal("30", Text("CurrencyReward(Clone)/Amount"));
             UiDriver.Click("AfterLevelCampaign/Next");
             Assert.True(Engine.RunUntil(() => Game.ScreenMgr.CurrentScreenID == "Campaign", 5f), LastLog());
-            Assert.True(Currency.Instance.GetCurrency(CurrencyID.Coins) > coins);
+            // The 30 coins count once, on the device and on the server.
+            Assert.Equal(coins + 30, Currency.Instance.GetCurrency(CurrencyID.Coins));
+            Assert.Equal(coins + 30, PlayFabServer.State.Players[account].Currencies["CN"]);
 
             Assert.Equal("Gold", Stadium(1));
             Assert.Equal("StarOn", Star(1, 3));
@@ -93,6 +95,7 @@ public class CampaignTests
             Assert.Equal("StarOn", Star(1, 3));
             Assert.True(MatchButton(2).enabled);
             Assert.False(MatchButton(3).enabled);
+            Assert.Equal(coins + 30, Currency.Instance.GetCurrency(CurrencyID.Coins));
         }
     }
 

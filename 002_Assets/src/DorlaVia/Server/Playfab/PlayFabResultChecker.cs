@@ -155,9 +155,12 @@ namespace DorlaVia.Server.Playfab
             ApplyServerData(result);
         }
 
+        /// <summary>
+        /// Nothing is taken: the result window adds the match's coins on the device when its
+        /// rewards animation ends (DoAfterAnimation), so the server's balances would count them twice.
+        /// </summary>
         public void TmpMatchCoins(object result)
         {
-            ApplyServerData(result);
         }
 
         public void UseVideoAdDouble(object result)
