@@ -100,11 +100,12 @@ public class CampaignTests
     }
 
     [Fact]
-    public void TheStarBriefcaseIsClaimedOnceEnoughStarsAreGathered()
+    public void TheStarBriefcaseIsClaimedOnceEnoughStarsAreGatheredOnClientAndServer()
     {
         using (new TestWorld())
         {
-            OpenCampaign(StartReturningPlayer());
+            string account = StartReturningPlayer();
+            OpenCampaign(account);
             long diamonds = Currency.Instance.GetCurrency(CurrencyID.Diamonds);
 
             // Too few stars: the briefcase pays nothing.
@@ -117,9 +118,14 @@ public class CampaignTests
             Assert.True(UiDriver.Find("Season1/Briefcase/Claim").activeSelf);
 
             UiDriver.Click("Season1/Briefcase");
+            Engine.RunFrames(2);
             Assert.Equal(diamonds + 5, Currency.Instance.GetCurrency(CurrencyID.Diamonds));
+            Assert.Equal(diamonds + 5, PlayFabServer.State.Players[account].Currencies["DM"]);
             Assert.Null(UiDriver.Find("Season1/Briefcase"));
             Assert.True(SoccerCampaignsManager.Instance.GetSeason("_camp1").GetCampaignRewards()[0].IsClaimed());
+
+            Restart();
+            Assert.Equal(diamonds + 5, Currency.Instance.GetCurrency(CurrencyID.Diamonds));
         }
     }
 

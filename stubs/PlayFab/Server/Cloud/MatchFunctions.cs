@@ -295,8 +295,8 @@ namespace Stubs.PlayFab
         }
 
         /// <summary>
-        /// {seasonIndex, chestIndex, difficulty}: the season's reward chest (CampaignDefinition cRew),
-        /// granted once for each chest and difficulty.
+        /// {seasonIndex, chestIndex, difficulty}: the season's star briefcase (CampaignDefinition cRew,
+        /// its currencies in CampaignChests), granted once for each chest and difficulty.
         /// </summary>
         [CloudFunction("ClaimCampaignChest")]
         public static object ClaimCampaignChest(CloudContext c)
@@ -313,9 +313,20 @@ namespace Stubs.PlayFab
             {
                 throw c.Fail("No campaign chest for season " + index);
             }
+            JsonObject chests = c.TitleObject("CampaignChests");
+            object chest;
+            if (chests == null || !chests.TryGetValue(Convert.ToString(season["cRew"]), out chest) || !(chest is JsonObject))
+            {
+                throw c.Fail("Unknown campaign chest: " + season["cRew"]);
+            }
             c.Player.InternalData[key] = c.UnixNow.ToString();
-            var chest = (JsonObject) ChestFunctions.GetChest(new CloudContext(c.Player, CloudContext.Object("ChestType", Convert.ToString(season["cRew"])), new List<LogStatement>()));
-            return c.Changed("Granted", chest["Granted"]);
+            var granted = new JsonArray();
+            foreach (var pair in (JsonObject) chest)
+            {
+                Accounts.AddCurrency(c.Player, pair.Key, Convert.ToInt32(pair.Value));
+                granted.Add(CloudContext.Object("ID", pair.Key, "Amount", pair.Value));
+            }
+            return c.Changed("Granted", granted);
         }
     }
 }

@@ -5,6 +5,8 @@ using Assets.ExternalAssets.DorlaVia.CampaignSystem.Season;
 using Assets.Scripts.Core.Dough;
 using static Assets.Scripts.Data.GlobalData;
 using Assets.Scripts.Graphic.Rewards;
+using Assets.Scripts.SoccerMatchManager;
+using DorlaVia.Server.Playfab;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -80,6 +82,11 @@ namespace Assets.Scripts.Screens.CampaignScreen
         {
           Currency.Instance.AddCurrencies(currenciesToAdd, true, false);
         }
+
+        // The server books the same reward for this season, reward position and difficulty.
+        var campaigns = SoccerCampaignsManager.Instance;
+        PlayfabManager.Instance.ClaimCampaignChest(campaigns.GetSeasonIndex(_season.UniqueID.Value),
+          _season.GetCampaignRewards().IndexOf(_currentReward), campaigns.CurrentDifficulty);
 
         // Mark the reward claimed before saving, so the saved season already holds the claim.
         _currentReward.SetClaimed(true);
