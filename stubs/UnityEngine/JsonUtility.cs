@@ -81,7 +81,8 @@ namespace UnityEngine
             JToken token;
             try
             {
-                token = JToken.Parse(json);
+                // Strings stay strings, as in Unity: no date tokens from ISO text.
+                token = JToken.ReadFrom(new JsonTextReader(new StringReader(json)) { DateParseHandling = DateParseHandling.None });
             }
             catch (JsonException e)
             {

@@ -117,6 +117,24 @@ public class ServerOfferTests
     }
 
     [Fact]
+    public void AtALaterStartTheOffersShowAgainOnceTheSavedShowTimeHasPassed()
+    {
+        using (new TestWorld())
+        {
+            StartWithSixWins(20);
+            Click("ServerOffer/CloseButton");
+            Click("ServerOffer/CloseButton");
+            // The saved show time (kept as ISO text) an hour back, as after the offers' spacing.
+            GlobalData.ApplicationData.ServerOfferLastShownTime = System.DateTime.Now.AddHours(-1);
+            GlobalData.ApplicationDS.Save();
+
+            Engine.Reset();
+            StartAtMainScreen();
+            Assert.True(IsOpen(WindowID.ServerOffer), LastLog());
+        }
+    }
+
+    [Fact]
     public void PastTheMatchCountTheResultWindowsNextShowsAnInterstitial()
     {
         using (new TestWorld())
