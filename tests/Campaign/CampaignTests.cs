@@ -74,7 +74,9 @@ public class CampaignTests
             Assert.Equal("30", Text("CurrencyReward(Clone)/Amount"));
             UiDriver.Click("AfterLevelCampaign/Next");
             Assert.True(Engine.RunUntil(() => Game.ScreenMgr.CurrentScreenID == "Campaign", 5f), LastLog());
-            Assert.True(Currency.Instance.GetCurrency(CurrencyID.Coins) > coins);
+            // The 30 coins count once, on the device and on the server.
+            Assert.Equal(coins + 30, Currency.Instance.GetCurrency(CurrencyID.Coins));
+            Assert.Equal(coins + 30, PlayFabServer.State.Players[account].Currencies["CN"]);
 
             Assert.Equal("Gold", Stadium(1));
             Assert.Equal("StarOn", Star(1, 3));
@@ -96,15 +98,17 @@ public class CampaignTests
             Assert.Equal("StarOn", Star(1, 3));
             Assert.True(MatchButton(2).enabled);
             Assert.False(MatchButton(3).enabled);
+            Assert.Equal(coins + 30, Currency.Instance.GetCurrency(CurrencyID.Coins));
         }
     }
 
     [Fact]
-    public void TheStarBriefcaseIsClaimedOnceEnoughStarsAreGathered()
+    public void TheStarBriefcaseIsClaimedOnceEnoughStarsAreGatheredOnClientAndServer()
     {
         using (new TestWorld())
         {
-            OpenCampaign(StartReturningPlayer());
+            string account = StartReturningPlayer();
+            OpenCampaign(account);
             long diamonds = Currency.Instance.GetCurrency(CurrencyID.Diamonds);
 
             // Too few stars: the briefcase pays nothing.
@@ -117,9 +121,14 @@ public class CampaignTests
             Assert.True(UiDriver.Find("Season1/Briefcase/Claim").activeSelf);
 
             UiDriver.Click("Season1/Briefcase");
+            Engine.RunFrames(2);
             Assert.Equal(diamonds + 5, Currency.Instance.GetCurrency(CurrencyID.Diamonds));
+            Assert.Equal(diamonds + 5, PlayFabServer.State.Players[account].Currencies["DM"]);
             Assert.Null(UiDriver.Find("Season1/Briefcase"));
             Assert.True(SoccerCampaignsManager.Instance.GetSeason("_camp1").GetCampaignRewards()[0].IsClaimed());
+
+            Restart();
+            Assert.Equal(diamonds + 5, Currency.Instance.GetCurrency(CurrencyID.Diamonds));
         }
     }
 
