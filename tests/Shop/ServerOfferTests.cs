@@ -4,6 +4,7 @@ using System.Linq;
 using Assets.Scripts.Core;
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Data;
+using Assets.Scripts.Objects.LeveledCards.Characters;
 using Assets.Scripts.Playfab;
 using Assets.Scripts.Timers;
 using DorlaVia.View.Window;
@@ -41,12 +42,14 @@ public class ServerOfferTests
             Engine.RunFrames(3);
             Assert.Equal(75, Currency.Instance.Diamonds);
             Assert.Equal(75, Accounts.Balance(player, "DM"));
-            Assert.Equal(5, player.Inventory.Where(i => i.ItemId == "Giroud").Sum(i => i.RemainingUses ?? 0));
+            Assert.Equal(6, player.Inventory.Where(i => i.ItemId == "Giroud").Sum(i => i.RemainingUses ?? 0));
             Assert.DoesNotContain(ServerSpecialOfferManager.Instance.AvailableOffers, o => o.ID == "offer_giroud_cards");
 
             Click("ServerOffer/CardClaimButton");
             Engine.RunFrames(2);
             Assert.False(IsOpen(WindowID.ServerOffer));
+            // Five new cards: the client counts them, the server holds them and the card itself.
+            Assert.Equal(5, CharacterCard.GetCachedCard("Giroud").Data.NumOfCardsOwned);
         }
     }
 

@@ -4,6 +4,7 @@ using Assets.Scripts.Core;
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.Dough.View;
 using Assets.Scripts.Data.Offers;
+using Assets.Scripts.Objects.LeveledCards.Characters;
 using Assets.Scripts.Windows;
 using DorlaVia.View.Window;
 using Example;
@@ -113,7 +114,11 @@ public class ShopTests
             Click("OfferPlayer/CloseBtn");
             Engine.RunFrames(3);
             Assert.Equal(300, Accounts.Balance(Accounts.Current(), "CN"));
-            Assert.Contains(EngineLog.History, line => line.Contains("card_purchased {character=" + OfferManager.Instance.cardOffers[2].cardID + ", price=200}"));
+            string card = OfferManager.Instance.cardOffers[2].cardID.ToString();
+            Assert.Contains(EngineLog.History, line => line.Contains("card_purchased {character=" + card + ", price=200}"));
+            // A new card: one copy on the client, the card itself and the copy on the server.
+            Assert.Equal(1, CharacterCard.GetCachedCard(card).Data.NumOfCardsOwned);
+            Assert.Equal(2, Accounts.FindItem(Accounts.Current(), card).RemainingUses);
         }
     }
 

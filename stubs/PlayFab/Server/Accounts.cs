@@ -230,6 +230,15 @@ namespace Stubs.PlayFab
         }
 
         /// <summary>
+        /// Grants copies of a card: a card granted for the first time is one use more, the card itself
+        /// besides its duplicates, as the game counts it (InventoryServer takes the owned copy off).
+        /// </summary>
+        public static ItemInstance GrantCard(PlayerRecord player, string itemId, int copies)
+        {
+            return GrantItem(player, itemId, copies + (FindItem(player, itemId) == null ? 1 : 0));
+        }
+
+        /// <summary>
         /// Grants uses of a catalog item: an owned item gets the uses added, a new one is granted
         /// with them (RemainingUses counts the owned copy).
         /// </summary>

@@ -323,9 +323,7 @@ namespace Stubs.PlayFab
             }
             foreach (ChestContent content in record.Cards.Concat(record.Hats).Concat(record.Accessories))
             {
-                // A card won for the first time is one use more: the card itself besides its
-                // duplicates, as the game counts it.
-                Accounts.GrantItem(c.Player, content.ID, content.Amount + (Accounts.FindItem(c.Player, content.ID) == null ? 1 : 0));
+                Accounts.GrantCard(c.Player, content.ID, content.Amount);
                 granted.Add(CloudContext.Object("ID", content.ID, "Amount", content.Amount));
             }
             return granted;

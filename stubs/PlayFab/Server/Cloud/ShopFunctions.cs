@@ -99,7 +99,7 @@ namespace Stubs.PlayFab
             }
             if (count > 0)
             {
-                Accounts.GrantItem(c.Player, card, count);
+                Accounts.GrantCard(c.Player, card, count);
             }
             slot[card] = bought + count;
             c.SetReadOnly(PeriodFunctions.PeriodKey, period);
@@ -149,7 +149,7 @@ namespace Stubs.PlayFab
                     var card = content as JsonObject;
                     if (card != null)
                     {
-                        Accounts.GrantItem(c.Player, Convert.ToString(card["id"]), Math.Max(1, PeriodFunctions.Number(card, "amount")));
+                        Accounts.GrantCard(c.Player, Convert.ToString(card["id"]), Math.Max(1, PeriodFunctions.Number(card, "amount")));
                     }
                     break;
                 case "CoinsIncome":
