@@ -139,9 +139,10 @@ public class ChestTests
 
             UiDriver.Click("ChestSpeedup/VideoButton");
             Engine.RunFrames(3);
-            // 28800 s less the server's 3600 (_appData.VART), on the server and in the window.
-            Assert.Equal(25200, ChestFunctions.Timers(ReturningPlayer.Server).Single().Duration);
-            Assert.Equal("7h 00m", UiDriver.Find("ChestSpeedup/TimerText").GetComponent<TMPro.TextMeshProUGUI>().text);
+            // 28800 s less the server's 3600 (_appData.VART), on the server and in the window (less the
+            // wall clock's second that may have passed since the unlock started).
+            Assert.InRange(ChestFunctions.Timers(ReturningPlayer.Server).Single().Duration, 25199, 25200);
+            Assert.Contains(UiDriver.Find("ChestSpeedup/TimerText").GetComponent<TMPro.TextMeshProUGUI>().text, new[] { "7h 00m", "6h 59m" });
         }
     }
     [Fact]
