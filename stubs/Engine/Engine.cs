@@ -1,7 +1,8 @@
 // Stand-in engine internals (not an engine API): the frame loop that the example and tests drive.
 // One frame: advance the simulated clock; input; Stubs.Engine.FrameQueue.RunPending(); Start for new
 // scripts; fixed steps (FixedUpdate, the FixedStep hook, WaitForFixedUpdate); Update; coroutines,
-// Invoke and delayed Destroy; LateUpdate; objects destroyed this frame; WaitForEndOfFrame.
+// Invoke and delayed Destroy; animators (their animation events); LateUpdate; objects destroyed this
+// frame; WaitForEndOfFrame.
 // Also: pausing (OnApplicationFocus / OnApplicationPause), quitting, and a fresh state for tests.
 using System;
 using UnityEngine;
@@ -64,6 +65,13 @@ namespace Stubs.Engine
                 RunFixedSteps();
                 CallAll("Update");
                 Scheduler.ResumeAfterUpdate();
+                foreach (var animator in Registry.Animators.ToArray())
+                {
+                    if (animator.isActiveAndEnabled)
+                    {
+                        animator.Update(Clock.DeltaTime);
+                    }
+                }
                 CallAll("LateUpdate");
                 Lifecycle.FlushDestroys();
                 Scheduler.ResumeEndOfFrame();

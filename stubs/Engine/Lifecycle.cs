@@ -182,6 +182,7 @@ namespace Stubs.Engine
             var mb = c as MonoBehaviour;
             if (mb == null)
             {
+                (c as Animator)?.Restart();
                 return;
             }
             if (!mb._awoken)

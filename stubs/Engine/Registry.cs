@@ -1,6 +1,6 @@
 // Stand-in engine internals (not an engine API): the live objects of the headless engine — scene
-// roots in order, every component and behaviour in creation order, live ScriptableObjects — and the
-// FindObjectOfType(s) searches over them.
+// roots in order, every component, behaviour and animator in creation order, live ScriptableObjects —
+// and the FindObjectOfType(s) searches over them.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -13,6 +13,7 @@ namespace Stubs.Engine
         internal static readonly List<GameObject> Roots = new List<GameObject>();
         internal static readonly List<Component> Components = new List<Component>();
         internal static readonly List<MonoBehaviour> Behaviours = new List<MonoBehaviour>();
+        internal static readonly List<Animator> Animators = new List<Animator>();
         internal static readonly List<ScriptableObject> ScriptableObjects = new List<ScriptableObject>();
         private static bool _dirty;
 
@@ -27,6 +28,10 @@ namespace Stubs.Engine
             if (c is MonoBehaviour mb)
             {
                 Behaviours.Add(mb);
+            }
+            if (c is Animator animator)
+            {
+                Animators.Add(animator);
             }
         }
 
@@ -50,6 +55,7 @@ namespace Stubs.Engine
             _dirty = false;
             Components.RemoveAll(c => c._destroyed);
             Behaviours.RemoveAll(c => c._destroyed);
+            Animators.RemoveAll(c => c._destroyed);
             ScriptableObjects.RemoveAll(c => c._destroyed);
             Roots.RemoveAll(c => c._destroyed);
         }
@@ -59,6 +65,7 @@ namespace Stubs.Engine
             Roots.Clear();
             Components.Clear();
             Behaviours.Clear();
+            Animators.Clear();
             ScriptableObjects.Clear();
             _dirty = false;
         }

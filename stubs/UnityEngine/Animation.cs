@@ -1,6 +1,7 @@
-// Stand-in for UnityEngine.Animator, AnimatorStateInfo, Animation, AnimationCurve, Keyframe and
-// Gradient. The Animator keeps parameters (bools, ints, floats, triggers) and speed as plain state;
-// no state machine runs. Curves and gradients evaluate their keys.
+// Stand-in for UnityEngine.Animator, AnimatorStateInfo, AnimationEvent, Animation, AnimationCurve, Keyframe
+// and Gradient. The Animator keeps parameters (bools, ints, floats, triggers) and speed as plain state;
+// no state machine runs, but the animation events listed on it play as one clip. Curves and gradients
+// evaluate their keys.
 using System;
 using System.Collections.Generic;
 
@@ -66,7 +67,16 @@ namespace UnityEngine
         public bool defaultBool { get; set; }
     }
 
-    /// <summary>Plain parameter state; the current state is what Play named last.</summary>
+    /// <summary>An animation event: time seconds into the clip, functionName is sent to the Animator's object.</summary>
+    [Serializable]
+    public class AnimationEvent
+    {
+        public float time;
+        public string functionName;
+    }
+
+    /// <summary>Plain parameter state; the current state is what Play named last. The animation events listed
+    /// in m_Events play from the clip's start when the Animator is activated and when a trigger restarts it.</summary>
     public class Animator : Behaviour
     {
         private readonly Dictionary<int, bool> _bools = new Dictionary<int, bool>();
@@ -78,6 +88,8 @@ namespace UnityEngine
 
         [SerializeField] private RuntimeAnimatorController m_Controller;
         [SerializeField] private float m_Speed = 1f;
+        [SerializeField] private AnimationEvent[] m_Events = new AnimationEvent[0];
+        private float _clipTime;
 
         public RuntimeAnimatorController runtimeAnimatorController { get => m_Controller; set => m_Controller = value; }
         public float speed { get => m_Speed; set => m_Speed = value; }
@@ -150,8 +162,15 @@ namespace UnityEngine
         public void SetFloat(string name, float value, float dampTime, float deltaTime) => _floats[Hash(name)] = value;
         public float GetFloat(string name) => _floats.TryGetValue(Hash(name), out var v) ? v : 0f;
         public float GetFloat(int id) => _floats.TryGetValue(id, out var v) ? v : 0f;
-        public void SetTrigger(string name) => _triggers.Add(Hash(name));
-        public void SetTrigger(int id) => _triggers.Add(id);
+        public void SetTrigger(string name) => SetTrigger(Hash(name));
+
+        public void SetTrigger(int id)
+        {
+            _triggers.Add(id);
+            Restart();
+        }
+
+        internal void Restart() => _clipTime = 0f;
         public void ResetTrigger(string name) => _triggers.Remove(Hash(name));
         public void ResetTrigger(int id) => _triggers.Remove(id);
 
@@ -198,8 +217,19 @@ namespace UnityEngine
             _state = 0;
         }
 
+        /// <summary>Moves the clip on by deltaTime times speed and sends the events passed on the way (the
+        /// engine calls it every frame with the frame's game time).</summary>
         public void Update(float deltaTime)
         {
+            float from = _clipTime;
+            _clipTime += deltaTime * m_Speed;
+            foreach (var e in m_Events)
+            {
+                if (e.time >= from && e.time < _clipTime && isActiveAndEnabled)
+                {
+                    gameObject.SendMessage(e.functionName);
+                }
+            }
         }
 
         public void StopPlayback()

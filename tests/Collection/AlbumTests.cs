@@ -7,6 +7,7 @@ using DorlaVia.View.Window;
 using Stubs.Engine;
 using Stubs.PlayFab;
 using TMPro;
+using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
@@ -72,6 +73,38 @@ public class AlbumTests
             Assert.Equal("2", item.CustomData["lvl"]);
             // The card itself is one of its uses.
             Assert.Equal(1, item.RemainingUses);
+
+            // The window's clip reveals level 2's gains, then counts the 4 cards spent down to 0.
+            Assert.Equal("30", Text("PlayerUpgraded/Strength/TotalValueText"));
+            Engine.RunSeconds(6f);
+            Assert.Equal(new[] { "33", "32", "32" }, new[] { "Strength", "Speed", "Jump" }.Select(s => Text("PlayerUpgraded/" + s + "/TotalValueText")));
+            Assert.Equal("+3", Text("PlayerUpgraded/Strength/AdditionText"));
+            Assert.Equal("0", Text("PlayerUpgraded/CardCount"));
+            UiDriver.Click("PlayerUpgraded/CloseButton");
+            Assert.False(SurrenderedStart.IsOpen(WindowID.PlayerUpgraded));
+        }
+    }
+
+    [Fact]
+    public void SkippingTheUpgradeRevealEndsItSoonerAndTheContinueEventRestoresTheSpeed()
+    {
+        using (new TestWorld())
+        {
+            ReturningPlayer.Start(p => Accounts.GrantItem(p, "Barnetta", 4));
+            UiDriver.Click("NavigationBar/Album");
+            Engine.RunFrames(3);
+            UiDriver.Click("CardStackPlayers/Barnetta/View/Button");
+            UiDriver.Click("Album/Upgrade");
+            Engine.RunFrames(3);
+            var animator = UiDriver.Find("PlayerUpgraded/Upgrading").GetComponent<Animator>();
+            UiDriver.Click("PlayerUpgraded/SkipButton");
+            Assert.Equal(5f, animator.speed);
+
+            // The 4.5 s clip plays in 0.9 s; without the skip only the strength would show by now.
+            Engine.RunSeconds(1f);
+            Assert.Equal("32", Text("PlayerUpgraded/Jump/TotalValueText"));
+            Assert.Equal("0", Text("PlayerUpgraded/CardCount"));
+            Assert.Equal(1f, animator.speed);
         }
     }
 

@@ -80,11 +80,12 @@ public class MatchTests
     }
 
     [Fact]
-    public void TheChatSendsTheChosenBubbleAndTheBotAnswersIt()
+    public void TheChatSendsTheChosenBubblesOneAtATimeAndTheBotAnswersEach()
     {
         using (new TestWorld())
         {
-            StartFirstMatch();
+            // The opponent stands still, so no goal brings another bot message.
+            StartFirstMatch().PlayerRightController.SoccerPlayerIntelligence.ThinkingEnabled = false;
             // The bot's greeting at the start comes first, so its answer is the next bubble it shows.
             Assert.True(Engine.RunUntil(() => UiDriver.Find("Chat/OpponentBubble") != null, 5f), LastLog());
             Click("Chat/Open");
@@ -93,6 +94,16 @@ public class MatchTests
             Assert.Null(UiDriver.Find("Chat/Window"));
             // Resources/AI/ChatBot answers Good luck with Thanks after 1 to 3 s.
             Assert.True(Engine.RunUntil(() => Text("Chat/OpponentBubble/Text") == "TextThanks", 4f), LastLog());
+            Click("Chat/Open");
+            Assert.Null(UiDriver.Find("Chat/Window"));
+
+            // Each bubble's clip calls DeactivateBubble 4 s after it shows; then the window opens again.
+            Assert.True(Engine.RunUntil(() => UiDriver.Find("Chat/PlayerBubble") == null && UiDriver.Find("Chat/OpponentBubble") == null, 5f), LastLog());
+            Click("Chat/Open");
+            Click("Chat/Window/TextGoodLuck");
+            Assert.Equal("TextGoodLuck", Text("Chat/PlayerBubble/Text"));
+            Assert.True(Engine.RunUntil(() => UiDriver.Find("Chat/OpponentBubble") != null, 4f), LastLog());
+            Assert.Equal("TextThanks", Text("Chat/OpponentBubble/Text"));
         }
     }
 
