@@ -1,7 +1,7 @@
-// Stand-in for UnityEngine.Animator, AnimatorStateInfo, AnimationEvent, Animation, AnimationCurve, Keyframe
-// and Gradient. The Animator keeps parameters (bools, ints, floats, triggers) and speed as plain state;
-// no state machine runs, but the animation events listed on it play as one clip. Curves and gradients
-// evaluate their keys.
+// Stand-in for UnityEngine.Animator, AnimatorStateInfo, AnimationEvent, Animation, AnimationCurve,
+// Keyframe and Gradient. The Animator keeps parameters (bools, ints, floats, triggers) and speed as
+// plain state; no state machine runs, but the animation events listed on it play as one clip. Curves
+// and gradients evaluate their keys.
 using System;
 using System.Collections.Generic;
 
@@ -171,6 +171,7 @@ namespace UnityEngine
         }
 
         internal void Restart() => _clipTime = 0f;
+
         public void ResetTrigger(string name) => _triggers.Remove(Hash(name));
         public void ResetTrigger(int id) => _triggers.Remove(id);
 
