@@ -52,8 +52,40 @@ public class MatchTests
             // The chest reveals the rewards, the XP flies to the profile, then Next leads to the main screen.
             UiDriver.Click("ChestButton");
             Assert.True(Engine.RunUntil(() => UiDriver.Find("AfterLevel/Next") != null, 20f), "no Next:\n" + LastLog());
+            // Before the fourth win no coins are doubled by a video.
+            Assert.Null(UiDriver.Find("VideoButton"));
             UiDriver.Click("AfterLevel/Next");
             Assert.True(Engine.RunUntil(() => Game.ScreenMgr.CurrentScreenID == "Main", 5f), LastLog());
+        }
+    }
+
+    [Fact]
+    public void PastFourWinsTheResultWindowsCoinEntryOffersAVideoThatDoublesItsCoinsOnClientAndServer()
+    {
+        using (new TestWorld())
+        {
+            ServerPlayers.ThisDevice("Keeper", 4, 30);
+            ServerPlayers.StartAtMainScreen();
+            PlayerRecord player = Accounts.Current();
+            Click("Main/Battle/StartMatch");
+            Assert.True(Engine.RunUntil(() => Game.ScreenMgr.CurrentScreenID == "Level", 5f), LastLog());
+            MatchManager match = Object.FindObjectOfType<MatchManager>();
+            match.PlayerRightController.SoccerPlayerIntelligence.ThinkingEnabled = false;
+            PutBallIn(match, match.BrankaRight);
+            match.Settings.MatchTime = 0;
+            Assert.True(Engine.RunUntil(() => IsOpen(WindowID.AfterLevel), 20f), LastLog());
+            UiDriver.Click("ChestButton");
+            Assert.True(Engine.RunUntil(() => UiDriver.Find("AfterLevel/Next") != null, 20f), LastLog());
+            Assert.NotNull(UiDriver.Find("CurrencyReward(Clone)/AfterLevelVideoReward/VideoButton"));
+            Assert.Equal("10", Text("CurrencyReward(Clone)/Amount"));
+
+            Click("CurrencyReward(Clone)/AfterLevelVideoReward/VideoButton");
+            Assert.Equal("20", Text("CurrencyReward(Clone)/Amount"));
+            Assert.Null(UiDriver.Find("VideoButton"));
+            Click("AfterLevel/Next");
+            Assert.True(Engine.RunUntil(() => Game.ScreenMgr.CurrentScreenID == "Main", 5f), LastLog());
+            Assert.Equal(520, Assets.Scripts.Core.Dough.Currency.Instance.Coins);
+            Assert.True(Engine.RunUntil(() => player.Currencies["CN"] == 520, 10f), "server coins " + player.Currencies["CN"]);
         }
     }
 
