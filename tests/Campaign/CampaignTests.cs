@@ -197,6 +197,74 @@ public class CampaignTests
         }
     }
 
+    [Fact]
+    public void TheCampaignLeaderboardRanksByCampaignStarsClosesAndAWonMatchRaisesTheOwnRow()
+    {
+        using (new TestWorld())
+        {
+            string account = StartReturningPlayer();
+            Statistics.Set(ServerPlayers.Other("Rival", 0, "DE"), "CampaignTotalStars", 7);
+            Statistics.Set(PlayFabServer.State.Players[account], "CampaignTotalStars", 3);
+            string name = PlayFabServer.State.Players[account].DisplayName;
+            Restart();
+            OpenCampaign(account);
+
+            UiDriver.Click("Campaign/Leaderboard");
+            Assert.True(Engine.RunUntil(() => IsOpen(WindowID.LeaderboardCampaign) && UiDriver.FindAll("LeaderboardEntry(Clone)").Count == 2, 5f), LastLog());
+            Assert.Equal(new[] { "1 Rival 7", "2 " + name + " 3" }, Rows());
+            UiDriver.Click("LeaderboardCampaign/Close");
+            Assert.False(IsOpen(WindowID.LeaderboardCampaign));
+
+            UiDriver.Click("Season1/Match1");
+            UiDriver.Click("BeforeCampaign/StartMatch");
+            WinMatch();
+            UiDriver.Click("AfterLevelCampaign/Rewards/ChestButton");
+            Assert.True(Engine.RunUntil(() => UiDriver.Find("AfterLevelCampaign/Next") != null, 20f), LastLog());
+            UiDriver.Click("AfterLevelCampaign/Next");
+            Assert.True(Engine.RunUntil(() => Game.ScreenMgr.CurrentScreenID == "Campaign", 5f), LastLog());
+            // The board loaded at the start counts as recent for a minute, as long as a played match lasts.
+            Engine.RunSeconds(Assets.Scripts.Playfab.Data.Leaderboard.RecentSeconds);
+            UiDriver.Click("Campaign/Leaderboard");
+            Assert.True(Engine.RunUntil(() => Rows().Contains("2 " + name + " 6"), 5f), string.Join(", ", Rows()));
+        }
+    }
+
+    [Fact]
+    public void TheWholeCampaignWonOpensTheSecondDifficultyWhereAWinKeepsSixStarsAndWonAgainOpensTheThird()
+    {
+        using (new TestWorld())
+        {
+            string account = StartReturningPlayer();
+            PlayFabServer.State.Players[account].ReadOnlyData["CampaignProgress"] = new UserDataRecord { Value = "{\"s\":[{\"m\":[3,3,3]}]}" };
+            Restart();
+            OpenCampaign(account);
+
+            UiDriver.Click("Campaign/Difficulty/Next");
+            Assert.Equal("2", Text("Campaign/Difficulty/Number"));
+            Assert.True(UiDriver.Find("Campaign/Difficulty/ChallengeRibbon").activeSelf);
+            UiDriver.Click("Season1/Match1");
+            UiDriver.Click("BeforeCampaign/StartMatch");
+            WinMatch();
+            Engine.RunFrames(3);
+            Assert.Equal("{\"s\":[{\"m\":[6,3,3]}]}", PlayFabServer.State.Players[account].ReadOnlyData["CampaignProgress"].Value);
+
+            SoccerCampaignsManager.Instance.GetSeasonMatch("_camp1", "_cmat2").SetNumberOfUnlockedStars(6);
+            SoccerCampaignsManager.Instance.GetSeasonMatch("_camp1", "_cmat3").SetNumberOfUnlockedStars(6);
+            UiDriver.Click("AfterLevelCampaign/Rewards/ChestButton");
+            Assert.True(Engine.RunUntil(() => UiDriver.Find("AfterLevelCampaign/Next") != null, 20f), LastLog());
+            UiDriver.Click("AfterLevelCampaign/Next");
+            Assert.True(Engine.RunUntil(() => Game.ScreenMgr.CurrentScreenID == "Campaign", 5f), LastLog());
+            UiDriver.Click("Campaign/Difficulty/Next");
+            Assert.Equal("3", Text("Campaign/Difficulty/Number"));
+        }
+    }
+
+    private static string[] Rows()
+    {
+        return UiDriver.FindAll("LeaderboardEntry(Clone)").Where(row => row.activeInHierarchy)
+            .Select(row => string.Join(" ", new[] { "Position", "Name", "Crowns" }.Select(child => row.transform.Find(child).GetComponent<TMPro.TextMeshProUGUI>().text))).ToArray();
+    }
+
     /// <summary>The first start (the first match), then a returning player with four multiplayer wins.</summary>
     private static string StartReturningPlayer()
     {
