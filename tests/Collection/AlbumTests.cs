@@ -13,7 +13,7 @@ using Xunit;
 
 /// <summary>
 /// The album from the navigation bar: its tabs and card stacks, the highlighted card's details and
-/// the upgrade of a card with duplicates and coins.
+/// the upgrade of a card with duplicates and coins; the chest and album tutorials after the second win.
 /// </summary>
 [Collection("Engine")]
 public class AlbumTests
@@ -58,7 +58,7 @@ public class AlbumTests
             int price = CardUpgradeConstants.GetUpgradeCoinPrice(card, 2);
             UiDriver.Click("NavigationBar/Album");
             Engine.RunFrames(3);
-            UiDriver.Click("CardStackPlayers/Barnetta/View/Button");
+            // The album opens on the selected character, its upgrade offered without a tap.
             Assert.True(UiDriver.Find("Album/Upgrade").GetComponent<Button>().interactable);
             Assert.Equal(price.ToString(), Text("Upgrade/Ready/Price/AmountText"));
 
@@ -83,6 +83,57 @@ public class AlbumTests
             UiDriver.Click("PlayerUpgraded/CloseButton");
             Assert.False(SurrenderedStart.IsOpen(WindowID.PlayerUpgraded));
         }
+    }
+
+    [Fact]
+    public void AtTwoWinsTheChestTutorialThenTheAlbumTutorialLeadToALeagueMatchAndDoNotComeAgain()
+    {
+        using (new TestWorld())
+        {
+            ReturningPlayer.Start(p =>
+            {
+                p.ReadOnlyData["Stats"] = new PlayFab.ClientModels.UserDataRecord { Value = "{\"MatchesPlayed\":2,\"MatchesWon\":2}" };
+                Accounts.GrantItem(p, "Barnetta", 4);
+                ReturningPlayer.Cloud(p, ChestFunctions.AddChestToPlayer, "ChestSlot", 0, "ChestType", "Tutorial");
+            });
+            TapHole();
+            Assert.True(SurrenderedStart.IsOpen(WindowID.ChestSpeedup), SurrenderedStart.LastLog());
+            TapHole();
+            UiDriver.Click("Slot1/Claim");
+            Assert.True(Engine.RunUntil(() =>
+            {
+                GameObject chest = UiDriver.Find("ClaimChest/ChestRewardsDisplay/ChestButton");
+                if (chest != null && chest.GetComponent<Button>().interactable)
+                {
+                    UiDriver.Click("ClaimChest/ChestRewardsDisplay/ChestButton");
+                }
+                return UiDriver.Find("ClaimChest/CloseButton") != null;
+            }, 20f), SurrenderedStart.LastLog());
+            UiDriver.Click("ClaimChest/CloseButton");
+
+            TapHole();
+            Assert.Equal("Album", Assets.Scripts.Core.Game.ScreenMgr.CurrentScreenID);
+            TapHole();
+            Assert.True(SurrenderedStart.IsOpen(WindowID.PlayerUpgraded), SurrenderedStart.LastLog());
+            TapHole();
+            Assert.False(SurrenderedStart.IsOpen(WindowID.PlayerUpgraded));
+            TapHole();
+
+            Assert.Equal("Level", Assets.Scripts.Core.Game.ScreenMgr.CurrentScreenID);
+            Assert.Empty(Assets.Scripts.Core.Game.WindowMgr.OpenedWindows);
+            Assert.Equal("2", Accounts.FindItem(ReturningPlayer.Server, "Barnetta").CustomData["lvl"]);
+            ReturningPlayer.Restart();
+            Engine.RunFrames(30);
+            Assert.Empty(Assets.Scripts.Core.Game.WindowMgr.OpenedWindows);
+        }
+    }
+
+    /// <summary>Waits for the tutorial's next step and taps its hole.</summary>
+    private static void TapHole()
+    {
+        Assert.True(Engine.RunUntil(() => UiDriver.Find("TutorialMain/TutorialHole") != null, 10f), SurrenderedStart.LastLog());
+        UiDriver.Click("TutorialMain/TutorialHole");
+        Engine.RunFrames(30);
     }
 
     [Fact]
@@ -170,7 +221,7 @@ public class AlbumTests
             Assert.Equal(Assets.Scripts.Data.Character.AccessoryID.GlassesSun1, selected.AccessoryID);
             UiDriver.Click("NavigationBar/Album");
             Engine.RunFrames(3);
-            UiDriver.Click("CardStackPlayers/Dzeko/View/Button");
+            Assert.Equal("FPFLPlayers/Dzeko", Text("Album/SelectedCard/Detail/NameText"));
             Assert.True(UiDriver.Find("Select/Selected").activeSelf);
         }
     }

@@ -27,9 +27,9 @@ public class ScreenTests
             {
                 "CoreTestA:Initialize",
                 "CoreTestA:Prepare(7,campaign)",
-                "CoreTestA:Active(True)",
-                "CoreTestA:Show",
                 "CoreTestA:Opened",
+                "CoreTestA:Show",
+                "CoreTestA:Active(True)",
                 "announced CoreTestA",
                 "CoreTestA:Focus(True)",
                 "CoreTestA:Ready"

@@ -1,7 +1,7 @@
 /*
  * The controller on a screen prefab's root. The screen manager drives it when the screen is
- * opened: InitializeScreen, PrepareScreen with the arguments of ChangeScreen,
- * OnScreenActiveChange(true), ShowScreen, OnScreenOpened, then focus and OnScreenReady; and when
+ * opened: InitializeScreen, PrepareScreen with the arguments of ChangeScreen, OnScreenOpened,
+ * ShowScreen, OnScreenActiveChange(true), then focus and OnScreenReady; and when
  * another screen replaces it: focus lost, OnScreenClosing, HideScreen, OnScreenActiveChange(false).
  * The screen has focus while no window is open above it.
  */

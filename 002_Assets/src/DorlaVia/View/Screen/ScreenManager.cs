@@ -86,9 +86,11 @@ namespace DorlaVia.View.Screen
 
             controller.InitializeScreen();
             controller.PrepareScreen(args ?? new object[0]);
-            controller.OnScreenActiveChange(true);
-            controller.ShowScreenViews();
+            // Opened first (the navigation bar is set there, which the screen's tutorials look for),
+            // then the views are shown, so they hear what the activated screen announces.
             controller.OnScreenOpened();
+            controller.ShowScreenViews();
+            controller.OnScreenActiveChange(true);
 
             _onScreenChangedSignal.Dispatch(screenID);
 
