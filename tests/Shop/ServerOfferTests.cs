@@ -150,11 +150,7 @@ public class ServerOfferTests
 
             Click("Main/Battle/StartMatch");
             Engine.RunFrames(60);
-            Click("Options");
-            Click("SurrenderButton");
-            Click("YesButton");
-            Assert.True(Engine.RunUntil(() => UiDriver.Find("AfterLevel/Next") != null, 10f), LastLog());
-            Click("AfterLevel/Next");
+            SurrenderAndContinue();
 
             Assert.Equal(shown + 1, Stubs.Ads.AdService.ShownCount);
             Assert.Contains(EngineLog.History, line => line.Contains("Interstitial shown (AfterLevel)"));

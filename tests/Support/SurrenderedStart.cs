@@ -21,13 +21,19 @@ public static class SurrenderedStart
         launcher.Start();
         Assert.True(Engine.RunUntil(() => launcher.FirstScreenLoaded, 10f), LastLog());
         Engine.RunFrames(2);
+        SurrenderAndContinue();
+        Assert.True(Engine.RunUntil(() => Game.ScreenMgr.CurrentScreenID == "Main", 5f), LastLog());
+        Engine.RunFrames(2);
+    }
+
+    /// <summary>Surrenders the league match from the in-match settings and taps the result window's Next.</summary>
+    public static void SurrenderAndContinue()
+    {
         Click("Options");
         Click("SurrenderButton");
         Click("YesButton");
         Assert.True(Engine.RunUntil(() => IsOpen(WindowID.AfterLevel) && UiDriver.Find("AfterLevel/Next") != null, 10f), LastLog());
         Click("AfterLevel/Next");
-        Assert.True(Engine.RunUntil(() => Game.ScreenMgr.CurrentScreenID == "Main", 5f), LastLog());
-        Engine.RunFrames(2);
     }
 
     public static void Click(string path)
