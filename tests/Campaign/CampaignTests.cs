@@ -261,8 +261,7 @@ public class CampaignTests
 
     private static string[] Rows()
     {
-        return UiDriver.FindAll("LeaderboardEntry(Clone)").Where(row => row.activeInHierarchy)
-            .Select(row => string.Join(" ", new[] { "Position", "Name", "Crowns" }.Select(child => row.transform.Find(child).GetComponent<TMPro.TextMeshProUGUI>().text))).ToArray();
+        return UiDriver.FindAll("LeaderboardEntry(Clone)").Where(row => row.activeInHierarchy).Select(ServerPlayers.Row).ToArray();
     }
 
     /// <summary>The first start (the first match), then a returning player with four multiplayer wins.</summary>

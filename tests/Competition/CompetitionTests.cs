@@ -240,9 +240,4 @@ public class CompetitionTests
         Assert.True(Engine.RunUntil(() => IsOpen(WindowID.AfterLevel), 120f), LastLog());
         Engine.RunFrames(3);
     }
-
-    private static string Row(GameObject row)
-    {
-        return string.Join(" ", new[] { "Position", "Name", "Crowns" }.Select(child => row.transform.Find(child).GetComponent<TMPro.TextMeshProUGUI>().text));
-    }
 }

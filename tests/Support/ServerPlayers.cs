@@ -49,6 +49,12 @@ public static class ServerPlayers
         Engine.RunFrames(5);
     }
 
+    /// <summary>A leaderboard row as "position name value".</summary>
+    public static string Row(GameObject row)
+    {
+        return string.Join(" ", new[] { "Position", "Name", "Crowns" }.Select(child => row.transform.Find(child).GetComponent<TMPro.TextMeshProUGUI>().text));
+    }
+
     public static string Text(string path)
     {
         return UiDriver.Find(path).GetComponent<TMPro.TextMeshProUGUI>().text;
