@@ -96,11 +96,11 @@ namespace DorlaVia.Notifications
 		/// </summary>
 		public LocalNotificationPreset GetNotificationPresetByID (int uniqueID)
 		{
-			for (int i = 0; i < NotificationPresets.Length; i++)
+			for (int i = 0; NotificationPresets != null && i < NotificationPresets.Length; i++)
 			{
 				LocalNotificationPreset notificationPreset = NotificationPresets[i];
 
-				if (notificationPreset.UniqueID == uniqueID)
+				if (notificationPreset != null && notificationPreset.UniqueID == uniqueID)
 				{
 					return notificationPreset;
 				}
@@ -341,7 +341,7 @@ namespace DorlaVia.Notifications
 			{
 				LocalNotificationPreset notificationPreset = NotificationPresets[i];
 
-				if (notificationPreset.ScheduleMode == mode)
+				if (notificationPreset != null && notificationPreset.ScheduleMode == mode)
 				{
 					Manager.Instance.CancelNotification (notificationPreset.UniqueID);
 				}
