@@ -78,6 +78,7 @@ namespace DorlaVia.Social.Screenshots
             {
                 Debug.LogErrorFormat("[ScreenshotSharingManager] Failed to capture screenshot. " + exception);
                 SignalLeavingPhotoMode.Dispatch();
+                _isProcessing = false;
                 callbackOnFinished?.Invoke();
                 yield break;
             }
