@@ -193,9 +193,8 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.Match
                     unlock = false;
                 if (DifficultyCompletionReq != null && DifficultyCompletionReq.Enabled && !DifficultyCompletionReq.Unlocked)
                     unlock = false;
-                // When the difficulty requirement is the only one enabled, this keeps the match
-                // locked even if that requirement is met.
-                if (!MatchRequirement.Enabled && !SeasonRequirement.Enabled && !CrownsRequirement.Enabled && !TotalStarRequirement.Enabled)
+                // When no requirement is enabled at all, this keeps the match locked.
+                if (!MatchRequirement.Enabled && !SeasonRequirement.Enabled && !CrownsRequirement.Enabled && !TotalStarRequirement.Enabled && (DifficultyCompletionReq == null || !DifficultyCompletionReq.Enabled))
                     unlock = false;
                 // The SO setter raises its Unlock event only when the value actually flips.
                 _matchSO.Unlocked = unlock;
