@@ -44,11 +44,12 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem
         }
 
         /// <summary>
-        /// Any destruction of this component sets the static flag. From then on Instance always
+        /// Destruction of the registered instance sets the static flag. From then on Instance always
         /// returns null.
         /// </summary>
         public void OnDestroy() {
-            _applicationIsQuitting = true;
+            if (_instance == this)
+                _applicationIsQuitting = true;
         }
 
         protected virtual void Awake()
