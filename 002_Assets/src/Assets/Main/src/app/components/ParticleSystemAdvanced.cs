@@ -52,7 +52,8 @@ namespace Assets.Main.src.app.components
             Renderer renderer = GetComponent<Renderer>();
             // Only the renderer's reference is dropped; the shared material stays cached in
             // DICTONARY for the next enable.
-            renderer.sharedMaterial = null;
+            if (_Texture != null)
+                renderer.sharedMaterial = null;
         }
 
         private void OnDestroy()
@@ -138,7 +139,7 @@ namespace Assets.Main.src.app.components
         /// </summary>
         public void Update()
         {
-            bool inicialized = true;
+            bool inicialized = Application.isPlaying;
 
             if (inicialized && _AutoDestroy && !this.m_ParticleSystem.IsAlive())
             {
