@@ -101,7 +101,7 @@ namespace Assets.Scripts.AI.Soccer {
             }
             else if (ballVelocity.x > 0)
                 if (ballPosition.y > playerPosition.y + Setup.CharacterBaseHeight) {
-                    if (ballPosition.x > _minReactX - _deltaReactX * ImmediateDefendSwitchDistance)
+                    if (ballPosition.x > _maxReactX - _deltaReactX * ImmediateDefendSwitchDistance)
                         return BaseHighPriority;
                     if (matchManager.BallTrajectoryCalculator != null &&
                         matchManager.BallTrajectoryCalculator.EndX > playerPosition.x) {
