@@ -24,7 +24,7 @@ namespace Assets.Scripts.AI.Soccer {
 
         [MinMax(0, 10)] public MinMaxPair StrategyDuration = new MinMaxPair(1f, 2f);
 
-        public float RandomJumpChance = 1.5f;
+        public float RandomJumpChance = 0.015f;
 
         public override void Initialize(IPlayerIntelligence playerIntelligence, ABrain brain,
             object[] additionalData) {
