@@ -148,6 +148,7 @@ namespace Assets.Scripts.Data.Hints
             // This chained assignment sets every listed flag to false in one statement.
             AllTutorialsPlayed              =
             GameTutorial1Played =
+            GameTutorial2Played =
             Tutorial14Played =
 
             ChestTutorial1Played =
