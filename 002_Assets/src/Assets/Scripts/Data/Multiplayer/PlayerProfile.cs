@@ -130,7 +130,7 @@ namespace Assets.Scripts.Data.Multiplayer
             if (_level >= XPOnLevel.Length) return 1;
             // Fraction of the way from this level's threshold to the next one. With XPOnLevel
             // {100,250,500}, XP 300 and level 2, this gives (300-250)/(500-250) = 0.2.
-            return ((float)XP - XPOnLevel[_level-1]) / (XPOnLevel[_level] - XPOnLevel[_level - 1]);
+            return ((float)XP - GetMinXPAtLevel(_level)) / (XPOnLevel[_level] - GetMinXPAtLevel(_level));
         }
         public CurrencyAmount[] GetLevelReward(int lvl)
         {
