@@ -242,10 +242,13 @@ namespace Assets.Scripts.Data.Offers
                 // If we have at least 1 level condition for the pack --> it must meet one condition
                 if (actual.LevelConditions.Length > 0 && !levelOK)
                 {
-                    // ConditionsOK requires every level condition to pass, not just one. With a
+                    // Any one passing level condition is enough. With a
                     // single multiple-of-5 condition and ShowAfterMatchesPlayed 3, the pack shows
                     // at 3, 5 and 10 matches, but not at 7.
-                    levelOK = ConditionsOK(actual.LevelConditions);
+                    for (int c = 0; c < actual.LevelConditions.Length && !levelOK; c++)
+                    {
+                        levelOK = actual.LevelConditions[c].CheckCondition();
+                    }
                 }
 
                 // If levelOK is not true it means the level is too early, so we need to continue
