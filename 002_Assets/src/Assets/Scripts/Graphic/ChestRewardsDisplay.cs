@@ -245,7 +245,7 @@ namespace Assets.Scripts.Graphic
             {
                 for (int i = 0; i < _equipmentRewardsList.Count; i++)
                 {
-                    Destroy(_equipmentRewardsList[i]);
+                    Destroy(_equipmentRewardsList[i].gameObject);
                 }
 
                 _equipmentRewardsList = null;
@@ -263,7 +263,7 @@ namespace Assets.Scripts.Graphic
 
             if (_giftReward != null)
             {
-                Destroy(_giftReward);
+                Destroy(_giftReward.gameObject);
                 _giftReward = null;
             }
 
@@ -319,7 +319,7 @@ namespace Assets.Scripts.Graphic
             {
                 for (int i = 0; i < _cardRewardsList.Count; i++)
                 {
-                    Destroy(_cardRewardsList[i]);
+                    Destroy(_cardRewardsList[i].gameObject);
                 }
             }
 
@@ -331,7 +331,7 @@ namespace Assets.Scripts.Graphic
             {
                 for (int i = 0; i < _equipmentRewardsList.Count; i++)
                 {
-                    Destroy(_equipmentRewardsList[i]);
+                    Destroy(_equipmentRewardsList[i].gameObject);
                 }
             }
 
@@ -341,7 +341,7 @@ namespace Assets.Scripts.Graphic
             {
                 for (int i = 0; i < _currencyRewardsList.Count; i++)
                 {
-                    Destroy(_currencyRewardsList[i]);
+                    Destroy(_currencyRewardsList[i].gameObject);
                 }
             }
             
@@ -349,7 +349,7 @@ namespace Assets.Scripts.Graphic
 
             if (_giftReward != null)
             {
-                Destroy(_giftReward);
+                Destroy(_giftReward.gameObject);
                 _giftReward = null;
             }
 
@@ -766,7 +766,7 @@ namespace Assets.Scripts.Graphic
             if(giftValue > 0 || _giftReward != null)
             {                
                 PrepareGiftReward(giftValue);
-                if (_giftReward.CanBeActivated())
+                if (_giftReward != null && _giftReward.CanBeActivated())
                 {
                     rewards.Add(_giftReward.gameObject);
                 }
@@ -852,7 +852,7 @@ namespace Assets.Scripts.Graphic
 
         public int GetHiddenCardsCount()
         {
-            // Counts from the first inactive entry to the end of the array. For example, with 4
+            // Counts from the first inactive, unfiled entry to the end of the array. For example, with 4
             // rewards where entry 0 is active and entry 1 is inactive, it returns 3.
             // _rewardsToDisplay is dereferenced, so SetRewards must have run.
             int index = 0;
@@ -861,7 +861,7 @@ namespace Assets.Scripts.Graphic
             {
                 var reward = _rewardsToDisplay[index];
                 //select next unnoveled reward
-                if (!reward.activeSelf)
+                if (!_rewardsToSummarize.Contains(reward) && !reward.activeSelf)
                 {
                     break;
                 }
@@ -902,6 +902,7 @@ namespace Assets.Scripts.Graphic
             reward.SetActive(false);
 
             _rewardsToSummarize.Add(reward);
+            ChestInteractable = false;
             SummarizeCards();
         }
         /// <summary>
