@@ -24,8 +24,8 @@ namespace Assets.Scripts.Graphic.Hints
             if (AlertHintsParent != null)
             {
                 // Children are collected once; hints added later are not tracked, and this group's
-                // own IAlertHint is included if it sits under the parent.
-                _alertHints = AlertHintsParent.GetComponentsInChildren<IAlertHint>();
+                // own IAlertHint is left out even if it sits under the parent.
+                _alertHints = System.Array.FindAll(AlertHintsParent.GetComponentsInChildren<IAlertHint>(), h => !ReferenceEquals(h, this));
             }
         }
 
