@@ -22,7 +22,7 @@ namespace Assets.Scripts.Graphic.Hints {
              if (ApplicationData.AppOpenCount < HintConstants.NumOfAppStartsActive && !HintsData.BriefcaseUnlocked) {
                  if (IsBriefcaseAvailable()) {
                      ActivateHint();
-                 } else {
+                 } else if (Assets.Scripts.Core.Dough.Currency.Instance != null) {
                      Assets.Scripts.Core.Dough.Currency.Instance.SignalOnCurrencyChange.AddListener(OnCurrencyChange);
                  }
                  HintsData.OnHintDissapearSignal.AddListener(DeactivateHint);
@@ -32,9 +32,8 @@ namespace Assets.Scripts.Graphic.Hints {
          }
          
          void OnDisable() {
-             // RemoveListenerAll clears every listener on the shared HintsData signal, including
-             // ones added by other hint controllers.
-             HintsData.OnHintDissapearSignal.RemoveListenerAll();
+             // Removes only this controller's listener from the shared HintsData signal.
+             HintsData.OnHintDissapearSignal.RemoveListener(DeactivateHint);
              if (Assets.Scripts.Core.Dough.Currency.Instance != null) {
                  Assets.Scripts.Core.Dough.Currency.Instance.SignalOnCurrencyChange.RemoveListener(OnCurrencyChange);
              }
