@@ -28,9 +28,8 @@ namespace Assets.Scripts.Graphic.Hints {
         }
 
         private void OnDisable() {
-            // Clears every listener on the shared signal, including ones added by other hint
-            // controllers.
-            HintsData.OnHintDissapearSignal.RemoveListenerAll();
+            // Removes only this controller's listener from the shared signal.
+            HintsData.OnHintDissapearSignal.RemoveListener(DeactivateHint);
         }
 
         private void DeactivateHint() {
