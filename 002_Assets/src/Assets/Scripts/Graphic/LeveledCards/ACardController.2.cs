@@ -638,6 +638,7 @@ namespace Assets.Scripts.Graphic.LeveledCards
             base.OnDestroy();
             DeattachClickEvent();
             RemoveHighlight();
+            UnlinkCard();
         }
     }
 }
