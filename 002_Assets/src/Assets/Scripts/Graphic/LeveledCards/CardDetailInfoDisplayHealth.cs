@@ -65,6 +65,10 @@ namespace Assets.Scripts.Graphic.LeveledCards {
             // Reset jumps straight to the value with no trail or preview, as needed on first
             // display.
             if (reset) {
+                if (coroutine != null) {
+                    StopCoroutine(coroutine);
+                    coroutine = null;
+                }
                 HealthFill.fillAmount = curFill;
                 AdditionFill.fillAmount = 0.0f;
                 DelayedFill.fillAmount = 0.0f;
