@@ -40,6 +40,11 @@ namespace Assets.Scripts.Graphic.LeveledCards.Player
         /// Same role as _defaultHatLocalPos, for the accessory object.
         /// </summary>
         private Vector3? _defaultGlassesLocalPos;
+        /// <summary>
+        /// World-rig counterparts of _defaultHatLocalPos and _defaultGlassesLocalPos.
+        /// </summary>
+        private Vector3? _defaultSpriteHatLocalPos;
+        private Vector3? _defaultSpriteGlassesLocalPos;
 
         public void SetPlayer(CharacterSettingsWithLvls characterSettingsWithLvls)
         {
@@ -195,25 +200,25 @@ namespace Assets.Scripts.Graphic.LeveledCards.Player
 
                     if (SpriteView.Hat != null)
                     {
-                        if (_defaultHatLocalPos == null)
-                            _defaultHatLocalPos = SpriteView.Hat.transform.localPosition;
+                        if (_defaultSpriteHatLocalPos == null)
+                            _defaultSpriteHatLocalPos = SpriteView.Hat.transform.localPosition;
 
                         if (AllowPosOffsets)
                         {
                             var hatOffSet = (Vector3)(0.01f*playerAvatarDefinition.HatOffset);
-                            SpriteView.Hat.transform.localPosition = _defaultHatLocalPos.Value + hatOffSet;
+                            SpriteView.Hat.transform.localPosition = _defaultSpriteHatLocalPos.Value + hatOffSet;
                         }
                     }
 
                     if (SpriteView.Accessory != null)
                     {
-                        if (_defaultGlassesLocalPos == null)
-                            _defaultGlassesLocalPos = SpriteView.Accessory.transform.localPosition;
+                        if (_defaultSpriteGlassesLocalPos == null)
+                            _defaultSpriteGlassesLocalPos = SpriteView.Accessory.transform.localPosition;
 
                         if (AllowPosOffsets)
                         {
                             var accessoryOffset = (Vector3)(0.01f*playerAvatarDefinition.AccessoryOffset);
-                            SpriteView.Accessory.transform.localPosition = _defaultGlassesLocalPos.Value + accessoryOffset;
+                            SpriteView.Accessory.transform.localPosition = _defaultSpriteGlassesLocalPos.Value + accessoryOffset;
                         }
                     }
                 }
