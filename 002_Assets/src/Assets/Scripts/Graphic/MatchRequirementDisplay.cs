@@ -1,7 +1,7 @@
 /*
  * Shows a campaign match's star requirements as "current/required" text and keeps them current.
  * SetMatch stores the season and match IDs, drops the handlers of any previous match, looks up the
- * new one and subscribes to the requirement events selected by the two flags. Each progress event
+ * new one and, while enabled, subscribes to the requirement events selected by the two flags. Each progress event
  * then redraws. OnEnable and OnDisable repeat the link and unlink, so handlers exist only while
  * the object is enabled.
  */
@@ -44,8 +44,11 @@ namespace Assets.Scripts.Graphic
             _seasonID = seasonID;
             _matchID = matchID;
             Unlink();
-            Link();
-            UpdateView();
+            if (isActiveAndEnabled)
+            {
+                Link();
+                UpdateView();
+            }
         }
 
         private void Link()
