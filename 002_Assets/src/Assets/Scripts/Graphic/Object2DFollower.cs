@@ -34,9 +34,9 @@ namespace Assets.Scripts.Graphic
         private void Update()
         {
             if (Follow && Target != null) {
-                // The new position starts at zero, so a disabled axis is set to 0 rather than
-                // kept, and z always becomes 0.
-                Vector3 newPosition = new Vector3();
+                // The new position starts at the current one, so a disabled axis and z are
+                // kept.
+                Vector3 newPosition = _transform.position;
                 var ourPosition = _transform.position;
                 if (UpdateX) {
                     // Example: Smoothing 0.25, own x 0 and target x 8 give 2 on the first frame
