@@ -96,7 +96,8 @@ namespace Assets.Scripts.Graphic.Offers
                     {
                         FreeSign.SetActive(true);
                     }
-                    // On the free path only the price is hidden; the button is left as it was.
+                    // On the free path the price is hidden and the button is shown.
+                    BuyButton.gameObject.SetActive(true);
                     PriceDisplay.gameObject.SetActive(false);
                 }
                 else
