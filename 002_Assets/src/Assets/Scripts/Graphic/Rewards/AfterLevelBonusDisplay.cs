@@ -46,7 +46,7 @@ namespace Assets.Scripts.Graphic.Rewards
 
         private void OnDisable()
         {
-            if (!_rewardApplied && _ready && _sum != 0)
+            if (!_rewardApplied && _ready && _sum != 0 && Currency.Instance != null)
             {
                 ApplyReward();
             }
@@ -92,6 +92,8 @@ namespace Assets.Scripts.Graphic.Rewards
 
             if (CurrencyDisplayMultiplied != null)
                 CurrencyDisplayMultiplied.SetCurrency(CurrencyID.Coins, _sum);
+
+            _ready = true;
         }
 
         public void OnAnimationFinished()
@@ -115,10 +117,11 @@ namespace Assets.Scripts.Graphic.Rewards
         /// </summary>
         void ApplyReward(Vector3 pos = new Vector3())
         {
-            if (!_rewardApplied)
+            if (!_rewardApplied && _ready)
             {
                 Currency.Instance.AddCoins((long)(GlobalData.ApplicationData.CoinsMultiplier * _sum), pos, true);
                 _rewardApplied = true;
+                _ready = false;
             }
         }
     }
