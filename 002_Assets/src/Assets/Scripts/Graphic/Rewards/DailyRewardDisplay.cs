@@ -101,13 +101,17 @@ namespace Assets.Scripts.Graphic.Rewards
                 CurrencyAmount amount = CurrentAmounts[index];
                 item.gameObject.SetActive(true);
                 // These three currency IDs get an "x" suffix after the number; other IDs are drawn
-                // without setting it.
+                // without it.
                 if (amount.ID == CurrencyID.Dumb1 ||
                     amount.ID == CurrencyID.Shields ||
                     amount.ID == CurrencyID.Brick)
                 {
                     item.UseTextAdditions = true;
                     item.Sufix = "x";
+                }
+                else
+                {
+                    item.UseTextAdditions = false;
                 }
                 item.SetCurrency(amount);
             }
