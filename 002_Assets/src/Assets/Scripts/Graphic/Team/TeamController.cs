@@ -29,7 +29,7 @@ namespace Assets.Scripts.Graphic.Team
 		/// <summary>
 		/// Rebuilt on every access, so callers get a snapshot of the slots occupied at that moment.
 		/// </summary>
-		public TeamSlot[] OccupiedSlots => TeamSlots.Where(s => s.Occupied).ToArray();
+		public TeamSlot[] OccupiedSlots => TeamSlots.Where(s => s != null && s.Occupied).ToArray();
 
 		protected virtual void Awake()
 		{
@@ -59,7 +59,7 @@ namespace Assets.Scripts.Graphic.Team
 
 		public PlayerCardController GetCardFromTeam(CharacterCardID cardID)
 		{
-			var slot = TeamSlots.FirstOrDefault(s => s.Occupied && s.AttachedPlayerCard.LinkedCardID == cardID);
+			var slot = TeamSlots.FirstOrDefault(s => s != null && s.Occupied && s.AttachedPlayerCard.LinkedCardID == cardID);
 			return slot != null ? slot.AttachedPlayerCard : null;
 		}
 		
@@ -73,7 +73,7 @@ namespace Assets.Scripts.Graphic.Team
 
 		public TeamSlot GetSlotByCardID(CharacterCardID cardID)
 		{
-			var slot = TeamSlots.FirstOrDefault(s => s.Occupied && s.AttachedPlayerCard.LinkedCardID == cardID);
+			var slot = TeamSlots.FirstOrDefault(s => s != null && s.Occupied && s.AttachedPlayerCard.LinkedCardID == cardID);
 			return slot != null ? slot : null;
 		}
 		
@@ -94,7 +94,7 @@ namespace Assets.Scripts.Graphic.Team
 		/// </summary>
 		public void UpdateSlot(CharacterCardID updatedCard)
 		{
-			var slot = TeamSlots.FirstOrDefault(s => s.Occupied && s.AttachedPlayerCard.LinkedCardID == updatedCard);
+			var slot = TeamSlots.FirstOrDefault(s => s != null && s.Occupied && s.AttachedPlayerCard.LinkedCardID == updatedCard);
 			if (slot != null)
 			{
 				slot.InitializeSlot();
