@@ -5,6 +5,7 @@
  * after-purchase animation on success and the coin sound in every case.
  */
 using System;
+using System.Globalization;
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.View.Screen;
 using Assets.Scripts.Data;
@@ -71,7 +72,7 @@ namespace Assets.Scripts.Mobile
 
       if(_bundleInfo.CustomData.ContainsKey("Duration"))
       {
-        var currentDuration = float.Parse(_bundleInfo.CustomData["Duration"]);
+        var currentDuration = float.Parse(_bundleInfo.CustomData["Duration"], CultureInfo.InvariantCulture);
         if(DurationDisplay != null)
         {
           // Duration is in hours. Under 0.0333 (two minutes) it shows as seconds, e.g. 0.025 gives
