@@ -172,7 +172,13 @@ namespace Assets.Scripts.Mobile
                 IInterstitialAds highestPriorityInterstitial = GetHighestPriorityLoadedInterstitial();
                 if (highestPriorityInterstitial != null)
                 {
-                    return highestPriorityInterstitial.ShowIfReady();
+                    bool shown = highestPriorityInterstitial.ShowIfReady();
+                    int served = System.Array.FindIndex(MiddleRoundRobin, a => a != null && a.Interstitial == highestPriorityInterstitial);
+                    if (shown && served >= 0)
+                    {
+                        _roundRobinIndex = (served + 1) % MiddleRoundRobin.Length;
+                    }
+                    return shown;
                 }
             }
             return false;
@@ -183,7 +189,13 @@ namespace Assets.Scripts.Mobile
             IRewardedVideoAds highestPriorityVideo = GetHighestPriorityLoadedVideo(); 
             if (highestPriorityVideo != null)
             {
-                return highestPriorityVideo.ShowIfReady(locationID); 
+                bool shown = highestPriorityVideo.ShowIfReady(locationID);
+                int served = System.Array.FindIndex(MiddleRoundRobin, a => a != null && a.RewardedVideo == highestPriorityVideo);
+                if (shown && served >= 0)
+                {
+                    _roundRobinIndex = (served + 1) % MiddleRoundRobin.Length;
+                }
+                return shown;
             }
             return false;
         }
