@@ -17,10 +17,9 @@ namespace Assets.Scripts.Mobile.Notifications
             ScheduleSetup? schedule = null;
             DateTime? seasonEnding = Playfab.Leaderboards.Instance?.SeasonTournament?.NextReset;
 
-            if (seasonEnding.HasValue)
+            if (seasonEnding.HasValue && seasonEnding.Value > DateTime.UtcNow)
             {
-                // The delay is not checked here, so a reset already in the past gives a negative
-                // delay.
+                // A reset already in the past gives no schedule.
                 schedule = new ScheduleSetup((seasonEnding.Value - DateTime.UtcNow).TotalSeconds);
             }
 
