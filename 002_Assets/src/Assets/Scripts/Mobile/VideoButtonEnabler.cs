@@ -60,6 +60,7 @@ namespace Assets.Scripts.Mobile {
             Refresh(Singleton<AAdsManager>.Instance.IsRewardedVideoReady);
         }
         void OnDisable() {
+            _button.onClick.RemoveListener(OnBtnClicked);
             // Skips unsubscribing when the manager instance is null.
             if (Singleton<AAdsManager>.Instance != null) {
                 Singleton<AAdsManager>.Instance.OnRewardedVideoAvailabilityChangeSignal
