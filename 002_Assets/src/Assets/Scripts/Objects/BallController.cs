@@ -170,7 +170,7 @@ namespace Assets.Scripts.Objects {
 			}
 		}
 
-		void OnCollisionExit(Collision other) {
+		void OnCollisionExit2D(Collision2D other) {
 			if (_onBallTrajectoryChange != null) {
 				_onBallTrajectoryChange.Dispatch();
 			}
@@ -268,6 +268,10 @@ namespace Assets.Scripts.Objects {
 			// the original time returns after 0.1 s.
 			if (_currentTrail!=null) {
 				float trailTime = _currentTrail.time;
+				// A reset already in progress keeps the original time and restores it.
+				if (trailTime <= 0f) {
+					yield break;
+				}
 				_currentTrail.time = 0;
 				yield return new WaitForSeconds(0.1f);
 				_currentTrail.time = trailTime;
