@@ -23,8 +23,8 @@ public class CropSprite : MonoBehaviour
     private SpriteAlignment _alignement = SpriteAlignment.TopLeft;
 
     /// <summary>
-    /// Quad corners for OverrideGeometry; UpdateCropping rewrites only the Y of the top pair
-    /// (indices 2 and 3).
+    /// Quad corners for OverrideGeometry; UpdateCropping rewrites the X of the right pair
+    /// (indices 1 and 3) and the Y of the top pair (indices 2 and 3).
     /// </summary>
     private readonly Vector2[] _vertices =
     {
@@ -53,6 +53,7 @@ public class CropSprite : MonoBehaviour
     private void Awake()
     {
         var tex = _sprite.texture;
+        UpdatePivot();
         // The rect starts at texture row 0 and takes VerticalCrop of the height; for example, a
         // 200-pixel texture at crop 0.5 keeps rows 0 to 100. Assigning through the property also
         // runs UpdateCropping. A missing _sprite throws here.
@@ -101,7 +102,8 @@ public class CropSprite : MonoBehaviour
             var rect = Sprite.rect;
             // Both top vertices get the same Y, so the top edge stays level while the bottom pair
             // stays at 0.
-            _vertices[2].y = _vertices[3].y = rect.width * VerticalCrop;
+            _vertices[1].x = _vertices[3].x = rect.width;
+            _vertices[2].y = _vertices[3].y = rect.height;
             Sprite.OverrideGeometry(_vertices, _indices);
 
             // The renderer is assigned only when it shows a different sprite.
