@@ -236,6 +236,10 @@ namespace Assets.Scripts.Objects.LeveledCards
         {
             if (_cachedCards != null)
             {
+                foreach (ABaseCard<TID, TDef, TData, TSelf> cachedCard in _cachedCards.Values)
+                {
+                    cachedCard.Data.OnDataChanged -= cachedCard.OnCardDataChange;
+                }
                 _cachedCards.Clear();
             }
 
