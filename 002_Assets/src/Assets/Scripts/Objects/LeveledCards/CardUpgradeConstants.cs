@@ -603,6 +603,11 @@ namespace Assets.Scripts.Objects.LeveledCards
                 return false;
             }
 
+            if (!card.Unlocked)
+            {
+                return false;
+            }
+
             var tradeCardPrice = GetTradeCardPrice(card.IDefinition.Rarity);
 
             // Needs enough cards for ten trades: a price of 20 needs 200.
