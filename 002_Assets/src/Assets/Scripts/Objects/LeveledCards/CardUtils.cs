@@ -204,7 +204,7 @@ namespace Assets.Scripts.Objects.LeveledCards
             CharacterCardDefinition[] definitions = CharacterCardDefinition.Definitions;
             if (definitions != null)
             {
-                return definitions[UnityEngine.Random.Range(0, definitions.Length - 1)].ID;
+                return definitions[UnityEngine.Random.Range(0, definitions.Length)].ID;
             }
             return CharacterCardID.Undefined;
         }
@@ -223,7 +223,7 @@ namespace Assets.Scripts.Objects.LeveledCards
             }
             for (int i = 0; i < cardIDs.Length;)
             {
-                CharacterCardID characterCardID = definitions[UnityEngine.Random.Range(0, definitions.Length - 1)].ID;
+                CharacterCardID characterCardID = definitions[UnityEngine.Random.Range(0, definitions.Length)].ID;
                 bool flag = false;
                 for (int j = 0; j < i; j++)
                 {
