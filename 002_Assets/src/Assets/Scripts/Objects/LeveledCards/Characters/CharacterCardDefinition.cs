@@ -41,6 +41,7 @@ namespace Assets.Scripts.Objects.LeveledCards.Characters
         /// below.
         /// </summary>
         [Space(10)]
+        [SerializeField]
         private SpecialAbilityInfo[] SpecialAbilityAction;
 
         /// <summary>
