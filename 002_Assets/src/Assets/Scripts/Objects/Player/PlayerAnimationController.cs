@@ -290,9 +290,9 @@ namespace Assets.Scripts.Objects.Player
                 }
             }
             _lastHeadstrikeEndTime = Time.time + _headstrikeAnimLength;
-            // This clears the tracking flag itself, not only the look-at component; the Invoke
+            // This switches off only the look-at component while the clip plays; the Invoke
             // refreshes enabled states once the clip should have ended.
-            SetHeadTracking(false);
+            UpdateEnabledStates();
             Invoke("UpdateEnabledStates", _headstrikeAnimLength);
         }
 
