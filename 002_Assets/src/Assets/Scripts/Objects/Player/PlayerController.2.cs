@@ -834,9 +834,8 @@ namespace Assets.Scripts.Objects.Player
                     {
                         SoundManager.PlaySFX(effectAndPrefab.effectAudio);
                     }
-                    // The halving is undone by doubling in RemoveAbilityEffect. If SetPlayer runs
-                    // in between, it resets the scale, and the later doubling then leaves the
-                    // player at twice their normal size.
+                    // The halving is undone in RemoveAbilityEffect by rebuilding the current
+                    // player's scale, so a SetPlayer call in between does not leave it enlarged.
                     transform.localScale = transform.localScale * 0.5f;
                     break;
 
@@ -938,7 +937,9 @@ namespace Assets.Scripts.Objects.Player
                     break;
 
                 case AbilityEffectsTypes.Shrink:
-                    transform.localScale = transform.localScale * 2f;
+                    transform.localScale = CurrentPlayer != null
+                        ? new Vector3(CurrentPlayer.Scale * _initialScale.x, CurrentPlayer.Scale * _initialScale.y, 1)
+                        : transform.localScale * 2f;
                     break;
 
                 default:
@@ -1046,10 +1047,9 @@ namespace Assets.Scripts.Objects.Player
         {
             for (int i = 0; i < _addedObject.Count; i++)
             {
-                // Stops at the first destroyed entry, so any objects listed after it are not
-                // destroyed here; the list is cleared anyway.
+                // Skips entries that were already destroyed and goes on with the rest.
                 if (_addedObject[i] == null)
-                    break;
+                    continue;
                 var parTmp = _addedObject[i].GetComponent<ParticleSystem>();
                 if (parTmp)
                 {
