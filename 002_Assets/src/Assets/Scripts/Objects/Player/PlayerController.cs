@@ -1073,7 +1073,7 @@ namespace Assets.Scripts.Objects.Player
             for (int i = 0; i < _addedObject.Count; i++)
             {
                 if (_addedObject[i] == null)
-                    break;
+                    continue;
                 var parentSystem = _addedObject[i].GetComponent<ParticleSystem>();
                 if (parentSystem)
                 {
