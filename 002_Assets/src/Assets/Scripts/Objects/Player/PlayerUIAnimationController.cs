@@ -95,6 +95,8 @@ namespace Assets.Scripts.Objects.Player
             {
                 _wavingHappyID = Animator.StringToHash(WavingHappyParam);
             }
+
+            SetStates(_isSad, _isWaving, _isWavingHappy);
         }
 
         #endregion
