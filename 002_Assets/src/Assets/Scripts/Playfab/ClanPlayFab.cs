@@ -999,8 +999,8 @@ namespace Assets.Scripts.Playfab
             if (obj.Profile != null && obj.Profile.Permissions != null)
             {
                 FixClanSendNewPolicy(obj.Profile.Permissions);
+                GroupProfileResult(obj);
             }
-            GroupProfileResult(obj);
         }
 
         private void FixClanSendNewPolicy(List<EntityPermissionStatement> oldData)
@@ -1118,7 +1118,7 @@ namespace Assets.Scripts.Playfab
                     }
                     else if (fun.TryGetValue("Fail", out check))
                     {
-                        OnTryClanCreated.Dispatch(-1);
+                        OnMemberAddToClan.Dispatch(-1);
                     }
                 }
             }
@@ -1324,7 +1324,7 @@ namespace Assets.Scripts.Playfab
             _pendingFilesData = respons;
             if (_pendingFilesData.Metadata.ContainsKey(_pendingFileName))
             {
-                if (_pendingFilesData.Metadata[_pendingFileName].Checksum == _pendingFileMetaData.Checksum && _pendingFilesData.Metadata[_pendingFileName].Size == _pendingFileMetaData.Size)
+                if (_pendingFileMetaData != null && _pendingFilesData.Metadata[_pendingFileName].Checksum == _pendingFileMetaData.Checksum && _pendingFilesData.Metadata[_pendingFileName].Size == _pendingFileMetaData.Size)
                 {
                     string data = ClanChatWindowController.AddLineToChatFile(_entityFileJson[_pendingFileName].Data, _pendingMessage);
                     _pendingFileMetaData = _pendingFilesData.Metadata[_pendingFileName];
@@ -1332,6 +1332,10 @@ namespace Assets.Scripts.Playfab
                 }
                 else
                 {
+                    if (!_entityFileJson.ContainsKey(_pendingFileName))
+                    {
+                        _entityFileJson.Add(_pendingFileName, new FileData(_pendingFilesData.Metadata[_pendingFileName]));
+                    }
                     RefreshFile(_pendingFileName);
                 }
             }
@@ -1442,6 +1446,13 @@ namespace Assets.Scripts.Playfab
             GlobalFileLock.AddLock("InitFileUpload");
             PlayFabHttp.SimplePutCall(response.UploadDetails[0].UploadUrl, buffer, FinalizeUpload, error =>
             {
+                Debug.LogError(error);
+                GlobalFileLock.RemoveLock("UploadError");
+                _pendingMessage = string.Empty;
+                _pendingFileName = string.Empty;
+                _pendingFileMetaData = null;
+                _pendingFilesData = null;
+                OnFileUploaded.Dispatch();
             });
             GlobalFileLock.RemoveLock("FinishInitiateUploads");
         }
