@@ -68,6 +68,8 @@ namespace Assets.Scripts.Playfab
 
         private void OnSuccessResponse(ExecuteCloudScriptResult result)
         {
+            if (_timeoutCoroutine == null)
+                return;
             // Stop the countdown first, so the timeout cannot also report this already-answered
             // call as failed.
             Singleton<PlayfabManager>.Instance.StopCoroutine(_timeoutCoroutine);
@@ -98,6 +100,8 @@ namespace Assets.Scripts.Playfab
 
         private void OnApiError(PlayFabError error)
         {
+            if (_timeoutCoroutine == null)
+                return;
             Singleton<PlayfabManager>.Instance.StopCoroutine(_timeoutCoroutine);
             Debug.LogError("API call error: " + error + Environment.NewLine + error.GenerateErrorReport());
 
@@ -186,6 +190,9 @@ namespace Assets.Scripts.Playfab
 
                     InvokeCallbackOnFail(error);
                     break;
+                default:
+                    InvokeCallbackOnFail(error);
+                    break;
             }
         }
 
@@ -216,17 +223,18 @@ namespace Assets.Scripts.Playfab
                 if (typeof(ReturnType) != typeof(object))
                 {
                     string jsonResult = JsonWrapper.SerializeObject(functionResult);
+                    ReturnType @object;
                     try
                     {
-                        ReturnType @object = JsonWrapper.DeserializeObject<ReturnType>(jsonResult);
-                            _callbackOnSuccess(@object);
+                        @object = JsonWrapper.DeserializeObject<ReturnType>(jsonResult);
                     }
                     catch (Exception)
                     {
                         Debug.LogError("Could not deserialize object as " + typeof(ReturnType));
                         // Falls back to a direct cast of the raw result.
-                        _callbackOnSuccess((ReturnType)functionResult);
+                        @object = (ReturnType)functionResult;
                     }
+                    _callbackOnSuccess(@object);
                 }
                 else
                 {
@@ -266,6 +274,7 @@ namespace Assets.Scripts.Playfab
         void OnTimedOut()
         {
             Debug.LogErrorFormat("Execution of CloudScript function '{0}' has timed out!", _functionName);
+            _timeoutCoroutine = null;
             InvokeCallbackOnFail(new PlayFabError() { ErrorMessage = "Timed out" });
         }
 
