@@ -32,8 +32,8 @@ namespace Assets.Scripts.Playfab {
             foreach (var im in items) {
                 if (im.ItemClass != null && im.ItemClass.Equals("Card")) {
                     var info = new CardInfo();
-                    // ItemId must be a CardID name, or Enum.Parse throws. A repeated ItemId makes
-                    // the Add below throw.
+                    // ItemId must be a CardID name, or Enum.Parse throws. A repeated ItemId keeps
+                    // the first entry.
                     info.ID = (CardID)Enum.Parse(typeof(CardID), im.ItemId);
                     info.Count = im.RemainingUses ?? 0;
                     // A null RemainingUses counts as 0. The stored count is uses minus one,
@@ -48,7 +48,8 @@ namespace Assets.Scripts.Playfab {
                     {
                         info.level = 1;
                     }
-                    ownedCards.Add(im.ItemId, info);
+                    if (!ownedCards.ContainsKey(im.ItemId))
+                        ownedCards.Add(im.ItemId, info);
                 }
             }
         }
@@ -158,9 +159,9 @@ namespace Assets.Scripts.Playfab {
                     {"STC", cardID.ToString() }
                 },
             };
-            // Both the result and the error are ignored, so a failed save is never reported.
+            // The result is ignored; a failed save is logged.
             PlayFabClientAPI.UpdateUserData(request, (result) => { },
-                (error) => { });
+                (error) => { Debug.LogError(error.GenerateErrorReport()); });
         }
 
         /// <summary>
@@ -181,7 +182,7 @@ namespace Assets.Scripts.Playfab {
                 Data = data,
             };
             PlayFabClientAPI.UpdateUserData(request, (result) => { },
-                (error) => { });
+                (error) => { Debug.LogError(error.GenerateErrorReport()); });
         }
     }
 }
