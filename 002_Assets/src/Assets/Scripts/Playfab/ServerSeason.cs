@@ -645,11 +645,11 @@ public static class MatchSerializationExtensions
 			m.SeasonRequirement.StarsToUnlock = data.rStars;
 		}
 
-		// Any positive rStars also enables a crowns requirement with the same count.
-		if (data.rStars > 0)
+		// Any positive totalStars enables a crowns requirement with the same count.
+		if (data.totalStars > 0)
 		{
 			m.CrownsRequirement.Enabled = true;
-			m.CrownsRequirement.CrownsToUnlock = data.rStars;
+			m.CrownsRequirement.CrownsToUnlock = data.totalStars;
 		}
 
 		m.LevelNumber = data.lvlNum;
