@@ -121,7 +121,7 @@ namespace Assets.Scripts
                 }
             }
             tmpTile.SetActive(false);
-            Destroy(tmpTile);
+            if (Application.isPlaying) { Destroy(tmpTile); } else { DestroyImmediate(tmpTile); }
             // The original renderer stays disabled even after Clear or OnDisable; only the tiles
             // draw.
             _spriteRenderer.enabled = false;
@@ -131,13 +131,13 @@ namespace Assets.Scripts
         [ShowAsButton]
         public void Clear()
         {
-            // Unity's Destroy takes effect at the end of the frame, so the old tiles can still
-            // exist for the rest of the current frame.
+            // Unity's Destroy takes effect at the end of the frame, so in play mode the old tiles
+            // can still exist for the rest of the current frame.
             if(_tiles != null)
             {
                 for (int i = 0; i < _tiles.Length; i++)
                 {
-                    Destroy(_tiles[i]);
+                    if (Application.isPlaying) { Destroy(_tiles[i]); } else { DestroyImmediate(_tiles[i]); }
                 }
 
             }
