@@ -107,7 +107,7 @@ namespace Assets.Scripts.Screens.AlbumScreen
                     return -1;
 
                 if (b.ID.Equals(default(TID)))
-                    return 1;
+                    return a.ID.Equals(default(TID)) ? 0 : 1;
 
                 // Reads IData without a null check, so every compared card with a non-default ID
                 // must have data.
