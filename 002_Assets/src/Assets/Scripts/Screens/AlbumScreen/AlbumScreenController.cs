@@ -108,8 +108,8 @@ namespace Assets.Scripts.Screens.AlbumScreen
 
             private void OnScreenActivated()
             {
-                // Only the flag is reset; InfoBubble keeps whatever active state it had.
-                _infoBubbleShowing = false;
+                // The flag follows whatever active state InfoBubble kept.
+                _infoBubbleShowing = InfoBubble != null && InfoBubble.activeSelf;
                 _lastClickedPlayerCard = null;
                 // Each AddListener here has a matching RemoveListener in OnScreenDeactivated.
                 CharacterCardData.SignalNotifyChange.AddListener(RefreshScreen);
