@@ -36,6 +36,7 @@ namespace Assets.Scripts.Screens.AlbumScreen
         public List<PlayerCardController> NewCards;
 
         private Button _button;
+        private Coroutine _scrollCoroutine;
 
         private void Awake()
         {
@@ -92,7 +93,12 @@ namespace Assets.Scripts.Screens.AlbumScreen
             var contentLocalPosition = (Vector2)Scroller.transform.InverseTransformPoint(ContentPanel.position) - (Vector2)Scroller.transform.InverseTransformPoint(playerCardRectTransform.position);
 
             // Start scroll towards that position (offset by part of the card height)
-            StartCoroutine(ScrollTowardsTheCard(ContentPanel.anchoredPosition.WithY(contentLocalPosition.y - 0.7f * playerCardRectTransform.rect.height), PlayerCardToScrollTo));
+            if (_scrollCoroutine != null)
+            {
+                StopCoroutine(_scrollCoroutine);
+            }
+
+            _scrollCoroutine = StartCoroutine(ScrollTowardsTheCard(ContentPanel.anchoredPosition.WithY(contentLocalPosition.y - 0.7f * playerCardRectTransform.rect.height), PlayerCardToScrollTo));
         }
 
         private IEnumerator ScrollTowardsTheCard(Vector2 to, PlayerCardController selectedPlayerCard)
