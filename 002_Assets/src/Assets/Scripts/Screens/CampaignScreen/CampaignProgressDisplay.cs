@@ -27,6 +27,11 @@ namespace Assets.Scripts.Screens.CampaignScreen
     {
     }
 
+    void OnDestroy()
+    {
+      Unlink();
+    }
+
     public void SetProgressDisplay(ASeason season)
     {
       // Unlink before linking, so switching seasons never leaves a handler on the old requirement.
