@@ -241,7 +241,7 @@ namespace Assets.Scripts.Screens.CampaignScreen
         }
       }
 
-      if (!lockedSetup.IsUnlocked)
+      if (lockedSetup != null && !lockedSetup.IsUnlocked)
       {
         MatchRequirementDisplay.gameObject.SetActive(true);
         MatchRequirementDisplay.transform.SetParent(unlockedController.View.transform, false);
