@@ -298,11 +298,11 @@ namespace Assets.Scripts.Screens.LevelScreen.Chat
         /// <returns>True if value has passed with random number</returns>
         private bool ProbabilityPassed(int valueToPass)
         {
-            // The int Range excludes its upper bound, giving 0 to 100 inclusive, or 101 outcomes.
-            // A probability of 100 always passes, and 0 still passes about 1 time in 101, when 0
-            // is drawn. Negative values never pass.
-            int randomNum = UnityEngine.Random.Range(0, 101);
-            if (randomNum <= valueToPass)
+            // The int Range excludes its upper bound, giving 0 to 99 inclusive, or 100 outcomes.
+            // A probability of 100 always passes, and 0 never passes.
+            // Negative values never pass.
+            int randomNum = UnityEngine.Random.Range(0, 100);
+            if (randomNum < valueToPass)
             {
                 return true;
             }
