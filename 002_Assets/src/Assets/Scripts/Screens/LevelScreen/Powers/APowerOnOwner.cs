@@ -12,6 +12,7 @@ namespace Assets.Scripts.Screens.LevelScreen.Powers
         private SpriteRenderer _glow;
         private ParticleSystem _particleSystem;
         private Color _glowColor;
+        private int _particlesApplyCount;
 
         protected bool DisableAutoTrail;
 
@@ -47,6 +48,7 @@ namespace Assets.Scripts.Screens.LevelScreen.Powers
                 // fixed local offset above the pivot.
                 ParticlesGO.transform.SetParent(Owner.transform);
                 ParticlesGO.transform.localPosition = new Vector3(0, 0.4877f, 0);
+                _particlesApplyCount++;
                 ParticlesGO.SetActive(true);
                 SetGlowActive(true);
                 SetParticlesEmitting(true);
@@ -68,6 +70,7 @@ namespace Assets.Scripts.Screens.LevelScreen.Powers
 
         private IEnumerator FinishParticles()
         {
+            int applyCount = _particlesApplyCount;
             SetGlowActive(false);
             SetParticlesEmitting(false);
 
@@ -78,7 +81,8 @@ namespace Assets.Scripts.Screens.LevelScreen.Powers
                 // time scale is 0. The wait matches the particle system's duration.
                 yield return new WaitForSecondsRealtime(time);
             }
-            ParticlesGO.SetActive(false);
+            if (applyCount == _particlesApplyCount)
+                ParticlesGO.SetActive(false);
         }
 
 
