@@ -48,6 +48,15 @@ namespace Assets.Scripts.Screens.LevelScreen.Powers
             }
         }
 
+        private void OnDisable()
+        {
+            if (PowersButton)
+                PowersButton.onClick.RemoveListener(OnPowersButtonClicked);
+
+            foreach (var powerButton in Buttons)
+                powerButton.SignalOnPerkUsed.RemoveListener(OnPerkUsed);
+        }
+
         private void OnPowersButtonClicked()
         {
             PowersButtonAnimation.enabled = false;
@@ -66,13 +75,13 @@ namespace Assets.Scripts.Screens.LevelScreen.Powers
 
         /// <summary>
         /// Opening staggers buttons top to bottom with delays 0, 1, 2 times the wait; closing
-        /// counts down from Count - 1 so the last one goes first.
+        /// counts down from the active count - 1 so the last one goes first.
         /// </summary>
         private void ToggleAllAvailableButtons(bool show)
         {
             var order = 0;
             if (!show)
-                order = Buttons.Count - 1;
+                order = Buttons.FindAll(b => b.Active).Count - 1;
 
             // Running tweens for each button are completed first, so a new toggle starts from its
             // final height rather than from a mid-bounce value.
