@@ -126,7 +126,7 @@ namespace Assets.Scripts.Screens.LevelScreen.Powers
             for (var t = 0f; t < 1f; t += speed * Time.deltaTime)
             {
                 var square = t * t;
-                var cubic = t * t;
+                var cubic = t * t * t;
 
                 var currentAngle = cubic * spinAngle;
                 var posOnCircle = pivot + Quaternion.AngleAxis(sign * currentAngle, Vector3.back) * startingVec;
