@@ -27,6 +27,7 @@ namespace Assets.Scripts.Screens.LevelScreen.Powers.PowerControllers
         private TrailRenderer _fistTrail;
         private SpriteRenderer _fistSpriteRenderer;
         private Collider2D _fistCollider;
+        private Coroutine _finishFistRoutine;
 
         protected override void DoOnInitialize()
         {
@@ -59,6 +60,11 @@ namespace Assets.Scripts.Screens.LevelScreen.Powers.PowerControllers
 
             // Clears any listener and hit animation left from an earlier shot before launching, so
             // the collision handler is never subscribed twice.
+            if (_finishFistRoutine != null)
+            {
+                IngamePowersManager.StopCoroutine(_finishFistRoutine);
+                _finishFistRoutine = null;
+            }
             ResetFist();
             FistProjectileFly();
         }
@@ -175,7 +181,7 @@ namespace Assets.Scripts.Screens.LevelScreen.Powers.PowerControllers
 
             // Runs on the manager rather than this object so the wait still happens while the fist
             // itself is deactivated.
-            IngamePowersManager.StartCoroutine(FinishFistAnim());
+            _finishFistRoutine = IngamePowersManager.StartCoroutine(FinishFistAnim());
         }
 
         void SetFistVisualEnabled(bool isEnabled)
