@@ -241,7 +241,7 @@ namespace Assets.Scripts.Screens.LevelScreen
 				{
 					_activeBubbleLocalize.Term = TutorialLocalization.Kick.Term;
 				}
-				PointerDownListener kickButton = _touchControls.KickButton;
+				PointerDownListener kickButton = _touchControls.KickHighButton;
 				kickButton.OnClickEvent = (Action)Delegate.Combine(kickButton.OnClickEvent, new Action(OnKickPressed));
 				break;
 			}
@@ -331,7 +331,7 @@ namespace Assets.Scripts.Screens.LevelScreen
 		{
 			if (_currentState == TutorialState.PRESS_KICK)
 			{
-				PointerDownListener kickButton = _touchControls.KickButton;
+				PointerDownListener kickButton = _touchControls.KickHighButton;
 				kickButton.OnClickEvent = (Action)Delegate.Remove(kickButton.OnClickEvent, new Action(OnKickPressed));
 				FirebaseManager.LogTutorialProgress(FirebaseManager.TutorialPart._1_5_pressedKick);
 			}
