@@ -55,7 +55,7 @@ namespace Assets.Scripts.Screens.StadiumScreen
             {
                 _afterUpgrade = value;
                 if (value)
-                    _doneButtonClickedSignal.Dispatch();
+                    OnDoneButtonClickedSignal.Dispatch();
             }
         }
 
@@ -151,7 +151,7 @@ namespace Assets.Scripts.Screens.StadiumScreen
                 BuildingsInfoButton.onClick.AddListener(OnBuildingsInfoClick);
             StadiumTimer.SignalOnTimerStateChange.AddListener(OnTimerStateChange);
             // The daily reward timer may not exist yet, so the building signals are only wired
-            // when it does; UpdateDoubleBtn itself still reads it without this check.
+            // when it does; UpdateDoubleBtn checks it as well.
             if (QUAROVIOTimerManager.StadiumDailyRewardTimerRef) {
                 QUAROVIOTimerManager.StadiumDailyRewardTimerRef.OnBuidldingReset.AddListener(UpdateDoubleBtn);
                 QUAROVIOTimerManager.StadiumDailyRewardTimerRef.OnBuidldingClaimReady.AddListener(UpdateDoubleBtn);
@@ -199,11 +199,12 @@ namespace Assets.Scripts.Screens.StadiumScreen
         }
 
         /// <summary>
-        /// Shows the double button while at least one building is ready to claim, whichever
-        /// building raised the signal.
+        /// Shows the double button outside build mode while at least one building is ready to claim,
+        /// whichever building raised the signal.
         /// </summary>
         private void UpdateDoubleBtn(BuildingID build){
-            var ready = QUAROVIOTimerManager.StadiumDailyRewardTimerRef.IsSomeBuildingReadyToClaim();
+            var ready = !_buildModeOn && QUAROVIOTimerManager.StadiumDailyRewardTimerRef
+                && QUAROVIOTimerManager.StadiumDailyRewardTimerRef.IsSomeBuildingReadyToClaim();
             DoubleRewardButton.gameObject.SetActive(ready);
         }
 
