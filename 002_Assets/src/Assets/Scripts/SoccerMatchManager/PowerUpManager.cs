@@ -71,6 +71,7 @@ namespace Assets.Scripts.SoccerMatchManager
         public Rect SpawnRectangle;
         //Toggle this on and off if powerups are not available at the moment
         private bool _spawningAllowed = false;
+        private Coroutine _spawnCoroutine;
         /// <summary>
         /// Assigning true starts the spawn coroutine. Reading returns the stored flag, which the
         /// coroutine checks again on every pass.
@@ -219,11 +220,19 @@ namespace Assets.Scripts.SoccerMatchManager
             {
                 // Each true assignment starts a new SpawnCoroutine; the loop itself stops spawning
                 // while SpawningAllowed is false.
-                StartCoroutine(SpawnCoroutine());
+                if (_spawnCoroutine != null)
+                {
+                    StopCoroutine(_spawnCoroutine);
+                }
+                _spawnCoroutine = StartCoroutine(SpawnCoroutine());
             }
             else
             {
-                StopCoroutine(SpawnCoroutine());
+                if (_spawnCoroutine != null)
+                {
+                    StopCoroutine(_spawnCoroutine);
+                    _spawnCoroutine = null;
+                }
             }
         }
 
