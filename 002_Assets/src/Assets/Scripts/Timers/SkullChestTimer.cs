@@ -178,8 +178,9 @@ namespace Assets.Scripts.Timers
             LoadingChestObj.SetActive(true);
            
             Backgrnd.gameObject.SetActive(true);
-            PlayfabManager.Instance.AddChestToPlayer(ChestSlotID.SkullSlot, ChestID.Skull);
             this.UpdateState();
+            TimerDisplay.SetActive(false);
+            PlayfabManager.Instance.AddChestToPlayer(ChestSlotID.SkullSlot, ChestID.Skull);
         }
 
         private void OnInfoClick()
@@ -232,7 +233,8 @@ namespace Assets.Scripts.Timers
             }
             else
             {
-                this.SkullAdded.gameObject.SetActive(false);
+                if (this.SkullAdded)
+                    this.SkullAdded.gameObject.SetActive(false);
                 this.runningAnimation = false;
             }
 
