@@ -184,9 +184,15 @@ namespace Assets.Scripts.UI {
                     // A prefab without XPFlyAnimation is destroyed and the bar animation begins
                     // immediately.
                     GameObject.Destroy(xpinst.gameObject);
+                    _xpAnimationRunning = true;
+                    _levelBeforeAnim = Singleton<PlayfabManager>.Instance.Player.Level;
+                    Singleton<PlayfabManager>.Instance.Player.XP += amount;
                     FinishedAnimationXP();
                 }
             } else {
+                _xpAnimationRunning = true;
+                _levelBeforeAnim = Singleton<PlayfabManager>.Instance.Player.Level;
+                Singleton<PlayfabManager>.Instance.Player.XP += amount;
                 FinishedAnimationXP();
             }
         }
