@@ -68,8 +68,10 @@ namespace Assets.Scripts.UI {
             if (objToDeactivate) {
                 objToDeactivate.SetActive(false);
             }
-            // Any finishing timer clears the stored goal coroutine, not only the goal's own.
-            _activeCoroutine = null;
+            // Only the goal banner's own timer clears the stored goal coroutine.
+            if (objToDeactivate == GoalTable) {
+                _activeCoroutine = null;
+            }
         }
     }
 }
