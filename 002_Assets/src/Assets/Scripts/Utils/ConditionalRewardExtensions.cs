@@ -27,7 +27,7 @@ namespace Assets.Scripts.Utils
         public static Amounts CountRewards(this AConditionalReward reward)
         {
             // All-zero ranges: returned as they are when a leaf has no amount data, and used as
-            // the seed that the AND and OR loops fold their children into.
+            // the seed that the AND loop folds its children into.
             var result = new Amounts();
             
             switch(reward.Type)
@@ -69,11 +69,11 @@ namespace Assets.Scripts.Utils
                     for(var i = 0; i < reward.GetNumOfRewards(); i++)
                     {
                         var itemReward = reward.GetRewardsAt(i) as AConditionalReward;
-                        // The fold starts from the all-zero seed, so with non-negative amounts the
-                        // OR minimum always stays 0. Example: an OR of 5–10 diamonds and a fixed
-                        // 20 diamonds traces Min(0,5)=0 then Min(0,20)=0, and Max(0,10)=10 then
-                        // Max(10,20)=20, giving 0–20.
-                        result = Amounts.Aggregate(result, CountRewards(itemReward));
+                        // The fold starts from the first child's ranges. Example: an OR of 5–10
+                        // diamonds and a fixed 20 diamonds traces Min(5,20)=5 and Max(10,20)=20,
+                        // giving 5–20.
+                        var childAmounts = CountRewards(itemReward);
+                        result = i == 0 ? childAmounts : Amounts.Aggregate(result, childAmounts);
                     }
                     
                     break;
