@@ -222,6 +222,7 @@ namespace Assets.Scripts.Windows
 			}
 
 			// The handler removes itself when it fires and then hands over to DoAfterAnimation.
+			RewardsDisplay.OnAnimationDoneSignal.RemoveListener(OnRewardsAnimationComplete);
 			RewardsDisplay.OnAnimationDoneSignal.AddListener(OnRewardsAnimationComplete);
 			RewardsDisplay.ChestInteractable = true;
 
@@ -491,24 +492,34 @@ namespace Assets.Scripts.Windows
 				if (RewardsDisplay != null)
 					RewardsDisplay.gameObject.SetActive(false);
 
-				// The win goal is reactivated and marked failed alongside both preset goals.
+				// The win goal is reactivated and marked failed alongside both preset goals, if any.
 				if (FirstStarRequirementDisplay != null)
 				{
 					FirstStarRequirementDisplay.gameObject.SetActive(true);
 					FirstStarRequirementDisplay.Setup(StarRequirement.Requirement.Win, null, false);
 				}
 				
-				StarRequirement requirement = _lvlSettings.MatchStarsPreset.Requrement1;
-				if (SecondStarRequirementDisplay != null)
+				if (_lvlSettings.MatchStarsPreset != null)
 				{
-					SecondStarRequirementDisplay.gameObject.SetActive(true);
-					SecondStarRequirementDisplay.Setup(requirement.RequirementType, requirement.RequirementValue.ToString(), false);
+					StarRequirement requirement = _lvlSettings.MatchStarsPreset.Requrement1;
+					if (SecondStarRequirementDisplay != null)
+					{
+						SecondStarRequirementDisplay.gameObject.SetActive(true);
+						SecondStarRequirementDisplay.Setup(requirement.RequirementType, requirement.RequirementValue.ToString(), false);
+					}
+					requirement = _lvlSettings.MatchStarsPreset.Requrement2;
+					if (ThirdStarRequirementDisplay != null)
+					{
+						ThirdStarRequirementDisplay.gameObject.SetActive(true);
+						ThirdStarRequirementDisplay.Setup(requirement.RequirementType, requirement.RequirementValue.ToString(), false);
+					}
 				}
-				requirement = _lvlSettings.MatchStarsPreset.Requrement2;
-				if (ThirdStarRequirementDisplay != null)
+				else
 				{
-					ThirdStarRequirementDisplay.gameObject.SetActive(true);
-					ThirdStarRequirementDisplay.Setup(requirement.RequirementType, requirement.RequirementValue.ToString(), false);
+					if (SecondStarRequirementDisplay != null)
+						SecondStarRequirementDisplay.gameObject.SetActive(false);
+					if (ThirdStarRequirementDisplay != null)
+						ThirdStarRequirementDisplay.gameObject.SetActive(false);
 				}
 			}
 		}
