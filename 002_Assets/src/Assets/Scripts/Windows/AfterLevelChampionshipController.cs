@@ -5,7 +5,7 @@
  * and saves the statistics, records the score in the league cup, and grants the coin and chest
  * rewards. When the reward animation finishes on a win, or straight away otherwise, buttons appear
  * one after another and an optional countdown starts. Continuing may open a special offer or an
- * interstitial ad, and closing always returns to the tournament screen.
+ * interstitial ad, and closing returns to the tournament screen unless another screen was requested.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -108,6 +108,8 @@ namespace Assets.Scripts.Windows
         /// </summary>
         private Coroutine _currentCoroutine;
 
+        private bool _screenChangeRequested;
+
         protected override void Awake()
         {
             base.Awake();
@@ -170,6 +172,7 @@ namespace Assets.Scripts.Windows
                 {
                     ScreenMgr.ChangeScreen(ScreenUtils.ToStringID(screenID));
 
+                    _screenChangeRequested = true;
                     CloseWindow();
                 }
                 else
@@ -201,6 +204,7 @@ namespace Assets.Scripts.Windows
         protected internal override void PrepareToOpenWindow(object context)
         {
             _matchManager = (MatchManager)context;
+            _screenChangeRequested = false;
             ResetWindow();
             SetupWindow();
         }
@@ -211,7 +215,9 @@ namespace Assets.Scripts.Windows
 
             // Only the reward display's animation-done signal calls DoAfterAnimation on a win; the
             // handler removes itself after the first call.
-            RewardsDisplay.OnAnimationDoneSignal.AddListener(OnRewardsAnimationComplete);
+            RewardsDisplay.OnAnimationDoneSignal.RemoveListener(OnRewardsAnimationComplete);
+            if (_result == MatchResult.Victory)
+                RewardsDisplay.OnAnimationDoneSignal.AddListener(OnRewardsAnimationComplete);
 
             RewardsDisplay.ChestInteractable = true;
         }
@@ -327,7 +333,7 @@ namespace Assets.Scripts.Windows
 
         /// <summary>
         /// Grants the cup's per-match reward for the result. With no reward, the reward text and
-        /// display are hidden and the list is left unchanged.
+        /// display are hidden and the list is emptied.
         /// </summary>
         private void UpdateBasicReward(MatchResult result)
         {
@@ -341,6 +347,7 @@ namespace Assets.Scripts.Windows
                 if (RewardsDisplay != null)
                     RewardsDisplay.gameObject.SetActive(false);
 
+                _currencyRewards = new List<CurrencyAmount>();
                 return;
             }
 
@@ -595,13 +602,14 @@ namespace Assets.Scripts.Windows
         }
 
         /// <summary>
-        /// Every close switches to the tournament screen, including a close that follows a screen
+        /// A close switches to the tournament screen, except a close that follows a screen
         /// change in OnGameEvent.
         /// </summary>
         protected internal override void OnWindowClosed()
         {
             base.OnWindowClosed();
-            ScreenMgr.ChangeScreen(ScreenIDs.TOURNAMENT_SCREEN);
+            if (!_screenChangeRequested)
+                ScreenMgr.ChangeScreen(ScreenIDs.TOURNAMENT_SCREEN);
         }
 
         private void ShowAd()
