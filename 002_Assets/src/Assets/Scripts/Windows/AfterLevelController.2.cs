@@ -322,8 +322,8 @@ namespace Assets.Scripts.Windows
 			}
 			WinnerHighlightLeft.SetActive(_result == MatchManager.Result.Victory);
 			WinnerHighlightRight.SetActive(_result == MatchManager.Result.Defeat);
-			GlobalData.StatsData.ReceivedGoals += _matchManager.ScoreLeft;
-			GlobalData.StatsData.ScoredGoals += _matchManager.ScoreRight;
+			GlobalData.StatsData.ReceivedGoals += _matchManager.ScoreRight;
+			GlobalData.StatsData.ScoredGoals += _matchManager.ScoreLeft;
 			MatchTeamSlotsController.InitializeFromPlayerControllers(_matchManager.PlayerLeftController, _matchManager.PlayerRightController);
 			// The result branches, the stats save and the match analytics below all run only for
 			// campaign settings.
@@ -658,7 +658,7 @@ namespace Assets.Scripts.Windows
 				yield return StartCoroutine(ShowButton(SpecialOfferButton));
 			}
 			bool rateAppShown = false;
-			if (_matchManager.ScoreLeft + 2 <= _matchManager.ScoreRight)
+			if (_matchManager.ScoreRight + 2 <= _matchManager.ScoreLeft)
 			{
 				rateAppShown = RateAppUtils.OpenWindowIfAppropriate();
 			}
