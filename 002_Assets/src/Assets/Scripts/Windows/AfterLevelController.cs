@@ -415,6 +415,7 @@ namespace Assets.Scripts.Windows
 			base.OnWindowOpened();
 			// The handler removes itself when it fires, so DoAfterAnimation runs from this signal
 			// at most once per open.
+			RewardsDisplay.OnAnimationDoneSignal.RemoveListener(OnRewardsAnimationComplete);
 			RewardsDisplay.OnAnimationDoneSignal.AddListener(OnRewardsAnimationComplete);
 			RewardsDisplay.ChestInteractable = true;
 
