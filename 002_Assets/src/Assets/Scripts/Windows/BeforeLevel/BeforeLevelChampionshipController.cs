@@ -105,6 +105,8 @@ namespace Assets.Scripts.Windows.BeforeLevel
 
         private CardController _selectedCardForGame;
 
+        private int? _configuredSabotageSubstraction;
+
         protected internal override void InitializeWindow()
         {
         }
@@ -128,6 +130,15 @@ namespace Assets.Scripts.Windows.BeforeLevel
             BoostBought = 0;
             SabotageBought = 0;
             _videoAdWatched = false;
+
+            if (_configuredSabotageSubstraction == null)
+            {
+                _configuredSabotageSubstraction = SabotageSubstraction;
+            }
+            else
+            {
+                SabotageSubstraction = _configuredSabotageSubstraction.Value;
+            }
 
             _selectedCard = null;
 
@@ -497,6 +508,8 @@ namespace Assets.Scripts.Windows.BeforeLevel
 
                     /* Recalculate quality */
                     RecalcQuality();
+                    UpdateQualityDisplay();
+                    UpdateQualityBtns();
                 }
             }
             else
@@ -693,8 +706,8 @@ namespace Assets.Scripts.Windows.BeforeLevel
                 /* 1 sabotage */
                 SabotageBought = 1;
                 // Writes over the serialized field rather than a local, so the reduced opponent
-                // strength is 25 points, and that amount stays in place for any later sabotage
-                // while this component lives. With SabotageBought forced to 1, the opponent
+                // strength is 25 points, and PrepareToOpenWindow restores the configured amount
+                // on the next opening. With SabotageBought forced to 1, the opponent
                 // quality after this is at most the capped artificial quality minus 25, floored at
                 // 0.
                 SabotageSubstraction = 25; /* Reset in case player did sabotage before */
