@@ -123,6 +123,7 @@ namespace Assets.Scripts.Windows.BeforeLevel {
         private SoccerMatch _campaignMatch;
 
         private bool _videoAdWatched = false;
+        private int _configuredSabotageSubstraction;
         private int _currentLevel;
 
         private CardController _selectedCard;
@@ -163,6 +164,9 @@ namespace Assets.Scripts.Windows.BeforeLevel {
             // quality from it.
             BoostBought = 0;
             SabotageBought = 0;
+            if (_videoAdWatched) {
+                SabotageSubstraction = _configuredSabotageSubstraction;
+            }
             _videoAdWatched = false;
             _selectedCard = null;
 
@@ -562,7 +566,7 @@ namespace Assets.Scripts.Windows.BeforeLevel {
 
         public override void OnGameEvent(string eventID, out bool stopPropagation, object param = null) {
             // After a card upgrade, that card becomes the selected card for the game and quality
-            // is recalculated. The display and buttons are not refreshed here.
+            // is recalculated. The display and buttons are refreshed as well.
             if (eventID == UpgradeCardController.PropagationEventName && param != null) {
                 var teamUpgradedCardId = (CardID)param;
                 if (teamUpgradedCardId != CardID.Empty) {
@@ -578,6 +582,8 @@ namespace Assets.Scripts.Windows.BeforeLevel {
 
                     UpdatePlayerCardSettings();
                     RecalcQuality();
+                    UpdateQualityDisplay();
+                    UpdateQualityBtns();
                 }
             } else if (eventID == SelectPlayerTutorial.SelectPlayerTutID && param != null && (int)param == 1) {
                 OnSwitchPlayerClick();
@@ -745,10 +751,13 @@ namespace Assets.Scripts.Windows.BeforeLevel {
         private void OnVideoCompleted(string locationID, bool completed) {
             // Only a completed view for this screen's video ID grants the reward.
             if (locationID == SabotageVideoID && completed) {
+                if (!_videoAdWatched) {
+                    _configuredSabotageSubstraction = SabotageSubstraction;
+                }
                 _videoAdWatched = true;
                 // The video replaces any paid sabotages with a single one of 25.
-                // SabotageSubstraction stays at 25 for later openings of this component, since
-                // PrepareToOpenWindow does not reset it.
+                // PrepareToOpenWindow restores the configured SabotageSubstraction for later
+                // openings of this component.
                 SabotageBought = 1;
                 SabotageSubstraction = 25;
 
