@@ -548,12 +548,12 @@ namespace Assets.Scripts.Windows
 			SoundManager.PlaySFX(SoundModel.Instance.ButtonClick);
 			ShowVideoButton(false);
 
-			// Set before the video plays and cleared only by a completed result, so an expiry in
+			// Set only when a video is about to play and cleared by its result, so an expiry in
 			// the meantime leaves the window open to receive the reward.
-			_showingVideo = true;
 
 			if (Singleton<AAdsManager>.Instance.IsRewardedVideoReady)
 			{
+				_showingVideo = true;
 				Singleton<PlayfabManager>.Instance.PreventNextResyncOnUnpause();
 				Singleton<AAdsManager>.Instance.ShowRewardedVideoIfReady(BriefcaseVideoID);
 			}
@@ -609,6 +609,11 @@ namespace Assets.Scripts.Windows
 					// Expired handling in OnTimerStateChange.
 					if (TimerController.GetRemainingTimeInSeconds() <= 0)
 						TimerController.ExpireTimer();
+				}
+				else
+				{
+					_showingVideo = false;
+					OnTimerStateChange(TimerController.State);
 				}
 			}
 		}
