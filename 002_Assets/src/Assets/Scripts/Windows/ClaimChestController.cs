@@ -98,6 +98,8 @@ namespace Assets.Scripts.Windows
                         ChestRewardsDisplay.SetRewards(currencyRewards, cardRewards, new List<HatCardAmount>(), new List<AccessoryCardAmount>());
                         _currencyRewards = currencyRewards;
                         _cardRewards = cardRewards;
+                        _hatRewards = hatRewards;
+                        _accessoryRewards = accessoryRewards;
                     }
                 }
             }
