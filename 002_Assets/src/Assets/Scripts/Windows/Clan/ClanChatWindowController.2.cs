@@ -87,6 +87,9 @@ namespace Assets.Scripts.Windows.Clan
 			if (ClanPlayFab.Instance)
 				ClanPlayFab.Instance.OnFileLoaded.RemoveListener(LoadedFiles);
 
+			if (ClanPlayFab.Instance)
+				ClanPlayFab.Instance.OnFileUploaded.RemoveListener(Uploaded);
+
 			if (Input)
 				Input.onValueChanged.RemoveListener(MessageChange);
 
@@ -237,8 +240,8 @@ namespace Assets.Scripts.Windows.Clan
 
 			ClanPlayFab.Instance.UpdateChatFile("Chat", _tempString);
 
-			// A listener is added on every send and never removed, so repeated sends register
-			// Uploaded repeatedly.
+			// The listener is registered once per window showing and removed in HideWindow.
+			ClanPlayFab.Instance.OnFileUploaded.RemoveListener(Uploaded);
 			ClanPlayFab.Instance.OnFileUploaded.AddListener(Uploaded);
 		}
 
