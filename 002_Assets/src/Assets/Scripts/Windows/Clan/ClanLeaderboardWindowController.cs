@@ -137,6 +137,7 @@ namespace Assets.Scripts.Windows.Clan
         void LoadedClans(ExecuteCloudScriptResult result)
         {
             _clanOwners.Clear();
+            _clans = new List<ClanSimpleData>();
             JsonObject jsonResult = result.FunctionResult as JsonObject;
             foreach (var pair in jsonResult)
             {
@@ -153,6 +154,8 @@ namespace Assets.Scripts.Windows.Clan
             // The cache is handed the _clans list object, which LoadedClan fills later as each
             // clan arrives.
             GlobalData.ClanDefinition.clanLeaderBoard.SetCatchData(_clans, ClansDisplayController.IsLeaderboard);
+            if (_clanOwners.Count == 0)
+                HideLoadingPopup();
             StartCoroutine(GetClanInfo());
         }
 
