@@ -138,14 +138,14 @@ namespace Assets.Scripts.Windows.Clan
 
         /// <summary>
         /// The profile window receives string pairs: the player id, the display name, the first
-        /// location's country code, and the fixed ShowType value "ShowFromClan".
+        /// location's country code (empty when there is none), and the fixed ShowType value "ShowFromClan".
         /// </summary>
         public void ShowProfile()
         {
             Dictionary<string, string> values = new Dictionary<string, string>();
             values.Add("ID", _player.PlayerId);
             values.Add("Name", _player.DisplayName);
-            values.Add("Country", _player.Locations[0].CountryCode.ToString());
+            values.Add("Country", _player.Locations.Count >= 1 ? _player.Locations[0].CountryCode.ToString() : string.Empty);
             values.Add("ShowType", "ShowFromClan");
 
             WindowManager.Instance.OpenWindowOnRoot(WindowID.PlayerProfile, values);
