@@ -239,7 +239,7 @@ namespace Assets.Scripts.Windows.Clan
             Dictionary<string, string> values = new Dictionary<string, string>();
             values.Add("ID", _user.PlayerId);
             values.Add("Name", _user.DisplayName);
-            values.Add("Country", _user.Locations[0].CountryCode.ToString());
+            values.Add("Country", _user.Locations.Count >= 1 ? _user.Locations[0].CountryCode.ToString() : string.Empty);
             values.Add("ShowType", "ShowFromClan");
 
             WindowManager.Instance.OpenWindowOnRoot(WindowID.PlayerProfile, values);
