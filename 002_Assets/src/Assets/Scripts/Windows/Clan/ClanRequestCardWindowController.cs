@@ -58,8 +58,8 @@ namespace Assets.Scripts.Windows.Clan
         private List<CharacterCard> _legendaryCards;
         
         /// <summary>
-        /// Set by the first request, and the shown code never resets it, so each controller
-        /// instance sends at most one request.
+        /// Set by the first request and cleared on each open, so each opening of the window
+        /// sends at most one request.
         /// </summary>
         private bool requested = false;
 
@@ -76,6 +76,8 @@ namespace Assets.Scripts.Windows.Clan
         /// Content is rebuilt on every open, so ownership and clan level are read fresh each time.
         /// </summary>
         protected internal override void PrepareToOpenWindow (object context) {
+            requested = false;
+            SelectedCard(null);
             RedrawContent();
         }
 
@@ -117,9 +119,9 @@ namespace Assets.Scripts.Windows.Clan
             ClanData clan = ClanPlayFab.Instance.Clan;
             ClanDefinitionAndData def = GlobalData.ClanDefinition;
             int clanLevel = clan.ClanLevel;
-            // GetComponentsInChildren without includeInactive skips inactive slots, so slots
-            // disabled by an earlier redraw are not collected again.
-            AttachedCards = transform.GetComponentsInChildren<PlayerCardController>().ToList();
+            // GetComponentsInChildren with includeInactive also collects slots disabled by an
+            // earlier redraw, so they can be reused.
+            AttachedCards = transform.GetComponentsInChildren<PlayerCardController>(true).ToList();
 
             // A bit mask over rarity values: a rarity with value r is allowed when bit 1 << r is
             // set. For example, flags 3 allow the rarity values 0 and 1.
@@ -264,6 +266,7 @@ namespace Assets.Scripts.Windows.Clan
                 for (int i = 0; i < rarityCards.Count; i++)
                 {
                     int port = startIndex + i;
+                    AttachedCards[port].gameObject.SetActive(true);
                     AttachedCards[port].LinkCard(rarityCards[i].ID);
                     AttachedCards[port].transform.SetParent(area);
                 }
