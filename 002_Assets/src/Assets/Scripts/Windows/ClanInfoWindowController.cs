@@ -282,6 +282,7 @@ namespace Assets.Scripts.Windows
         {
             // Unsubscribed first so each leave request is handled only once.
             ClanPlayFab.Instance.Clan.SignalGottenMembers.RemoveListener(OnLeaveGotten);
+            _registredLisener = false;
             bool found = false;
             HideLoadingPopup();
             for (int i = 0; i < Clan.Members.Count; i++)
