@@ -65,8 +65,17 @@ namespace Assets.Scripts.Windows.Leaderboard {
             else {
                 // The first location's country code, as its enum name, becomes the country string
                 // that builds the flag resource path below.
-                country = entry.Profile.Locations[0].CountryCode.Value.ToString();
+                if (entry.Profile.Locations != null && entry.Profile.Locations.Count > 0
+                    && entry.Profile.Locations[0].CountryCode.HasValue) {
+                    country = entry.Profile.Locations[0].CountryCode.Value.ToString();
+                }
                 playerName = entry.DisplayName;
+                if (ClickButton != null) {
+                    ClickButton.onClick.RemoveListener(OnClicked);
+                    if (isActiveAndEnabled) {
+                        ClickButton.onClick.AddListener(OnClicked);
+                    }
+                }
             }
 
             List<TagModel> playerTags = null;
