@@ -31,7 +31,7 @@ namespace Assets.Scripts.Windows
 				CloseButton.onClick.RemoveListener(OnCloseButtonClicked);
 		}
 
-		public override void PrepareToOpenWindow(object context)
+		protected internal override void PrepareToOpenWindow(object context)
 		{
             // Other context types leave the display as it was.
             if (context is MultiplayerLeague)
