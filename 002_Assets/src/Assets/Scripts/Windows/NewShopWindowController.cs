@@ -185,6 +185,11 @@ namespace Assets.Scripts.Windows
 			{
 				CoinTabButton.OnClickEvent += OnCoinTabClicked;
 			}
+
+			if (OfferManager.Instance)
+			{
+				OfferManager.SpecialOfferTimerRef.OnTimerExpiredSignal.AddListener(DeactivateShopPart);
+			}
 			
 		}
 
