@@ -167,6 +167,11 @@ namespace Assets.Scripts.Windows
                 Singleton<PlayfabManager>.Instance.PreventNextResyncOnUnpause();
                 Singleton<AAdsManager>.Instance.ShowRewardedVideoIfReady(PiggyFeedVideoID);
             }
+            else
+            {
+                _showingVideo = false;
+                ShowVideoButton(true);
+            }
         }
 
         private void OnVideoCompleted(string locationID, bool completed)
