@@ -77,7 +77,7 @@ namespace Assets.Scripts.Windows.PlayfabWindows
                 var textComponent = Notification.GetComponent<TextMeshProUGUI>();
                 if (textComponent != null)
                 {
-                    textComponent.text = string.Empty;
+                    textComponent.text = notification;
                 }
             }
         }
