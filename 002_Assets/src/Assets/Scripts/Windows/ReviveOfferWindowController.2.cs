@@ -59,6 +59,8 @@ namespace Assets.Scripts.Windows
 
         protected internal override void PrepareToOpenWindow(object context)
         {
+            _reviveBought = false;
+
             if (context != null)
             {
                 // The context must be a boxed ReviveOfferInfo or the cast throws. A null context
