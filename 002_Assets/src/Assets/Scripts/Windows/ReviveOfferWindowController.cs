@@ -122,6 +122,7 @@ namespace Assets.Scripts.Windows
         protected internal override void OnWindowOpened()
         {
             base.OnWindowOpened();
+            _reviveBought = false;
             if (Timer != null)
             {
                 // The countdown starts after the open transition, not during it.
