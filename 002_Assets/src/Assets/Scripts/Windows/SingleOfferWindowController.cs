@@ -162,7 +162,9 @@ namespace Assets.Scripts.Windows
 
                     // Takes the first entry, in list order, whose amount covers the need. With
                     // entries 10, 50 and 100 and a need of 30, the 50 entry wins, so the list must
-                    // run small to large for the smallest sufficient pack to be chosen.
+                    // run small to large for the smallest sufficient pack to be chosen. When no
+                    // entry covers the need, the last entry is used.
+                    _chosenOffer = OffersSetup[OffersSetup.Count - 1];
                     for (int i = 0; i < OffersSetup.Count; i++)
                     {
                         CurrencyAmount currAmount = OffersSetup[i].OfferAmount;
@@ -267,6 +269,7 @@ namespace Assets.Scripts.Windows
             {
                 // Visible while the saved count of used videos is below the loaded maximum; with 3
                 // used and a maximum of 3 it is hidden.
+                VideoButton.interactable = true;
                 if (GlobalData.ApplicationData.SingleOfferVideosUsed < GlobalData.ApplicationDataLoaded.MaxNumOfFoodAds)
                 {
                     VideoButton.gameObject.SetActive(true);
@@ -300,6 +303,11 @@ namespace Assets.Scripts.Windows
         {
             // Only a completed video with this window's reward ID pays out; skipped videos and
             // other placements are ignored.
+            if (ID == VideoRewardID && VideoButton)
+            {
+                VideoButton.interactable = true;
+            }
+
             if (complete && ID == VideoRewardID)
             {
                 FirebaseManager.LogVideoAdWatch(FirebaseManager.VideoAdWatchContext.FoodOffer);
@@ -319,7 +327,14 @@ namespace Assets.Scripts.Windows
                 GlobalData.ApplicationData.SingleOfferVideosUsed++;
                 GlobalData.ApplicationDS.Save();
 
-                UpdateVCOfferDisplay();
+                if (_chosenOffer.OfferAmount.Value <= 0)
+                {
+                    CloseWindow();
+                }
+                else
+                {
+                    UpdateVCOfferDisplay();
+                }
             }
         }
 
@@ -330,7 +345,10 @@ namespace Assets.Scripts.Windows
             VideoButton.interactable = false;
 
             PlayfabManager.Instance.PreventNextResyncOnUnpause();
-            AAdsManager.Instance.ShowRewardedVideoIfReady(VideoRewardID);
+            if (!AAdsManager.Instance.ShowRewardedVideoIfReady(VideoRewardID))
+            {
+                VideoButton.interactable = true;
+            }
         }
 
         private void OnBuyVCButtonClick()
