@@ -154,7 +154,7 @@ public class ShopTests
             Engine.RunFrames(2);
             Click("Shop/Scroller/Content/Coins/FreeCoins/Claim");
             Assert.True(IsOpen(WindowID.FreeCurrency), LastLog());
-            Click("FreeCurrency/CloseButton");
+            Click("FreeCurrency/ClaimButton");
             Engine.RunFrames(3);
 
             Assert.Equal(550, Currency.Instance.Coins);

@@ -33,7 +33,7 @@ namespace Assets.Scripts.Windows
 
         private void OnEnable()
         {
-            CloseButton.onClick.AddListener(OnClick);
+            ClaimButton.onClick.AddListener(OnClick);
             CloseButton.onClick.AddListener(OnCloseClicked);
 
             if (DoubleRewardButton != null)
@@ -48,7 +48,7 @@ namespace Assets.Scripts.Windows
 
         private void OnDisable()
         {
-            CloseButton.onClick.RemoveListener(OnClick);
+            ClaimButton.onClick.RemoveListener(OnClick);
             CloseButton.onClick.RemoveListener(OnCloseClicked);
 
             if (DoubleRewardButton != null)
