@@ -70,6 +70,10 @@ namespace Assets.Scripts.Windows
 				// been used; the caller's count comes in through the context.
 				if (_info.UsedVideoSwitches < GlobalData.ApplicationDataLoaded.MaxUsedVideoSwitch)
 				{
+					if (ClickHereHint != null)
+					{
+						ClickHereHint.SetActive(true);
+					}
 					if (VideoButton)
 					{
 						VideoButton.gameObject.SetActive(true);
