@@ -125,15 +125,22 @@ namespace Assets.Scripts.Windows.TradeWindow
                 // if low rarities, scroll through cards of a wider rarity range to add extra suspense
                 possibleCards.AddRange(LeveledCardPresets.Instance.GetUnlockedCardsAtRarity<TID, TDef, TData, TCard>(randRarity + 1));
             }
-            // A random comparer shuffles the list roughly; it does not give a uniform shuffle.
-            possibleCards.Sort((TDef a, TDef b) =>
+            if (possibleCards.Count == 0)
             {
-                return Random.Range(-1, 2);
-            });
+                possibleCards.Add(_selectedCard.Definition);
+            }
+            // Shuffle the filler list in place.
+            for (int i = possibleCards.Count - 1; i > 0; --i)
+            {
+                int j = Random.Range(0, i + 1);
+                TDef tmp = possibleCards[i];
+                possibleCards[i] = possibleCards[j];
+                possibleCards[j] = tmp;
+            }
 
             // With 16 cards the first 12 take filler cards 0 to 11 and the last 4 restart at
-            // filler 0, so the filler order repeats. An empty filler list causes a divide by zero
-            // in the modulo.
+            // filler 0, so the filler order repeats. An empty filler list falls back to the
+            // awarded card.
             if (_scrollingCards.Count > 8)
             {
                 int halfPlayerCards = 4;
