@@ -115,8 +115,9 @@ public class ClanDonationsWindowController : WindowControllerExtended
                 {
                     for (int i = _TempDonationsData.Count; i < _donations.Count; i++)
                     {
-                        Destroy(_donations[i]);
+                        Destroy(_donations[i].gameObject);
                     }
+                    _donations.RemoveRange(_TempDonationsData.Count, _donations.Count - _TempDonationsData.Count);
                 }
 
 
@@ -141,6 +142,7 @@ public class ClanDonationsWindowController : WindowControllerExtended
                         if (_donations.Count > i)
                         {
                             _donations[i].SetData(_TempDonationsData[i], userinfo, this);
+                            _donationsData.Add(_TempDonationsData[i]);
                         }
                         else
                         {
@@ -148,6 +150,7 @@ public class ClanDonationsWindowController : WindowControllerExtended
                         }
                     }
                 }
+                GlobalData.ClanDefinition.donationsCached.Donations = _donationsData;
             }
             else
             {
@@ -408,6 +411,7 @@ public class ClanDonationsWindowController : WindowControllerExtended
         {
             Destroy(_donations[EntryToRemove].gameObject);
             _donations.RemoveAt(EntryToRemove);
+            _donationsData.RemoveAt(EntryToRemove);
         }
     }
 
