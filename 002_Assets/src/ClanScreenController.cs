@@ -69,6 +69,7 @@ public class ClanScreenController : PuppetBaseScreenController
         if (JoinBtn)
         {
             JoinBtn.onClick.AddListener (JoinClan);
+            JoinBtn.interactable = true;
         }
     }
 
