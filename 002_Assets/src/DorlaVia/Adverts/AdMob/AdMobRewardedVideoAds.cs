@@ -140,6 +140,9 @@ namespace DorlaVia.Adverts.AdMob
 		{
 			if (_callbackTrigger)
 			{
+				// Reset before the flags are handled, so a callback arriving meanwhile sets it again.
+				_callbackTrigger = false;
+
 				if (_onVideoLoadedTriggered)
 				{
 					DelayedHandleRewardBasedVideoLoaded();
@@ -181,9 +184,6 @@ namespace DorlaVia.Adverts.AdMob
 					DelayedHandleRewardBasedVideoLeftApplication();
 					_onVideoLeftApplicationTriggered = false;
 				}
-
-				// Reset only after every flag has been handled.
-				_callbackTrigger = false;
 			}
 		}
 
@@ -251,7 +251,7 @@ namespace DorlaVia.Adverts.AdMob
 
 			_loadingVideo = true;
 
-			string unitId = AndroidUnitID;
+			string unitId = Application.platform == RuntimePlatform.IPhonePlayer ? IOSUnitID : AndroidUnitID;
 
 			// The result arrives as OnAdLoaded or OnAdFailedToLoad and is handled a frame later by
 			// the Delayed handlers.
