@@ -145,9 +145,14 @@ namespace DorlaVia.Adverts.Managers
             else if (Adverts != null && Adverts.RewardedVideo != null)
             {
                 // Playing state is raised before the real video is shown and cleared in
-                // OnRewardedVideoWatchResult; the mock path raises neither.
+                // OnRewardedVideoWatchResult, or at once if the show fails; the mock path raises neither.
                 OnRewardedVideoPlayingChange(true);
-                return Adverts.RewardedVideo.ShowIfReady(locationID);
+                bool shown = Adverts.RewardedVideo.ShowIfReady(locationID);
+                if (!shown)
+                {
+                    OnRewardedVideoPlayingChange(false);
+                }
+                return shown;
             }
 
             return false;
@@ -184,6 +189,7 @@ namespace DorlaVia.Adverts.Managers
                 Adverts.Banner.Hide(position);
                 if (_bannerVisible)
                 {
+                    _bannerVisible = false;
                     OnBannerVisibilityChange(false);
                 }
             }
