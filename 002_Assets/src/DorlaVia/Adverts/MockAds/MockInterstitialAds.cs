@@ -175,7 +175,7 @@ namespace DorlaVia.Adverts.MockAds
 			_adIsLoaded = loaded;
 
 			if (_onInterstitialLoadedChangeSignal != null)
-				_onInterstitialLoadedChangeSignal.Dispatch(IsLoaded());
+				_onInterstitialLoadedChangeSignal.Dispatch(IsLoaded(_loadedTag));
 		}
 
 		private IEnumerator DelayedAdLoading(float time)
