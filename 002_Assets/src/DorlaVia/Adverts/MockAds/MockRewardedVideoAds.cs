@@ -180,7 +180,7 @@ namespace DorlaVia.Adverts.MockAds
 			_adIsLoaded = loaded;
 
 			if (_onVideoLoadedChangeSignal != null)
-				_onVideoLoadedChangeSignal.Dispatch(IsLoaded());
+				_onVideoLoadedChangeSignal.Dispatch(IsLoaded(_loadedTag));
 		}
 
 		private IEnumerator DelayedAdLoading(float time)
