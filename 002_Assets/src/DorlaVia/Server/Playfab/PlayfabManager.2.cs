@@ -343,11 +343,8 @@ namespace DorlaVia.Server.Playfab
                     if (logMessage.Level != "Error")
                         continue;
                         
-                    if (result.Error != null)
-                    {
-                        Debug.LogErrorFormat("Playfab: Error log with message: {0}", logMessage.Message);
-                        noErrors = false;
-                    }
+                    Debug.LogErrorFormat("Playfab: Error log with message: {0}", logMessage.Message);
+                    noErrors = false;
                 }
             }
 
