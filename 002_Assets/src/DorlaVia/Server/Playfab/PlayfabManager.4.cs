@@ -565,10 +565,10 @@ namespace DorlaVia.Server.Playfab
 
 		private void SetPlayerInfoLoaded(PlayerProfileModel profil)
 		{
-			// A profile without a location is requested again right away. This repeats with no
-			// delay or limit until one arrives. PlayerCountry below also needs
-			// Locations[0].CountryCode to be non-null.
-			if(profil == null ||profil.Locations == null || profil.Locations.Count < 1)
+			// A missing profile is requested again right away. This repeats with no
+			// delay or limit until one arrives. PlayerCountry below is set only when a location
+			// is present, and then needs Locations[0].CountryCode to be non-null.
+			if(profil == null)
 			{
 				GetPlayerInfo();
 				return;
@@ -581,7 +581,9 @@ namespace DorlaVia.Server.Playfab
 				RandomizeUserName();
 			}
 
-			PlayerCountry = profil.Locations[0].CountryCode.Value.ToString();
+			if (profil.Locations != null && profil.Locations.Count > 0) {
+				PlayerCountry = profil.Locations[0].CountryCode.Value.ToString();
+			}
 			if (profil.TotalValueToDateInUSD != null) {
 				Player.ValueToDateInUSD = profil.TotalValueToDateInUSD.Value;
 			}
