@@ -1875,7 +1875,7 @@ namespace DorlaVia.Server.Playfab
                 foreach (var logStatement in result.Logs)
                 {
                     if (logStatement.Level != "Error") continue;
-                    if (result.Error != null)
+                    if (logStatement.Level == "Error")
                     {
                         Debug.LogErrorFormat("Playfab: Error log with message: {0}", logStatement.Message);
                         errorDetected = true;
@@ -2041,7 +2041,7 @@ namespace DorlaVia.Server.Playfab
 
         private void SetUserReadOnlyData(Dictionary<string, UserDataRecord> data, uint dataVersion)
         {
-            if (data != null && data != null || data.Count > 0)
+            if (data != null)
             {
                 SignalParseData.Dispatch(data);
 
@@ -3901,7 +3901,7 @@ namespace DorlaVia.Server.Playfab
 
         private void SetPlayerInfoLoaded(PlayerProfileModel profil)
         {
-            if (profil == null || profil.Locations == null || profil.Locations.Count < 1)
+            if (profil == null)
             {
                 GetPlayerInfo();
                 return;
@@ -3917,7 +3917,10 @@ namespace DorlaVia.Server.Playfab
                 RandomizeUserName();
             }
 
-            PlayerCountry = profil.Locations[0].CountryCode.Value.ToString();
+            if (profil.Locations != null && profil.Locations.Count > 0)
+            {
+                PlayerCountry = profil.Locations[0].CountryCode.Value.ToString();
+            }
 
             if (profil.TotalValueToDateInUSD.HasValue)
             {
@@ -3997,7 +4000,11 @@ namespace DorlaVia.Server.Playfab
                 };
 
                 PlayFabClientAPI.ExecuteCloudScript(getOpponent, MultiplayerData.OnOpponentTeamReceivedCallback,
-                    OnApiError);
+                    error =>
+                    {
+                        MultiplayerData.IsCurrentlyGettingOpponent = false;
+                        OnApiError(error);
+                    });
             }
         }
 
@@ -4383,7 +4390,7 @@ namespace DorlaVia.Server.Playfab
                 {
                     EventName = "ClientError",
                     Body = body
-                }, WritePlayerEventCallback, OnApiError);
+                }, WritePlayerEventCallback, error => { });
             }
         }
 
