@@ -8,6 +8,8 @@ public class ErrorShow : MonoBehaviour
 
 	public int DefaultSeconds = 5;
 
+	private Coroutine hideRoutine;
+
 	/// <summary>
 	/// A value of -1 uses DefaultSeconds. Zero shows the message with no timed hide; any other
 	/// value hides it after that many seconds.
@@ -22,6 +24,11 @@ public class ErrorShow : MonoBehaviour
 		{
 			seconds = DefaultSeconds;
 		}
+		if (hideRoutine != null)
+		{
+			StopCoroutine(hideRoutine);
+			hideRoutine = null;
+		}
 		Log.text = message;
 		if (seconds == 0)
 		{
@@ -29,8 +36,8 @@ public class ErrorShow : MonoBehaviour
 		}
 		else
 		{
-			// Earlier coroutines keep running, so an older one can hide a newer message.
-			StartCoroutine(ShowCorutine(seconds));
+			// Any earlier hide coroutine was stopped above, so only this one hides the message.
+			hideRoutine = StartCoroutine(ShowCorutine(seconds));
 		}
 	}
 
