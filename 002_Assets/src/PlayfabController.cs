@@ -41,7 +41,7 @@ public class PlayfabController : MonoBehaviour
         }
 
         if (!error)
-            HandleResult<object>(null, result);
+            HandleResult<object>(this, result);
     }
 
     public virtual void HandleResult<T>(T checker, ExecuteCloudScriptResult result)
