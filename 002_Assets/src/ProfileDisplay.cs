@@ -195,9 +195,15 @@ public class ProfileDisplay : ABaseViewBehaviour {
                 // Without an XPFlyAnimation component, the instance is removed and the bar
                 // animation starts at once.
                 GameObject.Destroy(xpinst.gameObject);
+                _xpAnimationRunning = true;
+                _levelBeforeAnim = Singleton<PlayfabManager>.Instance.Player.Level;
+                Singleton<PlayfabManager>.Instance.Player.XP += amount;
                 FinishedAnimationXP();
             }
         } else {
+            _xpAnimationRunning = true;
+            _levelBeforeAnim = Singleton<PlayfabManager>.Instance.Player.Level;
+            Singleton<PlayfabManager>.Instance.Player.XP += amount;
             FinishedAnimationXP();
         }
     }
