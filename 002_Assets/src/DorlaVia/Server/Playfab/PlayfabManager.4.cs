@@ -581,7 +581,7 @@ namespace DorlaVia.Server.Playfab
 				RandomizeUserName();
 			}
 
-			if (profil.Locations != null && profil.Locations.Count > 0) {
+			if (profil.Locations != null && profil.Locations.Count > 0 && profil.Locations[0].CountryCode.HasValue) {
 				PlayerCountry = profil.Locations[0].CountryCode.Value.ToString();
 			}
 			if (profil.TotalValueToDateInUSD != null) {
