@@ -130,7 +130,7 @@ namespace Assets.Scripts
             // The template is deactivated before Destroy because Destroy only takes effect at the
             // end of the frame.
             tile.SetActive(false);
-            Destroy(tile);
+            if (Application.isPlaying) { Destroy(tile); } else { DestroyImmediate(tile); }
             // Hides the original sprite so it does not draw beneath the tiles.
             _spriteRenderer.enabled = false;
         }
@@ -147,7 +147,7 @@ namespace Assets.Scripts
             {
                 for (int i = 0; i < _tiles.Length; i++)
                 {
-                    Destroy(_tiles[i]);
+                    if (Application.isPlaying) { Destroy(_tiles[i]); } else { DestroyImmediate(_tiles[i]); }
                 }
             }
             _tiles = null;
