@@ -48,6 +48,7 @@ namespace Assets.Scripts.Mobile
 
 		private void OnDisable()
 		{
+			_button.onClick.RemoveListener(OnBtnClicked);
 			if (Singleton<MobileManager>.Instance != null)
 				Singleton<MobileManager>.Instance.OnVideoLoadedChangeSignal.RemoveListener(Refresh);
 		}
