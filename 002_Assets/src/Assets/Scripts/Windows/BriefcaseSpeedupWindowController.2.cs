@@ -568,12 +568,11 @@ namespace Assets.Scripts.Windows
         {
             SoundManager.PlaySFX(SoundModel.Instance.ButtonClick);
             // The button is hidden at once so the same video cannot be requested twice;
-            // _showingVideo stays set until a completed callback for this window's video id
-            // arrives.
+            // _showingVideo is set while a video plays and cleared by its result.
             ShowVideoButton(false);
-            _showingVideo = true;
             if (Singleton<MobileManager>.Instance.IsRewardedVideoReady)
             {
+                _showingVideo = true;
                 Singleton<MobileManager>.Instance.ShowRewardedVideoIfReady(BriefcaseVideoID);
 
                 GlobalAnalytics.LogVideoAdClicked(
@@ -635,6 +634,11 @@ namespace Assets.Scripts.Windows
                 {
                     TimerController.ExpireTimer();
                 }
+            }
+            else if (locationID == BriefcaseVideoID)
+            {
+                _showingVideo = false;
+                OnTimerStateChange(TimerController.State);
             }
         }
 
