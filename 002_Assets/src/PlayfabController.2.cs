@@ -40,7 +40,7 @@ public class PlayfabController : MonoBehaviour
         // reported an error.
         if (!hasError)
         {
-            object checker = null;
+            object checker = this;
             HandleResult(checker, result);
         }
     }
