@@ -4024,7 +4024,11 @@ namespace DorlaVia.Server.Playfab
 
                 PlayFabClientAPI.ExecuteCloudScript(getOpponent,
                     MultiplayerData.OnTournamentOpponentReceivedCallback,
-                    OnApiError);
+                    error =>
+                    {
+                        MultiplayerData.IsCurrentlyGettingOpponent = false;
+                        OnApiError(error);
+                    });
             }
         }
 
