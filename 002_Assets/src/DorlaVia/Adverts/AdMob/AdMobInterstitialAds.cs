@@ -73,7 +73,7 @@ namespace DorlaVia.Adverts.AdMob
 
 		private void Start()
 		{
-			string unitId = AndroidUnitID;
+			string unitId = Application.platform == RuntimePlatform.IPhonePlayer ? IOSUnitID : AndroidUnitID;
 
 			// Load refuses to run until this ad object exists, so a Load before Start only logs an
 			// error.
@@ -109,6 +109,9 @@ namespace DorlaVia.Adverts.AdMob
 		{
 			if (_callbackTrigger)
 			{
+				// Reset before the flags are handled, so a callback arriving meanwhile sets it again.
+				_callbackTrigger = false;
+
 				if (_onAdLoadedTriggered)
 				{
 					DelayedHandleOnAdLoaded();
@@ -138,10 +141,6 @@ namespace DorlaVia.Adverts.AdMob
 					DelayedHandleOnAdLeavingApplication();
 					_onAdLeavingApplicationTriggered = false;
 				}
-
-				// Cleared after every flag has been handled, so an event raised during this pass
-				// is picked up on the next frame.
-				_callbackTrigger = false;
 			}
 		}
 
