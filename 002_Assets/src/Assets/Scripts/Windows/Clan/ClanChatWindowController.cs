@@ -128,6 +128,9 @@ namespace Assets.Scripts.Windows.Clan
             if (ClanPlayFab.Instance)
                 ClanPlayFab.Instance.OnFileLoaded.RemoveListener(LoadedFiles);
 
+            if (ClanPlayFab.Instance)
+                ClanPlayFab.Instance.OnFileUploaded.RemoveListener(Uploaded);
+
             if(Input)
                 Input.onValueChanged.RemoveListener(MessageChange);
 
