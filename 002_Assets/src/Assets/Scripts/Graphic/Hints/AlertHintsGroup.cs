@@ -18,11 +18,12 @@ namespace Assets.Scripts.Graphic.Hints {
 
         /// <summary>
         /// Collected once, so hints added under the parent later are not included.
-        /// GetComponentsInChildren also includes components on AlertHintsParent itself.
+        /// GetComponentsInChildren also includes components on AlertHintsParent itself; the group's
+        /// own IAlertHint is left out.
         /// </summary>
         private void Awake() {
             if (AlertHintsParent != null) {
-                _alertHints = AlertHintsParent.GetComponentsInChildren<IAlertHint>();
+                _alertHints = System.Array.FindAll(AlertHintsParent.GetComponentsInChildren<IAlertHint>(), h => !ReferenceEquals(h, this));
             }
         }
 
