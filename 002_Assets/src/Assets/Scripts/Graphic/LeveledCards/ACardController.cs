@@ -206,6 +206,11 @@ namespace Assets.Scripts.Graphic.LeveledCards
             }
         }
 
+        private void OnDestroy()
+        {
+            UnlinkCard();
+        }
+
         public abstract TCard GetCachedCard(TID cardID);
         public abstract TSelf GetThis();
         public abstract bool IsSelected();
