@@ -122,7 +122,7 @@ namespace Assets.Scripts.AI.Soccer
             var ballController = intelligence.MatchManager.BallController;
             var ballPosition = ballController.LocalPosition;
             var ballVelocity = ballController.Velocity;
-            var opponentJumping =
+            var alreadyJumping =
                 intelligence.PlayerController.JumpState == JumpPhase.Rising;
             var xOffset = Mathf.Abs(ballPosition.x - playerPosition.x);
             if (xOffset < Setup.JumpAtBallDistance)
@@ -148,7 +148,7 @@ namespace Assets.Scripts.AI.Soccer
                     }
 
                     if (ballInPlayerSide &&
-                        (opponentJumping ||
+                        (alreadyJumping ||
                          _localRandom.NextDouble() <
                          Setup.JumpProbability * intelligence.PlayerStats.JumpChanceModifier))
                     {
