@@ -2807,11 +2807,11 @@ namespace DorlaVia.Server.Playfab
         /// <returns></returns>
         public bool SetCardOffer(object data)
         {
-            var jsonDataOckMakaJoj = data as JsonObject;
-            if (jsonDataOckMakaJoj != null)
+            var offersBySlot = data as JsonObject;
+            if (offersBySlot != null)
             {
                 var cardssListOk = new List<CardOffer>();
-                foreach (var slot in jsonDataOckMakaJoj)
+                foreach (var slot in offersBySlot)
                 {
                     int index = Int32.Parse(slot.Key);
 
