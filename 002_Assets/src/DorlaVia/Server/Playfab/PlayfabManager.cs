@@ -2506,19 +2506,17 @@ namespace DorlaVia.Server.Playfab
 
         private void RemoveAllSlotTimers()
         {
-            ITimerManager _tm = TimerManager.Instance.tm;
+            ITimerManager timerManager = TimerManager.Instance.tm;
 
             for (int i = 1; i < 5; i++)
-                _tm.RemoveTimer("slot" + i);
+                timerManager.RemoveTimer("slot" + i);
         }
 
         private void StartChestTimer(ChestSlotReward chest)
         {
-            ITimerManager _tm = TimerManager.Instance.tm;
+            ITimerManager timerManager = TimerManager.Instance.tm;
             // subtract the time the timer has been off
-            double tsp = (DateTime.UtcNow.Subtract(new System.DateTime(1970, 1, 1, 0, 0, 0))).TotalSeconds;
-
-            _tm.CreateTimer("_openBRFC", chest.Duration + chest.StartTime - (int) tsp, "slot" + ((int) chest.SlotId + 1));
+            timerManager.CreateTimer("_openBRFC", chest.Duration + chest.StartTime - TimerUtils.GetTimeStampUTCForNow(), "slot" + ((int) chest.SlotId + 1));
         }
 
         #endregion
