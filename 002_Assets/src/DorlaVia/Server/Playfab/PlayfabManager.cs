@@ -1323,7 +1323,7 @@ namespace DorlaVia.Server.Playfab
             UpdateLoadingProgress();
         }
 
-        private void AviableReward(int num, Dictionary<string, VirtualCurrencyRechargeTime> rechargeTimes)
+        private void AviableReward(int availableRewards, Dictionary<string, VirtualCurrencyRechargeTime> rechargeTimes)
         {
             if (rechargeTimes == null || !rechargeTimes.ContainsKey("AR"))
             {
@@ -1334,7 +1334,7 @@ namespace DorlaVia.Server.Playfab
             VirtualCurrencyRechargeTime virtualCurrencyRechargeTime =
                 rechargeTimes["AR"];
             OfferManager.Instance.SetPeriodTimer(virtualCurrencyRechargeTime.SecondsToRecharge);
-            if (num > 0)
+            if (availableRewards > 0)
             {
                 ResetPlayerPeriodData();
             }
