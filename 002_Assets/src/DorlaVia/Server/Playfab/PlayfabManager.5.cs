@@ -418,7 +418,7 @@ namespace DorlaVia.Server.Playfab
             UpdateLoadingProgress();
         }
 
-        void AviableReward(int num,Dictionary<string, VirtualCurrencyRechargeTime> rechargeTimes)
+        void AviableReward(int availableRewards,Dictionary<string, VirtualCurrencyRechargeTime> rechargeTimes)
         {
             if (rechargeTimes == null || !rechargeTimes.ContainsKey("AR"))
             {
@@ -429,7 +429,7 @@ namespace DorlaVia.Server.Playfab
             VirtualCurrencyRechargeTime rechargeTime = rechargeTimes["AR"];
             OfferManager.Instance.SetPeriodTimer(rechargeTime.SecondsToRecharge);
 
-            if (num>0)
+            if (availableRewards>0)
             { 
                 ResetPlayerPeriodData();
             }
