@@ -350,8 +350,8 @@ namespace DorlaVia.Server.Playfab
 
             if (noErrors)
             {
-                var rrType = Checker.GetType();
-                var method = rrType.GetMethod(result.FunctionName);
+                var checkerType = Checker.GetType();
+                var method = checkerType.GetMethod(result.FunctionName);
                 if (method == null)
                 {
                     Debug.LogError("Cannot find suitable method in Playfab ResultChecker! " + result.FunctionName);
