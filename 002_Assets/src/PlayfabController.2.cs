@@ -40,8 +40,7 @@ public class PlayfabController : MonoBehaviour
         // reported an error.
         if (!hasError)
         {
-            object checker = this;
-            HandleResult(checker, result);
+            HandleResult<object>(this, result);
         }
     }
 
