@@ -156,7 +156,7 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem
             return true;
         }
 
-        public int GetUserLastUnlockedSeason(int stars)
+        public int GetUserLastUnlockedSeason(int crowns)
         {
             // Returns the number of leading seasons whose first-match crown threshold is below the
             // value, but never less than 1. With thresholds 0, 100 and 300, passing 150 returns 2,
@@ -165,8 +165,8 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem
             int newID = 1;
             for (int i = 0; i < Seasons.Count; i++)
             {
-                var season = Seasons[i].GetFirstMatch();
-                if (stars <= season.CrownsRequirement.CrownsToUnlock)
+                var firstMatch = Seasons[i].GetFirstMatch();
+                if (crowns <= firstMatch.CrownsRequirement.CrownsToUnlock)
                     break;
                 newID = i + 1;
             }
