@@ -42,8 +42,8 @@ public class PlayerLobbyDisplay : MonoBehaviour {
     /// Crowns for an opponent come from MPPoints.
     /// </summary>
     public void SetupOpponent(OpponentData opponent) {
-        Sprite playerFlag = Resources.Load<Sprite>("Flags/Flag_" + opponent.Country);
-        Setup(opponent.Character, opponent.Name, opponent.Character.GetPower(), opponent.MPPoints, playerFlag);
+        Sprite opponentFlag = Resources.Load<Sprite>("Flags/Flag_" + opponent.Country);
+        Setup(opponent.Character, opponent.Name, opponent.Character.GetPower(), opponent.MPPoints, opponentFlag);
         if (opponent.ClanID != string.Empty) {
             SetupClan(opponent.ClanName, opponent.ClanBadgeHash);
         } else {
