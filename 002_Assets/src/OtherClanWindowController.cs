@@ -109,7 +109,7 @@ public class OtherClanWindowController : Assets.Scripts.Windows.Extensions.Windo
 		ClanErrorResponds clanErrorResponds = ClanErrorResponds.ParseResponds( result.FunctionResult );
 		// Any non-zero code counts as a failed load; the error shows and the window closes after 5
 		// seconds.
-		if( clanErrorResponds.Code != 0 )
+		if( clanErrorResponds.Code != ClanErrorCode.OK )
 		{
 			if( LoadingPopup )
 				LoadingPopup.SetActive( false );
@@ -317,7 +317,7 @@ public class OtherClanWindowController : Assets.Scripts.Windows.Extensions.Windo
 		if( jsonResult != null )
 		{
 			ClanErrorResponds clanResult = ClanErrorResponds.ParseResponds( jsonResult );
-			if( clanResult.Code == 0 )
+			if( clanResult.Code == ClanErrorCode.OK )
 			{
 				// A true result means the player joined at once. Otherwise the response is read as
 				// a pending application.
@@ -379,10 +379,10 @@ public class OtherClanWindowController : Assets.Scripts.Windows.Extensions.Windo
 					case 113:
 						ErrorShowHelper.ShowErrorLog( ErrorTrophiesLimit.GetTranslation() );
 						break;
-					case 107:
+					case ClanErrorCode.ClanFull:
 						ErrorShowHelper.ShowErrorLog( ErrorClanFull.GetTranslation() );
 						break;
-					case 102:
+					case ClanErrorCode.UserAlreadyInClan:
 						ErrorShowHelper.ShowErrorLog( ErrorYouAreInClan.GetTranslation() );
 						break;
 				}
