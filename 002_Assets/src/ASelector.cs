@@ -118,13 +118,13 @@ public abstract class ASelector : MonoBehaviour
 
 	private void RefreshButtonsState()
 	{
-		if ((bool)ButtonPrev)
+		if (ButtonPrev)
 		{
 			// When cycling, both buttons stay interactive; otherwise each is disabled at its end
 			// of the range.
 			ButtonPrev.interactable = bCycleValues || SelectedIndex != MinIndex;
 		}
-		if ((bool)ButtonNext)
+		if (ButtonNext)
 		{
 			ButtonNext.interactable = bCycleValues || SelectedIndex != MaxIndex;
 		}

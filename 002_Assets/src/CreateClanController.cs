@@ -163,57 +163,57 @@ public class CreateClanController : WindowControllerExtended
 
 	private void OnEnable()
 	{
-		if ((bool)Button0)
+		if (Button0)
 		{
 			Button0.SignalOnIndexChanged.AddListener(SetBGColorIndex);
 			Button0.ItemsCount = Badge.data.Colors.Length;
 		}
-		if ((bool)Button1)
+		if (Button1)
 		{
 			Button1.SignalOnIndexChanged.AddListener(SetPatternIndex);
 			Button1.ItemsCount = Badge.data.Patterns.Length;
 		}
-		if ((bool)Button2)
+		if (Button2)
 		{
 			Button2.SignalOnIndexChanged.AddListener(SetPatternColorIndex);
 			Button2.ItemsCount = Badge.data.Colors.Length;
 		}
-		if ((bool)Button3)
+		if (Button3)
 		{
 			Button3.SignalOnIndexChanged.AddListener(SetSymbolIndex);
 			Button3.ItemsCount = Badge.data.Symbols.Length;
 		}
-		if ((bool)Button4)
+		if (Button4)
 		{
 			Button4.SignalOnIndexChanged.AddListener(SetSymbolColorIndex);
 			Button4.ItemsCount = Badge.data.Colors.Length;
 		}
-		if ((bool)CreateButton)
+		if (CreateButton)
 		{
 			CreateButton.onClick.AddListener(TryCreateClan);
 			CreateButton.interactable = true;
 		}
-		if ((bool)TrophiesRequiredPicker)
+		if (TrophiesRequiredPicker)
 		{
 			TrophiesRequiredPicker.SignalOnIndexChanged.AddListener(ChangeTrophiesRequirementText);
 		}
-		if ((bool)ClanTypePicker)
+		if (ClanTypePicker)
 		{
 			ClanTypePicker.SignalOnIndexChanged.AddListener(ChangeClanTypeText);
 		}
 		// ClanPlayFab.Instance is used here without a check, so it must exist before this window
 		// is enabled.
 		ClanPlayFab.Instance.OnTryClanCreated.AddListener(ClanCreationResponse);
-		if ((bool)ClanName)
+		if (ClanName)
 		{
 			ClanName.onEndEdit.AddListener(LocalNameValidation);
 		}
-		if ((bool)CloseButton)
+		if (CloseButton)
 		{
 			CloseButton.onClick.AddListener(OnCloseButtonClicked);
 			CloseButton.interactable = true;
 		}
-		if ((bool)ChangeButton)
+		if (ChangeButton)
 		{
 			ChangeButton.onClick.AddListener(ChangeClanSettings);
 			ChangeButton.interactable = true;
@@ -222,53 +222,53 @@ public class CreateClanController : WindowControllerExtended
 
 	private void OnDisable()
 	{
-		if ((bool)Button0)
+		if (Button0)
 		{
 			Button0.SignalOnIndexChanged.RemoveListener(SetBGColorIndex);
 		}
-		if ((bool)Button1)
+		if (Button1)
 		{
 			Button1.SignalOnIndexChanged.RemoveListener(SetPatternIndex);
 		}
-		if ((bool)Button2)
+		if (Button2)
 		{
 			Button2.SignalOnIndexChanged.RemoveListener(SetPatternColorIndex);
 		}
-		if ((bool)Button3)
+		if (Button3)
 		{
 			Button3.SignalOnIndexChanged.RemoveListener(SetSymbolIndex);
 		}
-		if ((bool)Button4)
+		if (Button4)
 		{
 			Button4.SignalOnIndexChanged.RemoveListener(SetSymbolColorIndex);
 		}
-		if ((bool)CreateButton)
+		if (CreateButton)
 		{
 			CreateButton.onClick.RemoveListener(TryCreateClan);
 		}
-		if ((bool)TrophiesRequiredPicker)
+		if (TrophiesRequiredPicker)
 		{
 			TrophiesRequiredPicker.SignalOnIndexChanged.RemoveListener(ChangeTrophiesRequirementText);
 		}
-		if ((bool)ClanTypePicker)
+		if (ClanTypePicker)
 		{
 			ClanTypePicker.SignalOnIndexChanged.RemoveListener(ChangeClanTypeText);
 		}
 		// Checked here because the singleton can already be destroyed when windows are disabled
 		// during teardown.
-		if ((bool)ClanPlayFab.Instance)
+		if (ClanPlayFab.Instance)
 		{
 			ClanPlayFab.Instance.OnTryClanCreated.RemoveListener(ClanCreationResponse);
 		}
-		if ((bool)ClanName)
+		if (ClanName)
 		{
 			ClanName.onEndEdit.RemoveListener(LocalNameValidation);
 		}
-		if ((bool)CloseButton)
+		if (CloseButton)
 		{
 			CloseButton.onClick.RemoveListener(OnCloseButtonClicked);
 		}
-		if ((bool)ChangeButton)
+		if (ChangeButton)
 		{
 			ChangeButton.onClick.RemoveListener(ChangeClanSettings);
 		}
@@ -278,56 +278,56 @@ public class CreateClanController : WindowControllerExtended
 	{
 		if (creating)
 		{
-			if ((bool)Badge)
+			if (Badge)
 			{
 				// Seeds the default badge, then the five pickers are synced to the indexes decoded
 				// from it.
 				Badge.SetupFlagFromHash(902060105);
 			}
-			if ((bool)Button0)
+			if (Button0)
 			{
 				// UsedIndexes slots are 0 background colour, 1 pattern, 2 pattern colour, 3
 				// symbol, 4 symbol colour; each picker must write its own slot.
 				Button0.CurrentIndex = Badge.UsedIndexes[0];
 			}
-			if ((bool)Button1)
+			if (Button1)
 			{
 				Button1.CurrentIndex = Badge.UsedIndexes[1];
 			}
-			if ((bool)Button2)
+			if (Button2)
 			{
 				Button2.CurrentIndex = Badge.UsedIndexes[2];
 			}
-			if ((bool)Button3)
+			if (Button3)
 			{
 				Button3.CurrentIndex = Badge.UsedIndexes[3];
 			}
-			if ((bool)Button4)
+			if (Button4)
 			{
 				Button4.CurrentIndex = Badge.UsedIndexes[4];
 			}
 		}
-		if ((bool)CreateButton)
+		if (CreateButton)
 		{
 			CreateButton.gameObject.SetActive(creating);
 		}
-		if ((bool)ChangeButton)
+		if (ChangeButton)
 		{
 			ChangeButton.gameObject.SetActive(!creating);
 		}
-		if ((bool)TextFixedName)
+		if (TextFixedName)
 		{
 			TextFixedName.gameObject.SetActive(!creating);
 		}
-		if ((bool)ClanName)
+		if (ClanName)
 		{
 			ClanName.gameObject.SetActive(creating);
 		}
-		if ((bool)ChangeSettingTitle)
+		if (ChangeSettingTitle)
 		{
 			ChangeSettingTitle.SetActive(!creating);
 		}
-		if ((bool)CreateClanTitle)
+		if (CreateClanTitle)
 		{
 			CreateClanTitle.SetActive(creating);
 		}
@@ -494,35 +494,35 @@ public class CreateClanController : WindowControllerExtended
 
 	private void LoadClanData()
 	{
-		if ((bool)TextFixedName)
+		if (TextFixedName)
 		{
 			TextFixedName.text = clan.ClanName;
 		}
-		if ((bool)Badge)
+		if (Badge)
 		{
 			Badge.SetupFlagFromHash(clan.FlagData);
 		}
-		if ((bool)Button0)
+		if (Button0)
 		{
 			Button0.CurrentIndex = Badge.UsedIndexes[0];
 		}
-		if ((bool)Button1)
+		if (Button1)
 		{
 			Button1.CurrentIndex = Badge.UsedIndexes[1];
 		}
-		if ((bool)Button2)
+		if (Button2)
 		{
 			Button2.CurrentIndex = Badge.UsedIndexes[2];
 		}
-		if ((bool)Button3)
+		if (Button3)
 		{
 			Button3.CurrentIndex = Badge.UsedIndexes[3];
 		}
-		if ((bool)Button4)
+		if (Button4)
 		{
 			Button4.CurrentIndex = Badge.UsedIndexes[4];
 		}
-		if ((bool)ClanTypePicker)
+		if (ClanTypePicker)
 		{
 			if (clan.IsPrivate)
 			{
@@ -533,7 +533,7 @@ public class CreateClanController : WindowControllerExtended
 				ClanTypePicker.CurrentIndex = 1;
 			}
 		}
-		if ((bool)TrophiesRequiredPicker)
+		if (TrophiesRequiredPicker)
 		{
 			// Integer division snaps the stored limit down to a whole step, so 650 with a step of
 			// 200 selects index 3, shown as 600.
