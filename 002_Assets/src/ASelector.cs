@@ -142,10 +142,10 @@ public abstract class ASelector : MonoBehaviour
 	{
 		int minIndex = GetMinIndex();
 		int maxIndex = GetMaxIndex();
-		int num = maxIndex - minIndex + 1;
-		// Adding num before % keeps the result non-negative for values up to one range below min.
+		int rangeSize = maxIndex - minIndex + 1;
+		// Adding rangeSize before % keeps the result non-negative for values up to one range below min.
 		// With min 0 and max 4, -1 wraps to 4 and 5 wraps to 0.
-		int selectedIndex = minIndex + (value - minIndex + num) % num;
+		int selectedIndex = minIndex + (value - minIndex + rangeSize) % rangeSize;
 		SetSelectedIndex(selectedIndex);
 	}
 }
