@@ -144,7 +144,7 @@ public class CreateClanController : WindowControllerExtended
 			return;
 		}
 		int hash = Badge.GetHash();
-		string text = ClanName.text;
+		string clanName = ClanName.text;
 		bool isPrivate = ClanTypePicker.CurrentIndex == 0;
 		// The picker index is scaled by TrophiesStep, so index 3 with the default step of 200 asks
 		// for 600 trophies.
@@ -152,7 +152,7 @@ public class CreateClanController : WindowControllerExtended
 		// The fee is deducted locally before the server call; a failed response triggers
 		// ResyncData so the local balance can be corrected from the server.
 		Currency.Instance.SpendCurrencyLocal(price);
-		ClanPlayFab.Instance.CreateClanFunction(text, hash, isPrivate, trophieLimit);
+		ClanPlayFab.Instance.CreateClanFunction(clanName, hash, isPrivate, trophieLimit);
 	}
 
 	private void Start()
@@ -409,14 +409,14 @@ public class CreateClanController : WindowControllerExtended
 	/// 0 means success and closes the window; 101 to 107 map to specific messages and any other
 	/// code to the unknown error.
 	/// </summary>
-	private void ClanCreationResponse(int i)
+	private void ClanCreationResponse(int errorCode)
 	{
-		if (i == 0)
+		if (errorCode == 0)
 		{
 			SuccesfullCreation();
 			return;
 		}
-		switch (i)
+		switch (errorCode)
 		{
 		case 101:
 			ErrorTextLocalized.Term = TermEmptyName.Term;
