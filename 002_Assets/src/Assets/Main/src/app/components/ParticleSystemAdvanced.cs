@@ -68,7 +68,7 @@ namespace Assets.Main.src.app.components
             {
                 if (!DICTONARY.ContainsKey(_Texture))
                     DICTONARY[_Texture] = new MaterialStorage();
-                MaterialStorage TexturesDict = DICTONARY[_Texture];
+                MaterialStorage materials = DICTONARY[_Texture];
 
                 Material material;
 
@@ -79,7 +79,7 @@ namespace Assets.Main.src.app.components
                 {
                     if (_BlendModeAdd)
                     {
-                        if (TexturesDict._ColorizeAdd == null)
+                        if (materials._ColorizeAdd == null)
                         {
                             material = new Material(Shader.Find("ts/fast/ColorizeBasic"));
                             material.SetTexture("_MainTex", _Texture);
@@ -88,42 +88,42 @@ namespace Assets.Main.src.app.components
                             // properties.
                             material.SetInt("MySrcMode", (int) UnityEngine.Rendering.BlendMode.SrcAlpha);
                             material.SetInt("MyDstMode", (int) UnityEngine.Rendering.BlendMode.One);
-                            TexturesDict._ColorizeAdd = material;
+                            materials._ColorizeAdd = material;
                         }
-                        material = TexturesDict._ColorizeAdd;
+                        material = materials._ColorizeAdd;
                     }
                     else
                     {
-                        if (TexturesDict._ColorizeNormal == null)
+                        if (materials._ColorizeNormal == null)
                         {
                             material = new Material(Shader.Find("ts/fast/ColorizeBasic"));
                             material.SetTexture("_MainTex", _Texture);
-                            TexturesDict._ColorizeNormal = material;
+                            materials._ColorizeNormal = material;
                         }
-                        material = TexturesDict._ColorizeNormal;
+                        material = materials._ColorizeNormal;
                     }
                 }
                 else
                 {
                     if (_BlendModeAdd)
                     {
-                        if (TexturesDict._Add == null)
+                        if (materials._Add == null)
                         {
                             material = new Material(Shader.Find("ts/fast/SpriteAdd"));
                             material.SetTexture("_MainTex", _Texture);
-                            TexturesDict._Add = material;
+                            materials._Add = material;
                         }
-                        material = TexturesDict._Add;
+                        material = materials._Add;
                     }
                     else
                     {
-                        if (TexturesDict._Normal == null)
+                        if (materials._Normal == null)
                         {
                             material = new Material(Shader.Find("ts/fast/SpriteAlpha"));
                             material.SetTexture("_MainTex", _Texture);
-                            TexturesDict._Normal = material;
+                            materials._Normal = material;
                         }
-                        material = TexturesDict._Normal;
+                        material = materials._Normal;
                     }
                 }
                 Renderer renderer = GetComponent<Renderer>();
@@ -139,9 +139,7 @@ namespace Assets.Main.src.app.components
         /// </summary>
         public void Update()
         {
-            bool inicialized = Application.isPlaying;
-
-            if (inicialized && _AutoDestroy && !this.m_ParticleSystem.IsAlive())
+            if (Application.isPlaying && _AutoDestroy && !this.m_ParticleSystem.IsAlive())
             {
                 Destroy(gameObject);
             }
