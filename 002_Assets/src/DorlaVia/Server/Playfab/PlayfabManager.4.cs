@@ -398,7 +398,7 @@ namespace DorlaVia.Server.Playfab
 			var request = new ExecuteCloudScriptRequest()
 			{
 				FunctionName = "CheckVersion",
-				FunctionParameter = new er<string>(Application.version),
+				FunctionParameter = new {ver = Application.version},
 				RevisionSelection = CloudScriptRevision,
 				GeneratePlayStreamEvent = true,
 			};
@@ -410,7 +410,7 @@ namespace DorlaVia.Server.Playfab
 			var request = new ExecuteCloudScriptRequest()
 			{
 				FunctionName = "ClaimCrossPromo",
-				FunctionParameter = new fl<string, int>(name, reward),
+				FunctionParameter = new {Name = name, Reward = reward},
 				RevisionSelection = CloudScriptRevision,
 				GeneratePlayStreamEvent = true,
 			};
@@ -473,7 +473,7 @@ namespace DorlaVia.Server.Playfab
 			var request = new ExecuteCloudScriptRequest()
 			{
 				FunctionName = "RequestAppUpdateReward",
-				FunctionParameter = new er<string>(Application.version),
+				FunctionParameter = new {ver = Application.version},
 				RevisionSelection = CloudScriptRevision,
 				GeneratePlayStreamEvent = true,
 			};
@@ -499,7 +499,7 @@ namespace DorlaVia.Server.Playfab
 		{
 			var request = new ExecuteCloudScriptRequest() {
 				FunctionName = "ReportDataResync",
-				FunctionParameter = new fm<string>(dRcontext.ToString()),
+				FunctionParameter = new {context = dRcontext.ToString()},
 				RevisionSelection = CloudScriptRevision,
 				GeneratePlayStreamEvent = true
 			};
@@ -514,7 +514,7 @@ namespace DorlaVia.Server.Playfab
 		{
 			var request = new ExecuteCloudScriptRequest() {
 				FunctionName = "RequestPromoCodeReward",
-				FunctionParameter = new fn<string>(textInput),
+				FunctionParameter = new {input = textInput},
 				RevisionSelection = CloudScriptRevision,
 				GeneratePlayStreamEvent = true
 			};
@@ -537,7 +537,7 @@ namespace DorlaVia.Server.Playfab
 			var request = new ExecuteCloudScriptRequest()
 			{
 				FunctionName = "BuySpecialOffer",
-				FunctionParameter = new fo<string>(offerID),
+				FunctionParameter = new {chosenOfferID = offerID},
 				RevisionSelection = CloudScriptRevision,
 				GeneratePlayStreamEvent = true,
 			};
@@ -656,7 +656,7 @@ namespace DorlaVia.Server.Playfab
 			}
 			IsCurrentlyGettingOpponent = true;
 			// On error the same callback receives null, so it handles both success and failure.
-			CloudScript.Execute("FindOpponent", new fp<string, string>(playerID, Application.version), OnOpponentTeamReceivedCallback, (PlayFabError error) => {
+			CloudScript.Execute("FindOpponent", new {ID = playerID, ver = Application.version}, OnOpponentTeamReceivedCallback, (PlayFabError error) => {
 				OnOpponentTeamReceivedCallback(null);
 			});
 		}
