@@ -131,7 +131,7 @@ public class ProfileDisplay : ABaseViewBehaviour {
     /// The int matches the XP signal's payload and is ignored; the fill always comes from
     /// GetProgressInLevel.
     /// </summary>
-    void UpdateProgress(int obj = -1) {
+    void UpdateProgress(int xp = -1) {
         if (ProgressFill && !_xpAnimationRunning) {
             ProgressFill.fillAmount = Singleton<PlayfabManager>.Instance.Player.GetProgressInLevel();
         }
@@ -164,7 +164,7 @@ public class ProfileDisplay : ABaseViewBehaviour {
     /// <summary>
     /// Lets the level signal, which passes an int, reuse the parameterless refresh.
     /// </summary>
-    void UpdateLevel(int obj) {
+    void UpdateLevel(int level) {
         UpdateLevel();
     }
 
