@@ -79,7 +79,7 @@ public class ClanDonationsWindowController : WindowControllerExtended
     /// <summary>
     /// Time.time when the last donation call was sent, used to hold back a fast response.
     /// </summary>
-    private float time;
+    private float _donateSentTime;
     /// <summary>
     /// Minimum seconds the loading popup stays up for a donation.
     /// </summary>
@@ -425,7 +425,7 @@ public class ClanDonationsWindowController : WindowControllerExtended
         // reached.
         _donateTarget = userID;
 
-        time = Time.time;
+        _donateSentTime = Time.time;
         ClanPlayFab.Instance.ClanDonateCard(clanID, EntityKey, cardCount, DonateCallBack);
         if (LoadingPopUp)
             LoadingPopUp.SetActive(true);
@@ -435,7 +435,7 @@ public class ClanDonationsWindowController : WindowControllerExtended
     {
         // A fast answer is held back so the popup shows for at least _waitTime seconds: an answer
         // after 0.4 seconds waits another 1.1 before it is applied.
-        float delay = Time.time - time;
+        float delay = Time.time - _donateSentTime;
         if(delay >= _waitTime)
         {
             DonateResult(obj);
