@@ -526,9 +526,9 @@ namespace Assets.Scripts.Windows
 			Truhla truhla = GlobalData.TruhlyData.GetTruhla(_chestSlotSetup.SlotIndex);
 
 			bool smallVideoBoost = truhla.ChestID == ChestID.Wooden;
-			int ercJizaMaxUsesVideoAdRemoveTime = smallVideoBoost ? GlobalData.ApplicationData.MaxUsesVideoAdRemoveTimeSmall : GlobalData.ApplicationData.MaxUsesVideoAdRemoveTimeBig;
+			int maxVideoUses = smallVideoBoost ? GlobalData.ApplicationData.MaxUsesVideoAdRemoveTimeSmall : GlobalData.ApplicationData.MaxUsesVideoAdRemoveTimeBig;
 
-			if (GlobalData.ApplicationData.UsedVideoAdRemoveTime < ercJizaMaxUsesVideoAdRemoveTime && GlobalData.HintsData.SoftCheckAllTutorialsPlayed)
+			if (GlobalData.ApplicationData.UsedVideoAdRemoveTime < maxVideoUses && GlobalData.HintsData.SoftCheckAllTutorialsPlayed)
 			{
 
 				VideoButton.gameObject.SetActive(Singleton<AAdsManager>.Instance.IsRewardedVideoReady);
