@@ -175,7 +175,7 @@ namespace Assets.Scripts.Windows.Clan
             HideLoadingPopup();
             // A non-zero code leaves the current list on screen unchanged.
             ClanErrorResponds clanError = ClanErrorResponds.ParseResponds(result);
-            if (clanError.Code != 0)
+            if (clanError.Code != ClanErrorCode.OK)
                 return;
             object outObject = result.FunctionResult;
             List<ClanSimpleData> clans = ClanSimpleData.ParseJSONClansTable((JsonObject)outObject);

@@ -161,7 +161,7 @@ namespace Assets.Scripts.Windows.Clan
         {
             ClanErrorResponds respond = ClanErrorResponds.ParseResponds(result);
 
-            if (respond.Code == 0)
+            if (respond.Code == ClanErrorCode.OK)
             {
                 // The controller drops the application and sets the clan's Dirty flag, then the
                 // row removes itself.
@@ -173,7 +173,7 @@ namespace Assets.Scripts.Windows.Clan
             {
                 switch (respond.Code)
                 {
-                    case 102: //User is already in another clan
+                    case ClanErrorCode.UserAlreadyInClan:
                         // The application can no longer be accepted, so it is removed from the
                         // clan data as well as from the screen after the error is shown.
                         _parentController.RemoveApplications(_application);
@@ -181,7 +181,7 @@ namespace Assets.Scripts.Windows.Clan
 
                         Destroy(gameObject);
                         break;
-                    case 107: //Clan is full
+                    case ClanErrorCode.ClanFull:
                         // The application and row are kept and the buttons unlocked, so the viewer
                         // can still decline it or try again later.
                         _parentController.ShowError(respond.Code);

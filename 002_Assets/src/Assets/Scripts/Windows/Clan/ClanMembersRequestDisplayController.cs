@@ -172,10 +172,10 @@ namespace Assets.Scripts.Windows.Clan
 
                 switch (code)
                 {
-                    case 102:
+                    case ClanErrorCode.UserAlreadyInClan:
                         ErrorText.SetTerm("Error/IsOtherClanMember");
                         break;
-                    case 107:
+                    case ClanErrorCode.ClanFull:
                         ErrorText.SetTerm("Error/ClanIsFull");
                         break;
                     default:
