@@ -143,11 +143,11 @@ namespace Assets.Scripts.Graphic.LeveledCards
                 {
                     if (CardUpgradeConstants.IsUpgradable(player) || player.Data.Level < 1)
                     {
-                        int num = player.Data.NumOfCardsOwned + _numOfRewardedCards;
+                        int cardsOwned = player.Data.NumOfCardsOwned + _numOfRewardedCards;
                         var targetLevel = player.Data.Level + 1;
-                        int num2 = CardUpgradeConstants.GetNeededCardsForLevelUpgrade(targetLevel);
+                        int cardsToNextLevel = CardUpgradeConstants.GetNeededCardsForLevelUpgrade(targetLevel);
 
-                        View.ProgressBar.SetupProgressBar(num, num2, true);
+                        View.ProgressBar.SetupProgressBar(cardsOwned, cardsToNextLevel, true);
                     }
                     else
                     {
@@ -202,8 +202,7 @@ namespace Assets.Scripts.Graphic.LeveledCards
 
             if (View.PowerNumberText != null)
             {
-                var fcL = CardUpgradeConstants.GetFootballLevelStatsNormalized(definition.ID, playerData.Level);
-                var totalPower = fcL.TotalPower;
+                var totalPower = CardUpgradeConstants.GetFootballLevelStatsNormalized(definition.ID, playerData.Level).TotalPower;
                 View.PowerNumberText.SetText(totalPower.ToString());
             }
 

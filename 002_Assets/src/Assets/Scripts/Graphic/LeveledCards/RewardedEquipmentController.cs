@@ -150,11 +150,11 @@ namespace Assets.Scripts.Graphic.LeveledCards
                 {
                     if (CardUpgradeConstants.IsUpgradable(card) || card.IData.Level < 1)
                     {
-                        int num = card.IData.NumOfCardsOwned + _numOfRewardedCards;
+                        int cardsOwned = card.IData.NumOfCardsOwned + _numOfRewardedCards;
                         var targetLevel = card.IData.Level + 1;
-                        int num2 = CardUpgradeConstants.GetNeededCardsForLevelUpgrade(targetLevel);
+                        int cardsToNextLevel = CardUpgradeConstants.GetNeededCardsForLevelUpgrade(targetLevel);
 
-                        View.ProgressBar.SetupProgressBar(num, num2, true);
+                        View.ProgressBar.SetupProgressBar(cardsOwned, cardsToNextLevel, true);
                     }
                     else
                     {
