@@ -23,10 +23,10 @@ namespace Assets.Scripts.UI
 				MessageText.gameObject.SetActive(value: false);
 				return;
 			}
-			int num = Messages.FindIndex((MessageData x) => x.Key == key);
-			if (num != -1)
+			int messageIndex = Messages.FindIndex((MessageData x) => x.Key == key);
+			if (messageIndex != -1)
 			{
-				MessageText.SetTerm(Messages[num].Term.Term);
+				MessageText.SetTerm(Messages[messageIndex].Term.Term);
 			}
 			else
 			{
