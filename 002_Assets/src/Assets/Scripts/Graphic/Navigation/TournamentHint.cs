@@ -61,13 +61,13 @@ namespace Assets.Scripts.Graphic.Navigation {
         private void UpdateHint () {
             // Missing stats or history data count as zero, which hides the hint while the text is
             // still set to "0".
-            int num = 0;
+            int historyCount = 0;
             if ( GlobalData.StatsData != null && GlobalData.StatsData.TournamentHistories != null
                  && GlobalData.StatsData.TournamentHistories.Histories != null) {
-                num = GlobalData.StatsData.TournamentHistories.Histories.Length;
+                historyCount = GlobalData.StatsData.TournamentHistories.Histories.Length;
             }
-            Hint.SetActive(num > 0);
-            Number.text = num.ToString ();
+            Hint.SetActive(historyCount > 0);
+            Number.text = historyCount.ToString ();
         }
     }
 }
