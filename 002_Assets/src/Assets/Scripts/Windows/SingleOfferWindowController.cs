@@ -291,11 +291,10 @@ namespace Assets.Scripts.Windows
 
             if (VCVideoNumPerVideoAd)
             {
-                int num = GlobalData.ApplicationDataLoaded.NumOfFoodPerVideoAd;
+                int foodPerVideoAd = GlobalData.ApplicationDataLoaded.NumOfFoodPerVideoAd;
                 // Positive counts get a plus sign, negatives keep their minus, and zero shows
                 // nothing: 5 becomes "+5".
-                string str = num != 0 ? (num > 0 ? "+" + num.ToString() : num.ToString()) : string.Empty;
-                VCVideoNumPerVideoAd.text = str;
+                VCVideoNumPerVideoAd.text = foodPerVideoAd != 0 ? (foodPerVideoAd > 0 ? "+" + foodPerVideoAd.ToString() : foodPerVideoAd.ToString()) : string.Empty;
             }
         }
 
