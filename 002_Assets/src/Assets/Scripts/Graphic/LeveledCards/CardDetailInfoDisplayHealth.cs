@@ -40,10 +40,10 @@ namespace Assets.Scripts.Graphic.LeveledCards {
                         value = Mathf.Max(0, value);
                         // For example, 30 of 100 gives 0.3, which is at least 0.25, so the
                         // under-half colour is used.
-                        float num = (value * 1.0f) / ((float)MaxValue);
-                        if (num >= 0.5f) {
+                        float healthFraction = (value * 1.0f) / ((float)MaxValue);
+                        if (healthFraction >= 0.5f) {
                             base.Text.color = this.TouchedColor;
-                        } else if (num >= 0.25f) {
+                        } else if (healthFraction >= 0.25f) {
                             base.Text.color = this.UnderHalfColor;
                         } else {
                             base.Text.color = this.CriticalColor;
