@@ -420,9 +420,9 @@ namespace Assets.Scripts.Graphic
 
                         // Searches inactive children too, because reward displays are kept hidden
                         // until revealed.
-                        var afterLever = currency.gameObject.GetComponentInChildren<AfterLevelVideoReward>(true);
+                        var videoReward = currency.gameObject.GetComponentInChildren<AfterLevelVideoReward>(true);
 
-                        if (afterLever)
+                        if (videoReward)
                         {
                             // The double-coins video is offered only for coins, while daily income
                             // is still strictly positive, after all tutorials are played and once
@@ -432,16 +432,16 @@ namespace Assets.Scripts.Graphic
                                 && GlobalData.HintsData.SoftCheckAllTutorialsPlayed
                                 && GlobalData.ApplicationDataLoaded.NumMatchesBeforeShowDouble <= GlobalData.StatsData.MatchesPlayedTotal)
                             {
-                                afterLever.CurrencyDisplay = currency;
-                                afterLever.ActivateIfReady(true);
-                                afterLever.hide = false;
+                                videoReward.CurrencyDisplay = currency;
+                                videoReward.ActivateIfReady(true);
+                                videoReward.hide = false;
                             }
                             else
                             {
                                 // hide stays true so the video reward remains off unless these
                                 // conditions are met on a later SetRewards.
-                                afterLever.hide = true;// to override such behavior unless conditions are fulfilled.
-                                afterLever.gameObject.SetActive(false);
+                                videoReward.hide = true;// to override such behavior unless conditions are fulfilled.
+                                videoReward.gameObject.SetActive(false);
                             }
                         }
                         displayIndex++;

@@ -713,43 +713,43 @@ namespace Assets.Scripts.Graphic
                 //iterating through all created instances of CardDisplay
                 for (var i = 0; i < _currencyRewardsList.Count; i++)
                 {
-                    var cardCtrl = _currencyRewardsList[i];
+                    var currencyDisplay = _currencyRewardsList[i];
 
                     //all instances of CardDisplay, that can be assigned by rewarded cards have it assigned, rest is deactived
                     if (i < currencyRewards.Count)
                     {
-                        cardCtrl.SetCurrency(currencyRewards[i]);
-                        cardCtrl.gameObject.SetActive(false);
-                        rewards.Add(cardCtrl.gameObject);
+                        currencyDisplay.SetCurrency(currencyRewards[i]);
+                        currencyDisplay.gameObject.SetActive(false);
+                        rewards.Add(currencyDisplay.gameObject);
                         // The coin-doubling video offer is enabled only for coins from a Wooden or
                         // Bronze chest, after all tutorials are played, and once
                         // MatchesPlayedTotal reaches NumMatchesBeforeShowDouble. For example, a
                         // threshold of 5 with 4 matches played leaves it off.
-                        var gold = cardCtrl.gameObject.GetComponent<AfterLevelVideoReward>();
-                        if (gold)
+                        var videoReward = currencyDisplay.gameObject.GetComponent<AfterLevelVideoReward>();
+                        if (videoReward)
                         {
                             bool premium = showedChest && currencyRewards[i].ID == CurrencyID.Coins && GlobalData.HintsData.SoftCheckAllTutorialsPlayed && (showedChest.ChestID == ChestID.Wooden || showedChest.ChestID == ChestID.Bronze);
                             bool meetsRequirements = premium && GlobalData.ApplicationDataLoaded.NumMatchesBeforeShowDouble <= GlobalData.StatsData.MatchesPlayedTotal;
                             if (meetsRequirements)
                             {
-                                gold.CurrencyDisplay = cardCtrl;
-                                gold.ActivateIfReady(true);
+                                videoReward.CurrencyDisplay = currencyDisplay;
+                                videoReward.ActivateIfReady(true);
                             }
                             else
                             {
                                 // Otherwise auto-activation is turned off and the button is
                                 // hidden, so a reused view does not keep a previous chest's offer.
-                                gold.AutoActivateSelfAllowed = false;
-                                if (gold.VideoButton)
+                                videoReward.AutoActivateSelfAllowed = false;
+                                if (videoReward.VideoButton)
                                 {
-                                    gold.VideoButton.gameObject.SetActive(false);
+                                    videoReward.VideoButton.gameObject.SetActive(false);
                                 }
                             }
                         };
                     }
                     else
                     {
-                        cardCtrl.gameObject.SetActive(false);
+                        currencyDisplay.gameObject.SetActive(false);
                     }
                 }
             }
