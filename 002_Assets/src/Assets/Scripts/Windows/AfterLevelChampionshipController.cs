@@ -166,8 +166,8 @@ namespace Assets.Scripts.Windows
             stopPropagation = true;
             if (eventID == SpecialOfferWindowController.SpecialOfferEventID)
             {
-                string stringWrapper = (string)param;
-                ScreenID screenID = ScreenUtils.ScreenIDToEnum(stringWrapper);
+                string returnScreenID = (string)param;
+                ScreenID screenID = ScreenUtils.ScreenIDToEnum(returnScreenID);
                 if (screenID != ScreenID.Undefined)
                 {
                     ScreenMgr.ChangeScreen(ScreenUtils.ToStringID(screenID));
