@@ -285,18 +285,18 @@ namespace Assets.Scripts.Windows.BeforeLevel
 
 
             /* Equip first player */
-            CardController xCardController = PlayerTeam.GetCardFromTeam(GlobalData.CampaignGlobalData.CurrentLeveledCardID);
+            CardController currentCardController = PlayerTeam.GetCardFromTeam(GlobalData.CampaignGlobalData.CurrentLeveledCardID);
 
             // The slot is read before RearrangeSlots so that the selected player's slot is the one
             // put in front.
             BeforeLevelTeamSlot selectedSlot = SelectedSlot;
 
-            if (xCardController != null)
+            if (currentCardController != null)
             {
-                xCardController.SelectCardForGame();
+                currentCardController.SelectCardForGame();
 
-                _selectedCard = xCardController;
-                _selectedCardForGame = xCardController;
+                _selectedCard = currentCardController;
+                _selectedCardForGame = currentCardController;
 
                 UpdatePlayerCardSettings();
             }
