@@ -142,7 +142,7 @@ namespace Assets.Scripts.Windows.Clan
             foreach (var pair in jsonResult)
             {
                 JsonObject userObject = pair.Value as JsonObject;
-                string clanStats = ((object)userObject["Stats"]).ToString();
+                string clanStats = userObject["Stats"].ToString();
                 BaseClanState bcs = JsonWrapper.DeserializeObject<BaseClanState>(clanStats);
                 if (bcs != null)
                 {
@@ -177,8 +177,7 @@ namespace Assets.Scripts.Windows.Clan
             ClanErrorResponds clanError = ClanErrorResponds.ParseResponds(result);
             if (clanError.Code != ClanErrorCode.OK)
                 return;
-            object outObject = result.FunctionResult;
-            List<ClanSimpleData> clans = ClanSimpleData.ParseJSONClansTable((JsonObject)outObject);
+            List<ClanSimpleData> clans = ClanSimpleData.ParseJSONClansTable((JsonObject)result.FunctionResult);
             ClansDisplayController.HideEntries();
             ClansDisplayController.DisplayClans(clans);
         }
