@@ -240,26 +240,26 @@ namespace Assets.Scripts.Windows
 
 			// Flags load from Resources by country code. With no matching sprite, the image keeps
 			// its previous sprite and the code is shown as text.
-			Sprite sprite = Resources.Load<Sprite>("Flags/Flag_" + MultiplayerData.CurrentOpponent.Country);
-			Sprite sprite2 = Resources.Load<Sprite>("Flags/Flag_" + MultiplayerData.PlayerCountry);
-			if (sprite != null)
+			Sprite rightPlayerFlagSprite = Resources.Load<Sprite>("Flags/Flag_" + MultiplayerData.CurrentOpponent.Country);
+			Sprite leftPlayerFlagSprite = Resources.Load<Sprite>("Flags/Flag_" + MultiplayerData.PlayerCountry);
+			if (rightPlayerFlagSprite != null)
 			{
-				RightPlayerFlag.sprite = sprite;
+				RightPlayerFlag.sprite = rightPlayerFlagSprite;
 			}
 			else
 			{
 				RightPlayerFlagText.text = MultiplayerData.CurrentOpponent.Country;
 			}
-			RightPlayerFlagText.gameObject.SetActive(sprite == null);
-			if (sprite2 != null)
+			RightPlayerFlagText.gameObject.SetActive(rightPlayerFlagSprite == null);
+			if (leftPlayerFlagSprite != null)
 			{
-				LeftPlayerFlag.sprite = sprite2;
+				LeftPlayerFlag.sprite = leftPlayerFlagSprite;
 			}
 			else
 			{
 				LeftPlayerFlagText.text = MultiplayerData.PlayerCountry;
 			}
-			LeftPlayerFlagText.gameObject.SetActive(sprite2 == null);
+			LeftPlayerFlagText.gameObject.SetActive(leftPlayerFlagSprite == null);
 			// Reset must come first: Setup only turns things on, while Reset hides the buttons and
 			// clears next-match IDs left over from the previous opening.
 			ResetWindow();
@@ -440,8 +440,8 @@ namespace Assets.Scripts.Windows
 						DefeatTerm.UpdateColor(ScoreText);
 					}
 
-					ASeason rewardAtSeason2 = MultiplayerLeaguesManager.Instance.GetSeasonWithClaimableReward();
-					_claimableRewardAtCampaign = (rewardAtSeason2 != null) ? rewardAtSeason2.SeasonName : null;
+					ASeason rewardAtSeason = MultiplayerLeaguesManager.Instance.GetSeasonWithClaimableReward();
+					_claimableRewardAtCampaign = (rewardAtSeason != null) ? rewardAtSeason.SeasonName : null;
 					if (ContinueButtonLocalize != null)
 					{
 						ContinueButtonLocalize.Term = ((_claimableRewardAtCampaign != null) ? ClaimableRewardBtnTerm.Term : NextMatchBtnTerm.Term);
