@@ -413,15 +413,15 @@ namespace Assets.Scripts.Windows
             }
 
             // Progress is measured within the current level. With level bounds 100 and 250 and 175
-            // XP, fillAmount1 is 150, the label reads 75/150 and the bar fills to 0.5.
+            // XP, levelXPSpan is 150, the label reads 75/150 and the bar fills to 0.5.
             int levelOfPlayer = PlayerProfile.GetLevelByXP(playerXP);
             int minXpAtLevel = PlayfabManager.Instance.Player.GetMinXPAtLevel(levelOfPlayer);
             int maxXPAtLevel = PlayfabManager.Instance.Player.GetMaxXPAtLevel(levelOfPlayer);
-            int fillAmount1 = maxXPAtLevel - minXpAtLevel;
-            float progress = (float)(playerXP - minXpAtLevel) / (float)fillAmount1;
+            int levelXPSpan = maxXPAtLevel - minXpAtLevel;
+            float progress = (float)(playerXP - minXpAtLevel) / (float)levelXPSpan;
 
             Level.text = levelOfPlayer.ToString();
-            XP.text = (playerXP - minXpAtLevel).ToString() + "/" + fillAmount1.ToString();
+            XP.text = (playerXP - minXpAtLevel).ToString() + "/" + levelXPSpan.ToString();
             Progress.fillAmount = progress;
 
             int matchesWon = System.Convert.ToInt32(jsonResult["MatchesWon"]);
