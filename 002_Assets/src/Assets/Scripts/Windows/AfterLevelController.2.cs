@@ -175,8 +175,8 @@ namespace Assets.Scripts.Windows
 			if (eventID == SpecialOfferWindowController.SpecialOfferEventID)
 			{
 				// param is cast directly, so a non-string payload throws InvalidCastException.
-				string text = (string)param;
-				ScreenID screenID = ScreenUtils.ScreenIDToEnum(text);
+				string returnScreenID = (string)param;
+				ScreenID screenID = ScreenUtils.ScreenIDToEnum(returnScreenID);
 				if (screenID != ScreenID.Undefined)
 				{
 					// The screen change runs in the close callback, after the window has closed.
@@ -533,8 +533,8 @@ namespace Assets.Scripts.Windows
 					// reward was generated.
 					if (_currencyRewards.Count > 0)
 					{
-						List<CurrencyAmount> list = _currencyRewards.FindAll((CurrencyAmount r) => r.ID == CurrencyID.Coins);
-						foreach (CurrencyAmount currencyAmount in list)
+						List<CurrencyAmount> coinsRewards = _currencyRewards.FindAll((CurrencyAmount r) => r.ID == CurrencyID.Coins);
+						foreach (CurrencyAmount currencyAmount in coinsRewards)
 						{
 							// The multiplier is applied only above 1. Because foreach changes the
 							// shared list entries, the display and the later credit both see the
@@ -584,10 +584,10 @@ namespace Assets.Scripts.Windows
 			};
 			// For example, a score of "3:1" splits into "3" and "1", and crowns text "+12" gives
 			// "12".
-			string[] array = ScoreText.text.Split(separator, StringSplitOptions.RemoveEmptyEntries);
-			string[] array2 = ScoreResults.CrownsDiffLeft.text.Split(separator, StringSplitOptions.RemoveEmptyEntries);
-			string[] array3 = ScoreResults.CrownsDiffRight.text.Split(separator, StringSplitOptions.RemoveEmptyEntries);
-			PlayfabManager.Instance.SetMatchesToHistory(array[0], array[1], array2[0], array3[0], OpponentNameText.text, OpponentIDstring);
+			string[] scoreParts = ScoreText.text.Split(separator, StringSplitOptions.RemoveEmptyEntries);
+			string[] leftCrownsParts = ScoreResults.CrownsDiffLeft.text.Split(separator, StringSplitOptions.RemoveEmptyEntries);
+			string[] rightCrownsParts = ScoreResults.CrownsDiffRight.text.Split(separator, StringSplitOptions.RemoveEmptyEntries);
+			PlayfabManager.Instance.SetMatchesToHistory(scoreParts[0], scoreParts[1], leftCrownsParts[0], rightCrownsParts[0], OpponentNameText.text, OpponentIDstring);
 		}
 
 		private bool RequirementMet(StarRequirement requirement, MatchManager manager)
