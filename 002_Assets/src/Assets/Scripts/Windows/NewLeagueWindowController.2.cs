@@ -41,16 +41,16 @@ namespace Assets.Scripts.Windows
 
                 // Lists only perks unlocked exactly at this league's index, not earlier ones. The
                 // list may be empty.
-                var perksworking = new List<PerkDefinition>();
+                var leaguePerks = new List<PerkDefinition>();
                 foreach (var perk in ABaseCardDefinition<PerkID, PerkDefinition>.Definitions)
                 {
                     if (perk.AvailableFromLvl == leagueIndex)
                     {
-                        perksworking.Add(perk);
+                        leaguePerks.Add(perk);
                     }
                 }
 
-                LeagueInfoDisplay.UpdateFromSeason(context as MultiplayerLeague, perksworking);
+                LeagueInfoDisplay.UpdateFromSeason(context as MultiplayerLeague, leaguePerks);
             }
 		}
 		private void OnCloseButtonClicked()

@@ -22,9 +22,9 @@ namespace Assets.Scripts.Windows.Clan
         {
             // Messages are stored as "name/:/text". A line without the separator is ignored and
             // leaves the row's previous content.
-            var da = data.Split(new string[] { "/:/" }, System.StringSplitOptions.None);
-            if (da.Length > 1)
-                SetData(da[0], da[1]);
+            var words = data.Split(new string[] { "/:/" }, System.StringSplitOptions.None);
+            if (words.Length > 1)
+                SetData(words[0], words[1]);
 		}
 
         public void SetData(string name, string text)

@@ -63,8 +63,8 @@ namespace Assets.Scripts.Windows.Questboard
             {
                 PlayfabManager.Quest quest = questboard.QuestsData[i];
                 GameObject entry = Instantiate(EntryPrefab, transform, false);
-                QuestboardEntryDisplay qed = entry.GetComponent<QuestboardEntryDisplay>();
-                qed.Initialize(quest.id, quest.value, quest.threshold_value, quest.reward, quest.claimed);
+                QuestboardEntryDisplay display = entry.GetComponent<QuestboardEntryDisplay>();
+                display.Initialize(quest.id, quest.value, quest.threshold_value, quest.reward, quest.claimed);
             }
         }
     }
