@@ -61,13 +61,13 @@ namespace Assets.Scripts.Graphic.Navigation
         {
             // A player level equal to ClanUnlockLevel passes, since only a higher unlock level
             // blocks the hint.
-            bool hint1 = !Assets.Scripts.Data.GlobalData.HintsData.ClanTutoria1Played && ScreenMgr.CurrentScreenID != "Clans" && !(Assets.Scripts.Data.GlobalData.ClanDefinition.ClanUnlockLevel > Singleton<PlayfabManager>.Instance.Player.Level);
-            NewHint.SetActive(hint1);
+            bool showNewHint = !Assets.Scripts.Data.GlobalData.HintsData.ClanTutoria1Played && ScreenMgr.CurrentScreenID != "Clans" && !(Assets.Scripts.Data.GlobalData.ClanDefinition.ClanUnlockLevel > Singleton<PlayfabManager>.Instance.Player.Level);
+            NewHint.SetActive(showNewHint);
 
             // Without a clan, Hint stays hidden and nothing is counted.
-            bool hint2 = ClanPlayFab.Instance.Clan != null && ScreenMgr.CurrentScreenID != "Clans";
+            bool showHint = ClanPlayFab.Instance.Clan != null && ScreenMgr.CurrentScreenID != "Clans";
             _count = 0;
-            if (hint2)
+            if (showHint)
             {
                 // Donations count when more were donated than claimed, for example 5 donated and 3
                 // claimed.
@@ -84,10 +84,10 @@ namespace Assets.Scripts.Graphic.Navigation
 
                 // Hint therefore shows only when the count is 1 or 2, and the number text is left
                 // unchanged while it is hidden.
-                hint2 = messages || donations;
+                showHint = messages || donations;
             }
-            Hint.SetActive(hint2);
-            if (hint2 && Number)
+            Hint.SetActive(showHint);
+            if (showHint && Number)
             {
                 Number.SetText(_count.ToString());
             }
