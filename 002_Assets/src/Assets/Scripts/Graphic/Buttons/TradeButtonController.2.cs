@@ -52,9 +52,9 @@ namespace Assets.Scripts.Graphic.Buttons
         private void UpdateButtonState()
         {
             // Trading needs the feature unlocked, the card unlocked and complete, and a rarity
-            // value below 3; anything else shows the locked state.
+            // below Legendary; anything else shows the locked state.
             if (!CardUpgradeConstants.IsTradingUnlocked() || !_lastChangedCard.Unlocked ||
-                !_lastChangedCard.IData.Complete || (int)_lastChangedCard.IDefinition.Rarity >= 3)
+                !_lastChangedCard.IData.Complete || _lastChangedCard.IDefinition.Rarity >= Objects.LeveledCards.Presets.RarityTag.Legendary)
             {
                 SetState(StateTradingLocked);
                 return;
