@@ -286,22 +286,22 @@ namespace Assets.Scripts.SoccerMatchManager
         {
             if (LastTouchPlayer != null)
             {
-                // selfEffect means the left player touched last. positive is true exactly when the
+                // leftTouchedLast means the left player touched last. landsOnLeftPlayer is true exactly when the
                 // effect lands on PlayerController1. For example, the right player touching an
                 // effect whose SelfEffect is false sends it to the other player, the left one, so
-                // positive is true.
-                var selfEffect = this.LastTouchPlayer.Equals(PlayerController1);
-                var positive = selfEffect && effect.SelfEffect ||
-                               !selfEffect && !effect.SelfEffect;
+                // landsOnLeftPlayer is true.
+                var leftTouchedLast = this.LastTouchPlayer.Equals(PlayerController1);
+                var landsOnLeftPlayer = leftTouchedLast && effect.SelfEffect ||
+                               !leftTouchedLast && !effect.SelfEffect;
                 // Effects marked SelfEffect go to the player who touched last; all others go to
                 // the opponent.
                 var playerController = effect.SelfEffect ? this.LastTouchPlayer : this.OtherPlayer(this.LastTouchPlayer);
                 // A left touch raises a left counter and shows the GoodJob popup at the power-up's
                 // origin. A right touch raises RightPlayerDebuffsCollected when the effect lands
                 // on the left player and RightPlayerPowerUpsCollected otherwise.
-                if (selfEffect)
+                if (leftTouchedLast)
                 {
-                    if (positive)
+                    if (landsOnLeftPlayer)
                     {
                         LeftPlayerPowerUpsCollected++;
                     }
@@ -313,7 +313,7 @@ namespace Assets.Scripts.SoccerMatchManager
                 }
                 else
                 {
-                    if (positive)
+                    if (landsOnLeftPlayer)
                     {
                         RightPlayerDebuffsCollected++;
                     }
@@ -329,7 +329,7 @@ namespace Assets.Scripts.SoccerMatchManager
                 // applied.
                 if (effect.NegatedByShield)
                 {
-                    if (positive)
+                    if (landsOnLeftPlayer)
                     {
                         if (PlayerShieldDataProvider1.UseShield())
                         {
