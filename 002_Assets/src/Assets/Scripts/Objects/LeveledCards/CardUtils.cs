@@ -137,8 +137,8 @@ namespace Assets.Scripts.Objects.LeveledCards
         /// </summary>
         public static CharacterCardID GetCardWithRarity(RarityTag rarity, bool includeLockedCards = false)
         {
-            List<CharacterCardID> list = new List<CharacterCardID>();
-            List<CharacterCardID> list2 = new List<CharacterCardID>();
+            List<CharacterCardID> epicCards = new List<CharacterCardID>();
+            List<CharacterCardID> unlockedCards = new List<CharacterCardID>();
             CharacterCardDefinition[] definitions = CharacterCardDefinition.Definitions;
             if (definitions != null)
             {
@@ -148,11 +148,11 @@ namespace Assets.Scripts.Objects.LeveledCards
                     CharacterCard characterCard = CharacterCard.GetCachedCard(characterCardDefinition.ID);
                     if (characterCard != null && characterCard.Unlocked && characterCardDefinition.Rarity == rarity)
                     {
-                        list2.Add(characterCardDefinition.ID);
+                        unlockedCards.Add(characterCardDefinition.ID);
                     }
                     if (includeLockedCards && rarity == RarityTag.Epic && characterCardDefinition.Rarity == rarity)
                     {
-                        list.Add(characterCardDefinition.ID);
+                        epicCards.Add(characterCardDefinition.ID);
                     }
                 }
             }
@@ -160,14 +160,13 @@ namespace Assets.Scripts.Objects.LeveledCards
             {
                 return CharacterCardID.Undefined;
             }
-            if (list2.Count > 0)
+            if (unlockedCards.Count > 0)
             {
-                return list2[UnityEngine.Random.Range(0, list2.Count)];
+                return unlockedCards[UnityEngine.Random.Range(0, unlockedCards.Count)];
             }
             if (rarity == RarityTag.Epic && includeLockedCards)
             {
-                CharacterCardID result = list[UnityEngine.Random.Range(0, list.Count)];
-                return result;
+                return epicCards[UnityEngine.Random.Range(0, epicCards.Count)];
             }
             return CharacterCardID.Undefined;
         }
@@ -224,16 +223,16 @@ namespace Assets.Scripts.Objects.LeveledCards
             for (int i = 0; i < cardIDs.Length;)
             {
                 CharacterCardID characterCardID = definitions[UnityEngine.Random.Range(0, definitions.Length)].ID;
-                bool flag = false;
+                bool alreadyDrawn = false;
                 for (int j = 0; j < i; j++)
                 {
                     if (characterCardID == cardIDs[j])
                     {
-                        flag = true;
+                        alreadyDrawn = true;
                         break;
                     }
                 }
-                if (!flag)
+                if (!alreadyDrawn)
                 {
                     cardIDs[i] = characterCardID;
                     i++;
