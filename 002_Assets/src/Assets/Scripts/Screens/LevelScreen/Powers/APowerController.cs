@@ -187,8 +187,8 @@ namespace Assets.Scripts.Screens.LevelScreen.Powers
         {
             // Only the x component is read, so this is true when horizontal speed exceeds 3 units
             // per second in either direction.
-            float ballVerticalVelocity = MatchManager.BallController.Velocity.x;
-            return Mathf.Abs(ballVerticalVelocity) > 3;
+            float ballHorizontalVelocity = MatchManager.BallController.Velocity.x;
+            return Mathf.Abs(ballHorizontalVelocity) > 3;
         }
 
         protected bool IsBallBehindOwner()
