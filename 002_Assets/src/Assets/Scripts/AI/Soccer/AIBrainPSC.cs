@@ -362,7 +362,7 @@ namespace Assets.Scripts.AI.Soccer
                 
                 var matchManager = intelligence.MatchManager;
                 float dynamicMod = 1;
-                float stasProbabilityModeByDelta = 0;
+                float scoreDeltaMod = 0;
                 // Without a match manager only the base modifier of 1 is clamped and applied. The
                 // chance modifiers keep their previous values.
                 if (matchManager != null)
@@ -372,7 +372,7 @@ namespace Assets.Scripts.AI.Soccer
                     // The stat scaling moves against the lead. If DeltaModPerScorePoint were 0.1,
                     // trailing by 2 would raise dynamicMod to 1.2 and leading by 2 would lower it
                     // to 0.8, before clamping.
-                    stasProbabilityModeByDelta = -scoreDelta * AIPreset.DeltaModPerScorePoint;
+                    scoreDeltaMod = -scoreDelta * AIPreset.DeltaModPerScorePoint;
                     // With 0.2 per goal and limits 0.5–2, trailing by 2 gives 1 + 0.4 = 1.4.
                     // Leading by 3 gives 0.4, which is limited to 0.5. Kick and jump chances share
                     // the result.
@@ -381,7 +381,7 @@ namespace Assets.Scripts.AI.Soccer
                 }
 
                 //ScoreMod - decreases the stats, because the opponent is ahead
-                dynamicMod += stasProbabilityModeByDelta;
+                dynamicMod += scoreDeltaMod;
 
                 // Clamped to the preset's MinDynamicMod–MaxDynamicMod range. Kick and jump then
                 // multiply it by their explicit handicaps, while speed uses it alone.
@@ -469,12 +469,12 @@ namespace Assets.Scripts.AI.Soccer
                     // This is the ball's distance to the nearer end of the field. On a 20-wide
                     // field with the ball at x = 8, min(10 - 8, 10 + 8) = 2.
                     float halfFieldWidth = matchManager.FieldWidth/2;
-                    float safeToUseFarts = Mathf.Min(halfFieldWidth - ball.x, halfFieldWidth + ball.x);
+                    float ballDistanceToNearerEnd = Mathf.Min(halfFieldWidth - ball.x, halfFieldWidth + ball.x);
 
                     // Farts needs the ball at least BrankaSafeDistance from either end and the
                     // opponent within FartsSafeDistance. The opponent's controls must also be
                     // enabled and not limited to kicking.
-                    if(safeToUseFarts < BrankaSafeDistance || Vector3.Distance(position, opponentCharacter.LocalPosition) > FartsSafeDistance || !opponentCharacter.ControlsEnabled || opponentCharacter.OnlyKickEnabled)return;
+                    if(ballDistanceToNearerEnd < BrankaSafeDistance || Vector3.Distance(position, opponentCharacter.LocalPosition) > FartsSafeDistance || !opponentCharacter.ControlsEnabled || opponentCharacter.OnlyKickEnabled)return;
                     break;
                 case AbilityType.Boxer:
                     // Boxer fires only while the opponent has full control, not kick-only.
