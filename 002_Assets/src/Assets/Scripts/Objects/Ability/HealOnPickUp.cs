@@ -31,8 +31,7 @@ namespace Assets.Scripts.Objects.Ability
 			BoxCollider2D[] colliders = GetComponents<BoxCollider2D>();
 			Rigidbody2D rb = GetComponent<Rigidbody2D>();
 			Animator animator = GetComponent<Animator>();
-			BoxCollider2D[] array = colliders;
-			foreach (BoxCollider2D boxCollider2D in array)
+			foreach (BoxCollider2D boxCollider2D in colliders)
 			{
 				boxCollider2D.enabled = false;
 			}
@@ -56,10 +55,9 @@ namespace Assets.Scripts.Objects.Ability
 				_controller.gameObject.SetActive(false);
 			}
 			base.transform.localScale = startingScale;
-			array = colliders;
-			foreach (BoxCollider2D boxCollider2D2 in array)
+			foreach (BoxCollider2D boxCollider2D in colliders)
 			{
-				boxCollider2D2.enabled = true;
+				boxCollider2D.enabled = true;
 			}
 			if ((bool)rb)
 			{
