@@ -159,14 +159,14 @@ namespace Assets.Scripts.Objects.Ability {
 		private void IgnoreCollision() {
 
 			_collidersToIgnore = new List<Collider2D>();
-			Collider2D[] tmp = Origin.GetComponentsInChildren<Collider2D>();
-			if (tmp != null) {
-				_collidersToIgnore.AddRange(tmp);
+			Collider2D[] originColliders = Origin.GetComponentsInChildren<Collider2D>();
+			if (originColliders != null) {
+				_collidersToIgnore.AddRange(originColliders);
 			}
 
-			Collider2D tmp2 = MatchManager.BallController.GetComponent<Collider2D>();
-			if (tmp2) {
-				_collidersToIgnore.Add(tmp2);
+			Collider2D ballCollider = MatchManager.BallController.GetComponent<Collider2D>();
+			if (ballCollider) {
+				_collidersToIgnore.Add(ballCollider);
 			}
 
 		}

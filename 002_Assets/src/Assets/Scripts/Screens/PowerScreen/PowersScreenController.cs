@@ -171,8 +171,8 @@ namespace Assets.Scripts.Screens.PowerScreen
 			AlbumSlot<PerkID, PerkCardController>.SlotName position = PerkCardsDeckController.GetSlotByID(previousCardInSlot).Position;
 			if (PerkIDUtils.IsPerkInDeck(linkedCardID))
 			{
-				AlbumSlot<PerkID, PerkCardController>.SlotName position2 = PerkCardsDeckController.GetSlotByID(linkedCardID).Position;
-				PerkCardsDeckController.ChangeTeamCard(position2, previousCardInSlot);
+				AlbumSlot<PerkID, PerkCardController>.SlotName linkedCardSlot = PerkCardsDeckController.GetSlotByID(linkedCardID).Position;
+				PerkCardsDeckController.ChangeTeamCard(linkedCardSlot, previousCardInSlot);
 			}
 			else
 			{
