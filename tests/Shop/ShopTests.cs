@@ -1,4 +1,5 @@
 using static SurrenderedStart;
+using static ServerPlayers;
 using System.Linq;
 using Assets.Scripts.Core;
 using Assets.Scripts.Core.Dough;
@@ -8,6 +9,7 @@ using Assets.Scripts.Objects.LeveledCards.Characters;
 using Assets.Scripts.Windows;
 using DorlaVia.View.Window;
 using Example;
+using PlayFab.Json;
 using Stubs.Engine;
 using Stubs.PlayFab;
 using UnityEngine;
@@ -15,7 +17,7 @@ using Xunit;
 
 /// <summary>
 /// The shop as a player reaches it from the main screen: its tabs, the diamonds-for-coins exchange (and its refusal,
-/// which opens the shop on the diamonds), a daily card offer bought with coins or for a rewarded video, free coins once their timer has run out (also a timer kept from an earlier session), and a real-money purchase that the store stand-in declines.
+/// which opens the shop on the diamonds), a daily card offer bought with coins or for a rewarded video (also a free slot renewed after it sold out), free coins once their timer has run out (also a timer kept from an earlier session), and a real-money purchase that the store stand-in declines.
 /// </summary>
 [Collection("Engine")]
 public class ShopTests
@@ -137,6 +139,40 @@ public class ShopTests
             Assert.Equal(500, Currency.Instance.Coins);
             Assert.Equal("99", UiDriver.Find("OfferPlayer/CardLeft").GetComponent<TMPro.TextMeshProUGUI>().text);
             Assert.Contains(EngineLog.History, line => line.Contains("video_ad_watched {context=FreeCommonCard}"));
+        }
+    }
+
+    [Fact]
+    public void ASoldOutFreeSlotShowsItsBuyButtonAgainWhenTheDailyCardsRenewAndItsCardIsClaimedForAVideo()
+    {
+        using (new TestWorld())
+        {
+            ThisDevice("Buyer", 6, 0);
+            StartAtMainScreen();
+            // Earlier play this period took every copy of the first slot's card (a common: 100).
+            PlayerRecord player = Accounts.Current();
+            var period = PlayFabSimpleJson.DeserializeObject<JsonObject>(player.ReadOnlyData["PeriodData"].Value);
+            var slot = (JsonObject) ((JsonObject) period["Cards"])["0"];
+            slot[slot.Keys.First()] = 100;
+            Accounts.SetReadOnlyData(player, "PeriodData", PlayFabSimpleJson.SerializeObject(period));
+            PlayFabServer.Save();
+            Engine.Reset();
+            StartAtMainScreen();
+            Assert.True(Engine.RunUntil(() => DorlaVia.Adverts.AAdsManager.Instance.IsRewardedVideoReady, 10f), LastLog());
+            Click("NavigationBar/Shop");
+            Assert.Null(UiDriver.Find("Shop/Scroller/Content/Offers/Card1/BuyButton"));
+
+            // A day on, the period renews with new daily cards.
+            PlayFabServer.TimeShift = System.TimeSpan.FromDays(1);
+            OfferManager.PeriodTimerRef.ExpireTimer();
+            Engine.RunFrames(3);
+            Assert.NotNull(UiDriver.Find("Shop/Scroller/Content/Offers/Card1/BuyButton"));
+            Click("Shop/Scroller/Content/Offers/Card1/BuyButton");
+            Click("OfferPlayer/VideoButton");
+            Engine.RunFrames(3);
+            Assert.Equal("99", Text("OfferPlayer/CardLeft"));
+            Assert.Equal(500, Currency.Instance.Coins);
+            PlayFabServer.TimeShift = System.TimeSpan.Zero;
         }
     }
 
