@@ -97,4 +97,31 @@ public class StartTests
             Assert.DoesNotContain(Game.WindowMgr.OpenedWindows, w => w.WindowDefinition.ID == WindowID.NetworkError);
         }
     }
+
+    [Fact]
+    public void ANetworkDropWhileTheOpponentIsFetchedLeavesRetryToLoadTheFirstMatchAgainstItsOpponent()
+    {
+        using (new TestWorld())
+        {
+            FreshProcess.Reset();
+            var launcher = new Launcher();
+            launcher.Start();
+            // The first frame sends the login; the network drops before its answer arrives, so the requests
+            // the login starts, the opponent's among them, fail.
+            Assert.True(Engine.RunUntil(() => GlobalData.ApplicationData.AppOpenCount == 1, 1f), LastLog());
+            Stubs.Engine.Network.Reachable = false;
+            Engine.RunSeconds(2f);
+            Assert.False(launcher.FirstScreenLoaded);
+            Assert.Null(MultiplayerData.NextOpponent);
+
+            Stubs.Engine.Network.Reachable = true;
+            UiDriver.Click("Retry");
+            Assert.True(Engine.RunUntil(() => launcher.FirstScreenLoaded, 10f), "loading did not finish after Retry:\n" + LastLog());
+            Engine.RunFrames(2);
+            Assert.Equal("Level", Game.ScreenMgr.CurrentScreenID);
+            Assert.NotNull(MultiplayerData.CurrentOpponent);
+            // The app stops, so a later start has no session.
+            PlayFabServer.EndSession();
+        }
+    }
 }
