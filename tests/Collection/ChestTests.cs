@@ -1,6 +1,7 @@
 using System.Linq;
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Objects.LeveledCards.Characters;
+using Assets.Scripts.Objects.LeveledCards.Equipment;
 using DorlaVia.View.Window;
 using Stubs.Engine;
 using Stubs.PlayFab;
@@ -192,5 +193,52 @@ public class ChestTests
             }
             Assert.Null(thrown);
         }
+    }
+
+    [Fact]
+    public void TheVideoChestOpenedAfterASlotChestWithAHatGrantsItsOwnRewardsAndNotTheHat()
+    {
+        using (new TestWorld())
+        {
+            // Past the tutorials (four multiplayer wins); the server's slot chest also holds a hat.
+            ReturningPlayer.Start(p =>
+            {
+                p.ReadOnlyData["Stats"] = new PlayFab.ClientModels.UserDataRecord { Value = "{\"MatchesPlayed\":4,\"MatchesWon\":4}" };
+                ReturningPlayer.Cloud(p, ChestFunctions.AddChestToPlayer, "ChestSlot", 0, "ChestType", "Wooden", "Free", true);
+                ChestSlotsRecord slots = ChestFunctions.Slots(p);
+                slots.SlotRewards[0].Hats.Add(new ChestContent { ID = "HatBaseballCap1", Amount = 1 });
+                Accounts.SetReadOnlyData(p, ChestFunctions.SlotsKey, PlainJson.Serialize(slots));
+            });
+            HatCard hat = HatCard.GetCachedCard(Assets.Scripts.Data.Character.HatID.HatBaseballCap1);
+            int hatsBefore = hat.Data.NumOfCardsOwned;
+            UiDriver.Click("Slot1/Claim");
+            OpenClaimedChest();
+            Assert.Equal(hatsBefore + 1, hat.Data.NumOfCardsOwned);
+
+            // The video opens another chest of the kind, rolled on the device (coins and cards only).
+            Assert.True(Engine.RunUntil(() => DorlaVia.Utils.Singleton<DorlaVia.Adverts.AAdsManager>.Instance.IsRewardedVideoReady, 10f), SurrenderedStart.LastLog());
+            long coins = Currency.Instance.GetCurrency(CurrencyID.Coins);
+            UiDriver.Click("ClaimChest/VideoRewardButton/VideoButton");
+            OpenClaimedChest();
+            Assert.True(Currency.Instance.GetCurrency(CurrencyID.Coins) > coins);
+            Assert.Equal(hatsBefore + 1, hat.Data.NumOfCardsOwned);
+        }
+    }
+
+    /// <summary>Taps the topmost claim window's chest until all is revealed and its close button is back.</summary>
+    private static void OpenClaimedChest()
+    {
+        Engine.RunFrames(3);
+        Assert.True(SurrenderedStart.IsOpen(WindowID.ClaimChest), SurrenderedStart.LastLog());
+        UnityEngine.Transform window = UiDriver.FindAll("ClaimChest").Last().transform;
+        Assert.True(Engine.RunUntil(() =>
+        {
+            var button = window.Find("ChestRewardsDisplay/ChestButton").GetComponent<Button>();
+            if (button.interactable)
+            {
+                UiDriver.Tap(button.gameObject);
+            }
+            return window.Find("CloseButton").gameObject.activeSelf;
+        }, 20f), SurrenderedStart.LastLog());
     }
 }
