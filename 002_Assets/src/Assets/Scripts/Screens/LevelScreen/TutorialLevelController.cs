@@ -203,8 +203,7 @@ namespace Assets.Scripts.Screens.LevelScreen
 				{
 					_activeBubbleLocalize.Term = TutorialLocalization.GoLeft.Term;
 				}
-				PointerDownListener leftButton = _touchControls.LeftButton;
-				leftButton.OnClickEvent = (Action)Delegate.Combine(leftButton.OnClickEvent, new Action(OnLeftPressed));
+				_touchControls.LeftButton.OnClickEvent += OnLeftPressed;
 				break;
 			}
 			case TutorialState.PRESS_UP:
@@ -214,8 +213,7 @@ namespace Assets.Scripts.Screens.LevelScreen
 				{
 					_activeBubbleLocalize.Term = TutorialLocalization.Jump.Term;
 				}
-				PointerDownListener jumpButton = _touchControls.JumpButton;
-				jumpButton.OnClickEvent = (Action)Delegate.Combine(jumpButton.OnClickEvent, new Action(OnUpPressed));
+				_touchControls.JumpButton.OnClickEvent += OnUpPressed;
 				break;
 			}
 			case TutorialState.PRESS_RIGHT:
@@ -241,8 +239,7 @@ namespace Assets.Scripts.Screens.LevelScreen
 				{
 					_activeBubbleLocalize.Term = TutorialLocalization.Kick.Term;
 				}
-				PointerDownListener kickButton = _touchControls.KickHighButton;
-				kickButton.OnClickEvent = (Action)Delegate.Combine(kickButton.OnClickEvent, new Action(OnKickPressed));
+				_touchControls.KickHighButton.OnClickEvent += OnKickPressed;
 				break;
 			}
 			}
@@ -283,8 +280,7 @@ namespace Assets.Scripts.Screens.LevelScreen
 			if (_tutorialStarted && _currentState == TutorialState.PRESS_LEFT)
 			{
 				DestroyBubble();
-				PointerDownListener leftButton = _touchControls.LeftButton;
-				leftButton.OnClickEvent = (Action)Delegate.Remove(leftButton.OnClickEvent, new Action(OnLeftPressed));
+				_touchControls.LeftButton.OnClickEvent -= OnLeftPressed;
 				FirebaseManager.LogTutorialProgress(FirebaseManager.TutorialPart._1_2_pressedLeft);
 				EnableButton(_buttonUp);
 				ChangeState(TutorialState.PRESS_UP);
@@ -314,8 +310,7 @@ namespace Assets.Scripts.Screens.LevelScreen
 			{
 				DestroyBubble();
 				ChangeState(TutorialState.NONE);
-				PointerDownListener jumpButton = _touchControls.JumpButton;
-				jumpButton.OnClickEvent = (Action)Delegate.Remove(jumpButton.OnClickEvent, new Action(OnUpPressed));
+				_touchControls.JumpButton.OnClickEvent -= OnUpPressed;
 				FirebaseManager.LogTutorialProgress(FirebaseManager.TutorialPart._1_3_pressedUp);
 				// Locks left and jump again, so only the right button works during the walk.
 				DisableAllButtons();
@@ -331,8 +326,7 @@ namespace Assets.Scripts.Screens.LevelScreen
 		{
 			if (_currentState == TutorialState.PRESS_KICK)
 			{
-				PointerDownListener kickButton = _touchControls.KickHighButton;
-				kickButton.OnClickEvent = (Action)Delegate.Remove(kickButton.OnClickEvent, new Action(OnKickPressed));
+				_touchControls.KickHighButton.OnClickEvent -= OnKickPressed;
 				FirebaseManager.LogTutorialProgress(FirebaseManager.TutorialPart._1_5_pressedKick);
 			}
 		}
