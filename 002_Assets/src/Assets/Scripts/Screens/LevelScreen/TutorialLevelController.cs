@@ -128,29 +128,29 @@ namespace Assets.Scripts.Screens.LevelScreen
 		/// child. The bubble copies the icon's anchors and pivot and sits 1.2 icon heights higher
 		/// at 0.75 scale. For example, an icon at y 40 with height 100 puts the bubble at y 160.
 		/// </summary>
-		private void SetBubblePosition(Button buttonName)
+		private void SetBubblePosition(Button button)
 		{
 			_activeBubble = UnityEngine.Object.Instantiate(HintBubblePrefab);
-			_activeBubble.transform.SetParent(buttonName.transform);
+			_activeBubble.transform.SetParent(button.transform);
 			_activeBubble.transform.localScale = new Vector3(1f, 1f, 1f);
 			_activeBubbleLocalize = _activeBubble.transform.Find("Text").GetComponent<Localize>();
-			RectTransform component = _activeBubble.GetComponent<RectTransform>();
-			RectTransform component2 = buttonName.transform.Find("Icon").GetComponent<RectTransform>();
-			component.anchorMin = component2.anchorMin;
-			component.anchorMax = component2.anchorMax;
-			component.pivot = component2.pivot;
-			component.anchoredPosition = new Vector2(component2.anchoredPosition.x, component2.anchoredPosition.y + component2.sizeDelta.y * 1.2f);
-			component.localScale = 0.75f * Vector3.one;
+			RectTransform bubbleRect = _activeBubble.GetComponent<RectTransform>();
+			RectTransform iconRect = button.transform.Find("Icon").GetComponent<RectTransform>();
+			bubbleRect.anchorMin = iconRect.anchorMin;
+			bubbleRect.anchorMax = iconRect.anchorMax;
+			bubbleRect.pivot = iconRect.pivot;
+			bubbleRect.anchoredPosition = new Vector2(iconRect.anchoredPosition.x, iconRect.anchoredPosition.y + iconRect.sizeDelta.y * 1.2f);
+			bubbleRect.localScale = 0.75f * Vector3.one;
 			_activeSelector = UnityEngine.Object.Instantiate(SelectorButtonPrefab);
-			_activeSelector.transform.SetParent(buttonName.transform);
+			_activeSelector.transform.SetParent(button.transform);
 			// As first sibling the selector is drawn behind the button's other children.
 			_activeSelector.transform.SetAsFirstSibling();
 			_activeSelector.transform.localScale = Vector3.one;
-			RectTransform component3 = _activeSelector.GetComponent<RectTransform>();
-			component3.anchorMin = component2.anchorMin;
-			component3.anchorMax = component2.anchorMax;
-			component3.pivot = component2.pivot;
-			component3.anchoredPosition = new Vector2(component2.anchoredPosition.x, component2.anchoredPosition.y);
+			RectTransform selectorRect = _activeSelector.GetComponent<RectTransform>();
+			selectorRect.anchorMin = iconRect.anchorMin;
+			selectorRect.anchorMax = iconRect.anchorMax;
+			selectorRect.pivot = iconRect.pivot;
+			selectorRect.anchoredPosition = new Vector2(iconRect.anchoredPosition.x, iconRect.anchoredPosition.y);
 			_activeBubble.GetComponent<Animator>().SetBool("Created", true);
 		}
 
@@ -163,8 +163,7 @@ namespace Assets.Scripts.Screens.LevelScreen
 		{
 			if (_activeBubble != null)
 			{
-				Animator component = _activeBubble.GetComponent<Animator>();
-				component.SetTrigger("Destroy");
+				_activeBubble.GetComponent<Animator>().SetTrigger("Destroy");
 				_activeSelector.SetActive(false);
 				_activeSelector = null;
 				_activeBubble = null;
