@@ -100,8 +100,7 @@ namespace Assets.Scripts.Screens.MainScreen
 			{
 				// The event's param is cast to a string screen ID. Undefined and Main are ignored,
 				// so an offer never reloads this screen.
-				string text = (string)param;
-				ScreenID screenID = ScreenUtils.ScreenIDToEnum(text);
+				ScreenID screenID = ScreenUtils.ScreenIDToEnum((string)param);
 				if (screenID != ScreenID.Undefined && screenID != ScreenID.Main)
 				{
 					Game.ScreenMgr.ChangeScreen(ScreenUtils.ToStringID(screenID));
@@ -172,7 +171,7 @@ namespace Assets.Scripts.Screens.MainScreen
 			// Asks for a name only after 10 multiplayer matches. It also requires that no name was
 			// entered, that the prompt was never skipped, and that no ChangeName window is already
 			// open.
-			if (GlobalData.StatsData.MatchesPlayedMultiplayer >= 10f && !PlayfabManager.Instance.bNameEntered && GlobalData.ApplicationData.ChangeNameSkippedTimes < 1 && !Game.WindowMgr.OpenedWindows.Any((WindowDetail x) => x.WindowDefinition.ID == WindowID.ChangeName))
+			if (GlobalData.StatsData.MatchesPlayedMultiplayer >= MatchesPlayedUntilAskedToEnterName && !PlayfabManager.Instance.bNameEntered && GlobalData.ApplicationData.ChangeNameSkippedTimes < 1 && !Game.WindowMgr.OpenedWindows.Any((WindowDetail x) => x.WindowDefinition.ID == WindowID.ChangeName))
 			{
 				Game.WindowMgr.OpenWindowOnRoot(WindowID.ChangeName);
 				Leaderboards.Instance.Player.UpdateFromServer();
