@@ -371,12 +371,12 @@ namespace Assets.Scripts.Playfab
 
         public bool SetUpClan(ExecuteCloudScriptResult result)
         {
-            GetObjectsResponse obh = JsonWrapper.DeserializeObject<GetObjectsResponse>(result.FunctionResult.ToString());
-            if (obh == null || obh.Objects == null) return false;
+            GetObjectsResponse objectsResponse = JsonWrapper.DeserializeObject<GetObjectsResponse>(result.FunctionResult.ToString());
+            if (objectsResponse == null || objectsResponse.Objects == null) return false;
 
-            if (obh.Objects.ContainsKey("Settings"))
+            if (objectsResponse.Objects.ContainsKey("Settings"))
             {
-                Clan.SetUpClanSettings(obh.Objects);
+                Clan.SetUpClanSettings(objectsResponse.Objects);
             }
             else
             {
@@ -389,12 +389,12 @@ namespace Assets.Scripts.Playfab
                 {
                     Group = CreateGroupKey(Clan.ClanID)
                 };
-                ListGroupApplicationsRequest request2 = new ListGroupApplicationsRequest
+                ListGroupApplicationsRequest applicationsRequest = new ListGroupApplicationsRequest
                 {
                     Group = CreateGroupKey(Clan.ClanID)
                 };
                 PlayFabEntityAPI.ListGroupInvitations(request, new Action<ListGroupInvitationsResponse>(Clan.LoadListInvations), new Action<PlayFabError>(this.OnApiError), null, null);
-                PlayFabEntityAPI.ListGroupApplications(request2, new Action<ListGroupApplicationsResponse>(Clan.LoadListApplications), new Action<PlayFabError>(this.OnApiError), null, null);
+                PlayFabEntityAPI.ListGroupApplications(applicationsRequest, new Action<ListGroupApplicationsResponse>(Clan.LoadListApplications), new Action<PlayFabError>(this.OnApiError), null, null);
             }
             PlayFabEntityAPI.GetObjects(new GetObjectsRequest
             {
@@ -458,24 +458,24 @@ namespace Assets.Scripts.Playfab
                 {
                     bool addNewPolicy = false;
                     List<EntityPermissionStatement> policyList = JsonWrapper.DeserializeObject<List<EntityPermissionStatement>>(fRes["Policy"].ToString());
-                    string ClanChat = "pfrn:data--title_player_account!" + Clan.ClanID + "/Profile/Files/Chat";
-                    int chatPolicyIndex = policyList.FindIndex(x => x.Resource == ClanChat);
+                    string chatResource = "pfrn:data--title_player_account!" + Clan.ClanID + "/Profile/Files/Chat";
+                    int chatPolicyIndex = policyList.FindIndex(x => x.Resource == chatResource);
                     if (chatPolicyIndex == -1)
                     {
-                        JsonObject MemberOf = new JsonObject();
-                        MemberOf.Add("MemberOf", new JsonObject());
-                        ((JsonObject)MemberOf["MemberOf"]).Add("MemberOf", Clan.ClanID);
-                        ((JsonObject)MemberOf["MemberOf"]).Add("RoleId", "members");
-                        EntityPermissionStatement clanChat = new EntityPermissionStatement
+                        JsonObject principal = new JsonObject();
+                        principal.Add("MemberOf", new JsonObject());
+                        ((JsonObject)principal["MemberOf"]).Add("MemberOf", Clan.ClanID);
+                        ((JsonObject)principal["MemberOf"]).Add("RoleId", "members");
+                        EntityPermissionStatement chatWriteStatement = new EntityPermissionStatement
                         {
                             Action = "Write",
                             Effect = EffectType.Allow,
-                            Resource = ClanChat,
-                            Principal = MemberOf,
+                            Resource = chatResource,
+                            Principal = principal,
                             Comment = "Allow edit chat file all members of group",
                             Condition = null
                         };
-                        policyList.Add(clanChat);
+                        policyList.Add(chatWriteStatement);
                         addNewPolicy = true;
                         IsAviableChat = false;
                     }
@@ -521,10 +521,10 @@ namespace Assets.Scripts.Playfab
                 {
                     if (obj.Objects["CardsDonation"].DataObject is JsonObject)
                     {
-                        JsonObject obj2 = (JsonObject)obj.Objects["CardsDonation"].DataObject;
-                        if (obj2.ContainsKey(Clan.ClanID))
+                        JsonObject donationsByClan = (JsonObject)obj.Objects["CardsDonation"].DataObject;
+                        if (donationsByClan.ContainsKey(Clan.ClanID))
                         {
-                            Clan.LocalDonation = JsonWrapper.DeserializeObject<ClanCardDonation>(obj2[Clan.ClanID].ToString());
+                            Clan.LocalDonation = JsonWrapper.DeserializeObject<ClanCardDonation>(donationsByClan[Clan.ClanID].ToString());
                             OnLoadedDonation.Dispatch();
                             return;
                         }
