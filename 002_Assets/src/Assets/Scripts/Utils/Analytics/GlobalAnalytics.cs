@@ -151,13 +151,13 @@ namespace Assets.Scripts.Utils.Analytics
         }
 
         public static void LogMatchEnd(int matchDuration, int autoplayDuration, string result,
-            int playerKills, int enemyKills, bool isTournament, bool chestReceived, int revivesUsed,
+            int playerScore, int enemyScore, bool isTournament, bool chestReceived, int revivesUsed,
             string aiSkillAverage, int playerTotalGoals, int enemyTotalGoals,
             int damageDealt, int damageReceived, int playerPowerupsCount,
             int playerDebuffCount, int enemyPowerupsCount,int enemyDebuffCount, int coinsEarned, 
             int playerShieldsStarting, int playerShieldsSpent, int enemyShieldsStarting, int enemyShieldsSpent)
         {
-            InfinarioAnalytics.MatchEnd(matchDuration, autoplayDuration, result, playerKills, enemyKills,
+            InfinarioAnalytics.MatchEnd(matchDuration, autoplayDuration, result, playerScore, enemyScore,
                 isTournament ? "tournament" : "league", chestReceived, revivesUsed, aiSkillAverage,
                 playerTotalGoals, enemyTotalGoals, damageDealt, damageReceived, playerPowerupsCount,
                 playerDebuffCount, enemyPowerupsCount, enemyDebuffCount, coinsEarned,
@@ -168,11 +168,11 @@ namespace Assets.Scripts.Utils.Analytics
             // -2.
             if (isTournament)
             {
-                FirebaseAnalyticsImpl.LogTournamentMatchEnded(result == "won", playerKills - enemyKills);
+                FirebaseAnalyticsImpl.LogTournamentMatchEnded(result == "won", playerScore - enemyScore);
             }
             else
             {
-                FirebaseAnalyticsImpl.LogMatchEnded(result == "won", playerKills - enemyKills);
+                FirebaseAnalyticsImpl.LogMatchEnded(result == "won", playerScore - enemyScore);
             }
         }
 
@@ -326,18 +326,18 @@ namespace Assets.Scripts.Utils.Analytics
         public static void LogRosterChangeBase(
             int rosterSize,
             int rosterSizeActive,
-            string heroOldNameName,
+            string heroOldName,
             string heroOldRarity,
             string heroNewName,
             string heroNewRarity)
         {
-            InfinarioAnalytics.RosterChangeBase(rosterSize, rosterSizeActive, heroOldNameName, heroOldRarity, heroNewName, heroNewRarity);
+            InfinarioAnalytics.RosterChangeBase(rosterSize, rosterSizeActive, heroOldName, heroOldRarity, heroNewName, heroNewRarity);
         }
 
         public static void LogRosterChange(
             int rosterSize,
             int rosterSizeActive,
-            string heroOldNameName,
+            string heroOldName,
             string heroOldRarity,
             int heroOldLevel,
             int heroOldHP,
@@ -348,7 +348,7 @@ namespace Assets.Scripts.Utils.Analytics
             int heroNewHP, 
             int heroNewDamage)
         {
-            InfinarioAnalytics.RosterChange(rosterSize, rosterSizeActive, heroOldNameName, heroOldRarity, heroOldLevel, heroOldHP, heroOldDamage,
+            InfinarioAnalytics.RosterChange(rosterSize, rosterSizeActive, heroOldName, heroOldRarity, heroOldLevel, heroOldHP, heroOldDamage,
                 heroNewName, heroNewRarity, heroNewLevel, heroNewHP, heroNewDamage);
         }
     }

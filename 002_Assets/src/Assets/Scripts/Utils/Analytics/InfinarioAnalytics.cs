@@ -232,7 +232,7 @@ namespace Assets.Scripts.Utils.Analytics {
         /// Reports must allow for the combat, coin and shield spend keys being absent. Kills are
         /// reported under player_score and enemy_score.
         /// </summary>
-        public static void MatchEndBase(int matchDuration, int autoplayDuration, string result, int playerKills, int enemyKills, string gameMode, bool chestReceived, int revivesUsed, string aiSkillAverage, int playerTotalGoals, int enemyTotalGoals)
+        public static void MatchEndBase(int matchDuration, int autoplayDuration, string result, int playerScore, int enemyScore, string gameMode, bool chestReceived, int revivesUsed, string aiSkillAverage, int playerTotalGoals, int enemyTotalGoals)
         {
             Dictionary<string, object> info = GetUpdatedMainInfo();
 
@@ -241,8 +241,8 @@ namespace Assets.Scripts.Utils.Analytics {
                     { "match_duration", matchDuration },
                     { "autoplay_duration", autoplayDuration },
                     { "result", result },
-                    { "player_score", playerKills },
-                    { "enemy_score", enemyKills },
+                    { "player_score", playerScore },
+                    { "enemy_score", enemyScore },
                     { "game_mode", gameMode },
                     { "chest_received", chestReceived },
                     { "revives_used", revivesUsed },
@@ -257,7 +257,7 @@ namespace Assets.Scripts.Utils.Analytics {
         /// The full match_end event, a superset of MatchEndBase. The shared keys must keep the same
         /// names in both so reports line up.
         /// </summary>
-        public static void MatchEnd(int matchDuration, int autoplayDuration, string result, int playerKills, int enemyKills, string gameMode, bool chestReceived, int revivesUsed, string aiSkillAverage, int playerTotalGoals, int enemyTotalGoals,
+        public static void MatchEnd(int matchDuration, int autoplayDuration, string result, int playerScore, int enemyScore, string gameMode, bool chestReceived, int revivesUsed, string aiSkillAverage, int playerTotalGoals, int enemyTotalGoals,
             int damageDealt, int damageReceived, int playerPowerupsCount, int playerDebuffCount, int enemyPowerupsCount, int enemyDebuffCount,
             int coinsEarned, int playerShieldsStarting, int playerShieldsSpent, int enemyShieldsStarting, int enemyShieldsSpent)
         {
@@ -268,8 +268,8 @@ namespace Assets.Scripts.Utils.Analytics {
                     { "match_duration", matchDuration },
                     { "autoplay_duration", autoplayDuration },
                     { "result", result },
-                    { "player_score", playerKills },
-                    { "enemy_score", enemyKills },
+                    { "player_score", playerScore },
+                    { "enemy_score", enemyScore },
                     { "game_mode", gameMode },
                     { "chest_received", chestReceived },
                     { "revives_used", revivesUsed },
@@ -637,17 +637,17 @@ namespace Assets.Scripts.Utils.Analytics {
 
         #region Change deck
         /// <summary>
-        /// heroOldNameName is sent as hero_old_name. This is the short form of roster_change,
+        /// heroOldName is sent as hero_old_name. This is the short form of roster_change,
         /// without level, HP and damage.
         /// </summary>
-        public static void RosterChangeBase(int rosterSize, int rosterSizeActive, string heroOldNameName, string heroOldRarity, string heroNewName, string heroNewRarity)
+        public static void RosterChangeBase(int rosterSize, int rosterSizeActive, string heroOldName, string heroOldRarity, string heroNewName, string heroNewRarity)
         {
             Dictionary<string, object> info = GetUpdatedMainInfo();
             if (info != null) {
                 InternalTrack(roster_change, new Dictionary<string, object>(info) {
                     {"roster_size", rosterSize },
                     {"roster_size_active", rosterSizeActive},
-                    {"hero_old_name",heroOldNameName},
+                    {"hero_old_name",heroOldName},
                     {"hero_old_rarity",heroOldRarity},
                     {"hero_new_name",heroNewName},
                     {"hero_new_rarity",heroNewRarity}
@@ -658,14 +658,14 @@ namespace Assets.Scripts.Utils.Analytics {
         /// <summary>
         /// The full roster_change. The old and new hero fields mirror each other key for key.
         /// </summary>
-        public static void RosterChange(int rosterSize, int rosterSizeActive, string heroOldNameName, string heroOldRarity,int heroOldLevel,int heroOldHP,int heroOldDamage, string heroNewName, string heroNewRarity, int heroNewLevel, int heroNewHP, int heroNewDamage)
+        public static void RosterChange(int rosterSize, int rosterSizeActive, string heroOldName, string heroOldRarity,int heroOldLevel,int heroOldHP,int heroOldDamage, string heroNewName, string heroNewRarity, int heroNewLevel, int heroNewHP, int heroNewDamage)
         {
             Dictionary<string, object> info = GetUpdatedMainInfo();
             if (info != null) {
                 InternalTrack(roster_change, new Dictionary<string, object>(info) {
                     {"roster_size", rosterSize },
                     {"roster_size_active", rosterSizeActive},
-                    {"hero_old_name",heroOldNameName},
+                    {"hero_old_name",heroOldName},
                     {"hero_old_rarity",heroOldRarity},
                     {"hero_old_level",heroOldLevel},
                     {"hero_old_hp",heroOldHP},
