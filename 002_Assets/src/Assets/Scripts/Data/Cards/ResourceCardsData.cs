@@ -223,7 +223,7 @@ namespace Assets.Scripts.Data.Cards
             }
             else
             {
-                ret = (TSelf)new TSelf();
+                ret = new TSelf();
                 ret.LoadCard(id);
                 _cachedCardData[id] = ret;
             }
