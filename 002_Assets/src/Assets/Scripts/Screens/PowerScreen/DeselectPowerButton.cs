@@ -43,8 +43,7 @@ namespace Assets.Scripts.Screens.PowerScreen
 		private void OnDeselectClicked()
 		{
 			// The highlight signal is dispatched with no card before the deck leaves change mode.
-			PerkCard item = null;
-			ABaseCard<PerkID, PerkDefinition, PerkData, PerkCard>.SignalOnCardHighlightedInAlbum.Dispatch(item);
+			ABaseCard<PerkID, PerkDefinition, PerkData, PerkCard>.SignalOnCardHighlightedInAlbum.Dispatch(null);
 			if (PerksDeck != null)
 			{
 				PerksDeck.DisableForChange();
