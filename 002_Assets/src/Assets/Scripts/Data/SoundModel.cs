@@ -183,8 +183,8 @@ namespace Assets.Scripts.Data
             {
                 // The value is read before the type test; non-clip fields cast to null and are
                 // then rejected by the type check.
-                AudioClip a = fieldInfo.GetValue(this) as AudioClip;
-                if (fieldInfo.FieldType == typeof(AudioClip) && !_IgnoreListOnBuild.Contains(a))
+                AudioClip clip = fieldInfo.GetValue(this) as AudioClip;
+                if (fieldInfo.FieldType == typeof(AudioClip) && !_IgnoreListOnBuild.Contains(clip))
                 {
                     // m_AudioPropertyName and m_AudioUrl are parallel lists. If "Goal" sits at
                     // index 3, the Goal field is deferred and gets its path from m_AudioUrl[3].

@@ -388,8 +388,8 @@ namespace Assets.Scripts.Objects.Player
             if (collision.collider.CompareTag("Ball"))
             {
                 PlayerKickedTheBall();
-                var main = collision.contacts[0];
-                var normal = main.normal;
+                var contact = collision.contacts[0];
+                var normal = contact.normal;
                 // The contact normal is negated so the reported normal faces away from the player.
                 Vector2 reflectNormal = new Vector2(-normal.x, -normal.y);
                 if (OnBallCollision != null)

@@ -27,9 +27,9 @@ namespace Assets.Scripts.Screens.CampaignScreen.Display
 
         RectTransform viewRT = v.GetComponent<RectTransform>();
 
-        Vector2 anchorms = viewRT.anchoredPosition;
-        anchorms.x = nextX;
-        viewRT.anchoredPosition = anchorms;
+        Vector2 anchoredPosition = viewRT.anchoredPosition;
+        anchoredPosition.x = nextX;
+        viewRT.anchoredPosition = anchoredPosition;
         nextX += ItemWidth;
       }
 

@@ -90,8 +90,8 @@ namespace Assets.Scripts.Screens.LevelScreen.Powers
                 if (tweenerList != null)
                     foreach (var tweener in tweenerList)
                     {
-                        var numXInt = TweenerID + powerButton.GetHashCode();
-                        if (tweener.intId.Equals(numXInt))
+                        var buttonTweenerId = TweenerID + powerButton.GetHashCode();
+                        if (tweener.intId.Equals(buttonTweenerId))
                             tweener.Complete();
                     }
 
