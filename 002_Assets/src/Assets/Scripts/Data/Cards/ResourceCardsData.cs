@@ -263,9 +263,7 @@ namespace Assets.Scripts.Data.Cards
         {
             CardDataSO ret;
 
-            bool b = _dataDictionary.TryGetValue(cardID, out ret);
-
-            if (b == false)
+            if (!_dataDictionary.TryGetValue(cardID, out ret))
             {
                 ret = new CardDataSO();
                 ret.ID = cardID;
