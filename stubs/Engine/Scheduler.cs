@@ -121,8 +121,7 @@ namespace Stubs.Engine
                     }
                     continue;
                 }
-                var y = top.Current;
-                switch (y)
+                switch (top.Current)
                 {
                     case null:
                         co._wait = Wait.NextFrame;
