@@ -42,8 +42,7 @@ namespace Stubs.PlayFab
         /// </summary>
         public static object Deserialize(string json, Type type)
         {
-            JToken token = ParseToken(json);
-            return FromToken(token, type);
+            return FromToken(ParseToken(json), type);
         }
 
         /// <summary>Turns a value (plain or typed) into the given type, through its JSON form.</summary>
