@@ -1,7 +1,7 @@
 // Stand-in engine internals (not an engine API): the settings a real build would fix (version,
 // platform, screen size, language) and the folders the engine reads: the persistent data folder
 // (environment variable UNITY_PERSISTENT_DATA_PATH, read on each access) and the Resources folder
-// (UNITY_RESOURCES_PATH, else 002_Assets/src/Assets/Resources found above the program's folder).
+// (UNITY_RESOURCES_PATH, else src/Assets/Resources found above the program's folder).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -94,9 +94,9 @@ namespace Stubs.Engine
             var dir = new DirectoryInfo(AppContext.BaseDirectory);
             while (dir != null)
             {
-                if (Directory.Exists(Path.Combine(dir.FullName, "002_Assets")))
+                if (Directory.Exists(Path.Combine(dir.FullName, "src", "Assets", "Resources")))
                 {
-                    return Path.Combine(dir.FullName, "002_Assets", "src", "Assets", "Resources");
+                    return Path.Combine(dir.FullName, "src", "Assets", "Resources");
                 }
                 dir = dir.Parent;
             }

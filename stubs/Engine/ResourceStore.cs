@@ -1,5 +1,5 @@
 // Stand-in engine internals (not an engine API): UnityEngine.Resources over the project's own files
-// in 002_Assets/src/Assets/Resources (see EngineSettings.ResourcesPath). Paths are relative to that
+// in src/Assets/Resources (see EngineSettings.ResourcesPath). Paths are relative to that
 // folder, without extension, "/" separated. Loaded assets are cached: loading a path twice gives the
 // same object. Files, in their plainest forms:
 //

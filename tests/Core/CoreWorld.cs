@@ -64,7 +64,7 @@ public sealed class CoreWorld : IDisposable
             {
                 var repo = FindRepository();
                 var root = Path.Combine(Path.GetTempPath(), "game-tests", "core-resources-" + Guid.NewGuid().ToString("N"));
-                CopyTree(Path.Combine(repo, "002_Assets", "src", "Assets", "Resources"), root);
+                CopyTree(Path.Combine(repo, "src", "Assets", "Resources"), root);
                 CopyTree(Path.Combine(repo, "tests", "Core", "Resources"), root);
                 _resourcesRoot = root;
             }
@@ -75,13 +75,13 @@ public sealed class CoreWorld : IDisposable
     private static string FindRepository()
     {
         var dir = new DirectoryInfo(AppContext.BaseDirectory);
-        while (dir != null && !Directory.Exists(Path.Combine(dir.FullName, "002_Assets")))
+        while (dir != null && !Directory.Exists(Path.Combine(dir.FullName, "src", "Assets", "Resources")))
         {
             dir = dir.Parent;
         }
         if (dir == null)
         {
-            throw new DirectoryNotFoundException("The repository (the folder holding 002_Assets) was not found.");
+            throw new DirectoryNotFoundException("The repository (the folder holding src/Assets/Resources) was not found.");
         }
         return dir.FullName;
     }
