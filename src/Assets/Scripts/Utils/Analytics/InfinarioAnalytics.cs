@@ -229,8 +229,8 @@ namespace Assets.Scripts.Utils.Analytics {
 
         /// <summary>
         /// Sends the same match_end event as MatchEnd with only its first eleven properties.
-        /// Reports must allow for the combat, coin and shield spend keys being absent. Kills are
-        /// reported under player_score and enemy_score.
+        /// Reports must allow for the combat, coin and shield spend keys being absent. The scores
+        /// are reported under player_score and enemy_score.
         /// </summary>
         public static void MatchEndBase(int matchDuration, int autoplayDuration, string result, int playerScore, int enemyScore, string gameMode, bool chestReceived, int revivesUsed, string aiSkillAverage, int playerTotalGoals, int enemyTotalGoals)
         {
