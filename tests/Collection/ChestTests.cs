@@ -41,17 +41,7 @@ public class ChestTests
             Assert.Equal(18, Accounts.Balance(ReturningPlayer.Server, "DM"));
 
             UiDriver.Click("Slot1/Claim");
-            Engine.RunFrames(3);
-            Assert.True(SurrenderedStart.IsOpen(WindowID.ClaimChest), SurrenderedStart.LastLog());
-            Assert.True(Engine.RunUntil(() =>
-            {
-                var button = UiDriver.Find("ClaimChest/ChestRewardsDisplay/ChestButton").GetComponent<Button>();
-                if (button.interactable)
-                {
-                    UiDriver.Click("ClaimChest/ChestRewardsDisplay/ChestButton");
-                }
-                return UiDriver.Find("ClaimChest/CloseButton") != null;
-            }, 20f), SurrenderedStart.LastLog());
+            OpenClaimedChest();
 
             int coins = 500 + chest.Currs.Single(c => c.ID == "CN").Amount;
             Assert.Equal(coins, Currency.Instance.GetCurrency(CurrencyID.Coins));
