@@ -2,8 +2,8 @@
  * Game-specific Currency subclass that holds the configured chests and a coin multiplier timer,
  * and adds its own lazily resolved singleton, SoccerInstance. GetChest does a linear search and
  * returns the first chest whose ChestID matches, or null if there is none. The overload that takes
- * a ChestSecondaryID matches on ChestID alone, so the secondary ID never changes its result. Awake
- * resolves the singleton before base initialisation runs.
+ * a ChestSecondaryID returns the chest with both IDs, or else the first chest with that ChestID.
+ * Awake resolves the singleton before base initialisation runs.
  */
 using System;
 using Assets.Scripts.Core.Dough;
@@ -40,16 +40,24 @@ namespace Assets.Scripts.Data
         
         public Chest GetChest(ChestID chestID, ChestSecondaryID secondaryID)
         {
+            Chest firstWithChestID = null;
             for (int i = 0; i < Chests.Length; i++)
             {
                 Chest actualChest = Chests[i];
                 if (actualChest.ChestID == chestID)
                 {
-                    return actualChest;
+                    if (actualChest.SecondaryID == secondaryID)
+                    {
+                        return actualChest;
+                    }
+                    if (firstWithChestID == null)
+                    {
+                        firstWithChestID = actualChest;
+                    }
                 }
             }
 			
-			return null;
+			return firstWithChestID;
 		}
         
         protected override string GetDataStorageSaveName { get { return "crc"; } }
