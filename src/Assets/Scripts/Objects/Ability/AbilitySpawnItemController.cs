@@ -1,11 +1,12 @@
 /*
- * Runs a spawning ability each time its object is enabled: it positions itself, plays the owner's
- * hit animation and start sound, then a coroutine creates one item and deactivates the object
- * after duration seconds. Disabling plays the removal sound, restores the rotation captured in
- * Initialize and destroys every item still alive, so each enable and disable pair brackets one
- * use. Initialize must run before the first enable, because OnEnable does nothing while
- * AbilitySetup or Origin is null. Each spawned item that implements SpawnedItemByAbility receives
- * its list index and this controller as owner.
+ * Runs a spawning ability each time its object is enabled: it finds the opponent, positions
+ * itself, plays the owner's hit animation and start sound, then a coroutine creates one item and
+ * deactivates the object after duration seconds. Disabling plays the removal sound, restores the
+ * rotation captured in Initialize and destroys every item still alive, so each enable and disable
+ * pair brackets one use. Initialize must run before the first enable, because OnEnable does
+ * nothing while AbilitySetup or Origin is null. Each spawned item that implements
+ * SpawnedItemByAbility receives its list index, the owner's and the ball's colliders to ignore,
+ * and this controller as owner.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -42,6 +43,15 @@ namespace Assets.Scripts.Objects.Ability {
 
 		protected override void OnEnable() {
 			if (AbilitySetup != null && Origin != null) {
+				//Find opponent
+				if (MatchManager.PlayerRightController != Origin) {
+					_opponent = MatchManager.PlayerRightController;
+
+				} else {
+					_opponent = MatchManager.PlayerLeftController;
+
+				}
+
 				SetupPosition();
 				IgnoreCollision();
 
@@ -51,14 +61,6 @@ namespace Assets.Scripts.Objects.Ability {
 					SoundManager.PlaySFX(StartSound);
 				}
 
-				//Find opponent
-				if (MatchManager.PlayerRightController != Origin) {
-					_opponent = MatchManager.PlayerRightController;
-
-				} else {
-					_opponent = MatchManager.PlayerLeftController;
-
-				}
 				StartCoroutine(SpawnAndDesrtoy());
 			}
 		}
@@ -116,13 +118,14 @@ namespace Assets.Scripts.Objects.Ability {
 			// Index is the new item's position in the list; it stays valid because the list only
 			// grows until OnDisable clears it.
 			int index = _spawnedItem.Count - 1;
-			// Activated explicitly so a prefab stored inactive still appears.
-			newObj.gameObject.SetActive(true);
 
 			SpawnedItemByAbility ac = newObj.GetComponent<SpawnedItemByAbility>();
 			if (ac != null) {
-				ac.Init(index, null, this);
+				ac.Init(index, _collidersToIgnore.ToArray(), this);
 			}
+			// Activated explicitly, after Init, so a prefab stored inactive still appears and
+			// turns off its collisions with the colliders it was given.
+			newObj.gameObject.SetActive(true);
 		}
 
 		protected override void SetupPosition() {
