@@ -204,6 +204,7 @@ public class CreateClanController : WindowControllerExtended
 		// ClanPlayFab.Instance is used here without a check, so it must exist before this window
 		// is enabled.
 		ClanPlayFab.Instance.OnTryClanCreated.AddListener(ClanCreationResponse);
+		ClanPlayFab.Instance.OnClanSettingChange.AddListener(ChangeClanSettingsResponse);
 		if (ClanName)
 		{
 			ClanName.onEndEdit.AddListener(LocalNameValidation);
@@ -259,6 +260,7 @@ public class CreateClanController : WindowControllerExtended
 		if (ClanPlayFab.Instance)
 		{
 			ClanPlayFab.Instance.OnTryClanCreated.RemoveListener(ClanCreationResponse);
+			ClanPlayFab.Instance.OnClanSettingChange.RemoveListener(ChangeClanSettingsResponse);
 		}
 		if (ClanName)
 		{
@@ -335,7 +337,8 @@ public class CreateClanController : WindowControllerExtended
 
 	private void ChangeClanSettings()
 	{
-		// Both buttons stay disabled after the save request; nothing here turns them back on.
+		// Both buttons stay disabled until the server answers; a success closes the window
+		// (ClanScreenController), a refusal turns them back on.
 		ChangeButton.interactable = false;
 		CloseButton.interactable = false;
 		ClanPlayFab.Instance.SaveClanSettings(clan.ClanID, Badge.GetHash(), ClanTypePicker.CurrentIndex == 0, TrophiesRequiredPicker.CurrentIndex * TrophiesStep);
@@ -343,6 +346,8 @@ public class CreateClanController : WindowControllerExtended
 
 	private void ChangeClanSettingsResponse(int errorID)
 	{
+		ChangeButton.interactable = true;
+		CloseButton.interactable = true;
 	}
 
 	private void SetBGColorIndex(int i)

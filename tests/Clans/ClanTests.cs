@@ -133,6 +133,31 @@ public class ClanTests
     }
 
     [Fact]
+    public void TheLeaderChangesTheClanSettingsAndARefusedChangeCanBeSentAgain()
+    {
+        using (var devices = new ClanDevices())
+        {
+            string leader = devices.Start("a");
+            string clanId = Found("Lions");
+            Click("Clans/Clan/ButtonInfo", 4f);
+            Click("ClanInfo/ButtonSettings", 1f);
+            UiDriver.Click("TrophiesRequiredPicker/ButtonNext");
+
+            // The server refuses a player who no longer leads the clan; the window stays usable.
+            var settings = (JsonObject) PlayFabServer.State.Entities["group/" + clanId].Objects["Settings"];
+            settings["Owner"] = "someone else";
+            Click("CreateClan/ChangeButton");
+            Assert.True(UiDriver.Find("CreateClan/ChangeButton").GetComponent<UnityEngine.UI.Button>().interactable);
+            Assert.True(UiDriver.Find("CreateClan/CloseButton").GetComponent<UnityEngine.UI.Button>().interactable);
+
+            settings["Owner"] = leader;
+            Click("CreateClan/ChangeButton");
+            Assert.Null(UiDriver.Find("CreateClan"));
+            Assert.Equal(200, (int) ClanSettings(clanId)["CrownLimit"]);
+        }
+    }
+
+    [Fact]
     public void ChatMessagesAreKeptAndShownWhenTheChatIsReopened()
     {
         using (var devices = new ClanDevices())
