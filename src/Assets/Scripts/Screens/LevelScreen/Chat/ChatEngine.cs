@@ -78,10 +78,11 @@ namespace Assets.Scripts.Screens.LevelScreen.Chat
         }
 
         /// <summary>
+        /// The listeners are wired once, so they are released at destroy and a disable keeps them.
         /// RemoveAllListeners also clears any listeners added to these buttons elsewhere, not only
         /// the lambdas added here.
         /// </summary>
-        private void OnDisable()
+        private void OnDestroy()
         {
             if (ChatButton)
             {
