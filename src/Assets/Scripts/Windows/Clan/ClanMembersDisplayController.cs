@@ -124,8 +124,9 @@ namespace Assets.Scripts.Windows.Clan
                 // Rank is IndexOf + 1, so the first listed member shows 1.
                 entryDisplay.SetData(member, clan.MembersInfo.IndexOf(member) + 1, IsLeader, ShowControl);
 
-                // Crowns are only counted for rows that exist.
-                MembersSums += member.Statistics.Find(x => x.Name == "MPPoints").Value;
+                // Crowns are only counted for rows that exist, and a member without the crowns
+                // statistic adds nothing.
+                MembersSums += member.Statistics.Find(x => x.Name == "MPPoints")?.Value ?? 0;
             }
         }
 
