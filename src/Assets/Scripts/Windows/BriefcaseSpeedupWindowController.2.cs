@@ -289,8 +289,12 @@ namespace Assets.Scripts.Windows
             base.OnWindowOpened();
             _windowAnimating = false;
             // Replays the current timer state once the open animation ends, so a timer that
-            // expired during the animation still closes the window.
-            OnTimerStateChange(TimerController.State);
+            // expired during the animation still closes the window. Only slot mode follows the
+            // timer, as in OnEnable.
+            if (!_bOpenedFromShop)
+            {
+                OnTimerStateChange(TimerController.State);
+            }
             ChestController.InitializeTutorial(this);
             GlobalAnalytics.LogNewScreen(
                 WindowID.BriefcaseSpeedup.ToString(),
@@ -400,7 +404,9 @@ namespace Assets.Scripts.Windows
                 }
                 else
                 {
-                    price = GetPrice(chest.UnlockSeconds);
+                    // The same per-slot override as the price shown in PrepareToOpenWindow.
+                    ChestSlotReward ChestSlotRewardData = Singleton<ChestManager>.Instance.GetSlotReward(ChestIDUtils.ChestSlotStringToID("Slot" + _chestSlotSetup.SlotIndex));
+                    price = GetPrice(ChestSlotRewardData != null ? ChestSlotRewardData.UT : chest.UnlockSeconds);
                 }
             }
 
