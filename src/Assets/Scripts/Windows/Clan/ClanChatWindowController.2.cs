@@ -46,7 +46,7 @@ namespace Assets.Scripts.Windows.Clan
 
 		Coroutine _refreshCor;
 
-		public override void PrepareToOpenWindow(object context)
+		protected internal override void PrepareToOpenWindow(object context)
 		{
 			ShowLoadingPopup();
 			ClanPlayFab.Instance.GetChat();
@@ -54,7 +54,7 @@ namespace Assets.Scripts.Windows.Clan
 			ButtonSend.interactable = false;
 		}
 
-		protected override void ShowWindow()
+		protected internal override void ShowWindow()
 		{
 			base.ShowWindow();
 
@@ -74,7 +74,7 @@ namespace Assets.Scripts.Windows.Clan
 			_refreshCor = StartCoroutine(UpdateChat(UpdateRate));
 		}
 
-		protected override void HideWindow()
+		protected internal override void HideWindow()
 		{
 			base.HideWindow();
 
